@@ -89,9 +89,9 @@ namespace CalleFen.Platform.Xml.Schemas
     public enum ConditionGroupTypeOperation
     {
         
-        AND,
+        [XmlEnum("AND")] And,
         
-        OR,
+        [XmlEnum("OR")] Or,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
@@ -131,85 +131,85 @@ namespace CalleFen.Platform.Xml.Schemas
     public enum ConditionTypeOP
     {
         
-        EQUALS,
+        [XmlEnum("EQUALS")] @Equals,
         
-        EQ,
+        [XmlEnum("EQ")] AllEquals,
         
-        NOTEQUALS,
+        [XmlEnum("NOTEQUALS")] NotEquals,
         
-        NE,
+        [XmlEnum("NE")] AllNotEquals,
         
-        LESSEQUAL,
+        [XmlEnum("LESSEQUAL")] LessEqual,
         
-        LE,
+        [XmlEnum("LE")] AllLessEqual,
         
-        LESSTHAN,
+        [XmlEnum("LESSTHAN")] LessThan,
         
-        LT,
+        [XmlEnum("LT")] AllLessThan,
         
-        GREATEREQUAL,
+        [XmlEnum("GREATEREQUAL")] GreaterEqual,
         
-        GE,
+        [XmlEnum("GE")] AllGreaterEqual,
         
-        GREATERTHAN,
+        [XmlEnum("GREATERTHAN")] GreaterThan,
         
-        GT,
+        [XmlEnum("GT")] AllGreaterThan,
         
-        STARTSWITH,
+        [XmlEnum("STARTSWITH")] StartsWith,
         
-        STW,
+        [XmlEnum("STW")] AllStartsWith,
         
-        ENDSWITH,
+        [XmlEnum("ENDSWITH")] EndsWith,
         
-        ENW,
+        [XmlEnum("ENW")] AllEndsWith,
         
-        CONTAINS,
+        [XmlEnum("CONTAINS")] Contains,
         
-        CNT,
+        [XmlEnum("CNT")] AllContains,
         
-        NOTCONTAINS,
+        [XmlEnum("NOTCONTAINS")] NotContains,
         
-        NOTCNT,
+        [XmlEnum("NOTCNT")] AllNotContains,
         
-        ISNULL,
+        [XmlEnum("ISNULL")] IsNull,
         
-        NL,
+        [XmlEnum("NL")] AllIsNull,
         
-        ISNOTNULL,
+        [XmlEnum("ISNOTNULL")] IsNotNull,
         
-        NOTNL,
+        [XmlEnum("NOTNL")] AllIsNotNull,
         
-        ONEOF,
+        [XmlEnum("ONEOF")] OneOf,
         
-        IN,
+        [XmlEnum("IN")] AllOneOf,
         
-        NOTONEOF,
+        [XmlEnum("NOTONEOF")] NotOneOf,
         
-        NIN,
+        [XmlEnum("NIN")] AllNotOneOf,
         
-        STREQUALS,
+        [XmlEnum("STREQUALS")] StrEquals,
         
-        STREQ,
+        [XmlEnum("STREQ")] AllStrEquals,
         
-        STRNOTEQUALS,
+        [XmlEnum("STRNOTEQUALS")] StrNotEquals,
         
-        STRNE,
+        [XmlEnum("STRNE")] AllStrNotEquals,
 
-        BETWEEN,
+        [XmlEnum("BETWEEN")] Between,
 
-        BTW,
+        [XmlEnum("BTW")] AllBetween,
 
-        NOTBETWEEN,
+        [XmlEnum("NOTBETWEEN")] NotBetween,
 
-        NBTW,
+        [XmlEnum("NBTW")] AllNotBetween,
 
-        ISCHILDOF,
+        [XmlEnum("ISCHILDOF")] IsChildOf,
 
-        CH,
+        [XmlEnum("CH")] AllIsChildOf,
 
-        ISPARENTOF,
+        [XmlEnum("ISPARENTOF")] IsParentOf,
 
-        PAR
+        [XmlEnum("PAR")] AllIsParentOf
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
@@ -233,6 +233,8 @@ namespace CalleFen.Platform.Xml.Schemas
         ClusteredIndex,
         
         UniqueClusteredIndex,
+
+        PrimaryKey,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
@@ -272,17 +274,17 @@ namespace CalleFen.Platform.Xml.Schemas
         
         Byte,
         
-        Short,
+        [XmlEnum("Short")] SmallInt,
         
-        Int,
+        [XmlEnum("Int")] Integer,
         
-        Long,
+        [XmlEnum("Long")] BigInt,
         
-        Single,
+        [XmlEnum("Single")] Float,
         
         Double,
         
-        Decimal,
+        [XmlEnum("Decimal")] Money,
         
         DateTime,
         
@@ -345,7 +347,7 @@ namespace CalleFen.Platform.Xml.Schemas
         
         Identity,
         
-        RowGUID,
+        [XmlEnum("RowGUID")] RowGuid,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
@@ -370,13 +372,13 @@ namespace CalleFen.Platform.Xml.Schemas
         
         String,
         
-        Integer,
+        [XmlEnum("Integer")] Int,
         
         Double,
         
         Date,
         
-        Boolean,
+        [XmlEnum("Boolean")] Bool,
         
         Employee,
         
@@ -396,7 +398,7 @@ namespace CalleFen.Platform.Xml.Schemas
         
         PartnerDepartment,
         
-        CardReference,
+        [XmlEnum("CardReference")] CardRef,
         
         CardType,
         
@@ -424,7 +426,7 @@ namespace CalleFen.Platform.Xml.Schemas
     public enum FieldTypeRefKind
     {
         
-        Simple,
+        [XmlEnum("Simple")] None,
         
         Weak,
         
@@ -439,49 +441,49 @@ namespace CalleFen.Platform.Xml.Schemas
     public enum FieldTypeType
     {
         
-        @int,
+        [XmlEnum("int")] Int,
         
-        @bool,
+        [XmlEnum("bool")] Bool,
         
-        datetime,
+        [XmlEnum("datetime")] DateTime,
         
-        date,
+        [XmlEnum("date")] Date,
         
-        time,
+        [XmlEnum("time")] Time,
         
-        @enum,
+        [XmlEnum("enum")] Enum,
         
-        bitmask,
+        [XmlEnum("bitmask")] Bitmask,
         
-        uniqueid,
+        [XmlEnum("uniqueid")] UniqueId,
         
-        userid,
+        [XmlEnum("userid")] UserId,
         
-        @string,
+        [XmlEnum("string")] String,
         
-        unistring,
+        [XmlEnum("unistring")] Unistring,
         
-        fileid,
+        [XmlEnum("fileid")] FileId,
         
-        @float,
+        [XmlEnum("float")] Float,
         
-        refid,
+        [XmlEnum("refid")] RefId,
         
-        refcardid,
+        [XmlEnum("refcardid")] RefCardId,
         
-        text,
+        [XmlEnum("text")] Text,
         
-        unitext,
+        [XmlEnum("unitext")] Unitext,
         
-        binary,
+        [XmlEnum("binary")] Binary,
         
-        image,
+        [XmlEnum("image")] Image,
         
-        sdid,
+        [XmlEnum("sdid")] Sdid,
         
-        @decimal,
+        [XmlEnum("decimal")] Decimal,
         
-        variant,
+        [XmlEnum("variant")] Variant,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
@@ -655,9 +657,9 @@ namespace CalleFen.Platform.Xml.Schemas
     public enum SearchCombineResults
     {
         
-        AND,
+        [XmlEnum("AND")] And,
         
-        OR,
+        [XmlEnum("OR")] Or,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
@@ -679,23 +681,23 @@ namespace CalleFen.Platform.Xml.Schemas
     public enum SearchTypeInfo
     {
         
-        @int,
+        [XmlEnum("int")] Int,
         
-        @bool,
+        [XmlEnum("bool")] Bool,
         
-        datetime,
+        [XmlEnum("datetime")] DateTime,
         
-        uniqueid,
+        [XmlEnum("uniqueid")] UniqueId,
         
-        @string,
+        [XmlEnum("string")] String,
         
-        unistring,
+        [XmlEnum("unistring")] Unistring,
         
-        @float,
+        [XmlEnum("float")] Float,
         
-        @decimal,
+        [XmlEnum("decimal")] Decimal,
         
-        binary,
+        [XmlEnum("binary")] Binary,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
@@ -704,11 +706,11 @@ namespace CalleFen.Platform.Xml.Schemas
     public enum SectionQueryOperation
     {
         
-        OR,
+        [XmlEnum("OR")] Or,
         
-        AND,
+        [XmlEnum("AND")] And,
         
-        ANDNOT,
+        [XmlEnum("ANDNOT")] AndNot,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
@@ -717,11 +719,11 @@ namespace CalleFen.Platform.Xml.Schemas
     public enum SectionTypeType
     {
         
-        @struct,
+        [XmlEnum("struct")] Struct,
         
-        coll,
+        [XmlEnum("coll")] Table,
         
-        tree,
+        [XmlEnum("tree")] Tree,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
@@ -732,7 +734,7 @@ namespace CalleFen.Platform.Xml.Schemas
         
         Text,
         
-        XML,
+        [XmlEnum("XML")] Xml,
         
         Binary,
     }
@@ -743,7 +745,7 @@ namespace CalleFen.Platform.Xml.Schemas
     public enum TransformationTypeType
     {
         
-        XSLT,
+        [XmlEnum("XSLT")] Xslt,
         
         InfoPath,
         

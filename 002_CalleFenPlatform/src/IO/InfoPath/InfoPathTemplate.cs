@@ -184,7 +184,9 @@ namespace CalleFen.Platform.IO.InfoPath
 					if (templatePart.Temporary) {
 						// Only IOException is swallowed, so one locked entry does not stop the
 						// rest; other exceptions propagate.
-						try { templatePart.Path.Delete(); }
+						// The extracted files are not temporary parts of their own: they go with
+						// their folder, so a folder is deleted with its content.
+						try { if (templatePart.Path is DirectoryInfo) ((DirectoryInfo)templatePart.Path).Delete(true); else templatePart.Path.Delete(); }
 						catch (IOException) { }
 					}
 			}

@@ -4,8 +4,8 @@ using System.Security.AccessControl;
 namespace CalleFen.Platform.Security.AccessControl
 {
 	/// <summary>
-	/// These bits are independent and may be combined; All is the union of the three, so adding a
-	/// member means updating All too.
+	/// These bits are independent and may be combined; All is the union of all but Unprotected, so
+	/// adding a member means updating All too.
 	/// </summary>
 	[Flags]
 	public enum AccessControlPropagation
@@ -14,7 +14,16 @@ namespace CalleFen.Platform.Security.AccessControl
 		OwnerRecurse = 0x00000001,
 		ResetDaclTree = 0x00000002,
 		ResetSaclTree = 0x00000004,
-		All = OwnerRecurse | ResetDaclTree | ResetSaclTree
+		/// <summary>
+		/// The members below are read by the storage server's security code; the descriptor
+		/// methods of SecurityManager act on the three bits above only.
+		/// </summary>
+		UseDiscretionaryAclProtection = 0x00000008,
+		UseSystemAclProtection = 0x00000010,
+		UseMandatoryLabel = 0x00000020,
+		Unprotected = 0x00000040,
+		Default = UseDiscretionaryAclProtection | UseSystemAclProtection | UseMandatoryLabel,
+		All = OwnerRecurse | ResetDaclTree | ResetSaclTree | Default
 	}
 
 	/// <summary>

@@ -23,7 +23,9 @@ namespace CalleFen.Platform.Security.AccessControl
 		File,
 		Object,
 		Report,
-		CardType
+		CardType,
+		Task,
+		Sections
 	}
 
 	public interface ISecureObject
@@ -72,8 +74,15 @@ namespace CalleFen.Platform.Security.AccessControl
         Low = 0x1000,
         Medium = 0x2000,
         High = 0x3000,
-        System = 0x4000
+        System = 0x4000,
 
+        /// <summary>
+        /// The names the storage server gives to the levels: no label, administrators and
+        /// security administrators.
+        /// </summary>
+        None = Untrusted,
+        AdminAccess = High,
+        FullAccess = System
     }
     [Flags]
     public enum MandatoryAccessRights

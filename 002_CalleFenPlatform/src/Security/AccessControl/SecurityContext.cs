@@ -4,7 +4,6 @@ using System.Collections.Specialized;
 using System.Security.Principal;
 using System.Runtime.InteropServices;
 using CalleFen.Platform.Interop;
-using CalleFen.Platform.Corners;
 
 namespace CalleFen.Platform.Security.AccessControl
 {
