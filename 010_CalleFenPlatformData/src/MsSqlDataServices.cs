@@ -62,5 +62,28 @@ namespace CalleFen.Platform.Data
 			// so scripts target the same server version.
 			return new MsSqlScriptGenerator(model, options);
 		}
+
+		/// <summary>
+		/// Creates a new view generator of the specified kind over the card metadata <paramref name="metadata"/>.
+		/// </summary>
+		/// <param name="metadata">The metadata provider.</param>
+		/// <param name="generatorType">The kind of view procedures to generate.</param>
+		/// <returns>The new view generator.</returns>
+		public IViewGenerator CreateViewGenerator(IMetadataProvider metadata, ViewGeneratorTypeEnum generatorType)
+		{
+			switch (generatorType)
+			{
+				case ViewGeneratorTypeEnum.Standard:
+					return new Scripting.View.MsSqlViewGenerator(metadata, options);
+				case ViewGeneratorTypeEnum.Keyset:
+					return new Scripting.View.MsSqlKeysetGenerator(metadata, options);
+				case ViewGeneratorTypeEnum.StandardDigest:
+					return new Scripting.View.MsSqlDigestGenerator(metadata, options, false);
+				case ViewGeneratorTypeEnum.KeysetDigest:
+					return new Scripting.View.MsSqlDigestGenerator(metadata, options, true);
+				default:
+					throw Error.ArgumentOutOfRange("generatorType", generatorType);
+			}
+		}
 	}
 }

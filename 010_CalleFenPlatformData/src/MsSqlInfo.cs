@@ -71,6 +71,12 @@ namespace CalleFen.Platform.Data
 			}
 		}
 
+		/// <summary>
+		/// The rules that name the server's objects in generated scripts.
+		/// </summary>
+		[System.ComponentModel.Browsable(false)]
+		public abstract Scripting.INamingRules NamingRules { get; }
+
 		#endregion
 		#region ICloneable Members
 
@@ -200,6 +206,9 @@ namespace CalleFen.Platform.Data
 		/// </summary>
 		[ResCategory("General")]
 		public override SqlServerType ServerType { get { return SqlServerType.MsSql; } }
+
+		[System.ComponentModel.Browsable(false)]
+		public override Scripting.INamingRules NamingRules { get; } = new Scripting.MsSqlNamingRules();
 
 		/// <summary>
 		/// Identifies Ms SQL server edition.

@@ -39,6 +39,11 @@ namespace CalleFen.Platform.Data.Metadata
 			return new ArgumentException(String.Format(Resources.Error_InvalidFunctionResultType, type.Name), paramName);
 		}
 
+		public static Exception InvalidTableStorageType(string paramName, Type type)
+		{
+			return new ArgumentException(String.Format(Resources.Error_InvalidTableStorageType, type.Name), paramName);
+		}
+
 		public static Exception MissingParent(string paramName, Type type)
 		{
 			// paramName is not used; the exception carries only the missing type's name.

@@ -87,6 +87,15 @@ namespace CalleFen.Platform.Data.Metadata {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Unknown table storage type &apos;{0}&apos;..
+        /// </summary>
+        internal static string Error_InvalidTableStorageType {
+            get {
+                return ResourceManager.GetString("Error_InvalidTableStorageType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Column name part index is out of range..
         /// </summary>
         internal static string Error_InvalidNamePartIndex {
@@ -128,6 +137,438 @@ namespace CalleFen.Platform.Data.Metadata {
         internal static string Error_UnknownEnumValue {
             get {
                 return ResourceManager.GetString("Error_UnknownEnumValue", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Access check.
+        /// </summary>
+        internal static string SecurityOperations_AccessCheck {
+            get {
+                return ResourceManager.GetString("SecurityOperations_AccessCheck", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Login.
+        /// </summary>
+        internal static string SecurityOperations_Login {
+            get {
+                return ResourceManager.GetString("SecurityOperations_Login", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Logout.
+        /// </summary>
+        internal static string SecurityOperations_Logout {
+            get {
+                return ResourceManager.GetString("SecurityOperations_Logout", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Session terminate.
+        /// </summary>
+        internal static string SecurityOperations_SessionTerminate {
+            get {
+                return ResourceManager.GetString("SecurityOperations_SessionTerminate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add to topic chain.
+        /// </summary>
+        internal static string SystemOperations_Cards_AddToTopicChain {
+            get {
+                return ResourceManager.GetString("SystemOperations_Cards_AddToTopicChain", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Archive card.
+        /// </summary>
+        internal static string SystemOperations_Cards_ArchiveCard {
+            get {
+                return ResourceManager.GetString("SystemOperations_Cards_ArchiveCard", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card rights changed.
+        /// </summary>
+        internal static string SystemOperations_Cards_CardRightsChanged {
+            get {
+                return ResourceManager.GetString("SystemOperations_Cards_CardRightsChanged", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Copy card.
+        /// </summary>
+        internal static string SystemOperations_Cards_CopyCard {
+            get {
+                return ResourceManager.GetString("SystemOperations_Cards_CopyCard", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Create card.
+        /// </summary>
+        internal static string SystemOperations_Cards_CreateCard {
+            get {
+                return ResourceManager.GetString("SystemOperations_Cards_CreateCard", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Dearchive card.
+        /// </summary>
+        internal static string SystemOperations_Cards_DearchiveCard {
+            get {
+                return ResourceManager.GetString("SystemOperations_Cards_DearchiveCard", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete card.
+        /// </summary>
+        internal static string SystemOperations_Cards_DeleteCard {
+            get {
+                return ResourceManager.GetString("SystemOperations_Cards_DeleteCard", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export card.
+        /// </summary>
+        internal static string SystemOperations_Cards_ExportCard {
+            get {
+                return ResourceManager.GetString("SystemOperations_Cards_ExportCard", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Mark card as deleted.
+        /// </summary>
+        internal static string SystemOperations_Cards_MarkCardAsDeleted {
+            get {
+                return ResourceManager.GetString("SystemOperations_Cards_MarkCardAsDeleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Mark card as read.
+        /// </summary>
+        internal static string SystemOperations_Cards_MarkCardAsRead {
+            get {
+                return ResourceManager.GetString("SystemOperations_Cards_MarkCardAsRead", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Open card.
+        /// </summary>
+        internal static string SystemOperations_Cards_OpenCard {
+            get {
+                return ResourceManager.GetString("SystemOperations_Cards_OpenCard", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Archive file.
+        /// </summary>
+        internal static string SystemOperations_Files_ArchiveFile {
+            get {
+                return ResourceManager.GetString("SystemOperations_Files_ArchiveFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Bring file online.
+        /// </summary>
+        internal static string SystemOperations_Files_BringFileOnline {
+            get {
+                return ResourceManager.GetString("SystemOperations_Files_BringFileOnline", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Close file.
+        /// </summary>
+        internal static string SystemOperations_Files_CloseFile {
+            get {
+                return ResourceManager.GetString("SystemOperations_Files_CloseFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Copy file.
+        /// </summary>
+        internal static string SystemOperations_Files_CopyFile {
+            get {
+                return ResourceManager.GetString("SystemOperations_Files_CopyFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Create file.
+        /// </summary>
+        internal static string SystemOperations_Files_CreateFile {
+            get {
+                return ResourceManager.GetString("SystemOperations_Files_CreateFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Dearchive file.
+        /// </summary>
+        internal static string SystemOperations_Files_DearchiveFile {
+            get {
+                return ResourceManager.GetString("SystemOperations_Files_DearchiveFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete file.
+        /// </summary>
+        internal static string SystemOperations_Files_DeleteFile {
+            get {
+                return ResourceManager.GetString("SystemOperations_Files_DeleteFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File rights changed.
+        /// </summary>
+        internal static string SystemOperations_Files_FileRightsChanged {
+            get {
+                return ResourceManager.GetString("SystemOperations_Files_FileRightsChanged", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Open file.
+        /// </summary>
+        internal static string SystemOperations_Files_OpenFile {
+            get {
+                return ResourceManager.GetString("SystemOperations_Files_OpenFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Replace file.
+        /// </summary>
+        internal static string SystemOperations_Files_ReplaceFile {
+            get {
+                return ResourceManager.GetString("SystemOperations_Files_ReplaceFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Take file offline.
+        /// </summary>
+        internal static string SystemOperations_Files_TakeFileOffline {
+            get {
+                return ResourceManager.GetString("SystemOperations_Files_TakeFileOffline", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Write file.
+        /// </summary>
+        internal static string SystemOperations_Files_WriteFile {
+            get {
+                return ResourceManager.GetString("SystemOperations_Files_WriteFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Log clear.
+        /// </summary>
+        internal static string SystemOperations_LogClear {
+            get {
+                return ResourceManager.GetString("SystemOperations_LogClear", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Numerator allocate number.
+        /// </summary>
+        internal static string SystemOperations_Numerators_NumeratorAllocateNumber {
+            get {
+                return ResourceManager.GetString("SystemOperations_Numerators_NumeratorAllocateNumber", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Numerator allocate numbers.
+        /// </summary>
+        internal static string SystemOperations_Numerators_NumeratorAllocateNumbers {
+            get {
+                return ResourceManager.GetString("SystemOperations_Numerators_NumeratorAllocateNumbers", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Numerator change left bound.
+        /// </summary>
+        internal static string SystemOperations_Numerators_NumeratorChangeLeftBound {
+            get {
+                return ResourceManager.GetString("SystemOperations_Numerators_NumeratorChangeLeftBound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Numerator change right bound.
+        /// </summary>
+        internal static string SystemOperations_Numerators_NumeratorChangeRightBound {
+            get {
+                return ResourceManager.GetString("SystemOperations_Numerators_NumeratorChangeRightBound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Numerator release number.
+        /// </summary>
+        internal static string SystemOperations_Numerators_NumeratorReleaseNumber {
+            get {
+                return ResourceManager.GetString("SystemOperations_Numerators_NumeratorReleaseNumber", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Numerator release numbers.
+        /// </summary>
+        internal static string SystemOperations_Numerators_NumeratorReleaseNumbers {
+            get {
+                return ResourceManager.GetString("SystemOperations_Numerators_NumeratorReleaseNumbers", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add row.
+        /// </summary>
+        internal static string SystemOperations_Rows_AddRow {
+            get {
+                return ResourceManager.GetString("SystemOperations_Rows_AddRow", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Copy row.
+        /// </summary>
+        internal static string SystemOperations_Rows_CopyRow {
+            get {
+                return ResourceManager.GetString("SystemOperations_Rows_CopyRow", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete row.
+        /// </summary>
+        internal static string SystemOperations_Rows_DeleteRow {
+            get {
+                return ResourceManager.GetString("SystemOperations_Rows_DeleteRow", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Move row.
+        /// </summary>
+        internal static string SystemOperations_Rows_MoveRow {
+            get {
+                return ResourceManager.GetString("SystemOperations_Rows_MoveRow", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Row rights changed.
+        /// </summary>
+        internal static string SystemOperations_Rows_RowRightsChanged {
+            get {
+                return ResourceManager.GetString("SystemOperations_Rows_RowRightsChanged", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Update row.
+        /// </summary>
+        internal static string SystemOperations_Rows_UpdateRow {
+            get {
+                return ResourceManager.GetString("SystemOperations_Rows_UpdateRow", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Object rights changed.
+        /// </summary>
+        internal static string SystemOperations_Security_ObjectsRightsChanged {
+            get {
+                return ResourceManager.GetString("SystemOperations_Security_ObjectsRightsChanged", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report rights changed.
+        /// </summary>
+        internal static string SystemOperations_Security_ReportRightsChanged {
+            get {
+                return ResourceManager.GetString("SystemOperations_Security_ReportRightsChanged", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Type rights changed.
+        /// </summary>
+        internal static string SystemOperations_Security_TypeRightsChanged {
+            get {
+                return ResourceManager.GetString("SystemOperations_Security_TypeRightsChanged", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Copy shortcut.
+        /// </summary>
+        internal static string SystemOperations_Shortcuts_CopyShortcut {
+            get {
+                return ResourceManager.GetString("SystemOperations_Shortcuts_CopyShortcut", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Create shortcut.
+        /// </summary>
+        internal static string SystemOperations_Shortcuts_CreateShortcut {
+            get {
+                return ResourceManager.GetString("SystemOperations_Shortcuts_CreateShortcut", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delete shortcut.
+        /// </summary>
+        internal static string SystemOperations_Shortcuts_DeleteShortcut {
+            get {
+                return ResourceManager.GetString("SystemOperations_Shortcuts_DeleteShortcut", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Move shortcut.
+        /// </summary>
+        internal static string SystemOperations_Shortcuts_MoveShortcut {
+            get {
+                return ResourceManager.GetString("SystemOperations_Shortcuts_MoveShortcut", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unspecified.
+        /// </summary>
+        internal static string SystemOperations_Unspecified {
+            get {
+                return ResourceManager.GetString("SystemOperations_Unspecified", resourceCulture);
             }
         }
     }

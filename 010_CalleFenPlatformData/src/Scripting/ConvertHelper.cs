@@ -50,12 +50,12 @@ namespace CalleFen.Platform.Data.Scripting
         }
 
         /// <summary>
-        /// A known subtype takes precedence over the base field type; only FieldSubtype.Unknown
+        /// A known subtype takes precedence over the base field type; only FieldSubtype.None
         /// falls through to the field type mapping.
         /// </summary>
         public static DbDataType GetDataType(FieldType fieldType, FieldSubtype fieldSubType)
         {
-          if (fieldSubType != FieldSubtype.Unknown)
+          if (fieldSubType != FieldSubtype.None)
             return GetDataType(fieldSubType);
           else
             return GetDataType(fieldType);

@@ -36,7 +36,7 @@ namespace CalleFen.Platform.Data.Scripting
     /// instead. UserDependent | Archive = 3.
     /// </summary>
     [System.Flags]
-    internal enum SectionTableType
+    public enum SectionTableType
     {
         Main = 0x00,
         UserDependent = 0x01,

@@ -15,12 +15,12 @@ namespace CalleFen.Platform.Data.Scripting
     /// </summary>
     public interface IViewGenerator
     {
-        void GenerateScript(TextWriter writer, View view, Guid viewId);
+        void GenerateScript(TextWriter writer, Metadata.ViewModel.View view, Guid viewId);
 
         /// <summary>
         /// Generation options let callers alter which objects get scripted.
         /// </summary>
-        void GenerateScript(TextWriter writer, View view, Guid viewId, ViewGenerationOptions generationOptions);
+        void GenerateScript(TextWriter writer, Metadata.ViewModel.View view, Guid viewId, ViewGenerationOptions generationOptions);
     }
 
 

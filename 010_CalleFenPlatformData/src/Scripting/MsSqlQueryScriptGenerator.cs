@@ -856,6 +856,8 @@ namespace CalleFen.Platform.Data.Scripting
 				case ExpressionOperator.Xor:
 					return "XOR";
 
+				case ExpressionOperator.BitwiseNot:
+					return "~";
 				case ExpressionOperator.BitwiseAnd:
 					return "&";
 				case ExpressionOperator.BitwiseOr:
@@ -931,7 +933,7 @@ namespace CalleFen.Platform.Data.Scripting
 				case AggregateExpressionKind.Sum:
 					return "SUM";
 				case AggregateExpressionKind.Average:
-					return "AVERAGE";
+					return "AVG";
 				case AggregateExpressionKind.StdDev:
 					return "STDDEV";
 				case AggregateExpressionKind.StdDevP:

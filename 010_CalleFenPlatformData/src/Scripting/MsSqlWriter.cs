@@ -1,6 +1,5 @@
 using System;
 using System.CodeDom.Compiler;
-using CalleFen.Platform.Data.Schema;
 
 namespace CalleFen.Platform.Data.Scripting
 {

@@ -84,7 +84,7 @@ namespace CalleFen.Platform.Data.Scripting {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Error in SQL function &apos;{1}&apos;. Aggregation type should have a {0} value.
+        ///   Looks up a localized string similar to Error in SQL function &apos;{0}&apos;. Aggregation type {1} is not supported..
         /// </summary>
         internal static string Error_InvalidAggregationType {
             get {
@@ -120,7 +120,7 @@ namespace CalleFen.Platform.Data.Scripting {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Field &apos;{0}&apos; not found in section &apos;{1}&apos;. Please specify correct field name or remove field.
+        ///   Looks up a localized string similar to Field name &apos;{0}&apos; is invalid. Please specify correct field name or remove field..
         /// </summary>
         internal static string Error_InvalidFieldName {
             get {
@@ -129,7 +129,7 @@ namespace CalleFen.Platform.Data.Scripting {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Invalid subType in field &apos;{0}&apos; of section &apos;{1}&apos;. SubType or selected sections type mismatch in join condition..
+        ///   Looks up a localized string similar to Invalid field subtype {0}..
         /// </summary>
         internal static string Error_InvalidFieldSubType {
             get {
@@ -138,7 +138,7 @@ namespace CalleFen.Platform.Data.Scripting {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Invalid field type. Check field in field {0} of section {1}..
+        ///   Looks up a localized string similar to Invalid field type {0}..
         /// </summary>
         internal static string Error_InvalidFieldType {
             get {
@@ -147,7 +147,7 @@ namespace CalleFen.Platform.Data.Scripting {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Invalid function {0}..
+        ///   Looks up a localized string similar to Invalid function {0} for data type {1}..
         /// </summary>
         internal static string Error_InvalidFunction {
             get {
@@ -156,7 +156,7 @@ namespace CalleFen.Platform.Data.Scripting {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Error in SQL function &apos;{0}&apos; definition. Using this function you should specify from 0 to {1} parameters, received {2}..
+        ///   Looks up a localized string similar to Error in SQL function &apos;{0}&apos; definition. Wrong number of parameters..
         /// </summary>
         internal static string Error_InvalidFunctionParameters {
             get {
@@ -238,8 +238,7 @@ namespace CalleFen.Platform.Data.Scripting {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Internal error. Unable to process column &apos;{0}&apos; of section &apos;{1}&apos;.
-        ///Error: {2}..
+        ///   Looks up a localized string similar to Unable to process column &apos;{0}&apos;.
         /// </summary>
         internal static string Error_ProcessColumn {
             get {
@@ -253,6 +252,15 @@ namespace CalleFen.Platform.Data.Scripting {
         internal static string Error_TableHasNoPrimaryKey {
             get {
                 return ResourceManager.GetString("Error_TableHasNoPrimaryKey", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The view joins refer to each other in a cycle {0}..
+        /// </summary>
+        internal static string Error_JoinDefCycle {
+            get {
+                return ResourceManager.GetString("Error_JoinDefCycle", resourceCulture);
             }
         }
         

@@ -83,6 +83,7 @@ namespace CalleFen.Platform.Data.Metadata.CardModel
         Struct,
         Table,
         Tree,
+        ExternalInfo,
     }
 
     /// <summary>
@@ -99,6 +100,34 @@ namespace CalleFen.Platform.Data.Metadata.CardModel
         LogOptional = 0x10,
         NonCopyable = 0x20,
         SimpleSecurity = 0x40,
+    }
+
+    /// <summary>
+    /// Card type flags; the values are the card type options stored in the database.
+    /// </summary>
+    [System.Flags]
+    public enum CardFlags
+    {
+        None = 0,
+        Dictionary = 0x01,
+        NonCreatable = 0x02,
+        NonViewable = 0x04,
+        NonSearchable = 0x08,
+        ShowLinked = 0x10,
+        NoLockOnOpen = 0x20,
+        UIExtention = 0x40,
+        NoHardShortcuts = 0x80,
+        FolderCard = 0x100,
+        AlwaysRead = 0x200,
+        Copyable = 0x400,
+        SimpleSecurity = 0x800,
+        CanBeTemplate = 0x1000,
+        NonDeletable = 0x2000,
+        ItemsSelectable = 0x4000,
+        CustomXmlExport = 0x8000,
+        NonArchivable = 0x01000000,
+        NonReplicable = 0x02000000,
+        ReplicateTemplatesOnly = 0x04000000,
     }
 
     public enum TransformContentType

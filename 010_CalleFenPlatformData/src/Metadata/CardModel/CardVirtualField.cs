@@ -8,6 +8,8 @@ using System.Text;
 
 namespace CalleFen.Platform.Data.Metadata.CardModel
 {
+    using VirtualField = CalleFen.Platform.Data.Metadata.ViewModel.VirtualField;
+
     /// <summary>
     /// Represents a card object virtual field.
     /// </summary>

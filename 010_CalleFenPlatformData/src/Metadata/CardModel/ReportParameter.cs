@@ -62,9 +62,8 @@ namespace CalleFen.Platform.Data.Metadata.CardModel
         internal void LoadSchema(SchemaType reportParameterDef)
         {
             this.Name = reportParameterDef.Name;
-            // Type is copied directly, because the model and the schema use the same
-            // ReportParameterType.
-            this.Type = reportParameterDef.Type;
+            // The model and the schema list the parameter types in the same order.
+            this.Type = (ReportParameterType)reportParameterDef.Type;
         }
 
         /// <summary>
@@ -76,7 +75,7 @@ namespace CalleFen.Platform.Data.Metadata.CardModel
             return new SchemaType
             {
                 Name = this.Name,
-                Type = this.Type
+                Type = (Xml.Schemas.ReportTypeParameterType)this.Type
             };
         }
 

@@ -88,7 +88,7 @@ namespace CalleFen.Platform.Data.Metadata.CardModel
 
 			// constraint type
 			if (constraintDef.TypeSpecified)
-				this.ConstraintType = constraintDef.Type;
+				this.ConstraintType = (SectionConstraintType)constraintDef.Type;
 		}
 
 		/// <summary>
@@ -115,7 +115,7 @@ namespace CalleFen.Platform.Data.Metadata.CardModel
 			}
 
 			// constraint type
-			constraintDef.Type = this.ConstraintType;
+			constraintDef.Type = (ConstraintTypeType)this.ConstraintType;
 			// The type is always marked specified, so a load after a save always restores
 			// ConstraintType.
 			constraintDef.TypeSpecified = true;

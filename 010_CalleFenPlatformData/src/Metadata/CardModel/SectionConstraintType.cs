@@ -16,5 +16,6 @@ namespace CalleFen.Platform.Data.Metadata.CardModel
         UniqueIndex,
         ClusteredIndex,
         UniqueClusteredIndex,
+        PrimaryKey,
     }
 }

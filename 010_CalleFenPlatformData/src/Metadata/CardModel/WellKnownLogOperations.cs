@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using System.Security.Cryptography;
 
-using CalleFen.Platform.Data.Scripting.Data.EntityData;
 
 namespace CalleFen.Platform.Data.Metadata.CardModel
 {

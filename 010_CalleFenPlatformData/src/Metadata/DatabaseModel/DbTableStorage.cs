@@ -2,7 +2,6 @@
 
 using System.Diagnostics.CodeAnalysis;
 using System.Xml;
-using CalleFen.Platform.Data.Metadata.Xml;
 using CalleFen.Platform.Xml.Schemas;
 
 namespace CalleFen.Platform.Data.Metadata.DatabaseModel

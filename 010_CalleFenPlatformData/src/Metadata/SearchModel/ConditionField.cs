@@ -14,7 +14,7 @@ namespace CalleFen.Platform.Data.Metadata.SearchModel
         {
         }
 
-        public FieldType FieldType { get; set; }
+        public CardModel.FieldType FieldType { get; set; }
 
         public FieldSubtype SubType { get; set; }
 

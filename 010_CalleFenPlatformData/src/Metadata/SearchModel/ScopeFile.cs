@@ -81,9 +81,9 @@ namespace CalleFen.Platform.Data.Metadata.SearchModel
             res.Mask = this.Mask;
 
             // The Date element is written only when it carries information: a start or end date,
-            // or a limit other than Any. A limit of Any with no dates saves no Date element, and
+            // or a limit other than None. A limit of None with no dates saves no Date element, and
             // loading that restores nothing.
-            if (this.StartDate.HasValue || this.EndDate.HasValue || this.DateLimit != FileDateLimit.Any)
+            if (this.StartDate.HasValue || this.EndDate.HasValue || this.DateLimit != FileDateLimit.None)
             {
                 res.Date = new FileTypeDate();
                 // Each bound sets its own Specified flag, so an open-ended range such as only

@@ -10,6 +10,8 @@ namespace CalleFen.Platform.Data.Metadata.ViewModel
     /// </summary>
     public sealed class ViewCustomSorting : ViewObject
     {
+        private readonly ViewObjectCollection<ViewDataSorting> sortings;
+
         public ViewCustomSorting()
         {
             this.sortings = new ViewObjectCollection<ViewDataSorting>(this);

@@ -1,4 +1,3 @@
-using CalleFen.Platform.Utils.Linq;
 
 namespace CalleFen.Platform.Data.Scripting.SqlQuery
 {

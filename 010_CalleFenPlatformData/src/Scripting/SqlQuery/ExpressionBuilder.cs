@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using CalleFen.Platform.Data.Metadata.DatabaseModel;
-using CalleFen.Platform.Data.Querying;
-using CalleFen.Platform.Utils;
 
 namespace CalleFen.Platform.Data.Scripting.SqlQuery
 {

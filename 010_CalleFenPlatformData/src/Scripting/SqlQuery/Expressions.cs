@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Xml.Serialization;
 using CalleFen.Platform.Data.Metadata.DatabaseModel;
-using CalleFen.Platform.Data.Querying;
 using CalleFen.Platform.Data.Scripting.SqlQuery;
-using CalleFen.Platform.Utils;
 
 namespace CalleFen.Platform.Data.Scripting.SqlQuery
 {

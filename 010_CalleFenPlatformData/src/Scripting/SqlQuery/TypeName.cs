@@ -1,6 +1,4 @@
-using CalleFen.Platform.Utils.Linq;
 using CalleFen.Platform.Data.Metadata.DatabaseModel;
-using CalleFen.Platform.Data.Scripting.SqlQuery.Compiler;
 
 namespace CalleFen.Platform.Data.Scripting.SqlQuery
 {

@@ -12,6 +12,8 @@ using DbDataType = CalleFen.Platform.Data.Metadata.DatabaseModel.DbDataType;
 
 namespace CalleFen.Platform.Data.Scripting.View
 {
+	using View = CalleFen.Platform.Data.Metadata.ViewModel.View;
+
 	internal sealed class MsSqlViewGenerator : IViewGenerator
 	{
 		private const string ShortcutsTableName = "[dbo].[dvtable_{eb1d77dd-45bd-4a5e-82a7-a0e3b1eb1d74}]";

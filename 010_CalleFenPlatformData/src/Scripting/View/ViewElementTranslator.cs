@@ -8,7 +8,6 @@ namespace CalleFen.Platform.Data.Scripting.View
 	using CalleFen.Platform.Data.Metadata.DatabaseModel;
 	using CalleFen.Platform.Data.Metadata.ViewModel;
 	using CalleFen.Platform.Data.Scripting.SqlQuery;
-	using CalleFen.Platform.Data.Util;
 
 	/// <summary>
 	/// Класс, реализующий построчную трансляцию элементов представления
@@ -374,7 +373,7 @@ namespace CalleFen.Platform.Data.Scripting.View
 				// Operands are folded left with one operator: with operands A, B and C and And,
 				// the result is ((A AND B) AND C).
 				Expression condition = operands[0];
-				ExpressionOperator op = node.Operation == ConditionOperation.And ? ExpressionOperator.And : ExpressionOperator.Or;
+				ExpressionOperator op = node.Operation == DataConditionGroupOperation.And ? ExpressionOperator.And : ExpressionOperator.Or;
 				for (int pos = 1; pos < operands.Count; pos++)
 					condition = new BinaryExpression(op, condition, operands[pos]);
 
@@ -748,7 +747,7 @@ namespace CalleFen.Platform.Data.Scripting.View
 			Expression itemExpression = null;
 			bool skipCast = false;
 			bool isSectionItem = !string.IsNullOrEmpty(item.SectionName);
-			if (isSectionItem || item.Function != DataItemFunction.Default || item.IsParam)
+			if (isSectionItem || item.Function != DataItemFunction.None || item.IsParam)
 			{
 				if (isSectionItem)
 				{
@@ -768,7 +767,7 @@ namespace CalleFen.Platform.Data.Scripting.View
 					skipCast = param.IsCollection();
 				}
 
-				if (item.Function != DataItemFunction.Default)
+				if (item.Function != DataItemFunction.None)
 				{
 					itemExpression = TranslateFunction(item, itemExpression);
 				}
@@ -804,7 +803,7 @@ namespace CalleFen.Platform.Data.Scripting.View
 			bool first = false;
 			if (computationGroup.ComputationParts.Count > 0)
 			{
-				if (computationGroup.ComputationPartsAggregation != null && computationGroup.ComputationPartsAggregation.Function != AggregateFunction.Default)
+				if (computationGroup.ComputationPartsAggregation != null && computationGroup.ComputationPartsAggregation.Function != AggregateFunction.None)
 				{
 					if (computationGroup.ComputationPartsAggregation.Function == AggregateFunction.Concatenate)
 					{
@@ -855,7 +854,7 @@ namespace CalleFen.Platform.Data.Scripting.View
 		/// <returns>Возвращает объект трансляции для компоненты part</returns>
 		private Expression ProcessComputationPart(ComputationPart part)
 		{
-			if (part.Type == ComputationPartType.Default)
+			if (part.Type == ComputationPartType.Simple)
 				return ProcessDataItem(part.DataItem);
 			if (part.CaseItems.Count > 0)
 			{
@@ -926,7 +925,7 @@ namespace CalleFen.Platform.Data.Scripting.View
 		private static DataType GetTargetType(ComputationPart part)
 		{
 			DataItem di = null;
-			if (part.Type == ComputationPartType.Default)
+			if (part.Type == ComputationPartType.Simple)
 				di = part.DataItem;
 			else if (part.CaseItems.Count > 0 && part.CaseItems[0] != null)
 				di = part.CaseItems[0].DataItem;
@@ -1435,7 +1434,7 @@ namespace CalleFen.Platform.Data.Scripting.View
 				Expression expr = ProcessComputationPart(computationPart);
 				sumExpr = ExpressionBuilder.Add(sumExpr, expr);
 			}
-			sumExpr = ExpressionBuilder.Convert(sumExpr, GetTargetSqlTypeName(DataType.Unistring));
+			sumExpr = ExpressionBuilder.Convert(sumExpr, GetTargetSqlTypeName(DataType.Unistring), null);
 
 			exprBuilder.AddSelectField(sumExpr, String.Empty);
 
@@ -1449,7 +1448,7 @@ namespace CalleFen.Platform.Data.Scripting.View
 			{
 				exprBuilder.AddOrderByField(
 					new VariableExpression(orderJoinName).Property(computationParts.ComputationPartsAggregation.OrderField),
-					computationParts.ComputationPartsAggregation.OrderDescending ? OrderType.Desc : OrderType.Asc);
+					computationParts.ComputationPartsAggregation.OrderDescending ? OrderType.Descending : OrderType.Ascending);
 			}
 
 			SelectExpression innerSelect = exprBuilder.EndSelectExpression();

@@ -5,7 +5,6 @@ using System.Diagnostics.SymbolStore;
 using System.Runtime.CompilerServices;
 using System.CodeDom.Compiler;
 
-using CalleFen.Platform.StorageServer.Xml;
 using CalleFen.Platform.Data.Metadata.CardModel;
 
 
@@ -701,11 +700,5 @@ END
 		}
         #endregion
 
-		#region stencil source functions
-
-		private SectionConstraint constraint;
-		private CardSection subSection;
-
-		#endregion
 	}
 }

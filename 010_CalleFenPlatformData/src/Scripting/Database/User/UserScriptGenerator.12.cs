@@ -48,7 +48,7 @@ namespace CalleFen.Platform.Data.Scripting.Database.User
 					writer.Write("\r\n    IF ");
 					writer.Write(SectionGetUpdateColumnCondition(section, this.field.Name));
 					writer.Write(" BEGIN\r\n");
-					if (IsBusyNumbersSection(this.GetFieldLinkedSection(this.field)))
+					if (IsBusyNumbersSection(GetFieldLinkedSection(this.field)))
 					{
 						writer.Write("\r\n        -- get old reference value\r\n        DECLARE @OldFieldValue uniqueidentifier\r\n        SELECT @OldFieldValue = tMain.[");
 						writer.Write(this.field.Name);
@@ -65,7 +65,7 @@ namespace CalleFen.Platform.Data.Scripting.Database.User
 					else
 					{
 						writer.Write("\r\n        -- delete linked rows\r\n        DELETE tLinked WITH(ROWLOCK)\r\n        FROM ");
-						writer.Write(GetSectionMainTableName(this.GetFieldLinkedSection(this.field)));
+						writer.Write(GetSectionMainTableName(GetFieldLinkedSection(this.field)));
 						writer.Write(" tLinked\r\n        JOIN ");
 						writer.Write(GetSectionMainTableName(section));
 						writer.Write(" tMain ON tLinked.RowID = tMain.[");
@@ -115,7 +115,7 @@ namespace CalleFen.Platform.Data.Scripting.Database.User
 						writer.Write("\r\n        IF ");
 						writer.Write(SectionGetUpdateColumnCondition(section, this.field.Name));
 						writer.Write(" BEGIN\r\n");
-						if (IsBusyNumbersSection(this.GetFieldLinkedSection(this.field)))
+						if (IsBusyNumbersSection(GetFieldLinkedSection(this.field)))
 						{
 							writer.Write("\r\n            -- get old reference value\r\n            DECLARE @OldFieldValue uniqueidentifier\r\n            SELECT @OldFieldValue = tMain.[");
 							writer.Write(this.field.Name);
@@ -132,7 +132,7 @@ namespace CalleFen.Platform.Data.Scripting.Database.User
 						else
 						{
 							writer.Write("\r\n            -- delete linked rows\r\n            DELETE tLinked WITH(ROWLOCK)\r\n            FROM ");
-							writer.Write(GetSectionMainTableName(this.GetFieldLinkedSection(this.field)));
+							writer.Write(GetSectionMainTableName(GetFieldLinkedSection(this.field)));
 							writer.Write(" tLinked\r\n            JOIN ");
 							writer.Write(GetSectionMainTableName(section));
 							writer.Write(" tMain ON tLinked.RowID = tMain.[");

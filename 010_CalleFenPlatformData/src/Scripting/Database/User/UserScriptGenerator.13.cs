@@ -6,19 +6,13 @@ using System.IO;
 using System.CodeDom.Compiler;
 
 using CalleFen.Platform.Data.Metadata.CardModel;
-using CalleFen.Platform.Data.Metadata.CardModel.Serialization;
 
 namespace CalleFen.Platform.Data.Scripting.Database.User
 {
-	using CalleFen.Platform.Data.Tools.CardGenerator;
     
     
     internal sealed partial class UserScriptGenerator : ScriptGeneratorBase
     {
-		private Installer installer;
-		private Transformation transformation;
-		private SectionField field;
-		private LocalizedName name;
         
         #region TEMPLATE
         [System.CodeDom.Compiler.GeneratedCodeAttribute("StencilGenerator", "1.0.0.0")]

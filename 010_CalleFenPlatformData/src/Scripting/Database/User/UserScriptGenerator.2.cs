@@ -56,7 +56,7 @@ namespace CalleFen.Platform.Data.Scripting.Database.User
 		{
 			foreach( SectionField f in section.Fields )
 			{
-				if( f.FieldType == FieldType.RefCardId && f.LinkType != LinkType.NoLink )
+				if( f.FieldType == FieldType.RefCardId && f.LinkType != LinkType.None )
 					return true;
 			}
 			foreach( CardSection s in section.Sections )
@@ -274,7 +274,7 @@ namespace CalleFen.Platform.Data.Scripting.Database.User
 			return
 				field.FieldType == FieldType.RefCardId
 				&& field.CopyBehavior != FieldCopyBehavior.Copy
-				&& field.LinkType != LinkType.NoLink
+				&& field.LinkType != LinkType.None
 				&& !IsUniqueField( field )
 				;
 		}

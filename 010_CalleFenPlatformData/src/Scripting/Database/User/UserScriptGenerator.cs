@@ -13,6 +13,12 @@ using CalleFen.Platform.Data.Metadata.CardModel;
 using CalleFen.Platform.Data.Metadata.DatabaseModel;
 using CalleFen.Platform.Data;
 using CalleFen.Platform.Data.Scripting;
+using CardLibrary = CalleFen.Platform.Data.Metadata.CardModel.CardLibrary;
+using SectionField = CalleFen.Platform.Data.Metadata.CardModel.SectionField;
+using SectionType = CalleFen.Platform.Data.Metadata.CardModel.SectionType;
+using FieldType = CalleFen.Platform.Data.Metadata.CardModel.FieldType;
+using DbSchema = CalleFen.Platform.Data.Metadata.DatabaseModel.DbSchema;
+using DbTable = CalleFen.Platform.Data.Metadata.DatabaseModel.DbTable;
 
 namespace CalleFen.Platform.Data.Scripting.Database.User
 {

@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using CalleFen.Platform.Data.Scripting;
+using CalleFen.Platform.Data.Scripting.SqlQuery;
+using Xunit;
+
+namespace CalleFen.Platform.Data.Tests
+{
+    public class SqlQueryTests
+    {
+        private static string Print(QueryObject query)
+        {
+            var text = new StringWriter();
+            new MsSqlQueryScriptGenerator(new MsSqlOptions(MsSqlVersions.SQL2008)).GenerateScript(text, query);
+            return text.ToString().Replace("\r\n", "\n");
+        }
+
+        [Fact]
+        public void QueryTreePrintsAsTransactSql()
+        {
+            var t = new VariableExpression("t");
+            var u = new VariableExpression("u");
+            var select = new SelectExpression(
+                new SelectClause(DistinctType.Distinct, new LiteralExpression(10), new[] {
+                    t.Property("Name").Alias("Name"),
+                    new AggregateExpression(AggregateExpressionKind.Average, false, u.Property("Hours").IsNull((object)0)).Alias("Hours") }),
+                new FromClause(new FromClauseItem[] { new FromJoinClause(JoinType.LeftOuter,
+                    new FromExpressionClause(new VariableExpression("[dbo].[tasks]").Alias("t")),
+                    new FromExpressionClause(new VariableExpression("[dbo].[hours]").Alias("u")),
+                    t.Property("ID").Equal(u.Property("TaskID"))) }),
+                new WhereClause(t.Property("Name").Like(new LiteralExpression("O'B%") { IsUnicode = true }, null)
+                    .And(t.Property("Hours").Between(new LiteralExpression(1), ExpressionBuilder.Parameter("Until")))
+                    .And(t.Property("State").In(new Expression[] { new LiteralExpression(1), new LiteralExpression(2) }))
+                    .And(t.Property("Hidden").BitwiseNot().Equal(true))),
+                new GroupByClause(new[] { t.Property("Name").Alias(null) }),
+                null,
+                new OrderByClause(new[] { new OrderByClauseItem(new VariableExpression("[Hours]"), OrderType.Descending) }));
+            var except = new ExceptExpression(select, new SelectExpression(
+                new SelectClause(DistinctType.None, null, new[] { new LiteralExpression(null).Alias("Name"), new LiteralExpression(0).Alias("Hours") }),
+                null, null, null, null, null));
+
+            Assert.Equal(
+                "(\nSELECT DISTINCT TOP 10 t.[Name] AS [Name], AVG(ISNULL(u.[Hours], 0)) AS [Hours]" +
+                "\nFROM [dbo].[tasks] AS [t]\nLEFT JOIN [dbo].[hours] AS [u] ON (t.[ID] = u.[TaskID])" +
+                "\nWHERE ((((t.[Name] LIKE N'O''B%') AND (t.[Hours] BETWEEN 1 AND @Until)) AND (t.[State] IN (1, 2))) AND (~ t.[Hidden] = 1))" +
+                "\nGROUP BY t.[Name]\nORDER BY [Hours] DESC)EXCEPT\n(\nSELECT NULL AS [Name], 0 AS [Hours])",
+                Print(except));
+
+            var delete = new DeleteExpression(new DeleteClause(t), new FromClause(new FromClauseItem[] {
+                new FromExpressionClause(new VariableExpression("[dbo].[tasks]").Alias("t")) }), new WhereClause(t.Property("ID").Equal(ExpressionBuilder.Parameter("ID"))));
+            Assert.Equal("\nDELETE t\nFROM [dbo].[tasks] AS [t]\nWHERE (t.[ID] = @ID)", Print(delete));
+        }
+    }
+}
