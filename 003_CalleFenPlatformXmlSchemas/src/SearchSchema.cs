@@ -269,7 +269,8 @@ namespace CalleFen.Platform.Xml.Schemas
         public string FieldType { get; set; }
 
         [XmlAttribute]
-        public FieldSubType SubType { get; set; }
+        [System.ComponentModel.DefaultValue(FieldSubType.None)]
+        public FieldSubType SubType { get; set; } = FieldSubType.None;
 
         [XmlAttribute]
         public string SubTypeID { get; set; }

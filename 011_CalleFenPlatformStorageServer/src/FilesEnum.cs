@@ -78,30 +78,6 @@ namespace CalleFen.Platform.StorageServer
 		public OfflineStateEnum OfflineState;
 		public StorageStateEnum StorageState;
 	}
-	/// <summary>
-	/// Member order sets the underlying values, starting at 0 for boolean, so inserting a member in
-	/// the middle shifts every later value.
-	/// </summary>
-	internal enum VariantDataType 
-	{ 
-		boolean, 
-		@byte, 
-		@sbyte, 
-		int16, 
-		uint16, 
-		int32, 
-		uint32, 
-		int64, 
-		uint64, 
-		@decimal, 
-		single, 
-		@double, 
-		datetime,
-		guid,
-		@char,
-		@string,
-		binary
-	}
 
 	/// <summary>
 	/// The value 2 is the offline state with automatic restore.

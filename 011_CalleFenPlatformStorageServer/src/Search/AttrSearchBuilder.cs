@@ -10,7 +10,6 @@ namespace CalleFen.Platform.StorageServer.Search
 	using CalleFen.Platform.Data.Metadata;
 	using CalleFen.Platform.Data.Metadata.CardModel;
 	using CalleFen.Platform.Data.Metadata.SearchModel;
-	using CalleFen.Platform.Data.Model;
 
 	/// <summary>
 	/// Формирует T-SQL скрипт для атрибутивного поиска.
@@ -109,9 +108,9 @@ namespace CalleFen.Platform.StorageServer.Search
 			int insertPos = builder.Length;
 			builder.Append("WHERE ");
 			Card card = ((CardObject)metadataProvider.GetSection(sectionTypeID)).GetParent<Card>();
-			// Sections of file cards are not limited to one card instance, so the InstanceID
-			// filter and its wrapping parentheses are added only for regular cards.
-			bool isRegularSection = (card.CardFlags & CardFlagEnum.File) == 0;
+			// Sections of file cards are not limited to one card instance; CardFlags holds no file-card flag
+			// (None here), so the InstanceID filter and its wrapping parentheses are always added.
+			bool isRegularSection = (card.CardFlags & CardFlags.None) == 0;
 			if (isRegularSection)
 			{
 				builder.AppendFormat("tSec.[InstanceID] = '{0:D}'", instanceID);
@@ -201,7 +200,7 @@ namespace CalleFen.Platform.StorageServer.Search
 			// When there is a limit, the rows already exist in #dvsys_search, and the later
 			// statements mark them with UPDATE ... SET [Enabled] = 1 instead of inserting new
 			// ones.
-			hasLimit = search.HasLimit || search.Definition.CombineResults == SearchCombineResults.ThereWasOnlyOneCondition;
+			hasLimit = search.HasLimit;
 		}
 
 		/// <summary>
@@ -366,7 +365,7 @@ namespace CalleFen.Platform.StorageServer.Search
 				}
 
 				// An empty type list does not mean "no types". It selects every card type that is
-				// not flagged as a helper card.
+				// not flagged as non-searchable.
 				if (cardTypeList.Count > 0)
 				{
 					builder.AppendFormat("WHERE {0}.[CardTypeID] IN (", "tInst");
@@ -377,7 +376,7 @@ namespace CalleFen.Platform.StorageServer.Search
 				{
 					builder.AppendFormat("JOIN [dbo].[dvsys_carddefs] {0} ON {1}.[CardTypeID] = {0}.[CardTypeID]", "tCardDefs", "tInst");
 					builder.AppendLine();
-					builder.AppendFormat("WHERE ISNULL({0}.[Options], 0) & {1} = 0", "tCardDefs", (int)CardFlagEnum.HelperCard);
+					builder.AppendFormat("WHERE ISNULL({0}.[Options], 0) & {1} = 0", "tCardDefs", (int)CardFlags.NonSearchable);
 					builder.AppendLine();
 				}
 
@@ -615,48 +614,9 @@ namespace CalleFen.Platform.StorageServer.Search
 					break;
 				}
 
-				case ConditionOperation.NotContainsCaseSensitive:
-				{
-					useNegation = true;
-					operation = ConditionOperation.ContainsCaseSensitive;
-					break;
-				}
-
-				case ConditionOperation.NotEndsWith:
-				{
-					useNegation = true;
-					operation = ConditionOperation.EndsWith;
-					break;
-				}
-
-				case ConditionOperation.NotEndsWithCaseSensitive:
-				{
-					useNegation = true;
-					operation = ConditionOperation.EndsWithCaseSensitive;
-					break;
-				}
-
-				case ConditionOperation.NotStartsWith:
-				{
-					useNegation = true;
-					operation = ConditionOperation.StartsWith;
-					break;
-				}
-
-				case ConditionOperation.NotStartsWithCaseSensitive:
-				{
-					useNegation = true;
-					operation = ConditionOperation.StartsWithCaseSensitive;
-					break;
-				}
-
 				case ConditionOperation.Contains:
-				case ConditionOperation.ContainsCaseSensitive:
 				case ConditionOperation.EndsWith:
-				case ConditionOperation.EndsWithCaseSensitive:
 				case ConditionOperation.StartsWith:
-				case ConditionOperation.StartsWithCaseSensitive:
-				case ConditionOperation.Equal:
 				// Operations with no negated form, and unknown ones, pass through unchanged with
 				// useNegation false.
 				default:
@@ -814,7 +774,7 @@ namespace CalleFen.Platform.StorageServer.Search
 				}
 
 				joinBuilder.AddCustomJoin("tCardDefs", string.Format("JOIN [dbo].[dvsys_carddefs] {0} WITH(NOLOCK) ON {1}.[CardTypeID] = {0}.[CardTypeID]", "tCardDefs", joinBuilder.FromTableAlias));
-				builder.AppendFormat("AND ISNULL({0}.[Options], 0) & {1} = 0", "tCardDefs", (int)CardFlagEnum.HelperCard);
+				builder.AppendFormat("AND ISNULL({0}.[Options], 0) & {1} = 0", "tCardDefs", (int)CardFlags.NonSearchable);
 				builder.AppendLine();
 			}
 
@@ -838,10 +798,10 @@ namespace CalleFen.Platform.StorageServer.Search
 		/// <returns><b>true</b> если следует добавить скобку для закрытия условия.</returns>
 		private bool AppendSection(SectionQueryOperation operation, string prevSectionAlias, bool internalRowset)
 		{
-			// Union writes no operator outside a nested rowset. In that case the next section is a
+			// Or writes no operator outside a nested rowset. In that case the next section is a
 			// separate INSERT into the same table, and no closing parenthesis is needed.
 			bool result = true;
-			if (operation == SectionQueryOperation.Union)
+			if (operation == SectionQueryOperation.Or)
 			{
 				builder.AppendLine();
 				if (internalRowset)
@@ -852,7 +812,7 @@ namespace CalleFen.Platform.StorageServer.Search
 
 				result = false;
 			}
-			else if (operation == SectionQueryOperation.Intersection)
+			else if (operation == SectionQueryOperation.And)
 			{
 				if (!UseSubQueries())
 				{
@@ -913,7 +873,7 @@ namespace CalleFen.Platform.StorageServer.Search
 						int sectionCount = 0;
 						string currentSectionAlias = string.Empty;
 						string prevSectionAlias = string.Empty;
-						SectionQueryOperation operation = SectionQueryOperation.Union;
+						SectionQueryOperation operation = SectionQueryOperation.Or;
 						foreach (CalleFen.Platform.Data.Metadata.SearchModel.SectionQuery sectionQuery in cardTypeQuery.SectionQueries)
 						{
 							if (sectionQuery != null && Normalize(sectionQuery.ConditionGroup))
@@ -923,7 +883,7 @@ namespace CalleFen.Platform.StorageServer.Search
 								// skipped.
 								currentSectionAlias = string.Format("tSec{0}", sectionNumber++);
 								// A section's operation applies between that section and the next
-								// one. For example, A(Intersection) followed by B in subquery mode
+								// one. For example, A(And) followed by B in subquery mode
 								// gives INSERT … SELECT tSec0…, then "AND tSec0.[InstanceID] IN(",
 								// B as a nested SELECT, and one closing ")".
 								if (prevSectionAlias.Length > 0 && AppendSection(operation, prevSectionAlias, sectionCount > 0))

@@ -1,5 +1,6 @@
 using System;
 
+using CalleFen.Platform.Data.Metadata.CardModel;
 using CalleFen.Platform.Data.Metadata.SearchModel;
 using CalleFen.Platform.StorageServer.Database;
 using CalleFen.Platform.StorageServer.Helpers;
@@ -227,21 +228,21 @@ namespace CalleFen.Platform.StorageServer.Search
 
 			m_searchDeleted = definition.IncludeDeleted;
 
-			// A missing full-text definition is treated as FullTextWithOptions for the scope check
+			// A missing full-text definition is treated as CardsAndFiles for the scope check
 			// below. m_ftQuery still stays empty, because it requires a non-null definition.
-			FullTextSearchMode searchType = (definition.FullTextSearch != null) ? definition.FullTextSearch.Mode : FullTextSearchMode.FullTextWithOptions;
+			FullTextSearchMode searchType = (definition.FullTextSearch != null) ? definition.FullTextSearch.Mode : FullTextSearchMode.CardsAndFiles;
 
 			m_ftQuery =
 				((FulltextEnabled) &&
 				 (definition.FullTextSearch != null) &&
-				 ((searchType == FullTextSearchMode.FullTextWithOptions) ||
-				  (searchType == FullTextSearchMode.OnlyFulltextWithCard)))
+				 ((searchType == FullTextSearchMode.CardsAndFiles) ||
+				  (searchType == FullTextSearchMode.Files)))
 					? TranslateFulltextQuery(definition.FullTextSearch.QueryString)
 					: string.Empty;
 
-			// In CardQueryWithOptions mode, and when the file scope is absent or disabled, all
+			// In Cards mode, and when the file scope is absent or disabled, all
 			// file limits fall back to their "unset" values.
-			if ((searchType != FullTextSearchMode.CardQueryWithOptions) &&
+			if ((searchType != FullTextSearchMode.Cards) &&
 				(definition.Scope != null) &&
 				(definition.Scope.ScopeFiles != null) &&
 				definition.Scope.FileEnabled)
@@ -354,14 +355,14 @@ namespace CalleFen.Platform.StorageServer.Search
 			m_builder.AppendFormat("INSERT {0} (InstanceID, Distance)", tableLinkedCards);
 			m_builder.AppendLine();
 
-			// Each step goes from the destination card to the source card over Final links,
+			// Each step goes from the destination card to the source card over Hard links,
 			// expanding only the cards added in the previous step.
 			m_builder.AppendLine("SELECT tLinks.[SourceCardID], @Step");
 			m_builder.AppendLine("FROM [dbo].[dvsys_links] tLinks WITH(ROWLOCK)");
 			m_builder.AppendFormat("JOIN {0} tCards ON tCards.[InstanceID] = tLinks.[DestinationCardID]", tableLinkedCards);
 			m_builder.AppendLine();
 			m_builder.AppendLine("WHERE (tCards.[Distance] = @Step - 1)");
-			m_builder.AppendFormat("AND tLinks.[Type] = {0}", (int)LinkType.Final);
+			m_builder.AppendFormat("AND tLinks.[Type] = {0}", (int)LinkType.Hard);
 			m_builder.AppendLine();
 
 			m_builder.AppendLine("END");
@@ -427,7 +428,7 @@ namespace CalleFen.Platform.StorageServer.Search
 					"tInst", "tCards");
 				m_builder.AppendLine();
 
-				// An explicit card type list replaces the rule that excludes system card types.
+				// An explicit card type list replaces the rule that excludes non-searchable card types.
 				if (search.CardTypeScope.Count > 0)
 				{
 					// найдем карточки с нужными нам типами карточек:
@@ -439,7 +440,7 @@ namespace CalleFen.Platform.StorageServer.Search
 				{
 					m_builder.AppendFormat("JOIN [dbo].[dvsys_carddefs] {0} ON {1}.[CardTypeID] = {0}.[CardTypeID]", "tCardDefs", "tInst");
 					m_builder.AppendLine();
-					m_builder.AppendFormat("WHERE ISNULL({0}.[Options], 0) & {1} = 0", "tCardDefs", (int)CardTypeFlags.System);
+					m_builder.AppendFormat("WHERE ISNULL({0}.[Options], 0) & {1} = 0", "tCardDefs", (int)CardFlags.NonSearchable);
 					m_builder.AppendLine();
 				}
 

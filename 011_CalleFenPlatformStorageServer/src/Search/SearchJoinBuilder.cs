@@ -488,9 +488,9 @@ namespace CalleFen.Platform.StorageServer.Search
 			if (sect != null)
 				sectCard = ((CardSection)sect).GetParent<Card>();
 
-			// The main card's own sections need no check, nor do cards that support deleted rows
-			// themselves.
-			if (sectCard != null && sectCard != mainCard && (sectCard.CardFlags & CardFlagsEnum.SupportsDeleted) == 0)
+			// The main card's own sections need no check. CardFlags holds no flag for cards that support
+			// deleted rows themselves (None here), so every other card is checked.
+			if (sectCard != null && sectCard != mainCard && (sectCard.CardFlags & CardFlags.None) == 0)
 				if (!m_checkInstDeleted.ContainsKey(sectCard.Id))
 					m_checkInstDeleted.Add(sectCard.Id, alias);
 		}
@@ -748,7 +748,7 @@ namespace CalleFen.Platform.StorageServer.Search
 			if (section == null)
 				return false;
 
-			return (section.SectionType != SectionType.Single);
+			return (section.SectionType != SectionType.Struct);
 		}
 		#endregion
 		#region Свойства / Private

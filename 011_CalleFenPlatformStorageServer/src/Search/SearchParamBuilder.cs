@@ -92,7 +92,7 @@ namespace CalleFen.Platform.StorageServer.Search
             // A missing field is treated as a string.
             if (field == null)
             {
-                return FieldType.String;
+                return FieldType.Unistring;
             }
             else
             {
@@ -101,38 +101,38 @@ namespace CalleFen.Platform.StorageServer.Search
                     case FieldSubtype.None:
                         return field.FieldType;
 
-                    case FieldSubtype.BitValue:
-                        return FieldType.Bit;
+                    case FieldSubtype.Bool:
+                        return FieldType.Bool;
 
-                    case FieldSubtype.TimestampRelatedToStoreLocalization:
+                    case FieldSubtype.DateTime:
                         return FieldType.DateTime;
 
-                    case FieldSubtype.DateOnly:
+                    case FieldSubtype.Date:
                         return FieldType.Date;
 
-                    case FieldSubtype.TimestampRelatedToActivityLocalization:
-                        return FieldType.Timestamp;
+                    case FieldSubtype.Time:
+                        return FieldType.Time;
 
-                    case FieldSubtype.DoubleValue:
+                    case FieldSubtype.Double:
                         return FieldType.Float;
 
-                    case FieldSubtype.IntValue:
+                    case FieldSubtype.Int:
                         return FieldType.Int;
 
-                    case FieldSubtype.CardReference:
-                    case FieldSubtype.CardSectionReference:
-                    case FieldSubtype.FlatCardReference:
-                    case FieldSubtype.FlatSectionReference:
-                    case FieldSubtype.GuidValue:
-                    case FieldSubtype.NumeratorReference:
-                    case FieldSubtype.PositionReference:
-                    case FieldSubtype.PositionSetReference:
-                    case FieldSubtype.RouteParticipantReference:
-                    case FieldSubtype.ProfileReference:
-                        return FieldType.Guid;
+                    case FieldSubtype.CardRef:
+                    case FieldSubtype.CardType:
+                    case FieldSubtype.CardState:
+                    case FieldSubtype.Universal:
+                    case FieldSubtype.Employee:
+                    case FieldSubtype.Role:
+                    case FieldSubtype.Department:
+                    case FieldSubtype.Group:
+                    case FieldSubtype.PartnerEmployee:
+                    case FieldSubtype.PartnerDepartment:
+                        return FieldType.UniqueId;
 
                     default:
-                        return FieldType.String;
+                        return FieldType.Unistring;
                 }
             }
         }
@@ -149,10 +149,10 @@ namespace CalleFen.Platform.StorageServer.Search
             FieldType fieldType = GetFieldType(condition.ConditionField);
 
             if (isVariant ||
-                ((fieldType == FieldType.Text || fieldType == FieldType.UnicodeText) &&
-                (condition.Operation == ConditionOperation.Eq || condition.Operation == ConditionOperation.Neq)))
+                ((fieldType == FieldType.Text || fieldType == FieldType.Unitext) &&
+                (condition.Operation == ConditionOperation.Equals || condition.Operation == ConditionOperation.NotEquals)))
             {
-                // Variant fields, and text fields under Eq or Neq, are cast to a concrete SQL type
+                // Variant fields, and text fields under Equals or NotEquals, are cast to a concrete SQL type
                 // so that the comparison can be made.
                 field = "CAST(" + field + " AS " + GetSqlType(fieldType) + ")";
             }
@@ -166,7 +166,7 @@ namespace CalleFen.Platform.StorageServer.Search
             }
        
             if (fieldType == FieldType.Date || (fieldType == FieldType.DateTime && 
-                (condition.Operation == ConditionOperation.Eq || condition.Operation == ConditionOperation.Neq)))
+                (condition.Operation == ConditionOperation.Equals || condition.Operation == ConditionOperation.NotEquals)))
             {
                 // Casting to real and then to int drops the time fraction, so the field is
                 // compared as a whole day, matching the truncated value that TranslateValue
@@ -206,37 +206,37 @@ namespace CalleFen.Platform.StorageServer.Search
             string expression;
             switch (operation)
             {
-                case ConditionOperation.Eq:
+                case ConditionOperation.Equals:
                     expression = "({2}{0} = {1})";
                     break;
 
-                case ConditionOperation.Neq:
-                    // Neq also matches rows where the raw field is NULL, because "<>" alone would
+                case ConditionOperation.NotEquals:
+                    // NotEquals also matches rows where the raw field is NULL, because "<>" alone would
                     // leave them out.
                     expression = "(({2}{0} <> {1}) OR ({3} IS NULL))";
                     break;
 
-                case ConditionOperation.Leq:
+                case ConditionOperation.LessEqual:
                     expression = "({2}{0} <= {1})";
                     break;
 
-                case ConditionOperation.Less:
+                case ConditionOperation.LessThan:
                     expression = "({2}{0} < {1})";
                     break;
 
-                case ConditionOperation.Greq:
+                case ConditionOperation.GreaterEqual:
                     expression = "({2}{0} >= {1})";
                     break;
 
-                case ConditionOperation.Gre:
+                case ConditionOperation.GreaterThan:
                     expression = "({2}{0} > {1})";
                     break;
 
-                case ConditionOperation.Begins:
+                case ConditionOperation.StartsWith:
                     expression = "({2}{0} LIKE [dbo].[dvfn_search_get_pattern]({1}, 1, '#') ESCAPE '#')";
                     break;
 
-                case ConditionOperation.NotBegins:
+                case ConditionOperation.EndsWith:
                     expression = "({2}{0} LIKE [dbo].[dvfn_search_get_pattern]({1}, 2, '#') ESCAPE '#')";
                     break;
 
@@ -256,11 +256,11 @@ namespace CalleFen.Platform.StorageServer.Search
                     expression = "({3} IS NOT NULL)";
                     break;
 
-                case ConditionOperation.In:
+                case ConditionOperation.OneOf:
                     expression = "({2}{0} IN({1}))";
                     break;
 
-                case ConditionOperation.NotIn:
+                case ConditionOperation.NotOneOf:
                     expression = "({2}{0} NOT IN({1}))";
                     break;
 
@@ -272,16 +272,16 @@ namespace CalleFen.Platform.StorageServer.Search
                     expression = "({2}{0} NOT BETWEEN {1})";
                     break;
 
-                case ConditionOperation.CaseInsensitiveEq:
+                case ConditionOperation.StrEquals:
                     expression = "({2}UPPER({0}) = UPPER({1}))";
                     break;
 
-                case ConditionOperation.CaseInsensitiveNeq:
+                case ConditionOperation.StrNotEquals:
                     expression = "({2}UPPER({0}) <> UPPER({1}))";
                     break;
 
-                case ConditionOperation.SubqueryIn:
-                case ConditionOperation.ExpandedSubqueryIn:
+                case ConditionOperation.IsChildOf:
+                case ConditionOperation.IsParentOf:
                     expression = "({2}{0} IN({1}))";
                     break;
                 default:
@@ -306,9 +306,9 @@ namespace CalleFen.Platform.StorageServer.Search
             // Aggregate conditions get no type limit, so isVariant stays false for them.
             string typeLimit = HasAggregate(condition) ? string.Empty : GetTypeLimit(joinBuilder, condition, out isVariant);
             List<string> parameters = GetParameters(condition);
-            // Subquery operations put their values into a TreeExpander under a new alias; the
+            // Tree operations (IsChildOf, IsParentOf) put their values into a TreeExpander under a new alias; the
             // expander's script replaces the serialized list of values.
-            if (condition.Operation == ConditionOperation.SubqueryIn || condition.Operation == ConditionOperation.ExpandedSubqueryIn)
+            if (condition.Operation == ConditionOperation.IsChildOf || condition.Operation == ConditionOperation.IsParentOf)
             {
                 treeExpander = new TreeExpander(m_base, GenerateScriptAlias(), condition, joinBuilder, parameters);
                 m_scripts.Add(treeExpander);
@@ -404,7 +404,7 @@ namespace CalleFen.Platform.StorageServer.Search
             string typeRestriction;
             switch (GetFieldType(field))
             {
-                case FieldType.Bit:
+                case FieldType.Bool:
                     typeRestriction = "'bit'";
                     break;
 
@@ -412,28 +412,28 @@ namespace CalleFen.Platform.StorageServer.Search
                     typeRestriction = "'float', 'real'";
                     break;
 
-                case FieldType.Double:
+                case FieldType.Decimal:
                     typeRestriction = "'decimal', 'numeric', 'money', 'smallmoney', 'bigint'";
                     break;
 
                 case FieldType.Int:
                 case FieldType.Enum:
-                case FieldType.BitMask:
+                case FieldType.Bitmask:
                     typeRestriction = "'int', 'smallint', 'tinyint'";
                     break;
 
                 case FieldType.DateTime:
                 case FieldType.Date:
-                case FieldType.Timestamp:
+                case FieldType.Time:
                     typeRestriction = "'datetime', 'smalldatetime'";
                     break;
 
-                case FieldType.Guid:
-                case FieldType.Card:
-                case FieldType.Numerator:
-                case FieldType.FlatCard:
-                case FieldType.User:
-                case FieldType.Profile:
+                case FieldType.UniqueId:
+                case FieldType.RefCardId:
+                case FieldType.FileId:
+                case FieldType.RefId:
+                case FieldType.UserId:
+                case FieldType.Sdid:
                     typeRestriction = "'uniqueidentifier'";
                     break;
 
@@ -513,9 +513,9 @@ namespace CalleFen.Platform.StorageServer.Search
                             (parameter.DbType == System.Data.DbType.DateTime2) ||
                             (parameter.DbType == System.Data.DbType.Date))
                         {
-                            if (condition.Operation == ConditionOperation.Leq || condition.Operation == ConditionOperation.Gre)
+                            if (condition.Operation == ConditionOperation.LessEqual || condition.Operation == ConditionOperation.GreaterThan)
                             {
-                                // With the Today context word, Leq and Gre move the bound 86399
+                                // With the Today context word, LessEqual and GreaterThan move the bound 86399
                                 // seconds forward to 23:59:59 of that day, so the whole day counts
                                 // as "up to and including".
                                 if (String.Compare(parameter.ContextWord, TodayContextWord, true) == 0)
@@ -589,7 +589,7 @@ namespace CalleFen.Platform.StorageServer.Search
             if (fieldValue != null)
             {
                 retValue = RemoveQuotes(fieldValue);
-                if (fieldSubType == FieldSubtype.DateOnly || fieldSubType == FieldSubtype.TimestampRelatedToStoreLocalization ||
+                if (fieldSubType == FieldSubtype.Date || fieldSubType == FieldSubtype.DateTime ||
                     (fieldSubType == FieldSubtype.None && (fieldType == FieldType.Date || fieldType == FieldType.DateTime)))
                 {
                     try
@@ -598,9 +598,9 @@ namespace CalleFen.Platform.StorageServer.Search
                         // Shifts the serial day number by two days before it is passed on as a
                         // parameter; for example, an input of 45000.75 becomes 44998.75.
                         doubleValue -= 2.0;
-                        if (fieldSubType == FieldSubtype.DateOnly ||
+                        if (fieldSubType == FieldSubtype.Date ||
                             (fieldType == FieldType.Date && fieldSubType == FieldSubtype.None) ||
-                            (operation == ConditionOperation.Eq || operation == ConditionOperation.Neq))
+                            (operation == ConditionOperation.Equals || operation == ConditionOperation.NotEquals))
                         {
                             // Date-only fields and equality tests drop the fraction toward zero,
                             // so 44998.75 becomes 44998 and the whole day is compared.
@@ -642,8 +642,8 @@ namespace CalleFen.Platform.StorageServer.Search
                             retValue = dt.Year.ToString("0000") + "-" + dt.Month.ToString("00") + "-" + dt.Day.ToString("00");
 
                             // если на часть дата время не отбрасываем
-                            if (operation != ConditionOperation.Eq && operation != ConditionOperation.Neq &&
-                                ((fieldType == FieldType.DateTime && fieldSubType == FieldSubtype.None) || fieldSubType == FieldSubtype.TimestampRelatedToStoreLocalization))
+                            if (operation != ConditionOperation.Equals && operation != ConditionOperation.NotEquals &&
+                                ((fieldType == FieldType.DateTime && fieldSubType == FieldSubtype.None) || fieldSubType == FieldSubtype.DateTime))
                             {
                                 retValue += " " + dt.Hour.ToString("00") + ":" + dt.Minute.ToString("00") + ":" + dt.Second.ToString("00") + "." + dt.Millisecond.ToString("000");
                             }
@@ -654,7 +654,7 @@ namespace CalleFen.Platform.StorageServer.Search
                         }
                     }
                 }
-                else if (fieldSubType == FieldSubtype.DoubleValue || (fieldSubType == FieldSubtype.None && fieldType == FieldType.Float))
+                else if (fieldSubType == FieldSubtype.Double || (fieldSubType == FieldSubtype.None && fieldType == FieldType.Float))
                 {
                     // значения типа float передаются как dbl, нужно перевести в нужную строку
                     try
@@ -666,7 +666,7 @@ namespace CalleFen.Platform.StorageServer.Search
                         // нечего не делаем
                     }
                 }
-                else if (fieldSubType == FieldSubtype.None && fieldType == FieldType.Double)
+                else if (fieldSubType == FieldSubtype.None && fieldType == FieldType.Decimal)
                 {
                     // значения типа decimal передаются как строки, нужно перевести в нужную строку
                     try
@@ -732,34 +732,34 @@ namespace CalleFen.Platform.StorageServer.Search
         {
             switch (type)
             {
-                case FieldType.Bit:
+                case FieldType.Bool:
                     return "bit";
 
                 case FieldType.Float:
                     return "float";
 
-                case FieldType.Double:
+                case FieldType.Decimal:
                     return "decimal(19, 4)";
 
                 case FieldType.Int:
                 case FieldType.Enum:
-                case FieldType.BitMask:
+                case FieldType.Bitmask:
                     return "int";
 
                 case FieldType.DateTime:
                 case FieldType.Date:
-                case FieldType.Timestamp:
+                case FieldType.Time:
                     return "datetime";
 
-                case FieldType.Guid:
-                case FieldType.Card:
-                case FieldType.Numerator:
-                case FieldType.FlatCard:
-                case FieldType.User:
-                case FieldType.Profile:
+                case FieldType.UniqueId:
+                case FieldType.RefCardId:
+                case FieldType.FileId:
+                case FieldType.RefId:
+                case FieldType.UserId:
+                case FieldType.Sdid:
                     return "uniqueidentifier";
 
-                case FieldType.AnsiString:
+                case FieldType.String:
                 case FieldType.Text:
                     return "varchar(8000)";
 
@@ -774,30 +774,30 @@ namespace CalleFen.Platform.StorageServer.Search
             string caster = string.Empty;
             switch (subType)
             {
-                case FieldSubtype.IntValue:
+                case FieldSubtype.Int:
                     caster = @"[dbo].[dvfn_int_cast]({0})";
                     break;
-                case FieldSubtype.DoubleValue:
+                case FieldSubtype.Double:
                     caster = @"[dbo].[dvfn_real_cast]({0})";
                     break;
-                case FieldSubtype.DateOnly:
-                case FieldSubtype.TimestampRelatedToActivityLocalization:
-                case FieldSubtype.TimestampRelatedToStoreLocalization:
+                case FieldSubtype.Date:
+                case FieldSubtype.Time:
+                case FieldSubtype.DateTime:
                     caster = @"[dbo].[dvfn_date_cast]({0})";
                     break;
-                case FieldSubtype.BitValue:
+                case FieldSubtype.Bool:
                     caster = @"[dbo].[dvfn_bit_cast]({0})";
                     break;
-                case FieldSubtype.CardReference:
-                case FieldSubtype.CardSectionReference:
-                case FieldSubtype.FlatCardReference:
-                case FieldSubtype.FlatSectionReference:
-                case FieldSubtype.GuidValue:
-                case FieldSubtype.NumeratorReference:
-                case FieldSubtype.PositionReference:
-                case FieldSubtype.PositionSetReference:
-                case FieldSubtype.RouteParticipantReference:
-                case FieldSubtype.ProfileReference:
+                case FieldSubtype.CardRef:
+                case FieldSubtype.CardType:
+                case FieldSubtype.CardState:
+                case FieldSubtype.Universal:
+                case FieldSubtype.Employee:
+                case FieldSubtype.Role:
+                case FieldSubtype.Department:
+                case FieldSubtype.Group:
+                case FieldSubtype.PartnerEmployee:
+                case FieldSubtype.PartnerDepartment:
                     caster = @"[dbo].[dvfn_guid_cast]({0})";
                     break;
             }

@@ -9,7 +9,6 @@ using CalleFen.Platform.Data;
 using CalleFen.Platform.Tools;
 using CalleFen.Platform.StorageServer.Helpers;
 using CalleFen.Platform.Data.Metadata;
-using CalleFen.Platform.Security;
 
 namespace CalleFen.Platform.StorageServer.Search
 {
@@ -44,7 +43,7 @@ namespace CalleFen.Platform.StorageServer.Search
 			m_parameters = new List<string>(parameters);
 			// For parent expansion the walk goes from child to parent; otherwise from parent to
 			// children.
-			m_expandParent = condition.Operation == SearchModel.ConditionOperation.TreeEqualParentRowID;
+			m_expandParent = condition.Operation == SearchModel.ConditionOperation.IsParentOf;
 			m_sectionID = FetchTreeSectionID(baseParams.CardDefs, condition, joinBuilder);
 		}
 
@@ -89,7 +88,7 @@ namespace CalleFen.Platform.StorageServer.Search
 
 		/// <summary>
 		/// Resolves which section the tree lives in from the condition field, and requires that
-		/// section to be LinkedDynamic.
+		/// section to be a Tree section.
 		/// </summary>
 		private Guid FetchTreeSectionID(
 			IMetadataProvider cardDefs,
@@ -116,14 +115,14 @@ namespace CalleFen.Platform.StorageServer.Search
 				// Any other field must be a section link, and the target is the section it links
 				// to.
 				SectionField treeField = currentSection.FindField(fieldName);
-				if (treeField == null || treeField.FieldType != FieldType.LinkToSection)
+				if (treeField == null || treeField.FieldType != FieldType.RefId)
 					throw ExceptionHelper.CreateException(ErrorCodeEnum.InvalidFieldName, Resources.Error_InvalidTreeField);
 				
 				linkedSectionID = treeField.LinkedSectionId;
 			}
 
 			CardSection linkedSection = cardDefs.GetSection(linkedSectionID);
-			if (linkedSection == null || linkedSection.SectionType != SectionType.LinkedDynamic)
+			if (linkedSection == null || linkedSection.SectionType != SectionType.Tree)
 				throw ExceptionHelper.CreateException(ErrorCodeEnum.InvalidSection, Resources.Error_InvalidTreeSection);
 
 			return linkedSectionID;

@@ -160,7 +160,7 @@ namespace CalleFen.Platform.StorageServer.Helpers
 		/// Writes the compact yyyyMMdd HH:mm:ss form in quotes, e.g. '20130507 14:03:09';
 		/// milliseconds are dropped.
 		/// </summary>
-		public static String ToSqlDateTime(DateTime dateTime)
+		public static String ToSqlDateTime(this DateTime dateTime)
 		{
 			return String.Format("'{0:0000}{1:00}{2:00} {3:00}:{4:00}:{5:00}'", dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, dateTime.Second);
 

@@ -4,11 +4,8 @@ using System.Runtime.InteropServices;
 using System.Data.SqlClient;
 using CalleFen.Platform.Tools;
 using CalleFen.Platform.Data;
-using CalleFen.Platform.StorageServer.Storage.Objects;
 using CalleFen.Platform.StorageServer.Constants;
 using CalleFen.Platform.StorageServer.Database;
-using CalleFen.Platform.StorageServer.Extensibility;
-using CalleFen.Platform.Data.Metadata.Security;
 
 namespace CalleFen.Platform.StorageServer.Helpers
 {

@@ -5,7 +5,6 @@ using System.IO;
 using System.Xml;
 using CalleFen.Platform.Data.Metadata;
 using CalleFen.Platform.Data.Metadata.CardModel;
-using CalleFen.Platform.Data.Metadata.DevEnv;
 
 namespace CalleFen.Platform.StorageServer.Metadata
 {

@@ -30,14 +30,14 @@ namespace CalleFen.Platform.StorageServer.Metadata
                 switch (linkedField.SourceName)
                 {
                     case "Description":
-                        return FieldType.StringField;
+                        return FieldType.Unistring;
 
                     case "Template":
-                        return FieldType.BoolField;
+                        return FieldType.Bool;
 
                     case "CreationDateTime":
                     case "ChangeDateTime":
-                        return FieldType.DateTimeField;
+                        return FieldType.DateTime;
                 }
 
                 throw ExceptionHelper.CreateException(ErrorCodeEnum.InvalidFieldName, Resources.Error_InvalidSystemField);
@@ -65,70 +65,70 @@ namespace CalleFen.Platform.StorageServer.Metadata
             switch (field.FieldType)
             {
                 // integer
-                case FieldType.IntegerField:
-                // Enum and VerBinary values are stored as int, matching the Int32 parsing in
+                case FieldType.Int:
+                // Enum and Bitmask values are stored as int, matching the Int32 parsing in
                 // ParseValue; keep the two switches in sync.
-                case FieldType.EnumField:
-                case FieldType.VerBinaryField:
+                case FieldType.Enum:
+                case FieldType.Bitmask:
                     return "int";
 
                 // date
-                case FieldType.DateTimeField:
-                case FieldType.DateField:
-                case FieldType.TimeField:
+                case FieldType.DateTime:
+                case FieldType.Date:
+                case FieldType.Time:
                     return "datetime";
 
                 // VarChar
-                case FieldType.VerCharField:
+                case FieldType.String:
                     // Over 8000 bytes this switches to the legacy unbounded type, because
                     // varchar(n) cannot exceed 8000.
                     return length > 8000 ? "text" : string.Format("varchar({0})", length);
 
                 // NChar
-                case FieldType.StringField:
+                case FieldType.Unistring:
                     // nvarchar tops out at 4000 characters, since each character takes two bytes
                     // of the 8000-byte limit.
                     return length > 4000 ? "ntext" : string.Format("nvarchar({0})", length);
 
                 // VarBinary
-                case FieldType.VerBinaryHistoryField:
+                case FieldType.Binary:
                     return length > 8000 ? "image" : string.Format("varbinary({0})", length);
 
                 // Guid
-                case FieldType.WorkflowProcessField:
-                case FieldType.WorkflowStageField:
-                case FieldType.WorkflowRouteField:
-                case FieldType.LinkField:
-                case FieldType.CompositionField:
-                case FieldType.UserField:
+                case FieldType.UniqueId:
+                case FieldType.FileId:
+                case FieldType.Sdid:
+                case FieldType.RefCardId:
+                case FieldType.RefId:
+                case FieldType.UserId:
                     return "uniqueidentifier";
 
                 // bit
-                case FieldType.BoolField:
+                case FieldType.Bool:
                     return "bit";
 
                 // real
-                case FieldType.RealField:
+                case FieldType.Float:
                     return "float";
 
                 // decimal
-                case FieldType.BigDecimalField:
+                case FieldType.Decimal:
                     return "decimal(19, 4)";
 
                 // image
-                case FieldType.BinaryField:
+                case FieldType.Image:
                     return "image";
 
                 // text
-                case FieldType.HtmlField:
+                case FieldType.Text:
                     return "text";
 
                 // ntext
-                case FieldType.VerHtmlField:
+                case FieldType.Unitext:
                     return "ntext";
 
                 // sql_variant
-                case FieldType.VariantField:
+                case FieldType.Variant:
                     return "sql_variant";
 
                 default:
@@ -167,7 +167,7 @@ namespace CalleFen.Platform.StorageServer.Metadata
             FieldType fieldTypeLocal = field.FieldType;
             // A variant field carries its real type in the "_Type_" companion attribute, and the
             // value is then parsed as that type.
-            if (fieldTypeLocal == FieldType.VariantField)
+            if (fieldTypeLocal == FieldType.Variant)
             {
                 string xsdRawType = rowElement.GetAttribute(string.Concat("_Type_", field.Name));
                 fieldTypeLocal = GetFieldTypeForVariant(xsdRawType);
@@ -175,13 +175,13 @@ namespace CalleFen.Platform.StorageServer.Metadata
 
             switch (fieldTypeLocal)
             {
-                case FieldType.BoolField:
+                case FieldType.Bool:
 
                     fieldType = DbType.Boolean;
                     fieldValue = rawValue == "1";
                     break;
 
-                case FieldType.RealField:
+                case FieldType.Float:
 
                     fieldType = DbType.Double;
                     // The invariant culture makes "1.5" parse the same whatever the server locale.
@@ -190,33 +190,33 @@ namespace CalleFen.Platform.StorageServer.Metadata
                     fieldValue = double.Parse(rawValue, CultureInfo.InvariantCulture);
                     break;
 
-                case FieldType.BigDecimalField:
+                case FieldType.Decimal:
 
                     fieldType = DbType.Decimal;
                     fieldValue = decimal.Parse(rawValue, CultureInfo.InvariantCulture);
                     break;
 
-                case FieldType.IntegerField:
-                case FieldType.EnumField:
-                case FieldType.VerBinaryField:
+                case FieldType.Int:
+                case FieldType.Enum:
+                case FieldType.Bitmask:
 
                     fieldType = DbType.Int32;
                     fieldValue = int.Parse(rawValue, CultureInfo.InvariantCulture);
                     break;
 
-                case FieldType.DateTimeField:
+                case FieldType.DateTime:
 
                     fieldType = DbType.DateTime;
                     fieldValue = DateTime.Parse(rawValue, CultureInfo.InvariantCulture);
                     break;
 
-                case FieldType.DateField:
+                case FieldType.Date:
 
                     fieldType = DbType.Date;
                     fieldValue = DateTime.Parse(rawValue, CultureInfo.InvariantCulture);
                     break;
 
-                case FieldType.TimeField:
+                case FieldType.Time:
 
                     fieldType = DbType.Time;
 
@@ -228,19 +228,19 @@ namespace CalleFen.Platform.StorageServer.Metadata
 
                     break;
 
-                case FieldType.WorkflowProcessField:
-                case FieldType.WorkflowStageField:
-                case FieldType.WorkflowRouteField:
-                case FieldType.LinkField:
-                case FieldType.CompositionField:
-                case FieldType.UserField:
+                case FieldType.UniqueId:
+                case FieldType.FileId:
+                case FieldType.Sdid:
+                case FieldType.RefCardId:
+                case FieldType.RefId:
+                case FieldType.UserId:
 
                     fieldType = DbType.Guid;
                     fieldValue = new Guid(rawValue);
                     break;
 
-                case FieldType.VerBinaryHistoryField:
-                case FieldType.BinaryField:
+                case FieldType.Binary:
+                case FieldType.Image:
 
                     fieldType = DbType.Binary;
                     fieldValue = Convert.FromBase64String(rawValue);
@@ -265,7 +265,7 @@ namespace CalleFen.Platform.StorageServer.Metadata
         public static bool HoldLink(SectionField field)
         {
             // Only link fields with a non-None link type count as holding a reference.
-            return field.FieldType == FieldType.LinkField && field.LinkType != LinkType.None; 
+            return field.FieldType == FieldType.RefCardId && field.LinkType != LinkType.None; 
         }
 
         /// <summary>
@@ -304,32 +304,32 @@ namespace CalleFen.Platform.StorageServer.Metadata
         private static FieldType GetFieldTypeForVariant(string xsdType)
         {
             // The variant type name is matched case-insensitively. Unknown or missing names fall
-            // back to HtmlField, so the value is stored as text.
+            // back to Text, so the value is stored as text.
             switch (xsdType.ToLower())
             {
-                case "boolean": return FieldType.BoolField;
+                case "boolean": return FieldType.Bool;
 
-                case "date": return FieldType.DateField;
+                case "date": return FieldType.Date;
 
-                case "time": return FieldType.TimeField;
+                case "time": return FieldType.Time;
 
-                case "datetime": return FieldType.DateTimeField;
+                case "datetime": return FieldType.DateTime;
 
-                case "i4": return FieldType.IntegerField;
+                case "i4": return FieldType.Int;
 
-                case "r8": return FieldType.RealField;
+                case "r8": return FieldType.Float;
 
-                case "number": return FieldType.BigDecimalField;
+                case "number": return FieldType.Decimal;
 
-                // Any uuid variant is treated as a UserField only to get Guid parsing; no user
+                // Any uuid variant is treated as a UserId only to get Guid parsing; no user
                 // semantics are implied.
-                case "uuid": return FieldType.UserField;
+                case "uuid": return FieldType.UserId;
 
-                case "bin.base64": return FieldType.BinaryField;
+                case "bin.base64": return FieldType.Image;
 
                 case "string":
                 default:
-                    return FieldType.HtmlField;
+                    return FieldType.Text;
             }
         }
     }

@@ -112,7 +112,7 @@ namespace CalleFen.Platform.StorageServer.Search
 				else
 				{
 					m_builder.AppendFormat("AND ISNULL({0}.[Options], 0) & {1} = 0",
-						"tCardDefs", (int)CardTypeFlags.IsCatalog);
+						"tCardDefs", (int)CardFlags.Dictionary);
 					m_builder.AppendLine();
 				}
 
@@ -130,7 +130,7 @@ namespace CalleFen.Platform.StorageServer.Search
 		private void GenerateDataScript(CardSection section, Boolean archive)
 		{
 			GenerateHeader("tData", !m_hasLimit && !m_searchDeleted,
-				section.SectionType != SectionType.Dynamic);
+				section.SectionType != SectionType.Struct);
 
 			m_builder.AppendFormat("FROM [dbo].[dvtable_{0}{1}] {2} WITH(NOLOCK)",
 				section.Id.ToString("B").ToUpper(), archive ? "_archive" : String.Empty, "tData");
@@ -174,7 +174,7 @@ namespace CalleFen.Platform.StorageServer.Search
 			foreach (Card card in cardDefs.Cards)
 			{
 				// Search only in not catalogs
-				if ((card.CardFlags & CardTypeFlags.IsCatalog) == 0)
+				if ((card.CardFlags & CardFlags.Dictionary) == 0)
 				{
 					list.Add(card.Id);
 				}
@@ -187,19 +187,19 @@ namespace CalleFen.Platform.StorageServer.Search
 		{
 			Boolean result = false;
 
-			// Dynamic sections don't have full text indices
-			if ((section.SectionFlags & SectionFlags.HasFullTextIndex) == 0)
+			// Sections suppressed from search have no full-text index
+			if ((section.SectionFlags & SectionFlags.SuppressSearch) == 0)
 			{
 				foreach (SectionField field in section.Fields)
 				{
 					FieldType type = field.FieldType;
 
-					// There are no full text indices for DP_Flag and DP_Value field flags
-					if ((field.FieldFlags & FieldFlags.HasFullTextIndex) == 0)
+					// Fields with NoSearch have no full-text index
+					if ((field.FieldFlags & FieldFlags.NoSearch) == 0)
 					{
 						// Only for string and memo fields indices are built
-						if (type == FieldType.Memo || type == FieldType.String || type == FieldType.MemoFile ||
-							type == FieldType.StringFile)
+						if (type == FieldType.Text || type == FieldType.String || type == FieldType.Unitext ||
+							type == FieldType.Unistring)
 						{
 							result = true;
 							break;

@@ -1,6 +1,5 @@
 using System.Text;
 using CalleFen.Platform.Data.Metadata.CardModel;
-using CalleFen.Platform.StorageServer.Cards;
 
 namespace CalleFen.Platform.StorageServer.Search
 {
@@ -129,7 +128,7 @@ namespace CalleFen.Platform.StorageServer.Search
 		/// </summary>
 		private void PopulateLinksTable(LinkDirection linkDirection)
 		{
-			string tableName = (linkDirection == LinkDirection.Incoming) ? IncLinks : OutLinks;
+			string tableName = (linkDirection == LinkDirection.ToCard) ? IncLinks : OutLinks;
 
 			m_builder.AppendLine();
 			m_builder.AppendFormat("DECLARE {0} TABLE(InstanceID uniqueidentifier, Distance int)", tableName);
@@ -155,12 +154,12 @@ namespace CalleFen.Platform.StorageServer.Search
 			m_builder.AppendLine();
 			m_builder.AppendFormat("INSERT {0} (InstanceID, Distance)", tableName);
 			m_builder.AppendLine();
-			m_builder.AppendFormat("SELECT [{0}], @Dist", (linkDirection == LinkDirection.Incoming) ? "SourceCardID" : "DestinationCardID");
+			m_builder.AppendFormat("SELECT [{0}], @Dist", (linkDirection == LinkDirection.ToCard) ? "SourceCardID" : "DestinationCardID");
 			m_builder.AppendLine();
 			m_builder.AppendLine("FROM [dbo].[dvsys_links] tLinks WITH(ROWLOCK)");
 			// Incoming links match on the destination and take the source; outgoing links do the
 			// reverse.
-			m_builder.AppendFormat("JOIN {0} tCards ON tCards.[InstanceID] = tLinks.[{1}]", tableName, (linkDirection == LinkDirection.Incoming) ? "DestinationCardID" : "SourceCardID");
+			m_builder.AppendFormat("JOIN {0} tCards ON tCards.[InstanceID] = tLinks.[{1}]", tableName, (linkDirection == LinkDirection.ToCard) ? "DestinationCardID" : "SourceCardID");
 			m_builder.AppendLine();
 			m_builder.AppendLine("WHERE (tCards.[Distance] = @Dist - 1)");
 			m_builder.AppendFormat("AND (tLinks.[Type] IN (");
@@ -177,23 +176,23 @@ namespace CalleFen.Platform.StorageServer.Search
 			// The flag means "something already written", so a comma precedes every type after the
 			// first.
 			bool first = false;
-			if ((m_linkType & LinkType.Ordinary) != 0)
+			if ((m_linkType & LinkType.Weak) != 0)
 			{
-				m_builder.AppendFormat("{0}", (int)LinkType.Ordinary);
+				m_builder.AppendFormat("{0}", (int)LinkType.Weak);
 				first = true;
 			}
-			if ((m_linkType & LinkType.Control) != 0)
+			if ((m_linkType & LinkType.Hard) != 0)
 			{
 				if (first)
 					m_builder.Append(",");
-				m_builder.AppendFormat("{0}", (int)LinkType.Control);
+				m_builder.AppendFormat("{0}", (int)LinkType.Hard);
 				first = true;
 			}
-			if ((m_linkType & LinkType.Specific) != 0)
+			if ((m_linkType & LinkType.Auto) != 0)
 			{
 				if (first)
 					m_builder.Append(",");
-				m_builder.AppendFormat("{0}", (int)LinkType.Specific);
+				m_builder.AppendFormat("{0}", (int)LinkType.Auto);
 				first = true;
 			}
 		}
@@ -209,12 +208,12 @@ namespace CalleFen.Platform.StorageServer.Search
 			m_builder.AppendLine("DECLARE @Dist int");
 
 			//Incoming links
-			if ((m_linkDirection & LinkDirection.Incoming) == LinkDirection.Incoming)
-				PopulateLinksTable(LinkDirection.Incoming);
+			if ((m_linkDirection & LinkDirection.ToCard) == LinkDirection.ToCard)
+				PopulateLinksTable(LinkDirection.ToCard);
 
 			//Outgoing links
-			if ((m_linkDirection & LinkDirection.Outgoing) == LinkDirection.Outgoing)
-				PopulateLinksTable(LinkDirection.Outgoing);
+			if ((m_linkDirection & LinkDirection.FromCard) == LinkDirection.FromCard)
+				PopulateLinksTable(LinkDirection.FromCard);
 		}
 
 		/// <summary>
@@ -224,11 +223,11 @@ namespace CalleFen.Platform.StorageServer.Search
 		private void UpdateLinkedResults(SearchQuery search)
 		{
 			//Incoming links
-			if ((m_linkDirection & LinkDirection.Incoming) == LinkDirection.Incoming)
+			if ((m_linkDirection & LinkDirection.ToCard) == LinkDirection.ToCard)
 				UpdateSearchResults(search, IncLinks);
 
 			//Outgoing links
-			if ((m_linkDirection & LinkDirection.Outgoing) == LinkDirection.Outgoing)
+			if ((m_linkDirection & LinkDirection.FromCard) == LinkDirection.FromCard)
 				UpdateSearchResults(search, OutLinks);
 		}
 

@@ -65,8 +65,8 @@ namespace CalleFen.Platform.StorageServer.Search
 
 			m_instanceBuilder = new InstanceSearchBuilder();
 			m_cardFtBuilder = new CardFtSearchBuilder();
-			m_fileSearchBuilder = new FileSearchBuilder();
-			m_attrSearchBuilder = new AttrSearchBuilder(baseParams.CardDefs);
+			m_fileSearchBuilder = new FileSearchBuilder(baseParams);
+			m_attrSearchBuilder = new AttrSearchBuilder(baseParams);
 			m_resultsValidator = new ResultsValidator();
 			m_resultsExpander = new ResultsExpander();
 		}
@@ -191,11 +191,13 @@ namespace CalleFen.Platform.StorageServer.Search
 				// marked rows, which intersects the results with the scope.
 				if (search.HasLimit)
 					ProcessLimit();
+				// With And the attribute step narrows the rows of the file and full-text steps,
+				// as it narrows a scope.
+				else if (search.Definition.CombineResults == SearchCombineResults.And)
+					search.HasLimit = true;
 			}
 
-			// With Union the attribute step also has to be narrowed, even without a scope, because
-			// the rows from the file and full-text steps are already in the table.
-			bool needsLimit2 = search.HasLimit || search.Definition.CombineResults == SearchCombineResults.Union;
+			bool needsLimit2 = search.HasLimit;
 
 			subScript = m_attrSearchBuilder.GetSqlScript(search);
 			if (subScript.Length > 0)

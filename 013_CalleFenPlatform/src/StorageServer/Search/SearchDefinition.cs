@@ -5,7 +5,6 @@ using CalleFen.Platform.Data.Metadata.CardModel;
 using CalleFen.Platform.Data.Metadata.SearchModel;
 using CalleFen.Platform.StorageServer.Helpers;
 using FieldType = CalleFen.Platform.Data.Metadata.CardModel.FieldType;
-using FilterGroupCompareMode = CalleFen.Platform.Data.Metadata.SearchModel.FilterGroupCompareMode;
 
 namespace CalleFen.Platform.StorageServer.Search
 {
@@ -28,34 +27,34 @@ namespace CalleFen.Platform.StorageServer.Search
 			{
 				switch (type)
 				{
-					case FieldType.Reference:
+					case FieldType.RefId:
 					case FieldType.UniqueId:
-					// Long fields are bound as GUID parameters, so their data must parse as a
+					// Sdid fields are bound as GUID parameters, so their data must parse as a
 					// Guid.
-					case FieldType.Long:
-					case FieldType.Card:
-					case FieldType.CardType:
-					case FieldType.Table:
+					case FieldType.Sdid:
+					case FieldType.RefCardId:
+					case FieldType.UserId:
+					case FieldType.FileId:
 						return new GuidParameter(name, data);
-					case FieldType.Boolean:
+					case FieldType.Bool:
 						return new BoolParameter(name, data);
-					case FieldType.Short:
-					case FieldType.Integer:
-					case FieldType.Enumeration:
+					case FieldType.Bitmask:
+					case FieldType.Int:
+					case FieldType.Enum:
 						return new IntParameter(name, data);
 					case FieldType.Float:
 						return new FloatParameter(name, data);
 					case FieldType.Decimal:
 						return new DecimalParameter(name, data);
 					case FieldType.Date:
-					case FieldType.Timestamp:
+					case FieldType.DateTime:
 					case FieldType.Time:
 						return new DateTimeParameter(name, data, type);
-					case FieldType.LargeString:
+					case FieldType.Text:
 					case FieldType.String:
 						return new StringParameter(name, data);
-					case FieldType.LargeUnicodeString:
-					case FieldType.UnicodeString:
+					case FieldType.Unitext:
+					case FieldType.Unistring:
 						return new NStringParameter(name, data);
 					default:
 						throw ExceptionHelper.CreateException(ErrorCodeEnum.InternalFailure, Resources.Error_InvalidFieldType);
@@ -65,34 +64,32 @@ namespace CalleFen.Platform.StorageServer.Search
 			{
 				switch (subType)
 				{
-					case FieldSubtype.UnicodeString:
+					case FieldSubtype.String:
 						return new NStringParameter(name, data);
 					case FieldSubtype.Time:
 						return new DateTimeParameter(name, data, FieldType.Time);
-					case FieldSubtype.Timestamp:
-						return new DateTimeParameter(name, data, FieldType.Timestamp);
+					case FieldSubtype.DateTime:
+						return new DateTimeParameter(name, data, FieldType.DateTime);
 					case FieldSubtype.Date:
 						return new DateTimeParameter(name, data, FieldType.Date);
-					case FieldSubtype.Integer:
+					case FieldSubtype.Int:
 						return new IntParameter(name, data);
-					case FieldSubtype.Decimal:
-						// The Decimal subtype maps to a double-based FloatParameter, while the
+					case FieldSubtype.Double:
+						// The Double subtype maps to a double-based FloatParameter, while the
 						// Decimal field type maps to DecimalParameter.
 						return new FloatParameter(name, data);
-					case FieldSubtype.Boolean:
+					case FieldSubtype.Bool:
 						return new BoolParameter(name, data);
-					case FieldSubtype.Reference:
-					case FieldSubtype.Card:
-					case FieldSubtype.Table:
-					case FieldSubtype.Enumeration:
-					case FieldSubtype.Object:
+					case FieldSubtype.CardRef:
+					case FieldSubtype.CardType:
+					case FieldSubtype.CardState:
+					case FieldSubtype.Universal:
+					case FieldSubtype.Employee:
 					case FieldSubtype.Role:
-					case FieldSubtype.PendingRole:
-#pragma warning disable CS0618 // Type or member is obsolete
-					case FieldSubtype.Position:
-#pragma warning restore CS0618 // Type or member is obsolete
-					case FieldSubtype.User:
-					case FieldSubtype.PendingUser:
+					case FieldSubtype.Department:
+					case FieldSubtype.Group:
+					case FieldSubtype.PartnerEmployee:
+					case FieldSubtype.PartnerDepartment:
 						return new GuidParameter(name, data);
 					default:
 						throw ExceptionHelper.CreateException(ErrorCodeEnum.InternalFailure, Resources.Error_InvalidFieldSubType);
@@ -101,27 +98,27 @@ namespace CalleFen.Platform.StorageServer.Search
 		}
 
 		/// <summary>
-		/// Currency maps to exact decimal and Decimal maps to double.
+		/// Decimal maps to exact decimal and Float maps to double.
 		/// </summary>
 		public static SearchParameter CreateParameter(CalleFen.Platform.Data.Metadata.SearchModel.SearchParameter paramDef)
 		{
 			switch (paramDef.Type)
 			{
-				case DataType.Boolean:
+				case DataType.Bool:
 					return new BoolParameter(paramDef.Name, paramDef.Value);
-				case DataType.Integer:
+				case DataType.Int:
 					return new IntParameter(paramDef.Name, paramDef.Value);
-				case DataType.Decimal:
+				case DataType.Float:
 					return new FloatParameter(paramDef.Name, paramDef.Value);
-				case DataType.Currency:
+				case DataType.Decimal:
 					return new DecimalParameter(paramDef.Name, paramDef.Value);
 				case DataType.DateTime:
-					return new DateTimeParameter(paramDef.Name, paramDef.Value, FieldType.Timestamp);
-				case DataType.GUID:
+					return new DateTimeParameter(paramDef.Name, paramDef.Value, FieldType.DateTime);
+				case DataType.UniqueId:
 					return new GuidParameter(paramDef.Name, paramDef.Value);
 				case DataType.String:
 					return new StringParameter(paramDef.Name, paramDef.Value);
-				case DataType.UnicodeString:
+				case DataType.Unistring:
 					return new NStringParameter(paramDef.Name, paramDef.Value);
 				default:
 					throw ExceptionHelper.CreateException(ErrorCodeEnum.InternalFailure, Resources.Error_InvalidFieldSubType);
@@ -132,6 +129,8 @@ namespace CalleFen.Platform.StorageServer.Search
 		public abstract System.Data.DbType DbType{ get ;}
 		public abstract Object Value { get; }
 		public virtual Int32 Size { get { return 0; } }
+		public String ContextWord { get; set; }
+		public virtual Boolean IsCollection { get { return false; } }
 	}
 
 	internal sealed class DateTimeParameter : SearchParameter

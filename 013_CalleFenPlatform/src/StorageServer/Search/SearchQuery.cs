@@ -70,8 +70,8 @@ namespace CalleFen.Platform.StorageServer.Search
             {
                 return m_search.FullTextSearch != null &&
                        !string.IsNullOrEmpty(m_search.FullTextSearch.QueryString) &&
-                       (m_search.FullTextSearch.Mode == Data.Metadata.SearchModel.FullTextSearchMode.WithCards ||
-                        m_search.FullTextSearch.Mode == Data.Metadata.SearchModel.FullTextSearchMode.CardsOnly);
+                       (m_search.FullTextSearch.Mode == Data.Metadata.SearchModel.FullTextSearchMode.CardsAndFiles ||
+                        m_search.FullTextSearch.Mode == Data.Metadata.SearchModel.FullTextSearchMode.Cards);
             }
         }
 
@@ -109,26 +109,26 @@ namespace CalleFen.Platform.StorageServer.Search
         {
             bool scopeEnabled = m_search.Scope != null && m_search.Scope.FileEnabled;
 
-            // When there is no full-text definition, the mode defaults to WithCards. The check
+            // When there is no full-text definition, the mode defaults to CardsAndFiles. The check
             // above still requires FullTextSearch to be non-null, so that case falls through to
             // return false.
             Data.Metadata.SearchModel.FullTextSearchMode ftMode = m_search.FullTextSearch != null
                                                   ? m_search.FullTextSearch.Mode
-                                                  : Data.Metadata.SearchModel.FullTextSearchMode.WithCards;
+                                                  : Data.Metadata.SearchModel.FullTextSearchMode.CardsAndFiles;
 
-            // File search runs for the WithoutCards and WithCards modes only when full text
+            // File search runs for the Files and CardsAndFiles modes only when full text
             // exists, is enabled, and has a non-empty query.
-            if ((ftMode == Data.Metadata.SearchModel.FullTextSearchMode.WithoutCards ||
-                 ftMode == Data.Metadata.SearchModel.FullTextSearchMode.WithCards) &&
+            if ((ftMode == Data.Metadata.SearchModel.FullTextSearchMode.Files ||
+                 ftMode == Data.Metadata.SearchModel.FullTextSearchMode.CardsAndFiles) &&
 
                  m_search.FullTextSearch != null && fulltextEnabled && !string.IsNullOrEmpty(ftQuery))
             {
                 return true;
             }
 
-            // With full text switched off, file search depends only on whether the scope enables
+            // In FilesByName mode, file search depends only on whether the scope enables
             // files.
-            if (ftMode == Data.Metadata.SearchModel.FullTextSearchMode.None)
+            if (ftMode == Data.Metadata.SearchModel.FullTextSearchMode.FilesByName)
             {
                 return scopeEnabled;
             }
@@ -153,14 +153,14 @@ namespace CalleFen.Platform.StorageServer.Search
                 {
                     foreach (Data.Metadata.SearchModel.ScopeCardType sct in scope.ScopeCardType)
                     {
-                        // Empty ids are skipped. Type-independent card types are left out, so a
-                        // scope holding only those becomes empty and matches every type.
+                        // Empty ids are skipped. CardFlags holds no type-independent flag (None here), so
+                        // every other card type in the scope is kept.
                         if (sct.CardTypeId == Guid.Empty)
                             continue;
 
                         cardType = cardDefs.GetCard(sct.CardTypeId);
 
-                        if ((cardType.CardFlags & Data.Metadata.CardModel.CardFlags.TypeIndependent) == 0)
+                        if ((cardType.CardFlags & Data.Metadata.CardModel.CardFlags.None) == 0)
                             m_cardTypeScope.Add(sct.CardTypeId);
                     }
                 }
