@@ -22,5 +22,6 @@ namespace CalleFen.Platform.ObjectModel
 		bool IsObjectChanged(ObjectBase objectInstance);
 		ObjectState GetObjectState(IObjectRef objectRef);
 		ObjectBase[] GetModifiedObjects(ObjectBase objectInstance);
+		void TrackModifiedObject(ObjectBase objectInstance, ObjectProperty property, object oldValue, object newValue);
 	}
 }

@@ -7,7 +7,6 @@ using System.Data.SqlTypes;
 using System.Linq;
 using System.Reflection;
 
-using CalleFen.Platform.ObjectModel.Serialization;
 #endregion
 
 namespace CalleFen.Platform.ObjectModel

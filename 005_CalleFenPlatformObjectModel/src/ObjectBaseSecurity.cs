@@ -179,7 +179,7 @@ namespace CalleFen.Platform.ObjectModel
 
             // строка - наследуется от родительской строки, у которой собственные права 
             // или от секции, которой эта строка принадлежит 
-            if (section.SectionType == SectionType.Rows)
+            if (section.SectionType == SectionType.Table)
             {
                 var parentObjectBase = (ObjectBase)ObjectHelper.GetParent(objectBase, objectBase.GetType());
                 if (parentObjectBase != null)
@@ -191,9 +191,9 @@ namespace CalleFen.Platform.ObjectModel
             // Использует родительскую секцию 
 
             var parentSection = section.GetParent<CardSection>();
-            // Sections flagged UseParentSectionSecurityDescriptor are skipped, so inheritance
-            // continues upward to the first section with its own descriptor.
-            while (parentSection != null && ((parentSection.SectionFlags & SectionFlags.UseParentSectionSecurityDescriptor) != 0))
+            // Sections flagged SimpleSecurity keep no descriptors of their own and are skipped, so
+            // inheritance continues upward to the first section with its own descriptor.
+            while (parentSection != null && ((parentSection.SectionFlags & SectionFlags.SimpleSecurity) != 0))
             {
                 parentSection = parentSection.GetParent<CardSection>(); 
             }

@@ -10,10 +10,7 @@ namespace CalleFen.Platform.ObjectModel
   using CalleFen.Platform.ObjectModel.Mapping;
   using CalleFen.Platform.ObjectModel.Persistence;
   using CalleFen.Platform.ObjectModel.Search;
-  using CalleFen.Platform.ObjectService;
   using CalleFen.Platform.StorageServer;
-  using CalleFen.Platform.StorageServer.Data;
-  using CalleFen.Platform.StorageServer.Metadata;
   using CalleFen.Platform.Tracing;
 
   /// <summary>	

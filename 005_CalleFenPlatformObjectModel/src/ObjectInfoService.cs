@@ -442,7 +442,7 @@ namespace CalleFen.Platform.ObjectModel
 			{
 				var id = (Guid) value;
 
-				if (field.FieldType == Data.Metadata.CardModel.FieldType.Reference)
+				if (field.FieldType == Data.Metadata.CardModel.FieldType.RefId)
 				{
 					var ids = new[]
 					{
@@ -461,7 +461,7 @@ namespace CalleFen.Platform.ObjectModel
 			{
 				var id = (int) value;
 
-				if (field.FieldType == Data.Metadata.CardModel.FieldType.EnumDropDown)
+				if (field.FieldType == Data.Metadata.CardModel.FieldType.Enum)
 				{
 					return field.EnumValues[id].Name;
 				}

@@ -581,7 +581,7 @@ namespace CalleFen.Platform.ObjectModel.Persistence
             {
                 var dvChildCardTypeQuery = dvCardTypeQuery.SectionQueries.AddNew(child.Key);
                 // The same AND/OR operation is applied inside every section group.
-                dvChildCardTypeQuery.ConditionGroup.Operation = query.Operation == ConditionGroupOper.Or
+                dvChildCardTypeQuery.ConditionGroup.Operation = query.Operation == QueryOperation.Or
                                                                     ? ConditionGroupOperation.Or
                                                                     : ConditionGroupOperation.And;
 

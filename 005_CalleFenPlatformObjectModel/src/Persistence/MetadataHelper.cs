@@ -52,9 +52,9 @@ namespace CalleFen.Platform.ObjectModel.Persistence
             {
                 switch (field.FieldType)
                 {
-                    case FieldType.CardId:
-                    case FieldType.RowId:
-                    case FieldType.BinaryData:
+                    case FieldType.RefCardId:
+                    case FieldType.UniqueId:
+                    case FieldType.Binary:
                         // These types are tried as a Guid first; text that does not parse is
                         // returned as UTF-16 bytes of the string.
                         try
@@ -66,7 +66,7 @@ namespace CalleFen.Platform.ObjectModel.Persistence
                             return Encoding.Unicode.GetBytes(xmlValue);
                         }
 
-                    case FieldType.Boolean:
+                    case FieldType.Bool:
                         try
                         {
                             return XmlConvert.ToBoolean(xmlValue);
@@ -76,36 +76,34 @@ namespace CalleFen.Platform.ObjectModel.Persistence
                             return Convert.ToBoolean(xmlValue, CultureInfo.InvariantCulture);
                         }
 
-                    case FieldType.DateTimeBegin:
-                    case FieldType.DateTimeEnd:
-                    case FieldType.DateTimeInterval:
+                    case FieldType.DateTime:
+                    case FieldType.Date:
+                    case FieldType.Time:
                         return Convert.ToDateTime(xmlValue, CultureInfo.InvariantCulture);
 
-                    case FieldType.CurrencyValue:
+                    case FieldType.Decimal:
                         return Convert.ToDecimal(xmlValue, CultureInfo.InvariantCulture);
 
-                    case FieldType.Integer:
-                    case FieldType.Numeric:
-                    case FieldType.RowNumber:
-                        // Integer, Numeric and RowNumber all parse to a 32-bit int, so
-                        // "2147483648" overflows.
+                    case FieldType.Int:
+                    case FieldType.Enum:
+                    case FieldType.Bitmask:
+                        // Int, Enum and Bitmask all parse to a 32-bit int, so "2147483648"
+                        // overflows.
                         return Convert.ToInt32(xmlValue, CultureInfo.InvariantCulture);
 
-                    case FieldType.Decimal:
-                        // Decimal fields parse as float, e.g. "1.5" becomes 1.5f in invariant
+                    case FieldType.Float:
+                        // Float fields parse as float, e.g. "1.5" becomes 1.5f in invariant
                         // culture.
                         return Convert.ToSingle(xmlValue, CultureInfo.InvariantCulture);
 
-                    case FieldType.ListValue:
-                    case FieldType.ReferencedRowId:
-                    case FieldType.StageId:
-                    case FieldType.VersionFinalId:
-                    case FieldType.VersionId:
-                    case FieldType.AutoNumberId:
+                    case FieldType.RefId:
+                    case FieldType.UserId:
+                    case FieldType.FileId:
+                    case FieldType.Sdid:
                         return new Guid(xmlValue);
 
                     case FieldType.String:
-                    case FieldType.ListNaturalValue:
+                    case FieldType.Unistring:
                         return xmlValue;
                 }
             }
@@ -126,12 +124,12 @@ namespace CalleFen.Platform.ObjectModel.Persistence
             {
                 switch (field.FieldType)
                 {
-                    case FieldType.Boolean:
+                    case FieldType.Bool:
                         // Booleans are written as "1" and "0", a form GetTypeSafeValue reads back.
                         return ((bool)value) == true ? "1" : "0";
 
-                    case FieldType.Integer:
-                    case FieldType.RowNumber:
+                    case FieldType.Int:
+                    case FieldType.Bitmask:
                         // The value must be a boxed int for these types; any other type throws on
                         // the cast.
                         return Convert.ToString((int)value, CultureInfo.InvariantCulture);

@@ -206,14 +206,16 @@ namespace CalleFen.Platform.ObjectModel.Persistence
         }
 
         /// <summary>
-        /// Removes every node GetNodes returns for this section and row id. Nothing happens when
-        /// none match.
+        /// Removes the rows of this section whose RowID is the given id. Nothing happens when none
+        /// match.
         /// </summary>
         public override void RemoveChildObject(Guid objectTypeId, Guid objectId)
         {
             var childSection = MetadataHelper.GetSection(this.cardType.Sections, objectTypeId);
 
-            var childNode = MetadataHelper.GetNodes(this.document.ChildNodes, childSection, objectId);
+            var childNode = this.document.SelectNodes("//*[@RowID]").Cast<XmlNode>()
+                .Where(node => (node.LocalName == childSection.Name || node.LocalName == childSection.Name + "Row") && new Guid(node.Attributes["RowID"].Value) == objectId)
+                .ToArray();
 
             if (childNode != null)
             {
@@ -242,8 +244,8 @@ namespace CalleFen.Platform.ObjectModel.Persistence
         #endregion
 
         /// <summary>
-        /// Saves the current in-memory document to a new temporary file. Edits made after this call
-        /// are not in that file, so Commit writes the document as it stood when BeginUpdate ran.
+        /// Saves the current in-memory document to a new temporary file, which Commit overwrites with
+        /// the edited document.
         /// </summary>
         public void BeginUpdate()
         {
@@ -258,13 +260,15 @@ namespace CalleFen.Platform.ObjectModel.Persistence
         }
 
         /// <summary>
-        /// Copies the buffered snapshot taken by BeginUpdate over "&lt;card type id&gt;.xml" in the
-        /// directory stored under StorePathData in the card type's UserData, overwriting any
-        /// existing file. BeginUpdate must run first so that tempFilePath names an existing file;
-        /// the temp file is deleted afterwards.
+        /// Writes the document to the temporary file and copies it over "&lt;card type id&gt;.xml" in
+        /// the directory stored under StorePathData in the card type's UserData, overwriting any
+        /// existing file. BeginUpdate must run first so that tempFilePath names a file; the temp
+        /// file is deleted afterwards.
         /// </summary>
         public void Commit()
         {
+            this.document.Save(this.tempFilePath);
+
 			var docName = this.cardType.Id;
 
 			var xmlDocPath = Path.Combine((string)this.cardType.UserData[StorePathData], docName + ".xml");

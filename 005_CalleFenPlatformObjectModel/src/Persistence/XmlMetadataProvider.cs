@@ -86,7 +86,7 @@ namespace CalleFen.Platform.ObjectModel.Persistence
 		/// <returns>Instance of the <see cref="CardLibrary"/> type or <c>null</c>.</returns>
 		public CardLibrary GetLibrary(Guid libraryId)
 		{
-			return (CardLibrary)FindNamedObject( libraryId);
+			return FindNamedObject( libraryId) as CardLibrary;
 		}
 
 		/// <summary>
@@ -96,7 +96,7 @@ namespace CalleFen.Platform.ObjectModel.Persistence
 		/// <returns>Instance of the <see cref="Card"/> type or <c>null</c>.</returns>
 		public Card GetCard(Guid cardTypeId)
 		{
-			return (Card)FindNamedObject( cardTypeId);
+			return FindNamedObject( cardTypeId) as Card;
 		}
 
 		/// <summary>
@@ -106,7 +106,7 @@ namespace CalleFen.Platform.ObjectModel.Persistence
 		/// <returns>Instance of the <see cref="CardSection"/> type or <c>null</c>.</returns>
 		public CardSection GetSection(Guid sectionId)
 		{
-			return (CardSection)FindNamedObject( sectionId);
+			return FindNamedObject( sectionId) as CardSection;
 		}
 
 		/// <summary>
@@ -116,7 +116,7 @@ namespace CalleFen.Platform.ObjectModel.Persistence
 		/// <returns>Instance of the <see cref="SectionField"/> type or <c>null</c>.</returns>
 		public SectionField GetField(Guid fieldId)
 		{
-			return (SectionField)FindNamedObject( fieldId);
+			return FindNamedObject( fieldId) as SectionField;
 		}
 
 		/// <summary>
@@ -131,11 +131,16 @@ namespace CalleFen.Platform.ObjectModel.Persistence
 		}
 
 		/// <summary>
-		/// Returns null for an unknown id. The typed getters cast the result, so an id that belongs
-		/// to another kind of object throws InvalidCastException.
+		/// Returns null for an unknown id. The typed getters return null as well for an id that
+		/// belongs to another kind of object.
 		/// </summary>
 		private CardNamedObject FindNamedObject( Guid id)
 		{
+			if (libraries == null)
+			{
+				LoadLibraries();
+			}
+
 			CardNamedObject result;
 			if (namedObjects.TryGetValue(id, out result))
 			{
@@ -178,11 +183,8 @@ namespace CalleFen.Platform.ObjectModel.Persistence
 				}
 
 				// The visitor indexes every library, card, section and field by id.
-				// Visit(CardLibrary) also adds the library to the list, so whether it ends up
-				// listed more than once depends on how Accept visits the root.
+				// Visit(CardLibrary) also adds the library to the list.
 				library.Accept(new MetadataInserter(this));
-
-				libraries.Add(library);
 			}
 			finally
 			{

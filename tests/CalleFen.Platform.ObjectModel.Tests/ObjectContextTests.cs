@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using CalleFen.Platform.ObjectModel;
+using Xunit;
+
+namespace CalleFen.Platform.ObjectModel.Tests
+{
+	public sealed class ObjectContextTests : IDisposable
+	{
+		private readonly string dir = Path.Combine(Path.GetTempPath(), "om-" + Guid.NewGuid().ToString("N"));
+		private ObjectContext context;
+
+		public ObjectContextTests()
+		{
+			Directory.CreateDirectory(dir);
+			Meta.Write(dir);
+			context = Meta.Open(dir);
+		}
+
+		public void Dispose()
+		{
+			context.Dispose();
+			Directory.Delete(dir, true);
+		}
+
+		private Order Reopen()
+		{
+			context.Dispose();
+			context = Meta.Open(dir);
+			return context.GetObject<Order>(Meta.OrderType);
+		}
+
+		[Fact]
+		public void GetsObjectsByIdAndReference()
+		{
+			var order = context.GetObject<Order>(Meta.OrderType);
+
+			Assert.Same(order, context.GetObject(context.GetObjectRef<Order>(Meta.OrderType)));
+			Assert.Equal(new[] { "Bolt:5", "Nut:7" }, order.Lines.Select(l => l.Name + ":" + l.Count));
+			var line = context.GetObject<OrderLine>(Meta.Line2);
+			Assert.Same(order.Lines[1], line);
+			Assert.Equal(Meta.Line2, context.GetObjectRef(line).Id);
+			Assert.Same(order, line.GetParent<Order>());
+		}
+
+		[Fact]
+		public void PropertyChangesRaiseEventsAndRollBackToTheFirstValue()
+		{
+			var line = context.GetObject<Order>(Meta.OrderType).Lines[0];
+			var events = new List<string>();
+			line.PropertyChanging += (s, e) => events.Add(e.PropertyName + " from " + ((ObjectPropertyChangingEventArgs)e).OldValue);
+			line.PropertyChanged += (s, e) => events.Add(e.PropertyName + " to " + ((ObjectPropertyChangedEventArgs)e).NewValue);
+
+			line.Name = "Screw";
+			line.Name = "Pin";
+			Assert.Equal(new[] { "Name from Bolt", "Name to Screw", "Name from Screw", "Name to Pin" }, events);
+
+			context.RollBackObject(line);
+			Assert.Equal("Bolt", line.Name);
+			Assert.False(context.GetService<IObjectStateService>().IsObjectChanged(line));
+		}
+
+		[Fact]
+		public void ChangingHandlerCanKeepTheOldValue()
+		{
+			var line = context.GetObject<Order>(Meta.OrderType).Lines[0];
+			line.PropertyChanging += (s, e) => ((ObjectPropertyChangingEventArgs)e).Cancel = true;
+
+			line.Name = "Screw";
+
+			Assert.Equal("Bolt", line.Name);
+			Assert.False(context.GetService<IObjectStateService>().HasChangedObjects());
+		}
+
+		[Fact]
+		public void SavesNewChangedAndDeletedRowsAndReadsThemBack()
+		{
+			var order = context.GetObject<Order>(Meta.OrderType);
+			order.Lines[0].Count = 50;
+			order.Lines.Remove(order.Lines[1]);
+			order.Lines.Add(new OrderLine { Name = "Washer", Count = 3 });
+
+			context.SaveObject(order);
+
+			Assert.Equal(new[] { "Bolt:50", "Washer:3" }, Reopen().Lines.Select(l => l.Name + ":" + l.Count));
+		}
+
+		[Fact]
+		public void RollbackTakesAnAddedRowOutAndNothingOfItIsSaved()
+		{
+			var order = context.GetObject<Order>(Meta.OrderType);
+			var added = new OrderLine { Name = "Washer" };
+			order.Lines.Add(added);
+
+			context.RollbackChanges();
+			order.Lines[0].Count = 8;
+			context.AcceptChanges();
+
+			Assert.Equal(2, order.Lines.Count);
+			Assert.Null(added.GetParent<Order>());
+			Assert.Equal(new[] { "Bolt:8", "Nut:7" }, Reopen().Lines.Select(l => l.Name + ":" + l.Count));
+		}
+
+		[Fact]
+		public void ADeletedRowCannotBeChanged()
+		{
+			var order = context.GetObject<Order>(Meta.OrderType);
+			var line = order.Lines[1];
+			order.Lines.Remove(line);
+
+			Assert.Throws<InvalidOperationException>(() => line.Name = "Screw");
+		}
+
+		[Fact]
+		public void ReportsLockInfo()
+		{
+			var order = context.GetObject<Order>(Meta.OrderType);
+
+			Assert.Equal(ObjectLockStatus.Free, context.GetObjectLockInfo(order).Status);
+			Assert.Equal(ObjectLockStatus.Free, context.GetObjectLockInfo(order.Lines[0]).Status);
+		}
+
+		[Fact]
+		public void MapsDictionarySectionRowsToObjects()
+		{
+			var metre = context.GetObject<Unit>(Meta.UnitM);
+			var units = context.GetObject<Units>(Meta.UnitsType);
+
+			Assert.Equal("m", metre.Name);
+			Assert.Equal(new[] { "kg", "m" }, units.Items.Select(u => u.Name));
+			Assert.Same(metre, units.Items[1]);
+		}
+
+		[Fact]
+		public void GivesDisplayStringsAndStateEvents()
+		{
+			var info = context.GetService<IObjectInfoService>();
+			Assert.Equal("Order lines", info.GetDisplayString(Meta.LinesSection));
+			Assert.Equal("Quantity", info.GetDisplayString(Meta.LinesSection, Meta.CountField));
+			Assert.Equal("Name", info.GetDisplayString(OrderLine.NameProperty));
+
+			var states = context.GetService<IObjectStateService>();
+			var events = new List<string>();
+			states.ObjectModified += (s, e) => events.Add(e.Property.Name + " " + e.OldValue + ">" + e.NewValue);
+			states.ObjectAdded += (s, e) => events.Add("added");
+			states.ObjectDeleted += (s, e) => events.Add("deleted " + ((OrderLine)e.Object).Name);
+			var order = context.GetObject<Order>(Meta.OrderType);
+			order.Lines[0].Count = 6;
+			order.Lines.Add(new OrderLine());
+			order.Lines.Remove(order.Lines[1]);
+
+			Assert.Equal(new[] { "Count 5>6", "added", "deleted Nut" }, events);
+		}
+
+		[Fact]
+		public void RunsAcceptingAndAcceptedActions()
+		{
+			var line = context.GetObject<Order>(Meta.OrderType).Lines[0];
+			var calls = new List<string>();
+			context.ActionsList.AcceptingActions.GetItems().Add(new ActionInfo { State = new ActionState { Action = p => calls.Add("accepting") } });
+			context.ActionsList.AcceptedActions.GetItems().Add(new ActionInfo { Object = line, Recurrent = true, State = new ActionState { Action = p => calls.Add("accepted " + p.Object.GetObjectId()) } });
+
+			line.Count = 1;
+			context.AcceptChanges();
+			line.Count = 2;
+			context.AcceptChanges();
+
+			Assert.Equal(new[] { "accepting", "accepted " + Meta.Line1, "accepted " + Meta.Line1 }, calls);
+		}
+
+		[Fact]
+		public void PropertiesAreRegisteredOncePerOwnerAndFoundFromDerivedTypes()
+		{
+			Assert.Throws<InvalidOperationException>(() => ObjectProperty.Register("Name", typeof(string), typeof(OrderLine)));
+			Assert.Same(OrderLine.NameProperty, ObjectProperty.GetByName(typeof(SpecialLine), "Name"));
+			Assert.Equal(new[] { "Name", "Count", "Note" }, ObjectProperty.GetRegistered(typeof(SpecialLine)).Select(p => p.Name));
+		}
+
+		public class SpecialLine : OrderLine
+		{
+			public static readonly ObjectProperty NoteProperty = ObjectProperty.Register("Note", typeof(string), typeof(SpecialLine));
+		}
+	}
+}
