@@ -8,6 +8,7 @@ using System.Xml.Serialization;
 using System.IO;
 using System.Globalization;
 using systemKeys = System.Windows.Forms.Keys;
+using Bitmap = System.Drawing.Bitmap;
 using CalleFen.Platform.Xml.Schemas;
 using CalleFen.Platform.Tools.CardManager.Extensibility.Commands;
 

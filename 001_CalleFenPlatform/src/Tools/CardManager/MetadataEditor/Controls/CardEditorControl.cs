@@ -313,11 +313,11 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
         {
             var data = new List<ComboItem<FetchMode>>();
 
-            data.Add(new ComboItem<FetchMode>(FetchMode.FetchCard, "FETCH_CARD (Entire card)"));
-            data.Add(new ComboItem<FetchMode>(FetchMode.FetchSection, "FETCH_SECTION (Entire section)"));
-            data.Add(new ComboItem<FetchMode>(FetchMode.FetchSubSection, "FETCH_SUBSECTION (By subsections)"));
-            data.Add(new ComboItem<FetchMode>(FetchMode.FetchLevel, "FETCH_LEVEL (By tree levels)"));
-            data.Add(new ComboItem<FetchMode>(FetchMode.FetchRow, "FETCH_ROW (By each row)"));
+            data.Add(new ComboItem<FetchMode>(FetchMode.Card, "FETCH_CARD (Entire card)"));
+            data.Add(new ComboItem<FetchMode>(FetchMode.Section, "FETCH_SECTION (Entire section)"));
+            data.Add(new ComboItem<FetchMode>(FetchMode.SubSection, "FETCH_SUBSECTION (By subsections)"));
+            data.Add(new ComboItem<FetchMode>(FetchMode.Level, "FETCH_LEVEL (By tree levels)"));
+            data.Add(new ComboItem<FetchMode>(FetchMode.Row, "FETCH_ROW (By each row)"));
 
             cboFetchMode.DataSource = data;
             // These name the ComboItem properties, so SelectedValue holds a FetchMode value.

@@ -5,9 +5,6 @@ using CalleFen.Platform.Data.Metadata.ViewModel;
 using CalleFen.Platform.Data.Metadata.CardModel;
 using System.Globalization;
 using CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls;
-using CalleFen.Platform.Tools.CardManager.DesignUtils.Controls;
-using CalleFen.Platform.Tools.CardManager.DesignUtils.Controls.DataGridView;
-using CalleFen.Platform.WinForms;
 
 namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
 {
@@ -59,9 +56,9 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
         {
             get
             {
-                // Before Load fills the combo nothing is selected, so UniString is reported.
+                // Before Load fills the combo nothing is selected, so Unistring is reported.
                 if (cboValueTypes.SelectedValue == null)
-                    return DataType.UniString;
+                    return DataType.Unistring;
                 else
                     return (DataType)cboValueTypes.SelectedValue;
             }
@@ -112,7 +109,7 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
                 this.dataItem = new DataItem();
             else
             {
-                this.dataItem.Type = DataType.UniString;
+                this.dataItem.Type = DataType.Unistring;
                 this.dataItem.SectionName = null;
                 this.dataItem.Value = null;
                 this.dataItem.ProtectNull = false;
@@ -198,12 +195,12 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
                 this.isUpdate = true;
 
                 List<ComboItem<DataType>> types = new List<ComboItem<DataType>>();
-                types.Add(new ComboItem<DataType>(DataType.Int32, "int"));
-                types.Add(new ComboItem<DataType>(DataType.Boolean, "bool"));
+                types.Add(new ComboItem<DataType>(DataType.Int, "int"));
+                types.Add(new ComboItem<DataType>(DataType.Bool, "bool"));
                 types.Add(new ComboItem<DataType>(DataType.DateTime, "datetime"));
                 types.Add(new ComboItem<DataType>(DataType.UniqueId, "uniqueid"));
                 types.Add(new ComboItem<DataType>(DataType.String, "string"));
-                types.Add(new ComboItem<DataType>(DataType.UniString, "unistring"));
+                types.Add(new ComboItem<DataType>(DataType.Unistring, "unistring"));
                 types.Add(new ComboItem<DataType>(DataType.Float, "float"));
                 types.Add(new ComboItem<DataType>(DataType.Decimal, "decimal"));
                 types.Add(new ComboItem<DataType>(DataType.Binary, "binary"));

@@ -72,11 +72,11 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
 
 				cboType.SelectedValue = cardSection.SectionType;
 
-				chkAccess.Checked = (cardSection.SectionFlags & SectionFlags.HasAccessRecords) != SectionFlags.None;
-				chkProps.Checked = (cardSection.SectionFlags & SectionFlags.PropertiesSet) != SectionFlags.None;
-				chkNoSearch.Checked = (cardSection.SectionFlags & SectionFlags.ExcludedFromSearch) != SectionFlags.None;
-				chkSectionHasSelection.Checked = (cardSection.SectionFlags & SectionFlags.HasSelection) != SectionFlags.None;
-				chkLogOptional.Checked = (cardSection.SectionFlags & SectionFlags.LoggingOptional) != SectionFlags.None;
+				chkAccess.Checked = (cardSection.SectionFlags & SectionFlags.AllowsConcurrentAccess) != SectionFlags.None;
+				chkProps.Checked = (cardSection.SectionFlags & SectionFlags.ContainsProperties) != SectionFlags.None;
+				chkNoSearch.Checked = (cardSection.SectionFlags & SectionFlags.SuppressSearch) != SectionFlags.None;
+				chkSectionHasSelection.Checked = (cardSection.SectionFlags & SectionFlags.ItemsSelectable) != SectionFlags.None;
+				chkLogOptional.Checked = (cardSection.SectionFlags & SectionFlags.LogOptional) != SectionFlags.None;
 				chkNonCopyable.Checked = (cardSection.SectionFlags & SectionFlags.NonCopyable) != SectionFlags.None;
 				chkSecurable.Checked = this.IsCardSecurable();
 
@@ -133,19 +133,19 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
 				// here is cleared on every save.
 				cardSection.SectionFlags = SectionFlags.None;
 
-				if (chkAccess.Checked) { cardSection.SectionFlags |= SectionFlags.HasAccessRecords; }
-				if (chkProps.Checked) { cardSection.SectionFlags |= SectionFlags.PropertiesSet; }
-				if (chkNoSearch.Checked) { cardSection.SectionFlags |= SectionFlags.ExcludedFromSearch; }
-				if (chkSectionHasSelection.Checked) { cardSection.SectionFlags |= SectionFlags.HasSelection; }
-				if (chkLogOptional.Checked) { cardSection.SectionFlags |= SectionFlags.LoggingOptional; }
+				if (chkAccess.Checked) { cardSection.SectionFlags |= SectionFlags.AllowsConcurrentAccess; }
+				if (chkProps.Checked) { cardSection.SectionFlags |= SectionFlags.ContainsProperties; }
+				if (chkNoSearch.Checked) { cardSection.SectionFlags |= SectionFlags.SuppressSearch; }
+				if (chkSectionHasSelection.Checked) { cardSection.SectionFlags |= SectionFlags.ItemsSelectable; }
+				if (chkLogOptional.Checked) { cardSection.SectionFlags |= SectionFlags.LogOptional; }
 				if (chkNonCopyable.Checked) { cardSection.SectionFlags |= SectionFlags.NonCopyable; }
 
-				// SectionFlags was reset above, so IsCardSecurable sees no SimpleSecuirityObject
+				// SectionFlags was reset above, so IsCardSecurable sees no SimpleSecurity
 				// bit on this section here and only the card and the parent section decide. Moving
 				// this check above the reset would let the section's old bit keep itself set.
 				if (!chkSecurable.Checked || !IsCardSecurable())
                 {
-                    cardSection.SectionFlags |= SectionFlags.SimpleSecuirityObject;
+                    cardSection.SectionFlags |= SectionFlags.SimpleSecurity;
                 }
 
 				// An empty combo text is stored as null. These values are saved even when chkProps
@@ -265,13 +265,13 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
 					return "Unique Section";
 				case SectionConstraintType.UniqueTree:
 					return "Unique Tree";
-				case SectionConstraintType.Nonclustered:
+				case SectionConstraintType.Index:
 					return "Nonclustered Index";
-				case SectionConstraintType.Clustered:
+				case SectionConstraintType.ClusteredIndex:
 					return "Clustered Index";
-				case SectionConstraintType.UniqueNonclustered:
+				case SectionConstraintType.UniqueIndex:
 					return "Unique Nonclustered Index";
-				case SectionConstraintType.UniqueClustered:
+				case SectionConstraintType.UniqueClusteredIndex:
 					return "Unique Clustered Index";
 				// An unknown type throws, which aborts PopulateConstraints and so SetContent.
 				default:
@@ -517,7 +517,7 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
 		{
 			SectionField field = new SectionField();
 			field.Id = Guid.NewGuid();
-			field.CopyBehavior = FieldCopyBehavior.Default;
+			field.CopyBehavior = FieldCopyBehavior.Null;
 			field.Name = EditorHelper.GenerateUniqueName(cardSection.Fields, item => item.Name, Resources.Caption_NewSectionField);
 			cardSection.Fields.Add(field);
 
@@ -603,25 +603,25 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
 		}
 
 		/// <summary>
-		/// Securable only when the card lacks IgnoreSecurity and neither the parent section nor
-		/// this section has SimpleSecuirityObject.
+		/// Securable only when the card lacks SimpleSecurity and neither the parent section nor
+		/// this section has SimpleSecurity.
 		/// </summary>
 		private bool IsCardSecurable()
 		{
 			Card card = cardSection.GetParent<Card>(true);
-			var result = (card.CardFlags & CardFlags.IgnoreSecurity) == CardFlags.None;
+			var result = (card.CardFlags & CardFlags.SimpleSecurity) == CardFlags.None;
 
 			if (result)
 			{
 				CardSection section = cardSection.GetParent<CardSection>();
 				if (section != null)
 				{
-					result = (section.SectionFlags & SectionFlags.SimpleSecuirityObject) == SectionFlags.None;
+					result = (section.SectionFlags & SectionFlags.SimpleSecurity) == SectionFlags.None;
 				}
 
 				if (result)
 				{
-					result = (cardSection.SectionFlags & SectionFlags.SimpleSecuirityObject) == SectionFlags.None;
+					result = (cardSection.SectionFlags & SectionFlags.SimpleSecurity) == SectionFlags.None;
 				}
 			}
 

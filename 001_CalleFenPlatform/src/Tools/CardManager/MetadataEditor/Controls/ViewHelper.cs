@@ -20,7 +20,7 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
                 return string.Empty;
             }
 
-            // Example: a group with operation Plus is shown as "[ + ]".
+            // Example: a group with operation Add is shown as "[ + ]".
             return string.Format("[ {0} ]", GetOperation(computationGroup.Operation));
         }
 
@@ -33,14 +33,14 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
 
             switch (computationPart.Type)
             {
-                case ComputationPartType.SwitchBody:
+                case ComputationPartType.Switch:
                     return string.Format("{0} ({1})", Resources.Caption_ComputationPartSwitch, GetDescription(computationPart.DataItem));
 
-                case ComputationPartType.ConditionList:
+                case ComputationPartType.Conditions:
                     return Resources.Caption_ComputationPartConditionList;
 
                 // Any unlisted part type falls back to its data item description.
-                case ComputationPartType.DataItem:
+                case ComputationPartType.Simple:
                 default:
                     return GetDescription(computationPart.DataItem);
             }
@@ -106,7 +106,7 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
                                                                         string.Format("{0}.{1}", dataItem.SectionName, dataItem.Value);
 
             // The function wraps the value built above. Example: Left with parameter 3 on S.F
-            // becomes "LEFT(S.F,3)". DateStamp discards the value entirely.
+            // becomes "LEFT(S.F,3)". GetDate discards the value entirely.
             if (dataItem.Function != DataItemFunction.None)
             {
                 switch (dataItem.Function)
@@ -137,11 +137,11 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
                         value = string.Format("DATEPART('{0}',{1})", GetParameter(dataItem.Parameters, 0), value);
                         break;
 
-                    case DataItemFunction.DateStamp:
+                    case DataItemFunction.GetDate:
                         value = "GETDATE()";
                         break;
 
-                    case DataItemFunction.Minus:
+                    case DataItemFunction.Negate:
                         value = string.Format("-{0}", value);
                         break;
                 }
@@ -160,7 +160,7 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
                     return string.Format("0x{0}", value);
 
                 case DataType.String:
-                case DataType.Guid:
+                case DataType.UniqueId:
                 case DataType.Decimal:
                 case DataType.DateTime:
                     return string.Format("'{0}'", value);
@@ -211,28 +211,28 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
                 case DataConditionOperation.NotEquals:
                     return "!=";
 
-                case DataConditionOperation.Greater:
-                    return ">=";
-
-                case DataConditionOperation.GreaterOrEquals:
+                case DataConditionOperation.GreaterThan:
                     return ">";
 
-                case DataConditionOperation.Less:
-                    return "<=";
+                case DataConditionOperation.GreaterEqual:
+                    return ">=";
 
-                case DataConditionOperation.LessOrEquals:
+                case DataConditionOperation.LessThan:
                     return "<";
 
-                case DataConditionOperation.Null:
+                case DataConditionOperation.LessEqual:
+                    return "<=";
+
+                case DataConditionOperation.IsNull:
                     return "IS NULL";
 
-                case DataConditionOperation.NotNull:
+                case DataConditionOperation.IsNotNull:
                     return "IS NOT NULL";
 
-                case DataConditionOperation.InList:
+                case DataConditionOperation.OneOf:
                     return "IN";
 
-                case DataConditionOperation.NotInList:
+                case DataConditionOperation.NotOneOf:
                     return "NOT IN";
 
                 case DataConditionOperation.StrEquals:
@@ -281,8 +281,8 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
         }
 
         /// <summary>
-        /// Matches on DisplayName with ordinal, case-sensitive equality. The first match wins, and
-        /// a null list or no match returns null.
+        /// Matches on Name, the alias that a saved data item holds, with ordinal, case-sensitive
+        /// equality. The first match wins, and a null list or no match returns null.
         /// </summary>
         public static JoinInfo FindJoin(List<JoinInfo> joins, string name)
         {
@@ -290,7 +290,7 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
             {
                 foreach (JoinInfo joinInfo in joins)
                 {
-                    if (joinInfo.DisplayName == name)
+                    if (joinInfo.Name == name)
                     {
                         return joinInfo;
                     }
@@ -436,10 +436,10 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
         {
             switch (operation)
             {
-                case ComputationOperation.Plus:
+                case ComputationOperation.Add:
                     return "+";
 
-                case ComputationOperation.Minus:
+                case ComputationOperation.Subtract:
                     return "-";
 
                 case ComputationOperation.Multiply:
