@@ -30,17 +30,7 @@ namespace CalleFen.Platform
 					string.Format(CultureInfo.CurrentCulture, Resources.Error_MissingService, serviceType.FullName));
 		}
 
-		public static object GetService(object serviceProvider, Type serviceType)
-		{
-			return GetService((IServiceProvider)serviceProvider, serviceType);
-		}
-
 		public static T GetService<T>(IServiceProvider serviceProvider)
-		{
-			return (T)GetService(serviceProvider, typeof(T));
-		}
-
-		public static T GetService<T>(object serviceProvider)
 		{
 			return (T)GetService(serviceProvider, typeof(T));
 		}

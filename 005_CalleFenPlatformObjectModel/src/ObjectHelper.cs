@@ -113,7 +113,7 @@ namespace CalleFen.Platform.ObjectModel
 
 		/// <summary>
 		/// Visits the instance, then the objects below it in pre-order, each once, until the visitor
-		/// returns false. Without ForceLoad only values already loaded are followed.
+		/// returns false. Only values already loaded are followed.
 		/// </summary>
 		internal static void WalkObjectTreeDown(ObjectBase instance, IObjectVisitor visitor, ObjectTreeWalkFlags flags)
 		{
@@ -165,9 +165,9 @@ namespace CalleFen.Platform.ObjectModel
 					continue;
 				}
 
-				// Items of a collection that was never loaded are not read unless asked to.
+				// Items of a collection that was never loaded are not read.
 				var initializable = value as IInitializable;
-				if ((flags & ObjectTreeWalkFlags.ForceLoad) == 0 && initializable != null && !initializable.IsInitialized)
+				if (initializable != null && !initializable.IsInitialized)
 					continue;
 
 				foreach (ObjectBase item in ((IEnumerable)value).Cast<ObjectBase>().ToArray())
@@ -182,18 +182,17 @@ namespace CalleFen.Platform.ObjectModel
 
 		/// <summary>
 		/// Values of the collection properties (WalkChildren) and object properties
-		/// (WalkProperties) that are loaded, or all of them with ForceLoad.
+		/// (WalkProperties) that are loaded.
 		/// </summary>
 		private static IEnumerable<object> GetPropertyValues(ObjectBase instance, ObjectTreeWalkFlags flags)
 		{
-			bool forceLoad = (flags & ObjectTreeWalkFlags.ForceLoad) != 0;
 			foreach (ObjectProperty property in ObjectProperty.GetRegistered(instance.GetType()))
 			{
 				bool wanted =
 					((flags & ObjectTreeWalkFlags.WalkChildren) != 0 && TypeHelper.IsCollectionType(property.PropertyType)) ||
 					((flags & ObjectTreeWalkFlags.WalkProperties) != 0 && TypeHelper.IsObjectType(property.PropertyType));
 
-				if (wanted && (forceLoad || instance.HasValue(property)))
+				if (wanted && instance.HasValue(property))
 				{
 					object value = instance.GetValue(property);
 					if (value != null)

@@ -382,110 +382,26 @@ namespace CalleFen.Stubs.SqlServer
 			return Encoding.Unicode.GetString(data, pos - chars * 2, chars * 2);
 		}
 
-		private byte[] Bytes(int count)
-		{
-			byte[] value = new byte[count];
-			Buffer.BlockCopy(data, pos, value, 0, count);
-			pos += count;
-			return value;
-		}
-
-		/// <summary>Reads TYPE_INFO and the value after it, shown as text; false for a type it does not read.</summary>
+		/// <summary>
+		/// Reads TYPE_INFO and the value after it, shown as text; false for a type it does not read. It reads
+		/// the types of the parameters that SearchUtil sends: INTN and BITN.
+		/// </summary>
 		public bool TryValue(out string value)
 		{
 			byte type = Byte();
 			value = "NULL";
-			int length;
-			switch (type)
+			if (type != 0x26 && type != 0x68)
+				return false;
+			Byte(); // maximum length
+			int length = Byte();
+			if (length > 0)
 			{
-				case 0x26: case 0x68: case 0x24: case 0x6D: case 0x6E: case 0x6F: // INTN BITN GUID FLTN MONEYN DATETIMN
-					Byte();
-					length = Byte();
-					if (length > 0)
-						value = Fixed(type, Bytes(length));
-					return true;
-				case 0x30: case 0x32: case 0x34: case 0x38: case 0x7F: case 0x3B: case 0x3E: case 0x3D: // fixed-length types
-					value = Fixed(type, Bytes(type == 0x30 || type == 0x32 ? 1 : type == 0x34 ? 2 : type == 0x7F || type == 0x3E || type == 0x3D ? 8 : 4));
-					return true;
-				case 0x6A: case 0x6C: // DECIMALN NUMERICN
-					Byte();
-					Byte();
-					int scale = Byte();
-					length = Byte();
-					if (length > 0)
-					{
-						bool positive = Byte() == 1;
-						byte[] magnitude = Bytes(length - 1);
-						decimal number = 0;
-						for (int i = magnitude.Length - 1; i >= 0; i--)
-							number = number * 256 + magnitude[i];
-						for (int i = 0; i < scale; i++)
-							number /= 10;
-						value = (positive ? number : -number).ToString(CultureInfo.InvariantCulture);
-					}
-					return true;
-				case 0x28: // DATEN
-					length = Byte();
-					if (length > 0)
-						value = new DateTime(1, 1, 1).AddDays(Bytes(3).Select((b, i) => b << (8 * i)).Sum()).ToString("yyyy-MM-dd");
-					return true;
-				case 0xE7: case 0xEF: case 0xA7: case 0xAF: case 0xA5: case 0xAD: // character and binary types
-					bool max = UShort() == 0xFFFF;
-					bool text = type != 0xA5 && type != 0xAD;
-					if (text)
-						pos += 5; // collation
-					byte[] bytes = max ? Plp() : Short();
-					if (bytes != null)
-						value = !text ? "0x" + BitConverter.ToString(bytes).Replace("-", "") :
-							"'" + (type == 0xE7 || type == 0xEF ? Encoding.Unicode : Encoding.GetEncoding(28591)).GetString(bytes) + "'";
-					return true;
-				default:
-					return false;
+				long number = length == 1 ? data[pos] : length == 2 ? BitConverter.ToInt16(data, pos) :
+					length == 4 ? BitConverter.ToInt32(data, pos) : BitConverter.ToInt64(data, pos);
+				value = number.ToString(CultureInfo.InvariantCulture);
+				pos += length;
 			}
-		}
-
-		private byte[] Short()
-		{
-			int length = UShort();
-			return length == 0xFFFF ? null : Bytes(length);
-		}
-
-		private byte[] Plp()
-		{
-			ulong total = BitConverter.ToUInt64(data, pos);
-			pos += 8;
-			if (total == UInt64.MaxValue)
-				return null;
-			MemoryStream value = new MemoryStream();
-			int chunk;
-			while ((chunk = BitConverter.ToInt32(data, (pos += 4) - 4)) > 0)
-				value.Write(Bytes(chunk), 0, chunk);
-			return value.ToArray();
-		}
-
-		private static string Fixed(byte type, byte[] b)
-		{
-			switch (type)
-			{
-				case 0x24:
-					return new Guid(b).ToString("D");
-				case 0x68: case 0x32:
-					return b[0] != 0 ? "1" : "0";
-				case 0x6D: case 0x3B: case 0x3E:
-					return b.Length == 4 ? BitConverter.ToSingle(b, 0).ToString("R", CultureInfo.InvariantCulture) :
-						BitConverter.ToDouble(b, 0).ToString("R", CultureInfo.InvariantCulture);
-				case 0x6E:
-					long money = b.Length == 4 ? BitConverter.ToInt32(b, 0) : ((long)BitConverter.ToInt32(b, 0) << 32) | BitConverter.ToUInt32(b, 4);
-					return (money / 10000m).ToString(CultureInfo.InvariantCulture);
-				case 0x6F: case 0x3D:
-					DateTime date = b.Length == 4
-						? new DateTime(1900, 1, 1).AddDays(BitConverter.ToUInt16(b, 0)).AddMinutes(BitConverter.ToUInt16(b, 2))
-						: new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(b, 0)).AddMilliseconds(BitConverter.ToUInt32(b, 4) * 10 / 3.0);
-					return date.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
-				default:
-					long integer = b.Length == 1 ? b[0] : b.Length == 2 ? BitConverter.ToInt16(b, 0) : b.Length == 4 ? BitConverter.ToInt32(b, 0) : BitConverter.ToInt64(b, 0);
-					return integer.ToString(CultureInfo.InvariantCulture);
-			}
+			return true;
 		}
 	}
 

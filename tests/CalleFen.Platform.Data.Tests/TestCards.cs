@@ -17,7 +17,6 @@ namespace CalleFen.Platform.Data.Tests
     /// </summary>
     internal sealed class TestCards : IMetadataProvider
     {
-        public static readonly Guid LibraryId = new Guid("11111111-0000-0000-0000-000000000001");
         public static readonly Guid CardId = new Guid("22222222-0000-0000-0000-000000000001");
         public static readonly Guid MainInfoId = new Guid("33333333-0000-0000-0000-000000000001");
         public static readonly Guid PerformersId = new Guid("33333333-0000-0000-0000-000000000002");
@@ -56,7 +55,7 @@ namespace CalleFen.Platform.Data.Tests
             "<Field ID='{44444444-0000-0000-0000-000000000012}' Alias='HardLink' Type='bool' />" +
             "</Section></Sections></CardDefinition>";
 
-        public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
+        public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
         public readonly CardLibrary Library = new CardLibrary();
 
         public TestCards()
@@ -67,13 +66,9 @@ namespace CalleFen.Platform.Data.Tests
                 Library.Load(reader, Resolve);
         }
 
-        /// <summary>Reads and writes the library's files in memory.</summary>
-        public Stream Resolve(string fileName, FileAccess access)
-        {
-            if (access == FileAccess.Read)
-                return Files.TryGetValue(fileName, out var bytes) ? new MemoryStream(bytes) : null;
-            return new SavingStream(bytes => Files[fileName] = bytes);
-        }
+        /// <summary>Reads the library's files from memory; the test cards have no files to write.</summary>
+        public Stream Resolve(string fileName, FileAccess access) =>
+            Files.TryGetValue(fileName, out var bytes) ? new MemoryStream(bytes) : null;
 
         public Card Card => Library.Cards[0];
 
@@ -85,12 +80,9 @@ namespace CalleFen.Platform.Data.Tests
 
         public Card GetCard(Guid cardTypeId) => Library.Cards.FirstOrDefault(c => c.Id == cardTypeId);
 
-        public CardSection GetSection(Guid sectionId) => AllSections(Library.Cards.SelectMany(c => c.Sections)).FirstOrDefault(s => s.Id == sectionId);
+        public CardSection GetSection(Guid sectionId) => Library.Cards.SelectMany(c => c.Sections).FirstOrDefault(s => s.Id == sectionId);
 
-        public SectionField GetField(Guid fieldId) => AllSections(Library.Cards.SelectMany(c => c.Sections)).SelectMany(s => s.Fields).FirstOrDefault(f => f.Id == fieldId);
-
-        private static IEnumerable<CardSection> AllSections(IEnumerable<CardSection> sections) =>
-            sections.SelectMany(s => new[] { s }.Concat(AllSections(s.Sections)));
+        public SectionField GetField(Guid fieldId) => Library.Cards.SelectMany(c => c.Sections).SelectMany(s => s.Fields).FirstOrDefault(f => f.Id == fieldId);
 
         public static string ToXml(Action<XmlWriter> save)
         {
@@ -98,19 +90,6 @@ namespace CalleFen.Platform.Data.Tests
             using (var writer = XmlWriter.Create(text, new XmlWriterSettings { OmitXmlDeclaration = true }))
                 save(writer);
             return text.ToString();
-        }
-
-        private sealed class SavingStream : MemoryStream
-        {
-            private readonly Action<byte[]> saved;
-
-            public SavingStream(Action<byte[]> saved) { this.saved = saved; }
-
-            protected override void Dispose(bool disposing)
-            {
-                if (disposing) saved(ToArray());
-                base.Dispose(disposing);
-            }
         }
     }
 }

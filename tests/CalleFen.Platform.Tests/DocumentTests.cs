@@ -125,7 +125,7 @@ namespace CalleFen.Platform.Tests
 			properties = new DocumentPropertyCollection();
 			properties.Load(path, false);
 			properties["@Id"].Value = "changed";
-			properties.Remove(properties.Count);
+			properties[properties.Count].Value = DBNull.Value;
 			properties.Save(path);
 
 			properties = new DocumentPropertyCollection();

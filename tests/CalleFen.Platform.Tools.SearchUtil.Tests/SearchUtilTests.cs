@@ -38,10 +38,11 @@ namespace CalleFen.Platform.Tools.SearchUtil.Tests
 
 		private readonly TdsServer server;
 		private readonly string connectionString;
+		private readonly string logFile = Path.GetTempFileName();
 
 		public SearchUtilTests()
 		{
-			server = new TdsServer(IPAddress.Loopback, 0, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"), Path.GetTempFileName());
+			server = new TdsServer(IPAddress.Loopback, 0, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data"), logFile);
 			server.Start();
 			connectionString = SqlHelper.GenerateConnectionString("127.0.0.1," + server.Port, "CardDB", false, "sa", "secret");
 		}
@@ -49,6 +50,7 @@ namespace CalleFen.Platform.Tools.SearchUtil.Tests
 		public void Dispose()
 		{
 			server.Dispose();
+			File.Delete(logFile);
 		}
 
 		[Fact]
@@ -112,6 +114,18 @@ namespace CalleFen.Platform.Tools.SearchUtil.Tests
 			string attributesOnly = Text(builder.GetSqlScript(TaskSearch.Substring(0, TaskSearch.IndexOf("<FulltextSearch")) + "</Search>"));
 			Assert.Contains("SELECT tSec0Inst.[InstanceID], tSec0Inst.[SDID]", attributesOnly);
 			Assert.DoesNotContain("SET [Enabled] = 1", attributesOnly);
+		}
+
+		[Fact]
+		public void LimitsASearchToTheFoldersOfItsScope()
+		{
+			string sql = Text(Connect().GetSqlScript("<Search><Scope><Folders Enabled=\"true\">" +
+				"<Folder IncludeSubFolders=\"true\">{AAAAAAAA-0000-0000-0000-000000000002}</Folder>" +
+				"<Folder>{AAAAAAAA-0000-0000-0000-000000000003}</Folder></Folders></Scope></Search>"));
+			Assert.Contains("SELECT CAST('aaaaaaaa-0000-0000-0000-000000000002' AS uniqueidentifier)", sql);
+			Assert.Contains("INSERT @ScopeFolders ([RowID]) VALUES ('aaaaaaaa-0000-0000-0000-000000000003')", sql);
+			Assert.Contains("JOIN @ScopeFolders tScope ON tScope.[RowID] = tShortcuts.[ParentRowID]", sql);
+			Assert.Contains("AND ISNULL(tShortcuts.[Deleted], 0) = 0", sql);
 		}
 
 		[Fact]

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Runtime.InteropServices;
 using System.Xml;
 
@@ -38,10 +39,6 @@ namespace CalleFen.Platform.IO
 		private enum DocumentFormat { Unknown, Package, OleCompound, OpenDocument }
 
 		private readonly List<DocumentProperty> properties = new List<DocumentProperty>();
-
-		public DocumentPropertyCollection()
-		{
-		}
 
 		public int Count { get { return properties.Count; } }
 
@@ -247,10 +244,11 @@ namespace CalleFen.Platform.IO
 			using (System.IO.Packaging.Package package = System.IO.Packaging.Package.Open(fileName, FileMode.Open, FileAccess.ReadWrite))
 			{
 				PackagePropertyStorage storage = package.GetCustomProperties(true);
+				List<KeyValuePair<string, object>> values = GetValues();
 				foreach (string name in new List<string>(storage.Names))
-					if (IndexOf(name) < 0)
+					if (!values.Exists(v => v.Key == name))
 						storage.SetValue(name, null);
-				foreach (KeyValuePair<string, object> value in GetValues())
+				foreach (KeyValuePair<string, object> value in values)
 					storage.SetValue(value.Key, value.Value);
 				storage.Save();
 			}
@@ -332,7 +330,7 @@ namespace CalleFen.Platform.IO
 				if (metaElem == null)
 					metaElem = (XmlElement)meta.DocumentElement.AppendChild(meta.CreateElement("office", "meta", OpenDocumentOfficeSchema));
 
-				foreach (XmlElement elem in new List<XmlElement>(EnumerateElements(metaElem.GetElementsByTagName("user-defined", OpenDocumentMetaSchema))))
+				foreach (XmlElement elem in metaElem.GetElementsByTagName("user-defined", OpenDocumentMetaSchema).Cast<XmlElement>().ToList())
 					elem.ParentNode.RemoveChild(elem);
 
 				foreach (KeyValuePair<string, object> value in GetValues())
@@ -348,12 +346,6 @@ namespace CalleFen.Platform.IO
 				using (Stream stream = archive.CreateEntry(OpenDocumentMetaFile).Open())
 					meta.Save(stream);
 			}
-		}
-
-		private static IEnumerable<XmlElement> EnumerateElements(XmlNodeList nodes)
-		{
-			foreach (XmlElement elem in nodes)
-				yield return elem;
 		}
 
 		private static object ParseOpenDocumentValue(string valueType, string text)

@@ -11,12 +11,9 @@ namespace CalleFen.Platform.ObjectManager
 	/// </summary>
 	public abstract class DVObjectSecurity : CommonObjectSecurity
 	{
-		private readonly SecureObjectType objectType;
-
 		protected DVObjectSecurity(SecureObjectType objectType)
 			: base(false)
 		{
-			this.objectType = objectType;
 		}
 
 		/// <param name="objectType">The type of the secure object.</param>
@@ -30,7 +27,5 @@ namespace CalleFen.Platform.ObjectManager
 
 			SetSecurityDescriptorBinaryForm(descBytes, includeSections);
 		}
-
-		public SecureObjectType ObjectType { get { return objectType; } }
 	}
 }

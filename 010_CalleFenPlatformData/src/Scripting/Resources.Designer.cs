@@ -147,7 +147,7 @@ namespace CalleFen.Platform.Data.Scripting {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Invalid function {0} for data type {1}..
+        ///   Looks up a localized string similar to Invalid function {0}..
         /// </summary>
         internal static string Error_InvalidFunction {
             get {

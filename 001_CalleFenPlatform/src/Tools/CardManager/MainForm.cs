@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Configuration;
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
 
 using CalleFen.Platform.Tools.CardManager.Extensibility;
@@ -127,7 +126,6 @@ namespace CalleFen.Platform.Tools.CardManager
 			else
 			{
 				AddMenuItems(menuItem.DropDownItems, item.ID, true);
-				UpdateCommandStates(menuItem.DropDownItems);
 				menuItem.DropDownOpening += delegate { UpdateCommandStates(menuItem.DropDownItems); };
 			}
 
@@ -203,7 +201,7 @@ namespace CalleFen.Platform.Tools.CardManager
 				node.Parent.ChildList.Remove(node);
 
 			if (ChildrenRemoved != null)
-				ChildrenRemoved(this, new HierarchyChildrenRemovedEventArgs(node.Parent, new HierarchyNode[] { node }));
+				ChildrenRemoved(this, new HierarchyChildrenRemovedEventArgs(node.Parent));
 		}
 
 		/// <summary>
@@ -216,8 +214,7 @@ namespace CalleFen.Platform.Tools.CardManager
 				throw Error.ArgumentNull("children");
 
 			TreeNodeCollection treeNodeCollection = (node != null) ? GetTreeNode(node).Nodes : tvHierarchy.Nodes;
-			List<HierarchyNode> added = children.ToList();
-			foreach (HierarchyNode child in added)
+			foreach (HierarchyNode child in children)
 			{
 				child.Parent = node;
 				if (node != null)
@@ -232,7 +229,7 @@ namespace CalleFen.Platform.Tools.CardManager
 			}
 
 			if (ChildrenAdded != null)
-				ChildrenAdded(this, new HierarchyChildrenAddedEventArgs(node, added));
+				ChildrenAdded(this, new HierarchyChildrenAddedEventArgs(node));
 		}
 
 		private TreeNode GetTreeNode(HierarchyNode node)

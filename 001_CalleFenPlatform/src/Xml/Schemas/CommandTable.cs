@@ -5,7 +5,9 @@ namespace CalleFen.Platform.Xml.Schemas
     // XmlSerializer classes of the command-table document (the VSCT schema,
     // http://schemas.microsoft.com/VisualStudio/2005-10-18/CommandTable) that
     // ExtensionMenuCommandService reads, beside CommandTableCommands, UsedCommandList, annotated and
-    // AppInfo. Elements and attributes the tool does not read are skipped by the serializer.
+    // AppInfo. Elements and attributes the tool does not read are skipped by the serializer; the
+    // classes those files name but whose content the tool never reads (Combo, Placement,
+    // Visibility, KeyBinding, UsedCommand, Documentation) are left empty.
 
     /// <remarks/>
     [System.SerializableAttribute()]
@@ -16,22 +18,8 @@ namespace CalleFen.Platform.Xml.Schemas
 
         public CommandTableCommands Commands { get; set; }
 
-        [XmlArrayItem("CommandPlacement", IsNullable=false)]
-        public Placement[] CommandPlacements { get; set; }
-
-        [XmlArrayItem("VisibilityItem", IsNullable=false)]
-        public Visibility[] VisibilityConstraints { get; set; }
-
-        [XmlArrayItem("KeyBinding", IsNullable=false)]
-        public KeyBinding[] KeyBindings { get; set; }
-
-        public UsedCommandList UsedCommands { get; set; }
-
         [XmlArrayItem("GuidSymbol", IsNullable=false)]
         public GuidSymbol[] Symbols { get; set; }
-
-        [XmlAttribute]
-        public string language { get; set; }
     }
 
     /// <remarks/>
@@ -121,9 +109,6 @@ namespace CalleFen.Platform.Xml.Schemas
 
         [XmlAttribute]
         public string resID { get; set; }
-
-        [XmlAttribute]
-        public string usedList { get; set; }
     }
 
     /// <summary>
@@ -164,12 +149,6 @@ namespace CalleFen.Platform.Xml.Schemas
         public string MenuText { get; set; }
 
         public string ToolTipText { get; set; }
-
-        public string CommandName { get; set; }
-
-        public string CanonicalName { get; set; }
-
-        public string LocCanonicalName { get; set; }
     }
 
     /// <remarks/>
@@ -181,9 +160,6 @@ namespace CalleFen.Platform.Xml.Schemas
 
         public Icon Icon { get; set; }
 
-        [XmlElement("CommandFlag")]
-        public string[] CommandFlag { get; set; }
-
         public Strings Strings { get; set; }
 
         [XmlAttribute]
@@ -194,40 +170,12 @@ namespace CalleFen.Platform.Xml.Schemas
 
         [XmlAttribute]
         public string priority { get; set; }
-
-        [XmlAttribute]
-        public string type { get; set; }
     }
 
     /// <remarks/>
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/VisualStudio/2005-10-18/CommandTable")]
     public class Combo : annotated {
-
-        public Parent Parent { get; set; }
-
-        [XmlElement("CommandFlag")]
-        public string[] CommandFlag { get; set; }
-
-        public Strings Strings { get; set; }
-
-        [XmlAttribute]
-        public string guid { get; set; }
-
-        [XmlAttribute]
-        public string id { get; set; }
-
-        [XmlAttribute]
-        public string priority { get; set; }
-
-        [XmlAttribute]
-        public string type { get; set; }
-
-        [XmlAttribute]
-        public string defaultWidth { get; set; }
-
-        [XmlAttribute]
-        public string idCommandList { get; set; }
     }
 
     /// <remarks/>
@@ -236,9 +184,6 @@ namespace CalleFen.Platform.Xml.Schemas
     public class Menu : annotated {
 
         public Parent Parent { get; set; }
-
-        [XmlElement("CommandFlag")]
-        public string[] CommandFlag { get; set; }
 
         public Strings Strings { get; set; }
 
@@ -262,9 +207,6 @@ namespace CalleFen.Platform.Xml.Schemas
 
         public Parent Parent { get; set; }
 
-        [XmlElement("GroupFlag")]
-        public string[] GroupFlag { get; set; }
-
         [XmlAttribute]
         public string guid { get; set; }
 
@@ -279,83 +221,29 @@ namespace CalleFen.Platform.Xml.Schemas
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/VisualStudio/2005-10-18/CommandTable")]
     public class Placement : annotated {
-
-        public Parent Parent { get; set; }
-
-        [XmlAttribute]
-        public string guid { get; set; }
-
-        [XmlAttribute]
-        public string id { get; set; }
-
-        [XmlAttribute]
-        public string priority { get; set; }
     }
 
     /// <remarks/>
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/VisualStudio/2005-10-18/CommandTable")]
     public class Visibility : annotated {
-
-        [XmlAttribute]
-        public string guid { get; set; }
-
-        [XmlAttribute]
-        public string id { get; set; }
-
-        [XmlAttribute]
-        public string context { get; set; }
     }
 
     /// <remarks/>
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/VisualStudio/2005-10-18/CommandTable")]
     public class KeyBinding : annotated {
-
-        [XmlAttribute]
-        public string guid { get; set; }
-
-        [XmlAttribute]
-        public string id { get; set; }
-
-        [XmlAttribute]
-        public string editor { get; set; }
-
-        [XmlAttribute]
-        public string key1 { get; set; }
-
-        [XmlAttribute]
-        public string mod1 { get; set; }
-
-        [XmlAttribute]
-        public string key2 { get; set; }
-
-        [XmlAttribute]
-        public string mod2 { get; set; }
     }
 
     /// <remarks/>
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.microsoft.com/VisualStudio/2005-10-18/CommandTable")]
     public class UsedCommand : annotated {
-
-        [XmlAttribute]
-        public string guid { get; set; }
-
-        [XmlAttribute]
-        public string id { get; set; }
     }
 
     /// <remarks/>
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://schemas.microsoft.com/VisualStudio/2005-10-18/CommandTable")]
     public class Documentation {
-
-        [XmlText]
-        [XmlAnyElement]
-        public System.Xml.XmlNode[] Any { get; set; }
-
-        [XmlAttribute]
-        public string source { get; set; }
     }
 }

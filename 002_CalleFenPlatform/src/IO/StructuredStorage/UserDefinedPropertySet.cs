@@ -103,7 +103,6 @@ namespace CalleFen.Platform.IO.StructuredStorage
 			List<KeyValuePair<int, byte[]>> entries = new List<KeyValuePair<int, byte[]>>();
 			MemoryStream dictionary = new MemoryStream();
 			BinaryWriter dictionaryWriter = new BinaryWriter(dictionary);
-			int propertyCount = 0;
 			int pid = PidCodePage + 1;
 			foreach (KeyValuePair<string, object> property in properties)
 			{
@@ -112,11 +111,10 @@ namespace CalleFen.Platform.IO.StructuredStorage
 				dictionaryWriter.Write(Encoding.Unicode.GetBytes(property.Key + "\0"));
 				Pad(dictionary);
 				entries.Add(new KeyValuePair<int, byte[]>(pid++, ValueBytes(property.Value)));
-				propertyCount++;
 			}
 			dictionaryWriter.Flush();
 			byte[] dictionaryBytes = new byte[4 + dictionary.Length];
-			BitConverter.GetBytes(propertyCount).CopyTo(dictionaryBytes, 0);
+			BitConverter.GetBytes(entries.Count).CopyTo(dictionaryBytes, 0);
 			dictionary.ToArray().CopyTo(dictionaryBytes, 4);
 			entries.Insert(0, CodePageEntry());
 			entries.Insert(0, new KeyValuePair<int, byte[]>(PidDictionary, dictionaryBytes));

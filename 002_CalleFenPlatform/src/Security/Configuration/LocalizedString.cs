@@ -7,7 +7,7 @@ namespace CalleFen.Platform.Security.Configuration
 	/// <summary>
 	/// Локализованная строка с возможностью работы с алиасами (для исключения повторного создания экземпляров)
 	/// </summary>
-	public sealed class LocalizedString : ICloneable
+	public sealed class LocalizedString
 	{
 		/// <summary>
 		/// Keyed by CultureInfo, whose equality is by culture name, so separately created instances
@@ -108,27 +108,6 @@ namespace CalleFen.Platform.Security.Configuration
 		public override string ToString()
 		{
 			return GetLocalization(CultureInfo.CurrentCulture);
-		}
-
-		/// <summary>
-		/// Создает копию
-		/// </summary>
-		public LocalizedString Clone()
-		{
-			LocalizedString result = new LocalizedString();
-			foreach (KeyValuePair<CultureInfo, string> kvp in localizations)
-			{
-				// Re-adding through AddLocalization keeps the parent-fill rule, but the pairs are
-				// already present, so existing values are not replaced.
-				result.AddLocalization((CultureInfo) kvp.Key.Clone(), kvp.Value);
-			}
-
-			return result;
-		}
-
-		object ICloneable.Clone()
-		{
-			return Clone();
 		}
 	}
 }

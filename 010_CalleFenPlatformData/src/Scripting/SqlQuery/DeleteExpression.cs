@@ -5,10 +5,6 @@ namespace CalleFen.Platform.Data.Scripting.SqlQuery
     /// </summary>
     internal sealed class DeleteExpression : Expression
     {
-        public DeleteExpression()
-        {
-        }
-
         public DeleteExpression(DeleteClause deleteClause, FromClause fromClause, WhereClause whereClause)
         {
             DeleteClause = deleteClause;

@@ -5,10 +5,6 @@ namespace CalleFen.Platform.Data.Scripting.SqlQuery
     /// </summary>
     internal sealed class ExceptExpression : Expression
     {
-        public ExceptExpression()
-        {
-        }
-
         public ExceptExpression(Expression left, Expression right)
         {
             if (left == null)

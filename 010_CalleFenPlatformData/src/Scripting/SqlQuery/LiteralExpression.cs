@@ -5,10 +5,6 @@ namespace CalleFen.Platform.Data.Scripting.SqlQuery
     /// </summary>
     internal sealed class LiteralExpression : Expression
     {
-        public LiteralExpression()
-        {
-        }
-
         public LiteralExpression(object value)
         {
             Value = value;

@@ -38,3 +38,30 @@ BEGIN
 	AND ISNULL(tRow.[{3}], '00000000-0000-0000-0000-000000000000') <> '00000000-0000-0000-0000-000000000000'
 	AND tRow.[{3}] NOT IN (SELECT [RowID] FROM @{0})
 END
+
+<%FOLDER_DECLARE_TABLE%>
+DECLARE @ScopeFolders TABLE([RowID] uniqueidentifier)
+
+<%FOLDER_INSERT%>
+INSERT @ScopeFolders ([RowID]) VALUES ('{0}')
+
+<%FOLDER_INSERT_WITH_CHILDREN%>
+;WITH tTree ([RowID]) AS (
+	SELECT CAST('{0}' AS uniqueidentifier)
+	UNION ALL
+	SELECT tFolders.[RowID] FROM [dbo].[dvtable_{{FE27631D-EEEA-4E2E-A04C-D4351282FB55}}] tFolders WITH(NOLOCK)
+	JOIN tTree ON tFolders.[ParentTreeRowID] = tTree.[RowID])
+INSERT @ScopeFolders ([RowID])
+SELECT [RowID] FROM tTree
+OPTION (MAXRECURSION 0)
+
+<%FOLDER_LIMIT_BY_SCOPE%>
+DELETE FROM [dbo].[#dvsys_search]
+WHERE [InstanceID] NOT IN (
+	SELECT ISNULL(tShortcuts.[HardCardID], tShortcuts.[CardID])
+	FROM [dbo].[dvtable_{{EB1D77DD-45BD-4A5E-82A7-A0E3B1EB1D74}}] tShortcuts WITH(NOLOCK)
+	JOIN @ScopeFolders tScope ON tScope.[RowID] = tShortcuts.[ParentRowID]
+	WHERE ISNULL(tShortcuts.[HardCardID], tShortcuts.[CardID]) IS NOT NULL{0})
+
+<%FOLDER_EXCLUDE_DELETED%>
+	AND ISNULL(tShortcuts.[Deleted], 0) = 0

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 namespace CalleFen.Platform.Tools.CardManager.Extensibility
 {
@@ -16,25 +15,25 @@ namespace CalleFen.Platform.Tools.CardManager.Extensibility
 		public HierarchyNode Node { get; private set; }
 	}
 
+	/// <summary>
+	/// Node is the node that children were added under.
+	/// </summary>
 	internal sealed class HierarchyChildrenAddedEventArgs : HierarchyEventArgs
 	{
-		public HierarchyChildrenAddedEventArgs(HierarchyNode node, IEnumerable<HierarchyNode> children)
+		public HierarchyChildrenAddedEventArgs(HierarchyNode node)
 			: base(node)
 		{
-			Children = children;
 		}
-
-		public IEnumerable<HierarchyNode> Children { get; private set; }
 	}
 
+	/// <summary>
+	/// Node is the node that children were removed from.
+	/// </summary>
 	internal sealed class HierarchyChildrenRemovedEventArgs : HierarchyEventArgs
 	{
-		public HierarchyChildrenRemovedEventArgs(HierarchyNode node, IEnumerable<HierarchyNode> children)
+		public HierarchyChildrenRemovedEventArgs(HierarchyNode node)
 			: base(node)
 		{
-			Children = children;
 		}
-
-		public IEnumerable<HierarchyNode> Children { get; private set; }
 	}
 }

@@ -10,23 +10,18 @@ namespace CalleFen.Platform.Tools.CardManager.Extensibility
 	/// hierarchy service as nodes are added and removed. A node that stands for an object gives it
 	/// as Content, with the editor for it and the nodes of the objects under it.
 	/// </summary>
-	internal class HierarchyNode
+	internal abstract class HierarchyNode
 	{
 		private readonly List<HierarchyNode> children = new List<HierarchyNode>();
-		private readonly string caption;
 
-		public HierarchyNode(Guid id, string caption)
+		protected HierarchyNode(Guid id)
 		{
 			Id = id;
-			this.caption = caption;
 		}
 
 		public Guid Id { get; private set; }
 
-		public virtual string Caption
-		{
-			get { return caption; }
-		}
+		public abstract string Caption { get; }
 
 		public object Content { get; protected set; }
 

@@ -17,7 +17,7 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor
 	internal abstract class MetadataNode : HierarchyNode, IResultViewItemProvider, IResultViewItem
 	{
 		protected MetadataNode(Guid id, object content)
-			: base(id, null)
+			: base(id)
 		{
 			Content = content;
 		}

@@ -32,23 +32,6 @@ namespace CalleFen.Platform.Tools.CardManager.Extensibility.Commands
 		public int Priority;
 		public string Text;
 		public string ToolTip;
-
-		/// <summary>
-		/// Combines the command flags named in the table; a name that the enum lacks throws.
-		/// </summary>
-		protected static T ReadFlags<T>(string[] flags) where T : struct
-		{
-			int result = 0;
-			if (flags != null)
-			{
-				foreach (string flag in flags)
-				{
-					result |= (int)Enum.Parse(typeof(T), flag.Trim(), false);
-				}
-			}
-
-			return (T)Enum.ToObject(typeof(T), result);
-		}
 	}
 
 	/// <summary>
@@ -63,12 +46,9 @@ namespace CalleFen.Platform.Tools.CardManager.Extensibility.Commands
 			{
 				Icon = new CommandID(table.ReadGuid(button.Icon.guid), table.ReadID(button.Icon.id));
 			}
-
-			Flags = ReadFlags<CommandButtonFlags>(button.CommandFlag);
 		}
 
 		public CommandID Icon;
-		public CommandButtonFlags Flags;
 	}
 
 	/// <summary>
@@ -80,11 +60,9 @@ namespace CalleFen.Platform.Tools.CardManager.Extensibility.Commands
 			: base(table, menu.guid, menu.id, menu.priority, menu.Parent, menu.Strings)
 		{
 			Type = string.IsNullOrEmpty(menu.type) ? MenuType.Menu : (MenuType)Enum.Parse(typeof(MenuType), menu.type, false);
-			Flags = ReadFlags<CommandMenuFlags>(menu.CommandFlag);
 		}
 
 		public MenuType Type;
-		public CommandMenuFlags Flags;
 	}
 
 	/// <summary>
@@ -95,9 +73,6 @@ namespace CalleFen.Platform.Tools.CardManager.Extensibility.Commands
 		public CommandGroup(CommandTable table, Schemas.Group group)
 			: base(table, group.guid, group.id, group.priority, group.Parent, null)
 		{
-			Flags = ReadFlags<CommandGroupFlags>(group.GroupFlag);
 		}
-
-		public CommandGroupFlags Flags;
 	}
 }

@@ -7,7 +7,6 @@ namespace CalleFen.Platform.Tools.CardManager.Extensibility.Commands
 	internal enum MenuType
 	{
 		Menu,
-		Context,
-		Toolbar
+		Context
 	}
 }

@@ -29,24 +29,25 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
 			if (string.IsNullOrEmpty(value))
 				return value;
 
+			string text = value.Trim();
 			CultureInfo culture = CultureInfo.CurrentCulture;
 			CultureInfo invariant = CultureInfo.InvariantCulture;
 			switch (type)
 			{
 				case DataType.Int:
-					return int.Parse(value.Trim(), NumberStyles.Integer, culture).ToString(invariant);
+					return int.Parse(text, NumberStyles.Integer, culture).ToString(invariant);
 				case DataType.Bool:
-					return ParseBoolean(value.Trim()) ? "true" : "false";
+					return ParseBoolean(text) ? "true" : "false";
 				case DataType.DateTime:
-					return DateTime.Parse(value.Trim(), culture).ToString("s", invariant);
+					return DateTime.Parse(text, culture).ToString("s", invariant);
 				case DataType.UniqueId:
-					return new Guid(value.Trim()).ToString("D");
+					return new Guid(text).ToString("D");
 				case DataType.Float:
-					return double.Parse(value.Trim(), NumberStyles.Float, culture).ToString("R", invariant);
+					return double.Parse(text, NumberStyles.Float, culture).ToString("R", invariant);
 				case DataType.Decimal:
-					return decimal.Parse(value.Trim(), NumberStyles.Number, culture).ToString(invariant);
+					return decimal.Parse(text, NumberStyles.Number, culture).ToString(invariant);
 				case DataType.Binary:
-					return Convert.ToBase64String(Convert.FromBase64String(value.Trim()));
+					return Convert.ToBase64String(Convert.FromBase64String(text));
 				default:
 					return value;
 			}

@@ -16,7 +16,6 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
 		private readonly ComboBox cboType;
 		private readonly CheckedListBox clbFields;
 		private readonly CheckBox chkAllowNulls;
-		private CardSection section;
 
 		public EditConstraintDialog(IServiceProvider serviceProvider)
 			: base(serviceProvider, Resources.Caption_EditConstraintDialog, new Size(360, 330))
@@ -44,9 +43,8 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
 		{
 			set
 			{
-				section = value;
 				clbFields.Items.Clear();
-				foreach (SectionField field in section.Fields)
+				foreach (SectionField field in value.Fields)
 					clbFields.Items.Add(field.Name);
 			}
 		}

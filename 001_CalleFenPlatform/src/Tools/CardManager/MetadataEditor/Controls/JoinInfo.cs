@@ -4,8 +4,8 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
 {
 	/// <summary>
 	/// A section that a view's data items may read: Name is the alias the view gives it (what a
-	/// data item stores as its section name), DisplayName the section's name, Description the text
-	/// shown for it. Section is the card section, or null when the metadata does not hold it.
+	/// data item stores as its section name), Description the text shown for it, with the
+	/// section's name. Section is the card section, or null when the metadata does not hold it.
 	/// </summary>
 	internal sealed class JoinInfo
 	{
@@ -13,13 +13,10 @@ namespace CalleFen.Platform.Tools.CardManager.MetadataEditor.Controls
 		{
 			Name = name;
 			Section = section;
-			DisplayName = (section != null) ? section.Name : string.Empty;
-			Description = string.IsNullOrEmpty(DisplayName) ? name : string.Format("{0} ({1})", name, DisplayName);
+			Description = (section == null || string.IsNullOrEmpty(section.Name)) ? name : string.Format("{0} ({1})", name, section.Name);
 		}
 
 		public string Name { get; private set; }
-
-		public string DisplayName { get; private set; }
 
 		public string Description { get; private set; }
 
