@@ -6,6 +6,8 @@ namespace CalleFen.Platform.StorageServer
 	/// </summary>
 	internal enum ErrorCodeEnum
 	{
+		Success					= 0,			// Операция выполнена
+
 		Failure					= 1280,		//Ошибка приложения
 		SQLFailure				= 1281,		//Ошибка SQL сервера
 		InternalFailure			= 1282,		//Внутренняя ошибка
@@ -17,6 +19,7 @@ namespace CalleFen.Platform.StorageServer
 		NoAuthenticationInfo	= 1284,
 
 		Deadlock				= 1285,
+		StorageServerDeadlock	= Deadlock,
 		FiberModeNotSupported = 1286,
 
 		TransactionOpen			= 1287,		// Activation failure - transaction already open
@@ -51,6 +54,8 @@ namespace CalleFen.Platform.StorageServer
 		/// The data range starts at 1344; values from 1356 to 1359 are left unused in this range.
 		/// </summary>
 		InvalidCard				= 1344,		//Нельзя открыть указанный документ
+		CardNotExists			= InvalidCard,
+		CardNotFound			= InvalidCard,
 		InvalidObject			= 1345,		//Неверный объект
 		InvalidCursor			= 1346,		//Регистратор не обслуживает запрос
 		InvalidRow				= 1347,		//Ветка не существует
@@ -86,6 +91,7 @@ namespace CalleFen.Platform.StorageServer
 		/// The security range starts at 1376; IsNotArchiveOperator sits apart at 1392.
 		/// </summary>
 		AccessDenied			= 1376,		//Ошибка прав доступа к указанному объекту	
+		CardsReadDenied			= AccessDenied,
 
 		IsNotAdmin				= 1377,		//У сессии нет прав администратора
 		SecuritySchemaReadError	= 1378,
@@ -97,6 +103,8 @@ namespace CalleFen.Platform.StorageServer
         IsNotControllerOfProcess= 1383,     //пользователь не является контроллером рабочего процесса
         DatabaseIsReadOnly      = 1384,     //база данных предназначена только для чтения, необходимые операции невозможно выполнить
 		SecurityObjectTypeIsDeprecated = 1385,	//тип состояния, указанный для установки, уже не может быть установлен, используйте другой тип из справочника состояний объетов
+		AccessObjectNotFound	= 1386,		//объект, для которого проверяется доступ, не найден
+		UnsecuredRowOrSectionNotFound = 1387,	//не найдена ближайшая защищенная ветка или структура объекта
 		IsNotArchiveOperator = 1392,		//у сессии нет прав архивариуса
 
 		/// <summary>
@@ -122,6 +130,7 @@ namespace CalleFen.Platform.StorageServer
 		ObjectLocked			= 1536,
 		FileLocked				= 1537,		//Файл заблокирован
 		CardLocked				= 1538,		//Карточка для ветки заблокирована
+		CardIsLocked			= CardLocked,
 		RowLocked				= 1539,		//Ветка заблокирована
 		ObjectOwnerLocked		= 1540,		//Владелец целевой карточки неактивен
 
@@ -180,6 +189,8 @@ namespace CalleFen.Platform.StorageServer
 		InvalidCardLinkValue	= 1796,		//Неверное значение ссылки на карточку
 		DictionaryExists		= 1797,		//Справочник не может быть создан: с указанным именем справочник уже существует
 		DictionaryCannotBeDeleted = 1798,	//Справочник не может быть удален
+		DictionaryRecordNotFound = 1806,	//Запись справочника не найдена
+		DictionaryIdNotValid	= 1807,		//Неверный идентификатор справочника
 		InvalidCardType			= 1799,		//Тип карточки не может использоваться для создания карточек
 		CardTypeNotCopyable		= 1800,		//Тип документа не может быть скопирован
 		CardTypeCannotBeTemplate= 1801,		//Тип документа может быть только копией

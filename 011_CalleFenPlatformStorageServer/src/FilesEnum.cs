@@ -25,7 +25,8 @@ namespace CalleFen.Platform.StorageServer
 	internal enum SearchFlagEnum
 	{
 		None				= 0,
-		SavedQuery			= 0x01
+		SavedQuery			= 0x01,
+		Load				= SavedQuery
 	}
 
 	/// <summary>
@@ -85,6 +86,7 @@ namespace CalleFen.Platform.StorageServer
 	internal enum OfflineStateEnum
 	{
 		OFFLINE_STATE_ONLINE		= 0,
+		OFFLINE_STATE_NONE			= OFFLINE_STATE_ONLINE,
 		OFFLINE_STATE_OFFLINE		= 1,
 		OFFLINE_STATE_OFFLINE_AUTO_RESTORE = 2
 	}
@@ -95,6 +97,7 @@ namespace CalleFen.Platform.StorageServer
 	internal enum StorageStateEnum
 	{
 		Field		= 0,		
+		FileSystem	= Field,
         FileStream	= 1
     }
 

@@ -13,7 +13,6 @@ using CalleFen.Platform.StorageServer.Database;
 using CalleFen.Platform.StorageServer.Extensibility;
 using CalleFen.Platform.StorageServer.Helpers;
 using CalleFen.Platform.StorageServer.Licensing;
-using CalleFen.Platform.StorageServer.Xml.Schemas;
 using AppSettings = CalleFen.Platform.StorageServer.Constants.AppSettings;
 using CalleFen.Platform.StorageServer.Methods;
 using System.IO;

@@ -6,7 +6,6 @@ using System.Security.Principal;
 using CalleFen.Platform.StorageServer.Security;
 
 using CalleFen.Platform.Security;
-using CalleFen.Platform.Utils;
 using CalleFen.Platform.Security.AccessControl;
 using CalleFen.Platform.StorageServer;
 

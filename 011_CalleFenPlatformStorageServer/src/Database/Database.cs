@@ -10,7 +10,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using CalleFen.Platform.Data.Metadata;
-using CalleFen.Platform.Data.Metadata.AccessControl;
 using CalleFen.Platform.Data.Metadata.CardModel;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.Security.AccessControl;

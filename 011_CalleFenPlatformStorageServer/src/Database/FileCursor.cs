@@ -4,9 +4,7 @@ using System.Text;
 using System.Data.Common;
 using System.Data.SqlClient;
 
-using CalleFen.Platform.CardModel;
 using CalleFen.Platform.Data;
-using CalleFen.Platform.Data.SqlServer;
 
 using CalleFen.Platform.ObjectManager;
 

@@ -146,7 +146,7 @@ namespace CalleFen.Platform.StorageServer.Helpers
 			return sb.ToString();
 		}
 
-		public static string ToSqlDateTime(DateTime dateTime)
+		public static string ToSqlDateTime(this DateTime dateTime)
 		{
 			// Compact yyyyMMdd form with seconds only; milliseconds are dropped, e.g. '20200102
 			// 03:04:05'.

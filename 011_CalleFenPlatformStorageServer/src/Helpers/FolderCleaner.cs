@@ -11,7 +11,6 @@ using CalleFen.Platform.StorageServer.Methods;
 using CalleFen.Platform.StorageServer.Search;
 using CalleFen.Platform.StorageServer.Extensibility;
 using CalleFen.Platform.StorageServer.Security;
-using CalleFen.Platform.StorageServer.Helpers.Transform;
 using CalleFen.Platform.StorageServer.Helpers;
 
 using CalleFen.Platform.Data;

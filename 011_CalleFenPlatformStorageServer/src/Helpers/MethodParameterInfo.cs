@@ -59,20 +59,20 @@ namespace CalleFen.Platform.StorageServer.Helpers
 			{
 				switch (m_type)
 				{
-					case MethodCallParameterType.Boolean: return DbType.Boolean;
-					case MethodCallParameterType.Byte: return DbType.Byte;
-					case MethodCallParameterType.Int16: return DbType.Int16;
-					case MethodCallParameterType.Int32: return DbType.Int32;
-					case MethodCallParameterType.Int64: return DbType.Int64;
-					case MethodCallParameterType.Float: return DbType.Single;
-					case MethodCallParameterType.Double: return DbType.Double;
-					case MethodCallParameterType.Decimal: return DbType.Decimal;
-					case MethodCallParameterType.DateTime: return DbType.DateTime;
-					case MethodCallParameterType.Guid: return DbType.Guid;
-					case MethodCallParameterType.Char: return DbType.StringFixedLength;
-					case MethodCallParameterType.String: return DbType.String;
-					case MethodCallParameterType.RawText: return DbType.String;
-					case MethodCallParameterType.Binary: return DbType.Binary;
+					case MethodCallParameterType.@bool: return DbType.Boolean;
+					case MethodCallParameterType.@byte: return DbType.Byte;
+					case MethodCallParameterType.@short: return DbType.Int16;
+					case MethodCallParameterType.integer: return DbType.Int32;
+					case MethodCallParameterType.@long: return DbType.Int64;
+					case MethodCallParameterType.single: return DbType.Single;
+					case MethodCallParameterType.@double: return DbType.Double;
+					case MethodCallParameterType.@decimal: return DbType.Decimal;
+					case MethodCallParameterType.datetime: return DbType.DateTime;
+					case MethodCallParameterType.uniqueidentifier: return DbType.Guid;
+					case MethodCallParameterType.@char: return DbType.StringFixedLength;
+					case MethodCallParameterType.@string: return DbType.String;
+					case MethodCallParameterType.text: return DbType.String;
+					case MethodCallParameterType.binary: return DbType.Binary;
 					// Types with no mapping fail here the same way they fail in Parse and
 					// GetDefaultValue, so a new parameter type needs a case in all three switches.
 					default: throw ExceptionHelper.CreateException(ErrorCodeEnum.InvalidParameterType);
@@ -87,7 +87,7 @@ namespace CalleFen.Platform.StorageServer.Helpers
 		{
 			get
 			{
-				if (m_type == MethodCallParameterType.Binary && m_value != null)
+				if (m_type == MethodCallParameterType.binary && m_value != null)
 				{
 					return ((Byte[])m_value).Length;
 				}
@@ -120,7 +120,7 @@ namespace CalleFen.Platform.StorageServer.Helpers
 			{
 				// A null value is sent as a String with no value. On the reading side Parse turns
 				// that into an empty string, not null.
-				mp.Type = MethodCallParameterType.String;
+				mp.Type = MethodCallParameterType.@string;
 				mp.Value = null;
 			}
 			return XmlHelper<MethodCallParameter>.Serialize(mp);
@@ -138,25 +138,25 @@ namespace CalleFen.Platform.StorageServer.Helpers
 			{
 				// Only "1", "-1", "true" and "yes" give true, ignoring case. Any other text,
 				// including "0" and "no", gives false without an error.
-				case MethodCallParameterType.Boolean: res = string.Compare(data, "1", StringComparison.OrdinalIgnoreCase) == 0 || string.Compare(data, "-1", StringComparison.OrdinalIgnoreCase) == 0 || string.Compare(data, "true", StringComparison.OrdinalIgnoreCase) == 0 || string.Compare(data, "yes", StringComparison.OrdinalIgnoreCase) == 0; break;
+				case MethodCallParameterType.@bool: res = string.Compare(data, "1", StringComparison.OrdinalIgnoreCase) == 0 || string.Compare(data, "-1", StringComparison.OrdinalIgnoreCase) == 0 || string.Compare(data, "true", StringComparison.OrdinalIgnoreCase) == 0 || string.Compare(data, "yes", StringComparison.OrdinalIgnoreCase) == 0; break;
 				// Numbers and dates are parsed with the invariant culture, so the decimal
 				// separator is always '.' whatever the server locale.
-				case MethodCallParameterType.Byte: res = Byte.Parse(data, CultureInfo.InvariantCulture); break;
-				case MethodCallParameterType.Int16: res = Int16.Parse(data, CultureInfo.InvariantCulture); break;
-				case MethodCallParameterType.Int32: res = Int32.Parse(data, CultureInfo.InvariantCulture); break;
-				case MethodCallParameterType.Int64: res = Int64.Parse(data, CultureInfo.InvariantCulture); break;
-				case MethodCallParameterType.Float: res = Single.Parse(data, CultureInfo.InvariantCulture); break;
-				case MethodCallParameterType.Double: res = Double.Parse(data, CultureInfo.InvariantCulture); break;
-				case MethodCallParameterType.Decimal: res = Decimal.Parse(data, CultureInfo.InvariantCulture); break;
-				case MethodCallParameterType.DateTime: res = DateTime.Parse(data, CultureInfo.InvariantCulture); break;
+				case MethodCallParameterType.@byte: res = Byte.Parse(data, CultureInfo.InvariantCulture); break;
+				case MethodCallParameterType.@short: res = Int16.Parse(data, CultureInfo.InvariantCulture); break;
+				case MethodCallParameterType.integer: res = Int32.Parse(data, CultureInfo.InvariantCulture); break;
+				case MethodCallParameterType.@long: res = Int64.Parse(data, CultureInfo.InvariantCulture); break;
+				case MethodCallParameterType.single: res = Single.Parse(data, CultureInfo.InvariantCulture); break;
+				case MethodCallParameterType.@double: res = Double.Parse(data, CultureInfo.InvariantCulture); break;
+				case MethodCallParameterType.@decimal: res = Decimal.Parse(data, CultureInfo.InvariantCulture); break;
+				case MethodCallParameterType.datetime: res = DateTime.Parse(data, CultureInfo.InvariantCulture); break;
 				// A Guid is built from the text directly, so malformed text throws here instead of
 				// falling back to Guid.Empty.
-				case MethodCallParameterType.Guid: res = new Guid(data); break;
-				case MethodCallParameterType.Char: res = Char.Parse(data); break;
-				case MethodCallParameterType.String: res = data; break;
-				case MethodCallParameterType.RawText: res = data; break;
+				case MethodCallParameterType.uniqueidentifier: res = new Guid(data); break;
+				case MethodCallParameterType.@char: res = Char.Parse(data); break;
+				case MethodCallParameterType.@string: res = data; break;
+				case MethodCallParameterType.text: res = data; break;
 				// Binary data travels as Base64 text and comes out here as a byte array.
-				case MethodCallParameterType.Binary: res = System.Convert.FromBase64String(data); break;
+				case MethodCallParameterType.binary: res = System.Convert.FromBase64String(data); break;
 				default: throw ExceptionHelper.CreateException(ErrorCodeEnum.InvalidParameterType);
 			}
 			return res;
@@ -165,25 +165,25 @@ namespace CalleFen.Platform.StorageServer.Helpers
 		{
 			switch (type)
 			{
-				case MethodCallParameterType.Boolean: return false;
-				case MethodCallParameterType.Char: return Char.MinValue;
+				case MethodCallParameterType.@bool: return false;
+				case MethodCallParameterType.@char: return Char.MinValue;
 				// These zeros are boxed as int for every numeric type, not as Byte, Int16, Int64,
 				// Single, Double or Decimal, so the boxed type does not match DbType.
-				case MethodCallParameterType.Byte: return 0;
-				case MethodCallParameterType.Int16: return 0;
-				case MethodCallParameterType.Int32: return 0;
-				case MethodCallParameterType.Int64: return 0;
-				case MethodCallParameterType.Float: return 0;
-				case MethodCallParameterType.Double: return 0;
-				case MethodCallParameterType.Decimal: return 0;
+				case MethodCallParameterType.@byte: return 0;
+				case MethodCallParameterType.@short: return 0;
+				case MethodCallParameterType.integer: return 0;
+				case MethodCallParameterType.@long: return 0;
+				case MethodCallParameterType.single: return 0;
+				case MethodCallParameterType.@double: return 0;
+				case MethodCallParameterType.@decimal: return 0;
 				// A missing date becomes the server's current local time, so two calls with the
 				// same input can get different values.
-				case MethodCallParameterType.DateTime: return DateTime.Now;
-				case MethodCallParameterType.Guid: return Guid.Empty;
-				case MethodCallParameterType.String: return string.Empty;
-				case MethodCallParameterType.RawText: return string.Empty;
+				case MethodCallParameterType.datetime: return DateTime.Now;
+				case MethodCallParameterType.uniqueidentifier: return Guid.Empty;
+				case MethodCallParameterType.@string: return string.Empty;
+				case MethodCallParameterType.text: return string.Empty;
 				// Binary is the only type whose missing value stays null, which Size reports as 0.
-				case MethodCallParameterType.Binary: return null;
+				case MethodCallParameterType.binary: return null;
 				default: throw ExceptionHelper.CreateException(ErrorCodeEnum.InvalidParameterType);
 			}
 		}
@@ -191,27 +191,27 @@ namespace CalleFen.Platform.StorageServer.Helpers
 		{
 			switch (variantType)
 			{
-				case VariantDataType.boolean: return MethodCallParameterType.Boolean;
-				case VariantDataType.@byte: return MethodCallParameterType.Byte;
+				case VariantDataType.boolean: return MethodCallParameterType.@bool;
+				case VariantDataType.@byte: return MethodCallParameterType.@byte;
 				// Unsigned and signed variants share the signed parameter type of the same width.
 				// For example, uint32 becomes Int32.
-				case VariantDataType.@sbyte: return MethodCallParameterType.Byte;
-				case VariantDataType.int16: return MethodCallParameterType.Int16;
-				case VariantDataType.uint16: return MethodCallParameterType.Int16;
-				case VariantDataType.int32: return MethodCallParameterType.Int32;
-				case VariantDataType.uint32: return MethodCallParameterType.Int32;
-				case VariantDataType.int64: return MethodCallParameterType.Int64;
-				case VariantDataType.uint64: return MethodCallParameterType.Int64;
-				case VariantDataType.@decimal: return MethodCallParameterType.Decimal;
-				case VariantDataType.single: return MethodCallParameterType.Float;
-				case VariantDataType.@double: return MethodCallParameterType.Double;
-				case VariantDataType.datetime: return MethodCallParameterType.DateTime;
-				case VariantDataType.guid: return MethodCallParameterType.Guid;
-				case VariantDataType.@char: return MethodCallParameterType.Char;
-				case VariantDataType.@string: return MethodCallParameterType.String;
-				case VariantDataType.binary: return MethodCallParameterType.Binary;
+				case VariantDataType.@sbyte: return MethodCallParameterType.@byte;
+				case VariantDataType.int16: return MethodCallParameterType.@short;
+				case VariantDataType.uint16: return MethodCallParameterType.@short;
+				case VariantDataType.int32: return MethodCallParameterType.integer;
+				case VariantDataType.uint32: return MethodCallParameterType.integer;
+				case VariantDataType.int64: return MethodCallParameterType.@long;
+				case VariantDataType.uint64: return MethodCallParameterType.@long;
+				case VariantDataType.@decimal: return MethodCallParameterType.@decimal;
+				case VariantDataType.single: return MethodCallParameterType.single;
+				case VariantDataType.@double: return MethodCallParameterType.@double;
+				case VariantDataType.datetime: return MethodCallParameterType.datetime;
+				case VariantDataType.guid: return MethodCallParameterType.uniqueidentifier;
+				case VariantDataType.@char: return MethodCallParameterType.@char;
+				case VariantDataType.@string: return MethodCallParameterType.@string;
+				case VariantDataType.binary: return MethodCallParameterType.binary;
 				// Any variant type not listed here is sent as String instead of being rejected.
-				default: return MethodCallParameterType.String;
+				default: return MethodCallParameterType.@string;
 			}
 		}
 		#endregion

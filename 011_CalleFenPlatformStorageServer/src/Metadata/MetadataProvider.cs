@@ -8,15 +8,15 @@ using System.Xml;
 
 using CalleFen.Platform.Data;
 using CalleFen.Platform.ObjectManager;
-using CalleFen.Platform.Data.Metadata.StorageModel;
 
-using StorageServerClasses;
 
 using CalleFen.Platform.Data.Metadata;
 using CalleFen.Platform.Data.Metadata.CardModel;
 using System.Xml.Schema;
 using CalleFen.Platform.Xml.Schemas;
 using CalleFen.Platform.Data.Metadata.ViewModel;
+using CardLibrary = CalleFen.Platform.Data.Metadata.CardModel.CardLibrary;
+using SectionField = CalleFen.Platform.Data.Metadata.CardModel.SectionField;
 
 
 #endregion

@@ -24,9 +24,9 @@ namespace CalleFen.Platform.StorageServer.Metadata
 				switch (linkedField.SourceName)
 				{
 					case "Description":
-						return FieldType.Text;
+						return FieldType.Unistring;
 					case "Template":
-						return FieldType.Boolean;
+						return FieldType.Bool;
 					case "CreationDateTime":
 					case "ChangeDateTime":
 						return FieldType.DateTime;
@@ -48,9 +48,9 @@ namespace CalleFen.Platform.StorageServer.Metadata
 			int maxLength = field.Max;
 			switch (field.FieldType)
 			{
-				case FieldType.Void:
-				case FieldType.PredefinedVoidList:
-				case FieldType.UserList:
+				case FieldType.Int:
+				case FieldType.Enum:
+				case FieldType.Bitmask:
 					return "int";
 
 				case FieldType.DateTime:
@@ -71,18 +71,18 @@ namespace CalleFen.Platform.StorageServer.Metadata
 						return string.Format("varbinary({0})", maxLength);
 					}
 
-				case FieldType.Reference:
-				case FieldType.RowID:
-				case FieldType.BackReference:
-				case FieldType.FileLink:
-				case FieldType.Role:
-				case FieldType.Card:
+				case FieldType.RefCardId:
+				case FieldType.UniqueId:
+				case FieldType.RefId:
+				case FieldType.FileId:
+				case FieldType.UserId:
+				case FieldType.Sdid:
 					return "uniqueidentifier";
 
-				case FieldType.Boolean:
+				case FieldType.Bool:
 					return "bit";
 
-				case FieldType.Real:
+				case FieldType.Float:
 					return "float";
 
 				case FieldType.Decimal:
@@ -91,10 +91,10 @@ namespace CalleFen.Platform.StorageServer.Metadata
 				case FieldType.Binary:
 					return "image";
 
-				case FieldType.LongString:
+				case FieldType.Text:
 					return "text";
 
-				case FieldType.LongText:
+				case FieldType.Unitext:
 					return "ntext";
 
 				case FieldType.String:
@@ -107,7 +107,7 @@ namespace CalleFen.Platform.StorageServer.Metadata
 						return string.Format("varchar({0})", maxLength);
 					}
 
-				case FieldType.Text:
+				case FieldType.Unistring:
 					if (maxLength > 4000)
 					{
 						return "ntext";
@@ -151,12 +151,12 @@ namespace CalleFen.Platform.StorageServer.Metadata
 			}
 			switch (fieldFieldType)
 			{
-				case FieldType.Boolean:
+				case FieldType.Bool:
 					fieldType = DbType.Boolean;
 					fieldValue = str == "1";
 					break;
 
-				case FieldType.Real:
+				case FieldType.Float:
 					fieldType = DbType.Double;
 					fieldValue = double.Parse(str, CultureInfo.InvariantCulture);
 					break;
@@ -166,9 +166,9 @@ namespace CalleFen.Platform.StorageServer.Metadata
 					fieldValue = decimal.Parse(str, CultureInfo.InvariantCulture);
 					break;
 
-				case FieldType.Void:
-				case FieldType.PredefinedVoidList:
-				case FieldType.UserList:
+				case FieldType.Int:
+				case FieldType.Enum:
+				case FieldType.Bitmask:
 					fieldType = DbType.Int32;
 					fieldValue = int.Parse(str, CultureInfo.InvariantCulture);
 					break;
@@ -197,12 +197,12 @@ namespace CalleFen.Platform.StorageServer.Metadata
 					fieldValue = new DateTime(1900, 1, 1, timeValue.Hour, timeValue.Minute, timeValue.Second, timeValue.Millisecond);
 					break;
 
-				case FieldType.Reference:
-				case FieldType.BackReference:
-				case FieldType.RowID:
-				case FieldType.FileLink:
-				case FieldType.Role:
-				case FieldType.Card:
+				case FieldType.RefCardId:
+				case FieldType.RefId:
+				case FieldType.UniqueId:
+				case FieldType.FileId:
+				case FieldType.UserId:
+				case FieldType.Sdid:
 					fieldType = DbType.Guid;
 					fieldValue = new Guid(str);
 					break;
@@ -226,11 +226,11 @@ namespace CalleFen.Platform.StorageServer.Metadata
 		/// </summary>
 		public static bool HoldLink(SectionField field)
 		{
-			if (field.FieldType != FieldType.Reference)
+			if (field.FieldType != FieldType.RefCardId)
 			{
 				return false;
 			}
-			return field.LinkType != LinkType.Loose;
+			return field.LinkType != LinkType.None;
 		}
 
 		public static ICollection<CardSection> GetAllCardSections(Card card)
@@ -262,7 +262,7 @@ namespace CalleFen.Platform.StorageServer.Metadata
 			switch (xsdType.ToLower())
 			{
 				case "boolean":
-					return FieldType.Boolean;
+					return FieldType.Bool;
 
 				case "date":
 					return FieldType.Date;
@@ -274,16 +274,16 @@ namespace CalleFen.Platform.StorageServer.Metadata
 					return FieldType.DateTime;
 
 				case "i4":
-					return FieldType.Void;
+					return FieldType.Int;
 
 				case "r8":
-					return FieldType.Real;
+					return FieldType.Float;
 
 				case "number":
 					return FieldType.Decimal;
 
 				case "uuid":
-					return FieldType.Reference;
+					return FieldType.UniqueId;
 
 				case "bin.base64":
 					return FieldType.Binary;

@@ -6,20 +6,14 @@ using System.IO;
 using System.Xml;
 
 using CalleFen.Platform.Data.Metadata.CardModel;
-using CalleFen.Platform.Data.Metadata.Enums;
-using CalleFen.Platform.Data.Metadata.ObjectModel;
-using CalleFen.Platform.Data.Metadata.SearchWizard;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.StorageServer.Database;
 using CalleFen.Platform.StorageServer.Extensibility;
 using CalleFen.Platform.StorageServer.GroupOperations;
 using CalleFen.Platform.StorageServer.Helpers;
-using CalleFen.Platform.StorageServer.Log;
 using CalleFen.Platform.StorageServer.Search;
 using CalleFen.Platform.StorageServer.Security;
-using CalleFen.Platform.StorageServer.Tasks;
 using CalleFen.Platform.Xml.Schemas;
-using CalleFen.Platform.StorageServer.Enums;
 using System.Text;
 using System.Collections;
 
@@ -37,7 +31,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 				if (instanceID == Guid.Empty)
 				{
 					Card cardType = SessionRequest.Current.Base.CardDefs.GetCard(cardTypeID);
-					if ((cardType.CardFlags & CardFlagsEnum.IsDictionary) != 0)
+					if ((cardType.CardFlags & CardFlags.Dictionary) != 0)
 						instanceID = cardTypeID;
 					else
 						instanceID = Guid.NewGuid();
@@ -98,7 +92,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 
 				// Only strong references block deletion, and only when the caller asks for the
 				// check.
-				if (checkLinks && LinkMethods.GetLinkCount(instanceID, true, LinkType.StrongReference) > 0)
+				if (checkLinks && LinkMethods.GetLinkCount(instanceID, true, LinkType.Hard) > 0)
 					throw ExceptionHelper.CreateException(ErrorCodeEnum.CannotDeleteHardLinkedCard);
 
 				IList<Guid> childCardIDs = GetChildCards(instanceID);
@@ -123,7 +117,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 			{
 				if (checkLinks)
 				{
-					var links = LinkMethods.GetLinkCount(groupOperation, true, LinkType.StrongReference);
+					var links = LinkMethods.GetLinkCount(groupOperation, true, LinkType.Hard);
 					foreach (var cardId in links)
 					{
 						// A card with one or more strong incoming references is marked failed
@@ -721,7 +715,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 						// An unreadable card is silently dropped from the list, except for a
 						// dictionary type, where one denied card fails the whole call.
 						Card card = SessionRequest.Current.Base.CardDefs.GetCard(cardTypeID);
-						if ((card.CardFlags & CardFlagsEnum.IsDictionary) != 0)
+						if ((card.CardFlags & CardFlags.Dictionary) != 0)
 							throw ExceptionHelper.CreateException(ErrorCodeEnum.DictionaryReadDenied);
 					}
 				}

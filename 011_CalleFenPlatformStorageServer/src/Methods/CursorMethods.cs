@@ -11,7 +11,6 @@ using CalleFen.Platform.StorageServer.Database;
 using CalleFen.Platform.StorageServer.Helpers;
 using CalleFen.Platform.StorageServer.Metadata;
 using CalleFen.Platform.StorageServer.Security;
-using CalleFen.Platform.Utils;
 
 namespace CalleFen.Platform.StorageServer.Methods
 {
@@ -30,7 +29,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 				Card card = section.GetParent<Card>();
 				// A simple-security flag on either the card or the section skips the per-row
 				// access check in ProcessRows.
-				bool allowAll = (card.CardFlags & CardFlags.HasSimpleSecurity) != 0 || (section.SectionFlags & SectionFlags.HasSimpleSecurity) != 0;
+				bool allowAll = (card.CardFlags & CardFlags.SimpleSecurity) != 0 || (section.SectionFlags & SectionFlags.SimpleSecurity) != 0;
 				List<RowData> rows = ReadRows(objectInfo, readType, allowAll, ref timeStamp);
 				CursorBuilder cursorBuilder = new CursorBuilder();
 				cursorBuilder.StartData();
@@ -57,7 +56,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 				Int64 maxTimeStamp = 0;
 				foreach (CardSection section in SchemaHelper.GetAllCardSections(card))
 				{
-					bool allowAll = (card.CardFlags & CardFlags.HasSimpleSecurity) != 0 || (section.SectionFlags & SectionFlags.HasSimpleSecurity) != 0;
+					bool allowAll = (card.CardFlags & CardFlags.SimpleSecurity) != 0 || (section.SectionFlags & SectionFlags.SimpleSecurity) != 0;
 					objInfo.SectionTypeID = section.Id;
 					// Each section reads from the caller's original timestamp, so one section
 					// raising it does not filter rows of the next.

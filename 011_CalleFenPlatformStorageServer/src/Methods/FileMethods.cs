@@ -650,7 +650,7 @@ namespace CalleFen.Platform.StorageServer.Methods
                 LogMethods.LogMessage(
                     EventTypeEnum.Information,
                     WellKnownLogOperations.System.Files.ArchiveFile.Id,
-                    0, Guid.Empty, 
+                    0,
                     groupOperation.Items);
             }
 		}
@@ -717,7 +717,7 @@ namespace CalleFen.Platform.StorageServer.Methods
                 LogMethods.LogMessage(
                     EventTypeEnum.Information,
                     WellKnownLogOperations.System.Files.DearchiveFile.Id,
-                    0, Guid.Empty, 
+                    0,
                     groupOperation.Items);
             }
 		}
@@ -869,7 +869,7 @@ namespace CalleFen.Platform.StorageServer.Methods
                 LogMethods.LogMessage(
                     EventTypeEnum.Information,
                     WellKnownLogOperations.System.Files.TakeFileOffLine.Id,
-                    0, Guid.Empty, 
+                    0,
                     groupOperation.Items);
             }
 		}
@@ -1005,7 +1005,7 @@ namespace CalleFen.Platform.StorageServer.Methods
                 LogMethods.LogMessage(
                     EventTypeEnum.Information,
                     WellKnownLogOperations.System.Files.BringFileOnLine.Id,
-                    0, Guid.Empty, 
+                    0,
                     groupOperation.Items);
             }
 		}

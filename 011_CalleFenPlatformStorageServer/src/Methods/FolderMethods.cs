@@ -10,7 +10,6 @@ using CalleFen.Platform.Data;
 using CalleFen.Platform.Data.Metadata.CardModel;
 using CalleFen.Platform.Xml.Schemas;
 
-using CalleFen.Platform.StorageServer.Conversion;
 using CalleFen.Platform.StorageServer.Database;
 using CalleFen.Platform.StorageServer.GroupOperations;
 using CalleFen.Platform.StorageServer.Helpers;
@@ -480,7 +479,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 		/// <param name="flags">Флаг</param>
 		private static LinkType GetLinkType(CardSecurityFlagEnum flags)
 		{
-			LinkType retVal = LinkType.Nothing;
+			LinkType retVal = LinkType.None;
 			if ((flags & CardSecurityFlagEnum.UpdateWeakShortcuts) == CardSecurityFlagEnum.UpdateWeakShortcuts)
 				retVal = retVal | LinkType.Weak;
 			if ((flags & CardSecurityFlagEnum.UpdateHardShortcuts) == CardSecurityFlagEnum.UpdateHardShortcuts)

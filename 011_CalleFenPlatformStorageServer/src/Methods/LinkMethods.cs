@@ -53,7 +53,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 			{
 				// Only hard links are checked for cycles, and the check runs before anything is
 				// written, so a rejected link leaves no row behind.
-				if (IsHardLink(linkType) && !CheckLinkCycle(sourceCardID, destinationCardID, LinkType.HardLink))
+				if (IsHardLink(linkType) && !CheckLinkCycle(sourceCardID, destinationCardID, LinkType.Hard))
 				{
 					throw ExceptionHelper.CreateException(ErrorCodeEnum.LinkWillCauseCycles);
 				}
@@ -76,7 +76,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 					}
 
 					// Для карт, на которые ссылаются первый раз _и_ на secured строки, копируется секция из строки
-					if (IsHardLink(linkType) && GetLinkCount(destinationCardID, true, LinkType.HardLink) == 1)
+					if (IsHardLink(linkType) && GetLinkCount(destinationCardID, true, LinkType.Hard) == 1)
 					{
 						/// Если ссылка относится к ярлыкам, то берется карточка, в которой находится ярлык, и её секция доступа
 						/// создается заново для строк нового каталога.
@@ -117,8 +117,8 @@ namespace CalleFen.Platform.StorageServer.Methods
 							// Row-level rights are used only when neither the card type nor the
 							// section derives access from its parent; otherwise the source card's
 							// descriptor applies.
-							if ((aboutSectionCard.CardFlags & CardFlags.DeriveAccessRightsFromParent) == 0 &&
-								(aboutSection.SectionFlags & SectionFlags.DeriveAccessRightsFromParent) == 0)
+							if ((aboutSectionCard.CardFlags & CardFlags.SimpleSecurity) == 0 &&
+								(aboutSection.SectionFlags & SectionFlags.SimpleSecurity) == 0)
 							{
 								securedRow = new SecureObject(SecureObjectEnum.Row, rowID, sectionID);
 							}
@@ -287,7 +287,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 
 					// A card left with no incoming hard links is deleted with it; a card that is
 					// already gone (CardNotFound) is not treated as an error.
-					if (IsHardLink(linkType) && GetLinkCount(linkedID, true, LinkType.HardLink) == 0)
+					if (IsHardLink(linkType) && GetLinkCount(linkedID, true, LinkType.Hard) == 0)
 					{
 						try
 						{
@@ -383,7 +383,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 		/// </summary>
 		private static bool IsHardLink(LinkType linkType)
 		{
-			return linkType == LinkType.HardLink;
+			return linkType == LinkType.Hard;
 		}
 
 		#endregion

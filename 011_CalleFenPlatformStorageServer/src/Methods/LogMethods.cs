@@ -115,7 +115,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 		/// ExecuteNonQuery.
 		/// </summary>
 		public static void LogMessage(EventTypeEnum eventType, Guid operationId, int code,
-			IList<KeyValuePair<Guid, Guid>> resourceIDs, string resourceName, string eventData)
+			IList<KeyValuePair<Guid, Guid>> resourceIDs, string resourceName = null, string eventData = null)
 		{
 			using var traceLog = SessionRequest.Current.StartCounter(SessionRequest.Counters.LogProcessing);
 
@@ -365,10 +365,13 @@ namespace CalleFen.Platform.StorageServer.Methods
 				{
 					using (XmlReader xmlReader = XmlReader.Create(requestReader))
 					{
+						// The table is named by the TableName attribute of the request's root element.
+						xmlReader.MoveToContent();
+						string tableName = xmlReader.GetAttribute("TableName");
 						query.Load(xmlReader);
-						if (!string.IsNullOrEmpty(query.TableName))
+						if (!string.IsNullOrEmpty(tableName))
 						{
-							tableLogName = query.TableName;
+							tableLogName = tableName;
 						}
 					}
 				}
@@ -660,7 +663,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 				// GetSection must find the section for typeID. This path is only reached when
 				// typeID is not Guid.Empty.
 				CardSection section = sessionRequest.Base.CardDefs.GetSection(typeID);
-				return (section.SectionFlags & CardSectionFlags.LogOperations) == 0;
+				return (section.SectionFlags & SectionFlags.LogOptional) == 0;
 			}
 
 			return isLogged;

@@ -353,9 +353,9 @@ namespace CalleFen.Platform.StorageServer.Methods
                 // The result is true when rows of this section cannot be secured, which is the
                 // inverse of RowInfo.IsSecureObject. Descendant secure objects are collected only
                 // when it is false.
-                bool checkSecurity = (card.CardFlags & CardFlags.IsSecure) != 0;
+                bool checkSecurity = (card.CardFlags & CardFlags.SimpleSecurity) != 0;
                 if (!checkSecurity)
-                    checkSecurity = (rowInfo.Section.SectionFlags & SectionFlags.NotSecured) != 0;
+                    checkSecurity = (rowInfo.Section.SectionFlags & SectionFlags.SimpleSecurity) != 0;
 
                 // Выполняем запрос
                 IList<Guid> cardIds = null;
@@ -839,9 +839,9 @@ namespace CalleFen.Platform.StorageServer.Methods
                 {
                     // Определяем - разделы этого типа могут быть закреплены
                     Card card = Section.GetParent<Card>();
-                    bool result = (card.CardFlags & CardFlags.IsSecure) != 0;
+                    bool result = (card.CardFlags & CardFlags.SimpleSecurity) != 0;
                     if (!result)
-                        result = (Section.SectionFlags & SectionFlags.NotSecured) != 0;
+                        result = (Section.SectionFlags & SectionFlags.SimpleSecurity) != 0;
                     return !result;
                 }
             }
@@ -865,11 +865,11 @@ namespace CalleFen.Platform.StorageServer.Methods
             {                
                 // Принимаем решение - можно ли закреплять элементы в текущем разделе
                 Card card = Section.GetParent<Card>();
-                bool result = (card.CardFlags & CardFlags.IsSecure) != 0;
+                bool result = (card.CardFlags & CardFlags.SimpleSecurity) != 0;
                 if (!result)
                 {
                     // Проверяем - осуществляется ли вставка в строки раздела, в котором уже есть строки
-                    if (ParentTreeRowID != Guid.Empty && (Section.SectionFlags & SectionFlags.NotSecured) == 0)
+                    if (ParentTreeRowID != Guid.Empty && (Section.SectionFlags & SectionFlags.SimpleSecurity) == 0)
                         return new SecureObject(SecureObjectEnum.Room, ParentTreeRowID, SectionTypeID);
 
                     // A clone is used so that walking the chain never alters this instance's
@@ -881,7 +881,7 @@ namespace CalleFen.Platform.StorageServer.Methods
                     for (CardSection parentType = parentInfo.Section.GetParent<CardSection>(); parentType != null && parentInfo.ParentRowID != Guid.Empty;
                         parentInfo = new RowInfo(parentType.Id, parentInfo.ParentRowID), parentType = parentInfo.Section.GetParent<CardSection>())
                     {
-                        if ((parentType.SectionFlags & SectionFlags.NotSecured) == 0)
+                        if ((parentType.SectionFlags & SectionFlags.SimpleSecurity) == 0)
                             return new SecureObject(SecureObjectEnum.Room, parentInfo.ParentRowID, parentType.Id);
                     }
                 }

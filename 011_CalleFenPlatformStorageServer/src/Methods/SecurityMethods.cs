@@ -26,7 +26,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 			return AccessCheckObject( new SecureObject( SecureObjectEnum.CardTemplate, cardTypeId, Guid.Empty ), Guid.Empty, accessMask, out _, throwIfDenied );
 		}
 
-		public static bool AccessCheckCard( Guid instanceId, AccessRights accessMask, bool throwIfDenied )
+		public static bool AccessCheckCard( Guid instanceId, AccessRights accessMask, bool throwIfDenied = true )
 		{
 			return AccessCheckObject( new SecureObject( SecureObjectEnum.Card, instanceId, Guid.Empty ), Guid.Empty, accessMask, out _, throwIfDenied );
 		}
@@ -80,7 +80,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 			}
 		}
 
-		public static bool AccessCheckObject( SecureObject secureObject, Guid objectType, AccessRights accessMask, bool throwIfDenied )
+		public static bool AccessCheckObject( SecureObject secureObject, Guid objectType, AccessRights accessMask, bool throwIfDenied = true )
 		{
 			return AccessCheckObject( secureObject, objectType, accessMask, out _, throwIfDenied );
 		}
@@ -131,7 +131,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 			}
 		}
 
-		public static bool AccessCheck( Guid securityClass, RawSecurityDescriptor objectDesc, AccessRights accessMask, bool throwIfDenied )
+		public static bool AccessCheck( Guid securityClass, RawSecurityDescriptor objectDesc, AccessRights accessMask, bool throwIfDenied = true )
 		{
 			using( SessionRequest.Current.StartCounter( SessionRequest.Counters.SecurityAccessCheckProcessing ) )
 			{

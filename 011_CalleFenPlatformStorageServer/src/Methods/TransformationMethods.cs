@@ -5,8 +5,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 	using System.Text;
 	using Database;
 	using Helpers;
-	using Objects;
-	using StorageServer.Licensing;
+	using CalleFen.Platform.StorageServer.Licensing;
 
 	/// <summary>
 	/// Методы работы с шаблонами преобразования.

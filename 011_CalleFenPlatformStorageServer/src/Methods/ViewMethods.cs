@@ -7,7 +7,6 @@ using System.Data.SqlClient;
 using System.Xml;
 using CalleFen.Platform.StorageServer.Database;
 using CalleFen.Platform.StorageServer.View;
-using CalleFen.Platform.StorageServer.Directories;
 using CalleFen.Platform.StorageServer.Helpers;
 using CalleFen.Platform.Data.Metadata.ViewModel;
 

@@ -124,7 +124,7 @@ namespace CalleFen.Platform.StorageServer.Search
 			// The instances table is joined only when deleted rows must be filtered, and it feeds
 			// the header for that reason.
 			GenerateHeader(DataAlias, !m_hasLimit && !m_searchDeleted,
-					section.SectionType != SectionType.Single);
+					section.SectionType != SectionType.Struct);
 			// The table name is built from the section id as an uppercase braced GUID, with the
 			// archive suffix when needed.
 			m_builder.AppendFormat("FROM [dbo].[dvtable_{0}{1}] {2} WITH(NOLOCK)", section.Id.ToString("B").ToUpper(),
@@ -179,10 +179,10 @@ namespace CalleFen.Platform.StorageServer.Search
 					if ((field.FieldFlags & FieldFlags.Key) == 0)
 		            {
 		            	if (
-		            		(fieldType == FieldType.NText) ||
-		            		(fieldType == FieldType.Text) ||
-		            		(fieldType == FieldType.TableString) ||
-		            		(fieldType == FieldType.TableNString)
+		            		(fieldType == FieldType.Unitext) ||
+		            		(fieldType == FieldType.Unistring) ||
+		            		(fieldType == FieldType.String) ||
+		            		(fieldType == FieldType.Text)
 		            		)
 		            	{
 		            		hasData = true;

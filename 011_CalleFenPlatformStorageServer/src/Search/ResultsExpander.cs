@@ -94,7 +94,7 @@ namespace CalleFen.Platform.StorageServer.Search {
 
 
 		private void PopulateLinksTable(LinkDirection linkDirection) {
-			string tableName = (linkDirection == LinkDirection.Incoming) ? IncLinks : OutLinks;
+			string tableName = (linkDirection == LinkDirection.ToCard) ? IncLinks : OutLinks;
 
 			m_builder.AppendLine();
 			m_builder.AppendFormat("DECLARE {0} TABLE(InstanceID uniqueidentifier, Distance int)", tableName);
@@ -119,10 +119,10 @@ namespace CalleFen.Platform.StorageServer.Search {
 			m_builder.AppendLine();
 			m_builder.AppendFormat("INSERT {0} (InstanceID, Distance)", tableName);
 			m_builder.AppendLine();
-			m_builder.AppendFormat("SELECT [{0}], @Dist", (linkDirection == LinkDirection.Incoming) ? "SourceCardID" : "DestinationCardID");
+			m_builder.AppendFormat("SELECT [{0}], @Dist", (linkDirection == LinkDirection.ToCard) ? "SourceCardID" : "DestinationCardID");
 			m_builder.AppendLine();
 			m_builder.AppendLine("FROM [dbo].[dvsys_links] tLinks WITH(ROWLOCK)");
-			m_builder.AppendFormat("JOIN {0} tCards ON tCards.[InstanceID] = tLinks.[{1}]", tableName, (linkDirection == LinkDirection.Incoming) ? "DestinationCardID" : "SourceCardID");
+			m_builder.AppendFormat("JOIN {0} tCards ON tCards.[InstanceID] = tLinks.[{1}]", tableName, (linkDirection == LinkDirection.ToCard) ? "DestinationCardID" : "SourceCardID");
 			m_builder.AppendLine();
 			// Only cards added in the previous pass are expanded, so each pass moves exactly one
 			// link step outward. A card reached by several paths can be inserted more than once.
@@ -141,22 +141,22 @@ namespace CalleFen.Platform.StorageServer.Search {
 		private void TranslateLinkType() {
 			bool requireDelimiter = false;
 
-			if ((m_linkType & LinkType.Parent) != 0) {
-				m_builder.AppendFormat("{0}", (int)LinkType.Parent);
+			if ((m_linkType & LinkType.Weak) != 0) {
+				m_builder.AppendFormat("{0}", (int)LinkType.Weak);
 				requireDelimiter = true;
 			}
 
-			if ((m_linkType & LinkType.RelatedDocuments) != 0) {
+			if ((m_linkType & LinkType.Hard) != 0) {
 				if (requireDelimiter)
 					m_builder.Append(",");
-				m_builder.AppendFormat("{0}", (int)LinkType.RelatedDocuments);
+				m_builder.AppendFormat("{0}", (int)LinkType.Hard);
 				requireDelimiter = true;
 			}
 
-			if ((m_linkType & LinkType.Recursive) != 0) {
+			if ((m_linkType & LinkType.Auto) != 0) {
 				if (requireDelimiter)
 					m_builder.Append(",");
-				m_builder.AppendFormat("{0}", (int)LinkType.Recursive);
+				m_builder.AppendFormat("{0}", (int)LinkType.Auto);
 				requireDelimiter = true;
 			}
 		}
@@ -170,19 +170,19 @@ namespace CalleFen.Platform.StorageServer.Search {
 
 			// Direction is a flag set, so both the incoming and the outgoing tables can be built
 			// in the same script.
-			if ((m_linkDirection & LinkDirection.Incoming) == LinkDirection.Incoming)
-				PopulateLinksTable(LinkDirection.Incoming);
+			if ((m_linkDirection & LinkDirection.ToCard) == LinkDirection.ToCard)
+				PopulateLinksTable(LinkDirection.ToCard);
 
-			if ((m_linkDirection & LinkDirection.Outgoing) == LinkDirection.Outgoing)
-				PopulateLinksTable(LinkDirection.Outgoing);
+			if ((m_linkDirection & LinkDirection.FromCard) == LinkDirection.FromCard)
+				PopulateLinksTable(LinkDirection.FromCard);
 		}
 
 
 		private void UpdateLinkedResults(SearchQuery search) {
-			if ((m_linkDirection & LinkDirection.Incoming) == LinkDirection.Incoming)
+			if ((m_linkDirection & LinkDirection.ToCard) == LinkDirection.ToCard)
 				UpdateSearchResults(search, IncLinks);
 
-			if ((m_linkDirection & LinkDirection.Outgoing) == LinkDirection.Outgoing)
+			if ((m_linkDirection & LinkDirection.FromCard) == LinkDirection.FromCard)
 				UpdateSearchResults(search, OutLinks);
 		}
 
@@ -209,7 +209,7 @@ namespace CalleFen.Platform.StorageServer.Search {
 			} else {
 				m_builder.AppendFormat("JOIN [dbo].[dvsys_carddefs] {0} ON {1}.[CardTypeID] = {0}.[CardTypeID]", "tCardDefs", "tInst");
 				m_builder.AppendLine();
-				m_builder.AppendFormat("WHERE ISNULL({0}.[Options], 0) & {1} = 0", "tCardDefs", (int)OptionsFlags.Hidden);
+				m_builder.AppendFormat("WHERE ISNULL({0}.[Options], 0) & {1} = 0", "tCardDefs", (int)CardFlags.NonSearchable);
 				m_builder.AppendLine();
 			}
 

@@ -183,7 +183,7 @@ namespace CalleFen.Platform.StorageServer.Search
             // Если указано ограничение, то надо ограничить результат.
             // Если ограничения нет и определен порядок операций per satisfying или
             // если он не задан,
-            bool useScalarParams = search.HasLimit || search.Definition.CombineResults == SearchCombineResults.PerSatisfying;
+            bool useScalarParams = search.HasLimit || search.Definition.CombineResults == SearchCombineResults.And;
 
             // Сначала объявляются табличные параметры
             GenerateCollectionParameterScript(search);

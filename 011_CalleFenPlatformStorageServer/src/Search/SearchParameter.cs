@@ -42,32 +42,32 @@ namespace CalleFen.Platform.StorageServer.Search
 				case FieldSubtype.None:
 					switch (type)
 					{
-						case FieldType.InstanceID:
-						case FieldType.SectionID:
-						case FieldType.CardFile:
-						case FieldType.CardInfo:
-						case FieldType.Unknown:
-						case FieldType.StringReference:
+						case FieldType.UniqueId:
+						case FieldType.RefId:
+						case FieldType.FileId:
+						case FieldType.RefCardId:
+						case FieldType.Sdid:
+						case FieldType.UserId:
 							return new GuidParameter(name, data);
-						case FieldType.Integer:
-						case FieldType.Int64:
+						case FieldType.Int:
+						case FieldType.Bitmask:
 						// The Int64 field type is still bound as a 32-bit int, so values outside
 						// the Int32 range make int.Parse throw.
-						case FieldType.ReferenceCombo_OLD:
+						case FieldType.Enum:
 							return new IntParameter(name, data);
 						case FieldType.Date:
 						case FieldType.DateTime:
 						case FieldType.Time:
 							return new DateTimeParameter(name, data, type);
-						case FieldType.NText:
-						case FieldType.TableString:
-							return new StringParameter(name, data);
+						case FieldType.String:
 						case FieldType.Text:
-						case FieldType.TableNString:
+							return new StringParameter(name, data);
+						case FieldType.Unistring:
+						case FieldType.Unitext:
 							return new NStringParameter(name, data);
 						case FieldType.Bool:
 							return new BoolParameter(name, data);
-						case FieldType.Numeric:
+						case FieldType.Float:
 							return new FloatParameter(name, data);
 						case FieldType.Decimal:
 							return new DecimalParameter(name, data);
@@ -81,23 +81,23 @@ namespace CalleFen.Platform.StorageServer.Search
 					return new DateTimeParameter(name, data, FieldType.Time);
 				case FieldSubtype.DateTime:
 					return new DateTimeParameter(name, data, FieldType.DateTime);
-				case FieldSubtype.Integer:
+				case FieldSubtype.Int:
 					return new IntParameter(name, data);
-				case FieldSubtype.Decimal:
+				case FieldSubtype.Double:
 					// The Decimal subtype maps to a float parameter, unlike the Decimal field
 					// type, which maps to DecimalParameter.
 					return new FloatParameter(name, data);
 				case FieldSubtype.Bool:
 					return new BoolParameter(name, data);
-				case FieldSubtype.Card:
-				case FieldSubtype.User:
+				case FieldSubtype.CardRef:
+				case FieldSubtype.Employee:
 				case FieldSubtype.Group:
-				case FieldSubtype.Reference:
-				case FieldSubtype.Section:
-				case FieldSubtype.EMail:
-				case FieldSubtype.Phone:
-				case FieldSubtype.File:
-				case FieldSubtype.Subtask:
+				case FieldSubtype.Universal:
+				case FieldSubtype.CardState:
+				case FieldSubtype.Role:
+				case FieldSubtype.Department:
+				case FieldSubtype.PartnerEmployee:
+				case FieldSubtype.PartnerDepartment:
 				case FieldSubtype.CardType:
 					return new GuidParameter(name, data);
 				default:
@@ -118,13 +118,13 @@ namespace CalleFen.Platform.StorageServer.Search
 			{
 				switch (paramDef.Type)
 				{
-					case DataType.Boolean:
+					case DataType.Bool:
 						sqlParam = new BoolParameter(paramDef.Name, paramDef.Value);		   
 						break;		  
-					case DataType.Integer:
+					case DataType.Int:
 						sqlParam = new IntParameter(paramDef.Name, paramDef.Value);
 						break;			  
-					case DataType.Numeric:
+					case DataType.Float:
 						sqlParam = new FloatParameter(paramDef.Name, paramDef.Value);  
 						break;		   
 					case DataType.Decimal:
@@ -133,20 +133,20 @@ namespace CalleFen.Platform.StorageServer.Search
 					case DataType.DateTime:
 						sqlParam = new DateTimeParameter(paramDef.Name, paramDef.Value, FieldType.DateTime);
 						break;		 
-					case DataType.Guid:
+					case DataType.UniqueId:
 						sqlParam = new GuidParameter(paramDef.Name, paramDef.Value);
 						break;
 					case DataType.String:
 						sqlParam = new StringParameter(paramDef.Name, paramDef.Value);
 						break;		  
-					case DataType.NString:
+					case DataType.Unistring:
 						sqlParam = new NStringParameter(paramDef.Name, paramDef.Value);
 						break;
 					default:
 						throw ExceptionHelper.CreateException(ErrorCodeEnum.InternalFailure, Resources.Error_InvalidFieldSubType);
 				}
 			}
-			sqlParam.ContextWord = paramDef.ContextWord;
+			sqlParam.ContextWord = (paramDef.Flags & SearchParameterFlags.ContextWord) != 0 ? paramDef.Value : null;
 			return sqlParam;
 		}
 	}
@@ -528,17 +528,17 @@ namespace CalleFen.Platform.StorageServer.Search
 		{
 			switch (type)
 			{
-				case DataType.Boolean:
+				case DataType.Bool:
 					return DbType.Boolean;
-				case DataType.Integer:
+				case DataType.Int:
 					return DbType.Int32;
-				case DataType.Numeric:
+				case DataType.Float:
 					return DbType.Double;
 				case DataType.Decimal:
 					return DbType.Decimal;
 				case DataType.DateTime:
 					return DbType.DateTime;
-				case DataType.Guid:
+				case DataType.UniqueId:
 					return DbType.Guid;
 				default:
 					// Unmapped data types, including the string types, become DbType.String, which

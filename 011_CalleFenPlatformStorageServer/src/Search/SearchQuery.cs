@@ -55,7 +55,7 @@ namespace CalleFen.Platform.StorageServer.Search
 				return ((m_search.FullTextSearch != null) &&
 						!string.IsNullOrEmpty(m_search.FullTextSearch.QueryString) &&
 						((m_search.FullTextSearch.Mode == FullTextSearchMode.Cards) ||
-						 (m_search.FullTextSearch.Mode == FullTextSearchMode.All)));
+						 (m_search.FullTextSearch.Mode == FullTextSearchMode.CardsAndFiles)));
 			}
 		}
 
@@ -84,11 +84,11 @@ namespace CalleFen.Platform.StorageServer.Search
 		{
 			bool fileEnabled = (m_search.Scope != null) && m_search.Scope.FileEnabled;
 			FullTextSearchMode mode = (m_search.FullTextSearch != null) ?
-				m_search.FullTextSearch.Mode : FullTextSearchMode.All;
+				m_search.FullTextSearch.Mode : FullTextSearchMode.CardsAndFiles;
 			return ((((mode == FullTextSearchMode.Files) ||
-			          (mode == FullTextSearchMode.All)) && (m_search.FullTextSearch != null) &&
+			          (mode == FullTextSearchMode.CardsAndFiles)) && (m_search.FullTextSearch != null) &&
 			         fulltextEnabled && !String.IsNullOrEmpty(ftQuery)) ||
-			        ((mode == FullTextSearchMode.None) && fileEnabled));
+			        ((mode == FullTextSearchMode.FilesByName) && fileEnabled));
 		}
 
 		/// <summary>

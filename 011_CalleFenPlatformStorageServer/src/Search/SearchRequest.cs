@@ -17,7 +17,6 @@ using CalleFen.Platform.Tools;
 
 namespace CalleFen.Platform.StorageServer.Search
 {
-	using CalleFen.Platform.ObjectManager.Search;
 	using CalleFen.Platform.StorageServer.Database;
 
 

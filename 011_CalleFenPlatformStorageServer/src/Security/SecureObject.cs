@@ -29,6 +29,10 @@ namespace CalleFen.Platform.StorageServer.Security
         /// Use this value only to identify object's type</value>
         /// <remarks>You must not use this enumeration to detect
         /// if this object is Card or Location or Folder or Employee</remarks>
+		public SecureObject(SecureObjectEnum objectType, Guid objectId) : this(objectType, objectId, Guid.Empty)
+		{
+		}
+
 		public SecureObjectEnum ObjectType
 		{
 			get { return objectType; }

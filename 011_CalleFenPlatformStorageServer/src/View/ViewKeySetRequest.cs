@@ -96,7 +96,7 @@ namespace CalleFen.Platform.StorageServer.View
 
 		protected override IViewGenerator CreateViewGenerator(CalleFen.Platform.Data.Metadata.ViewModel.View view)
 		{
-			return CreateViewGenerator(view.ContentType == ContentTypeEnum.Hierarchic ? ViewGeneratorTypeEnum.KeySetHie : ViewGeneratorTypeEnum.KeySet);
+			return CreateViewGenerator(ViewGeneratorTypeEnum.Keyset);
 		}
 
 		private static string GetPrepareKeySetCursorProcName(Guid viewId, bool isSimpleView)

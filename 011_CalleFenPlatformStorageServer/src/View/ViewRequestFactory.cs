@@ -1,4 +1,3 @@
-using CalleFen.Platform.Storage;
 using CalleFen.Platform.Xml.Schemas;
 
 namespace CalleFen.Platform.StorageServer.View

@@ -27,7 +27,7 @@ namespace CalleFen.Platform.StorageServer.View
                 {
                     // Each sorting is cloned so the view does not share objects with the temporary
                     // sorting list.
-                    view.Sortings.Add(sort.Clone());
+                    view.Sortings.Add(new ViewDataSorting { SortColumn = sort.SortColumn, Ascending = sort.Ascending, Order = sort.Order });
                 }
             }
 

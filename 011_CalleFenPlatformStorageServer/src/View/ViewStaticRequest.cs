@@ -14,15 +14,11 @@ using CalleFen.Platform.Data.Scripting;
 
 using CalleFen.Platform.StorageServer.Database;
 using CalleFen.Platform.StorageServer.Methods;
-using CalleFen.Platform.StorageServer.SessionWatcher;
-using CalleFen.Platform.StorageServer.Helpers.LogicalExpressions;
-using CalleFen.Platform.StorageServer.Helpers.Transform;
 using CalleFen.Platform.StorageServer.Helpers;
 using CalleFen.Platform.StorageServer.Security;
 using CalleFen.Platform.StorageServer.Search;
 using CalleFen.Platform.StorageServer.Constants;
 using CalleFen.Platform.Security;
-using CalleFen.Platform.Data.Helpers;
 using CalleFen.Platform.StorageServer;
 
 #endregion
@@ -82,7 +78,7 @@ namespace CalleFen.Platform.StorageServer.View
                 // procedure must already exist.
                 CalleFen.Platform.Data.Metadata.ViewModel.View view = viewParameters.Immediate ? ViewSerializer.Deserialize(viewParameters.ViewXml) : null;
 
-                ScriptInfo command = viewParameters.Immediate && view.ContentType == ContentTypeEnum.Common ? 
+                ScriptInfo command = viewParameters.Immediate ? 
                     GetImmediateCommand(view, viewId) : GetCommand(view, viewId, viewParameters.Flags);
 
                 return ReadDataToCursor(viewId, sourceId, command, viewParameters.ViewSource, viewParameters.Flags);
@@ -102,8 +98,7 @@ namespace CalleFen.Platform.StorageServer.View
 
         protected override CalleFen.Platform.Data.Scripting.IViewGenerator CreateViewGenerator(CalleFen.Platform.Data.Metadata.ViewModel.View view)
         {
-            return CreateViewGenerator(view.ContentType == ContentTypeEnum.Analytical ?
-                ViewGeneratorTypeEnum.AnalyticalView : ViewGeneratorTypeEnum.StaticView);
+            return CreateViewGenerator(ViewGeneratorTypeEnum.Standard);
         }
 
         private ScriptInfo GetCommand(CalleFen.Platform.Data.Metadata.ViewModel.View view, Guid viewId, ViewFlagEnum flags)
@@ -126,11 +121,11 @@ namespace CalleFen.Platform.StorageServer.View
 
         private ScriptInfo GetImmediateCommand(CalleFen.Platform.Data.Metadata.ViewModel.View view, Guid viewId)
         {
-            IViewGenerator viewGenerator = CreateViewGenerator(ViewGeneratorTypeEnum.StaticView);
+            IViewGenerator viewGenerator = CreateViewGenerator(ViewGeneratorTypeEnum.Standard);
             StringBuilder viewText = new StringBuilder();
             using (StringWriter writer = new StringWriter(viewText))
             {
-                viewGenerator.GenerateScript(writer, view, viewId, ViewGenerationOptions.UnnamedProcedure);
+                viewGenerator.GenerateScript(writer, view, viewId, ViewGenerationOptions.NoProcs);
             }
             string viewScript = viewText.ToString();
 

@@ -50,6 +50,8 @@ namespace CalleFen.Platform.Data.Metadata.CardModel
         ShownInUI = 0x10,
         UserDependent = 0x20,
         DeleteLinkedOnValueChange = 0x40,
+        /// <summary>A key field of its section (part 011's full-text search leaves it out).</summary>
+        Key = 0x80,
     }
 
     public enum FieldType
@@ -100,6 +102,10 @@ namespace CalleFen.Platform.Data.Metadata.CardModel
         LogOptional = 0x10,
         NonCopyable = 0x20,
         SimpleSecurity = 0x40,
+        /// <summary>The section's rows hold no data of their own (part 011's security walk skips it).</summary>
+        DontUseData = 0x80,
+        /// <summary>The section is not stored in the database (part 011's full-text search skips it).</summary>
+        NotSaveToDB = 0x100,
     }
 
     /// <summary>
@@ -128,6 +134,10 @@ namespace CalleFen.Platform.Data.Metadata.CardModel
         NonArchivable = 0x01000000,
         NonReplicable = 0x02000000,
         ReplicateTemplatesOnly = 0x04000000,
+        /// <summary>A card with no section data, whose child cards a procedure gives (part 011's security walk).</summary>
+        VirtualCard = 0x08000000,
+        /// <summary>A card type of versions (part 011's full-text search leaves it out).</summary>
+        Versions = 0x10000000,
     }
 
     public enum TransformContentType

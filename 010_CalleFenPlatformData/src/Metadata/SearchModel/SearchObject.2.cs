@@ -95,6 +95,8 @@ namespace CalleFen.Platform.Data.Metadata.SearchModel
     {
         None = 0,
         ContextWord = 1,
+        /// <summary>The value is a list of values (part 011 binds it as a table).</summary>
+        Collection = 2,
     }
 
     /// <summary>
