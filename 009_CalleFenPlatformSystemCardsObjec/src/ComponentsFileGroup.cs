@@ -17,9 +17,9 @@ namespace CalleFen.Platform.SystemCards.ObjectModel
 		internal static ObjectProperty VersionProperty = ObjectProperty.Register("Version", typeof(int), typeof(ComponentsFileGroup));
 		/// <summary>
 		/// When no value has been set, Security defaults to the value ObjectBaseSecurity builds for
-		/// CreateUpdate access control.
+		/// the group's row access control.
 		/// </summary>
-		internal static ObjectProperty SecurityProperty = ObjectProperty.Register("Security", typeof(ObjectBaseSecurity), typeof(ComponentsFileGroup), new ObjectPropertyOptions(), ObjectBaseSecurity.GetDefaultValue(ObjectAccessControlType.CreateUpdate));
+		internal static ObjectProperty SecurityProperty = ObjectProperty.Register("Security", typeof(ObjectBaseSecurity), typeof(ComponentsFileGroup), new ObjectPropertyOptions(), ObjectBaseSecurity.GetDefaultValue(ObjectAccessControlType.Row));
 		internal static ObjectProperty FilesProperty = ObjectProperty.Register("Files", typeof(ObjectCollection<ComponentsFile>), typeof(ComponentsFileGroup));
 		
 		

@@ -82,9 +82,9 @@ namespace CalleFen.Platform.SystemCards.ObjectModel
 			ReferenceProperty = ObjectProperty.Register("Reference", typeof(Guid?), typeof(FoldersFolder));
 			DefaultViewProperty = ObjectProperty.Register("DefaultView", typeof(SavedViewsView), typeof(FoldersFolder));
 			FoldersProperty = ObjectProperty.Register("Folders", typeof(ObjectCollection<FoldersFolder>), typeof(FoldersFolder));
-			// When nothing has been set, Security starts from the card-type default access control
+			// When nothing has been set, Security starts from the folder row's access control
 			// supplied by ObjectBaseSecurity.
-			SecurityProperty = ObjectProperty.Register("Security", typeof(ObjectBaseSecurity), typeof(FoldersFolder), ObjectPropertyOptions.None, ObjectBaseSecurity.GetDefaultValue(ObjectAccessControlType.CardType));
+			SecurityProperty = ObjectProperty.Register("Security", typeof(ObjectBaseSecurity), typeof(FoldersFolder), ObjectPropertyOptions.None, ObjectBaseSecurity.GetDefaultValue(ObjectAccessControlType.Row));
 			CreatedByProperty = ObjectProperty.Register("CreatedBy", typeof(string), typeof(FoldersFolder));
 			CreateDateProperty = ObjectProperty.Register("CreateDate", typeof(DateTime), typeof(FoldersFolder));
 			// Nullable, so null means no extended type is set.

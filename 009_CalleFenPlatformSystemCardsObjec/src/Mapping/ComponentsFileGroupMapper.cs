@@ -39,8 +39,8 @@ namespace CalleFen.Platform.SystemCards.ObjectModel.Mapping
 			// Each group holds its files from the Files section as a nested collection.
 			result.Collection(ComponentsFileGroup.FilesProperty, ComponentsCard.Files.ID);
 
-			// Security is mapped with access control type None.
-			result.Security(ComponentsFileGroup.SecurityProperty, ObjectAccessControlType.None);
+			// Security is mapped to the group row's own access control.
+			result.Security(ComponentsFileGroup.SecurityProperty, ObjectAccessControlType.Row);
 
 			return result;
         }
