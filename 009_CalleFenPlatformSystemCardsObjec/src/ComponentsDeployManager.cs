@@ -108,7 +108,7 @@ namespace CalleFen.Platform.SystemCards.ObjectModel
 						{
 							var culture = Assembly.Load(StreamHelper.ReadAll(stream)).GetName().CultureInfo;
 							if (!string.IsNullOrEmpty(culture.TwoLetterISOLanguageName))
-								path = Path.Combine(groupPath, fileItem.FileName.Substring(0, fileItem.FileName.Length - ResourcesDllExtension.Length) + ".dll_" + fileItem.Version + @"\" + culture.TwoLetterISOLanguageName);
+								path = Path.Combine(groupPath, fileItem.FileName.Substring(0, fileItem.FileName.Length - ResourcesDllExtension.Length) + ".dll_" + fileItem.Version, culture.TwoLetterISOLanguageName);
 						}
 					}
 					catch
@@ -316,8 +316,14 @@ namespace CalleFen.Platform.SystemCards.ObjectModel
 			if (String.Equals((assemblyName.Substring(commaIndex - ".resources".Length, ".resources".Length)), ".resources"))
 			{
 				// Satellite dll. Then trace "Culture=en. Cannot be neutral.
-				int cultureIndex = assemblyName.IndexOf("Culture=", commaIndex, StringComparison.InvariantCultureIgnoreCase) + 8;
+				// A name without Culture is not a satellite; Culture may also be the last part.
+				int cultureIndex = assemblyName.IndexOf("Culture=", commaIndex, StringComparison.InvariantCultureIgnoreCase);
+				if (cultureIndex < 0)
+					return false;
+				cultureIndex += 8;
 				int commaIndexCulture = assemblyName.IndexOf(',', cultureIndex);
+				if (commaIndexCulture < 0)
+					commaIndexCulture = assemblyName.Length;
 				if (!String.Equals(assemblyName.Substring(cultureIndex, commaIndexCulture - cultureIndex), "neutral", StringComparison.InvariantCultureIgnoreCase))
 					return true;
 			}

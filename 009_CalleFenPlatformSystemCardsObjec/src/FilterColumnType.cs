@@ -65,8 +65,8 @@ namespace CalleFen.Platform.SystemCards.ObjectModel
         };
 
         /// <summary>
-        /// This list is shared by String and UnistringText. It adds Between, NotBetween and the
-        /// StartsWith and Contains families, and has no greater or less comparisons.
+        /// This list is shared by String and UnistringText. It adds Between, NotBetween, StartsWith
+        /// and the Contains family, and has no greater or less comparisons.
         /// </summary>
         internal static readonly List<FilterConditionOperation> StringOperations = new List<FilterConditionOperation>
         {
@@ -74,10 +74,9 @@ namespace CalleFen.Platform.SystemCards.ObjectModel
             FilterConditionOperation.WellKnownOperations[ConditionOperation.NotEquals],
             FilterConditionOperation.WellKnownOperations[ConditionOperation.OneOf],
             FilterConditionOperation.WellKnownOperations[ConditionOperation.NotOneOf],
-            FilterConditionOperation.WellKnownOperations[ConditionOperation.Between],
-            FilterConditionOperation.WellKnownOperations[ConditionOperation.NotBetween],
+            FilterConditionOperation.WellKnownOperations[ConditionOperation.BetweenValues],
+            FilterConditionOperation.WellKnownOperations[ConditionOperation.NotBetweenValues],
             FilterConditionOperation.WellKnownOperations[ConditionOperation.StartsWith],
-            FilterConditionOperation.WellKnownOperations[ConditionOperation.NotStartsWith],
             FilterConditionOperation.WellKnownOperations[ConditionOperation.Contains],
             FilterConditionOperation.WellKnownOperations[ConditionOperation.NotContains]
         };

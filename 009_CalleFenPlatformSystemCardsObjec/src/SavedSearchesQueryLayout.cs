@@ -30,7 +30,7 @@ namespace CalleFen.Platform.SystemCards.ObjectModel
 		{
 			NameProperty = ObjectProperty.Register("Name", typeof(string), typeof(SavedSearchesQueryLayout));
 			TextProperty = ObjectProperty.Register("Text", typeof(string), typeof(SavedSearchesQueryLayout));
-			LayoutFileIdProperty = ObjectProperty.Register("LayoutFileID", typeof(string), typeof(SavedSearchesQueryLayout));
+			LayoutFileIdProperty = ObjectProperty.Register("LayoutFileID", typeof(Guid), typeof(SavedSearchesQueryLayout));
 		}
 
 

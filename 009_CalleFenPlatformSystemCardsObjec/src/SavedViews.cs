@@ -106,7 +106,7 @@ namespace CalleFen.Platform.SystemCards.ObjectModel
 			NameProperty = ObjectProperty.Register("Name", typeof(string), typeof(SavedViewsView));
 			HiddenProperty = ObjectProperty.Register("Hidden", typeof(bool), typeof(SavedViewsView));
 			TextProperty = ObjectProperty.Register("Text", typeof(string), typeof(SavedViewsView));
-			ViewFileIdProperty = ObjectProperty.Register("ViewFileID", typeof(string), typeof(SavedViewsView));
+			ViewFileIdProperty = ObjectProperty.Register("ViewFileID", typeof(Guid), typeof(SavedViewsView));
 		}
 
 

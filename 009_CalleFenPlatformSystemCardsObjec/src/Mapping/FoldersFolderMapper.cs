@@ -46,8 +46,8 @@ namespace CalleFen.Platform.SystemCards.ObjectModel.Mapping
 			// through this map.
 			result.Collection(FoldersFolder.FoldersProperty, FoldersCard.Folders.ID);
 
-			// Security is mapped with access control type None.
-			result.Security(FoldersFolder.SecurityProperty, ObjectAccessControlType.None);
+			// Security is mapped to the folder row's own access control.
+			result.Security(FoldersFolder.SecurityProperty, ObjectAccessControlType.Row);
 
 			return result;
         }

@@ -227,10 +227,12 @@ namespace CalleFen.Platform.SystemCards.ObjectModel.Services
 			if (string.IsNullOrEmpty(fileName))
 				throw Error.ArgumentNull(nameof(fileName));
 
-			// Versions are compared as strings, so "10.0" comes before "9.0" and sorts as lower.
+			// Versions that parse are compared as version numbers, so "10.0" comes after "9.0";
+			// the others sort below them, as strings.
 			return Components.FileGroups.SelectMany(item => item.Files)
 				.Where(item => string.Equals(item.FileName, fileName, StringComparison.InvariantCultureIgnoreCase))
-				.OrderByDescending(item => item.Version)
+				.OrderByDescending(item => Version.TryParse(item.Version, out var version) ? version : null)
+				.ThenByDescending(item => item.Version)
 				.FirstOrDefault();
 		}
 

@@ -307,7 +307,7 @@ namespace CalleFen.Platform.SystemCards.ObjectModel.Services
 				CardCtorType.FolderType folderTypeExt = GetFolderType(folderTypeExtId);
 
 				// Применяем правильные стили
-				folder.AllowedStyles = folderTypeExt == null || folderTypeExt.EnableDigest.Value
+				folder.AllowedStyles = folderTypeExt == null || folderTypeExt.EnableDigest == true
 					? folder.AllowedStyles | FolderStyles.Digest
 					: folder.AllowedStyles & ~(FolderStyles.Digest);
 

@@ -13,6 +13,7 @@ using CalleFen.Platform.ObjectManager.SearchModel;
 using CalleFen.Platform.ObjectManager.SystemCards;
 using CalleFen.Platform.ObjectManager.ViewModel;
 using CalleFen.Platform.ObjectModel;
+using DataType = CalleFen.Platform.ObjectManager.ViewModel.DataType;
 
 namespace CalleFen.Platform.SystemCards.ObjectModel.Services
 {
@@ -82,7 +83,7 @@ namespace CalleFen.Platform.SystemCards.ObjectModel.Services
 			// A new query comes from the session each call. The root group's operation joins the
 			// per-column groups built below.
 			SectionQuery searchQuery = UserSession.CreateSectionQuery();
-			searchQuery.ConditionGroup.Operation = rootOperation;
+			searchQuery.ConditionGroup.Operation = (ConditionGroupOperation)rootOperation;
 
 			// Conditions are grouped by column alias. Inside a group they are joined with Or, and
 			// the groups are joined with rootOperation. For example, A=1, A=2 and B=3 with And
@@ -143,7 +144,7 @@ namespace CalleFen.Platform.SystemCards.ObjectModel.Services
 								Alias = viewColumnSettings.ColumnName,
 								DisplayName = viewColumnSettings.Caption,
 								Type = FilterColumnType.WellKnownColumnTypes[dataType],
-								DistinctValues = dataType == DataType.Bool ? GetBoolDistinctValues() : null
+								DistinctValues = dataType == DataType.Boolean ? GetBoolDistinctValues() : null
 							};
 
 						column.Type.DateFormat = viewColumnSettings.DateFormat;
@@ -179,7 +180,7 @@ namespace CalleFen.Platform.SystemCards.ObjectModel.Services
                         {
                             Alias = "_Description",
                             DisplayName = Resources.FilterColumn_Digest,
-                            Type = FilterColumnType.WellKnownColumnTypes[DataType.VarChar],
+                            Type = FilterColumnType.WellKnownColumnTypes[DataType.String],
                         },
                 };
 		}
@@ -223,7 +224,7 @@ namespace CalleFen.Platform.SystemCards.ObjectModel.Services
 				{
 					Alias = "_CardTypeID",
 					DisplayName = Resources.FilterColumn_CardType,
-					Type = FilterColumnType.WellKnownColumnTypes[DataType.Guid],
+					Type = FilterColumnType.WellKnownColumnTypes[DataType.Reference],
 					DistinctValues = distinctValues
 				};
 		}
@@ -256,7 +257,7 @@ namespace CalleFen.Platform.SystemCards.ObjectModel.Services
 				{
 					Alias = "_CardTypeID",
 					DisplayName = Resources.FilterColumn_CardType,
-					Type = FilterColumnType.WellKnownColumnTypes[DataType.Guid],
+					Type = FilterColumnType.WellKnownColumnTypes[DataType.Reference],
 					DistinctValues = distinctValues
 				};
 		}
