@@ -7,7 +7,7 @@ using CalleFen.Platform.Data.Metadata.CardModel;
 using CalleFen.Platform.Data.Metadata.DatabaseModel;
 using CalleFen.Platform.Data.Scripting.Database.Platform;
 using CalleFen.Platform.Data.Scripting.Database.SecurityReport;
-using CalleFen.Platform.Data.Scripting.Database.System;
+using CalleFen.Platform.Data.Scripting.Database;
 using CalleFen.Platform.Data.Scripting.Database.User;
 using CalleFen.Platform.Data.Scripting.Database.Workflow;
 
