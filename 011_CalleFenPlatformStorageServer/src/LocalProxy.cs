@@ -54,9 +54,9 @@ namespace CalleFen.Platform.StorageServer
 			SessionLoginResponse slr = new SessionLoginResponse();
 			slr.Settings = settings.GetSettingsList();
 			string userSettings = XmlHelper<SessionLoginResponse>.Serialize(slr);
-			// Booleans are written as 1 and 0. This replaces the text everywhere in the XML,
-			// including inside setting names or values that contain "true" or "false".
-			userSettings = userSettings.Replace("true", "1").Replace("false", "0");
+			// Boolean attributes are written as 1 and 0; only whole attribute values are replaced,
+			// so setting names and values that merely contain "true" or "false" stay as they are.
+			userSettings = userSettings.Replace("=\"true\"", "=\"1\"").Replace("=\"false\"", "=\"0\"");
 			sessionID = sessionId;
 			// The whole response fits in one page with one row, and it is sent uncompressed.
 			sessionLoginResponse = new CursorInfo

@@ -49,7 +49,7 @@ namespace CalleFen.Platform.StorageServer
 			string value = Helpers.XmlHelper<Settings>.Serialize(data);
 			// Boolean attributes are written as 1 and 0, the same form the bool setter stores, so
 			// that GetBooleanValue can read them as integers.
-			return value.Replace("true", "1").Replace("false", "0");
+			return value.Replace("=\"true\"", "=\"1\"").Replace("=\"false\"", "=\"0\"");
 		}
 
 		internal SettingType[] GetSettingsList()
