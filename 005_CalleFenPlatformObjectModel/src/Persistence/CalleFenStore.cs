@@ -12,13 +12,15 @@ using CalleFen.Platform.ObjectManager.SearchModel;
 using CalleFen.Platform.ObjectModel.Search;
 using CalleFen.Platform.ObjectModel.Persistence.ObjectManager;
 using CalleFen.Platform.ObjectManager;
-using CalleFen.Platform.Variants;
 using CalleFen.Platform.Tracing;
 using CalleFen.Platform.Security.AccessControl;
 using CalleFen.Platform.Security.Configuration;
 
 namespace CalleFen.Platform.ObjectModel.Persistence
 {
+    // The server's card state, not the object context's ObjectState of this namespace's parent.
+    using ObjectState = CalleFen.Platform.ObjectManager.ObjectState;
+
     public sealed class CalleFenStore : IPersistentStore, ISessionProvider
     {
         private const string AccountPropertyName = "UserAccount";

@@ -3,6 +3,9 @@ using CalleFen.Platform.ObjectManager;
 
 namespace CalleFen.Platform.ObjectModel.Persistence.ObjectManager
 {
+	// The server's card state, not the object context's ObjectState of this namespace's parent.
+	using ObjectState = CalleFen.Platform.ObjectManager.ObjectState;
+
 	public interface IObjectManagerService
 	{
 		CardData GetCardData(Guid cardId, bool refresh);
