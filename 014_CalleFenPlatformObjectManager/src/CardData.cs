@@ -122,6 +122,9 @@ namespace CalleFen.Platform.ObjectManager
 			set { barcode = value ?? String.Empty; }
 		}
 
+		/// <summary>How much of the card to read; the client reads every section at once.</summary>
+		public FetchMode FetchMode { get; set; }
+
 		/// <summary>True between <see cref="BeginUpdate"/> and <see cref="EndUpdate"/> or <see cref="CancelUpdate"/>.</summary>
 		public bool InUpdate { get; private set; }
 

@@ -143,6 +143,27 @@ namespace CalleFen.Platform.ObjectManager
 			return Wrap(GetCardData(cardId));
 		}
 
+		/// <summary>The data of every card of the type (CardGetList).</summary>
+		public CardDataCollection GetCards(Guid cardTypeId)
+		{
+			string xml;
+			Session.Server.CardGetList(Session.Id, cardTypeId, out xml);
+			return new CardDataCollection(ServerXml.Rows(xml).Select(row => GetCardData(ServerXml.GuidValue(row, "InstanceID"), cardTypeId)));
+		}
+
+		/// <summary>The cards whose links point at the card, directly (LinkGetCardInfo).</summary>
+		public CardDataCollection GetLinksToCard(Guid cardId)
+		{
+			string xml;
+			bool compressed;
+			Session.Server.LinkGetCardInfo(Session.Id, cardId, true, -1, 1, out xml, out compressed);
+			return new CardDataCollection(ServerXml.Rows(ServerXml.Decompress(xml, compressed))
+				.Select(row => ServerXml.GuidValue(row, "SourceCardID"))
+				.Where(id => id != Guid.Empty && id != cardId)
+				.Distinct()
+				.Select(id => GetCardData(id)));
+		}
+
 		/// <summary>Creates a card of the type on the server (CardCreate); it has no rows yet.</summary>
 		public CardData CreateCardData(Guid cardTypeId)
 		{

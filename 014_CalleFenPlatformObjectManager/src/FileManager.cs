@@ -116,6 +116,20 @@ namespace CalleFen.Platform.ObjectManager
 			set { SetInfo(new CalleFen.Platform.Xml.Schemas.FileInfo { OwnerCardID = ServerXml.GuidText(value) }); }
 		}
 
+		/// <summary>A copy of the file made by the server (FileCopy).</summary>
+		public FileData Copy()
+		{
+			Guid newId;
+			Session.Server.FileCopy(Session.Id, Id, out newId);
+			return new FileData(Session, newId);
+		}
+
+		/// <summary>Whether the session's user has the rights of the mask on the file (SecurityCheckAccess).</summary>
+		public bool AccessCheck(int accessMask)
+		{
+			return Session.AccessManager.AccessCheck(CalleFen.Platform.Security.AccessControl.SecureObjectType.File, Id, Guid.Empty, accessMask);
+		}
+
 		/// <summary>The whole content of the file.</summary>
 		public Stream OpenReadStream()
 		{

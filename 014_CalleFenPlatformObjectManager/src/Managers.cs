@@ -64,7 +64,20 @@ namespace CalleFen.Platform.ObjectManager
 			Session.Server.SecuritySetObjectDescriptorEx(Session.Id, ToServer(objectType), objectId, locationId, descriptor, ToSecurityInformation(sections), out descriptorId, out newDescriptor);
 		}
 
-		private static SecureObjectEnum ToServer(SecureObjectType objectType)
+		/// <summary>The data of an encrypted object (CryptoGetObjectByID).</summary>
+		public byte[] GetCryptObject(Guid cryptoId)
+		{
+			byte[] data;
+			Session.Server.CryptoGetObjectByID(Session.Id, cryptoId, out data);
+			return data;
+		}
+
+		public void DeleteCryptObject(Guid cryptoId)
+		{
+			Session.Server.CryptoDeleteObjectByID(Session.Id, cryptoId);
+		}
+
+		internal static SecureObjectEnum ToServer(SecureObjectType objectType)
 		{
 			switch (objectType)
 			{
@@ -112,6 +125,11 @@ namespace CalleFen.Platform.ObjectManager
 			LockStatusEnum status;
 			string owner;
 			Session.Server.LockGetInfo(Session.Id, resourceId, out status, out owner);
+			return ToLockStatus(status);
+		}
+
+		private static LockStatus ToLockStatus(LockStatusEnum status)
+		{
 			switch (status)
 			{
 				case LockStatusEnum.LockedByYou:
@@ -132,6 +150,15 @@ namespace CalleFen.Platform.ObjectManager
 			return owner ?? String.Empty;
 		}
 
+		/// <summary>The lock state and owner of a resource, read once.</summary>
+		public LockableObject GetLockableObject(Guid resourceId)
+		{
+			LockStatusEnum status;
+			string owner;
+			Session.Server.LockGetInfo(Session.Id, resourceId, out status, out owner);
+			return new LockableObject(resourceId, ToLockStatus(status), owner ?? String.Empty);
+		}
+
 		internal void PlaceLock(Guid resourceId, ResourceTypeEnum resourceType, Guid sectionId, Guid cardId, bool checkOut)
 		{
 			Session.Server.LockSet(Session.Id, resourceId, resourceType, sectionId, cardId, checkOut);
@@ -141,6 +168,25 @@ namespace CalleFen.Platform.ObjectManager
 		{
 			Session.Server.LockClear(Session.Id, resourceId, false);
 		}
+	}
+
+	/// <summary>
+	/// A resource's lock state and owner as they were read.
+	/// </summary>
+	public sealed class LockableObject
+	{
+		internal LockableObject(Guid id, LockStatus lockStatus, string lockOwner)
+		{
+			Id = id;
+			LockStatus = lockStatus;
+			LockOwner = lockOwner;
+		}
+
+		public Guid Id { get; private set; }
+
+		public LockStatus LockStatus { get; private set; }
+
+		public string LockOwner { get; private set; }
 	}
 
 	/// <summary>
@@ -192,7 +238,7 @@ namespace CalleFen.Platform.ObjectManager
 		}
 
 		/// <summary>Runs a method that gives rows (ExtensionExecuteCursorMethod).</summary>
-		public InfoRowCollection ExecuteCursor()
+		public InfoRowCollection ExecuteReader()
 		{
 			CursorInfo cursor;
 			Session.Server.ExtensionExecuteCursorMethod(Session.Id, Parameters.GetMethodCallXml(ExtensionName, Name), false, out cursor);

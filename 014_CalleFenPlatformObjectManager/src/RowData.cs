@@ -283,6 +283,12 @@ namespace CalleFen.Platform.ObjectManager
 			Session.LockManager.RemoveLock(Id);
 		}
 
+		/// <summary>Removes the row's lock whoever holds it (LockClear, forced).</summary>
+		public void ForceUnlock()
+		{
+			Session.Server.LockClear(Session.Id, Id, true);
+		}
+
 		/// <summary>Reads the row's values again (RowGetData).</summary>
 		public void Refresh()
 		{

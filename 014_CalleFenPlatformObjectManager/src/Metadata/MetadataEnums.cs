@@ -10,6 +10,7 @@ namespace CalleFen.Platform.ObjectManager.Metadata
 	public enum FieldType
 	{
 		Unknown = -1,
+		None = Unknown,
 		Integer = 0,
 		Int = Integer,
 		Int32 = Integer,
@@ -49,7 +50,9 @@ namespace CalleFen.Platform.ObjectManager.Metadata
 	public enum SectionType
 	{
 		Struct = 0,
+		Primary = Struct,
 		Table = 1,
+		PlainSection = Table,
 		Tree = 2,
 		ExternalInfo = 3,
 	}
@@ -64,6 +67,7 @@ namespace CalleFen.Platform.ObjectManager.Metadata
 		None = 0,
 		/// <summary>The card type is a dictionary: one card that holds reference rows.</summary>
 		DictionaryType = 0x01,
+		Dictionary = DictionaryType,
 		NonCreatable = 0x02,
 		/// <summary>Cards of the type are not shown to the user.</summary>
 		Hidden = 0x04,

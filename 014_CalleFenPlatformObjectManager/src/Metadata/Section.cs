@@ -117,6 +117,12 @@ namespace CalleFen.Platform.ObjectManager.Metadata
 			get { return FieldTypes.FromDefinition(Definition.FieldType); }
 		}
 
+		/// <summary>The most characters of a text field; 0 for no limit.</summary>
+		public int Max
+		{
+			get { return Definition.Max; }
+		}
+
 		/// <summary>The CLR type of the field's values (<see cref="RowData"/> gives them so).</summary>
 		public Type ValueType
 		{

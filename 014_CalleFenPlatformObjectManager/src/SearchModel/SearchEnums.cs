@@ -36,6 +36,7 @@ namespace CalleFen.Platform.ObjectManager.SearchModel
 		BetweenValues = 16,
 		NotBetweenValues = 17,
 		IsChildOf = 18,
+		InHierarchy = IsChildOf,
 		IsParentOf = 19,
 		/// <summary>Not under the row in its tree (the schema has no such operation: not written).</summary>
 		NotIsChildOf = 20,
@@ -55,6 +56,8 @@ namespace CalleFen.Platform.ObjectManager.SearchModel
 		StrNotSearch = 27,
 		/// <summary>A pattern whose wildcards the value carries (written as Contains).</summary>
 		EqualsWithWildcards = 28,
+		/// <summary>A word that starts with the value (written as StartsWith).</summary>
+		FullTextPrefixEq = 29,
 	}
 
 	/// <summary>How the conditions of a group are joined. And is 0.</summary>
@@ -70,5 +73,7 @@ namespace CalleFen.Platform.ObjectManager.SearchModel
 		Or = 0,
 		And = 1,
 		AndNot = 2,
+		/// <summary>Only the first row that the conditions find (written as And with a limit of one row).</summary>
+		GetFirstRow = 3,
 	}
 }

@@ -20,10 +20,14 @@ namespace CalleFen.Platform.ObjectManager.SearchModel
 		public SearchQuery()
 		{
 			AttributiveSearch = new AttributiveSearch();
+			Scope = new Scope();
 			Limit = 100;
 		}
 
 		public AttributiveSearch AttributiveSearch { get; private set; }
+
+		/// <summary>Where the search looks: card types it keeps to.</summary>
+		public Scope Scope { get; private set; }
 
 		/// <summary>Whether the search gives every card of the queried types.</summary>
 		public bool AllCards { get; set; }
@@ -48,9 +52,44 @@ namespace CalleFen.Platform.ObjectManager.SearchModel
 				Limit = Limit,
 				LimitSpecified = Limit != 100,
 			};
+			if (Scope.CardTypes.Enabled || Scope.CardTypes.Count > 0)
+			{
+				schema.Scope = new Schema.ScopeType
+				{
+					CardTypes = new Schema.ScopeTypeCardTypes
+					{
+						Enabled = Scope.CardTypes.Enabled,
+						EnabledSpecified = true,
+						CardType = Scope.CardTypes.Select(id => new Schema.CardTypeType { Value = id.ToString("B").ToUpperInvariant() }).ToArray(),
+					},
+				};
+			}
 			if (AttributiveSearch.CardTypeQueries.Count > 0)
 				schema.AttributiveSearch = new Schema.SearchAttributiveSearch { CardTypeQuery = AttributiveSearch.CardTypeQueries.Select(q => q.ToSchema()).ToArray() };
 			return SectionQuery.Write(Serializer, schema, null, false);
+		}
+	}
+
+	/// <summary>The scope of a search.</summary>
+	public sealed class Scope
+	{
+		internal Scope()
+		{
+			CardTypes = new ScopeCardTypeCollection();
+		}
+
+		/// <summary>The card types the search keeps to (when enabled).</summary>
+		public ScopeCardTypeCollection CardTypes { get; private set; }
+	}
+
+	public sealed class ScopeCardTypeCollection : Collection<Guid>
+	{
+		public bool Enabled { get; set; }
+
+		public Guid AddNew(Guid cardTypeId)
+		{
+			Add(cardTypeId);
+			return cardTypeId;
 		}
 	}
 

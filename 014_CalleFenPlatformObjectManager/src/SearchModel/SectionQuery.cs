@@ -24,6 +24,7 @@ namespace CalleFen.Platform.ObjectManager.SearchModel
 		public SectionQuery()
 		{
 			ConditionGroup = new ConditionGroup();
+			JoinSections = new JoinSectionCollection();
 		}
 
 		internal SectionQuery(Guid sectionId)
@@ -43,6 +44,9 @@ namespace CalleFen.Platform.ObjectManager.SearchModel
 		public int Limit { get; set; }
 
 		public string[] ReturnFields { get; set; }
+
+		/// <summary>Other sections or tables joined to the queried one, which conditions name by alias.</summary>
+		public JoinSectionCollection JoinSections { get; private set; }
 
 		public string GetXml()
 		{
@@ -70,6 +74,17 @@ namespace CalleFen.Platform.ObjectManager.SearchModel
 			int limit;
 			Limit = schema.Options != null && Int32.TryParse(schema.Options.Limit, out limit) ? limit : 0;
 			ReturnFields = schema.ReturnFields;
+			JoinSections = new JoinSectionCollection();
+			foreach (Schema.JoinSectionType join in schema.JoinSections ?? new Schema.JoinSectionType[0])
+			{
+				JoinSection section = JoinSections.AddNew(join.Name);
+				section.Id = String.IsNullOrEmpty(join.ID) ? Guid.Empty : new Guid(join.ID);
+				section.TableName = join.TableName;
+				section.JoinWith = join.JoinWith;
+				section.WithField = join.WithField;
+				section.SectionField = join.SectionField;
+				section.ReturnFields = join.ReturnFields;
+			}
 			ConditionGroup = new ConditionGroup();
 			if (schema.ConditionGroup != null)
 				ConditionGroup.Load(schema.ConditionGroup);
@@ -77,16 +92,19 @@ namespace CalleFen.Platform.ObjectManager.SearchModel
 
 		internal Schema.SectionQuery ToSchema()
 		{
+			bool firstRow = Operation == SectionQueryOperation.GetFirstRow;
 			Schema.SectionQuery schema = new Schema.SectionQuery
 			{
 				SectionTypeID = SectionId.ToString("B").ToUpperInvariant(),
-				Operation = (Schema.SectionQueryOperation)(int)Operation,
+				Operation = firstRow ? Schema.SectionQueryOperation.And : (Schema.SectionQueryOperation)(int)Operation,
 				OperationSpecified = true,
 				ConditionGroup = ConditionGroup.ToSchema(),
 				ReturnFields = ReturnFields,
+				JoinSections = JoinSections.Count > 0 ? JoinSections.Select(j => j.ToSchema()).ToArray() : null,
 			};
-			if (Limit != 0)
-				schema.Options = new Schema.SectionQueryOptions { Limit = Limit.ToString(System.Globalization.CultureInfo.InvariantCulture) };
+			int limit = firstRow ? 1 : Limit;
+			if (limit != 0)
+				schema.Options = new Schema.SectionQueryOptions { Limit = limit.ToString(System.Globalization.CultureInfo.InvariantCulture) };
 			return schema;
 		}
 
@@ -230,6 +248,7 @@ namespace CalleFen.Platform.ObjectManager.SearchModel
 				case ConditionOperation.GreaterThan:
 					return Schema.ConditionTypeOP.GreaterThan;
 				case ConditionOperation.StartsWith:
+				case ConditionOperation.FullTextPrefixEq:
 					return Schema.ConditionTypeOP.StartsWith;
 				case ConditionOperation.EndsWith:
 					return Schema.ConditionTypeOP.EndsWith;
@@ -295,6 +314,60 @@ namespace CalleFen.Platform.ObjectManager.SearchModel
 			Condition condition = new Condition(fieldName, fieldType, operation, value);
 			Add(condition);
 			return condition;
+		}
+	}
+
+	/// <summary>
+	/// A section (by id) or a table (by name) joined to a section query: its field
+	/// <see cref="SectionField"/> equals the field <see cref="WithField"/> of the section
+	/// <see cref="JoinWith"/> names (empty: the queried section). Conditions name it by its alias.
+	/// </summary>
+	public sealed class JoinSection
+	{
+		internal JoinSection(string name)
+		{
+			Name = name;
+		}
+
+		public string Name { get; set; }
+
+		/// <summary>The name conditions and other joins use for it (its name when not set).</summary>
+		public string Alias { get; set; }
+
+		public Guid Id { get; set; }
+
+		public string TableName { get; set; }
+
+		public string JoinWith { get; set; }
+
+		public string WithField { get; set; }
+
+		public string SectionField { get; set; }
+
+		public string[] ReturnFields { get; set; }
+
+		internal Schema.JoinSectionType ToSchema()
+		{
+			return new Schema.JoinSectionType
+			{
+				Name = String.IsNullOrEmpty(Alias) ? Name : Alias,
+				ID = Id == Guid.Empty ? null : Id.ToString("B").ToUpperInvariant(),
+				TableName = TableName,
+				JoinWith = JoinWith,
+				WithField = WithField,
+				SectionField = SectionField,
+				ReturnFields = ReturnFields,
+			};
+		}
+	}
+
+	public sealed class JoinSectionCollection : Collection<JoinSection>
+	{
+		public JoinSection AddNew(string name)
+		{
+			JoinSection section = new JoinSection(name);
+			Add(section);
+			return section;
 		}
 	}
 }
