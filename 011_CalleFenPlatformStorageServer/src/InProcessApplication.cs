@@ -5,6 +5,7 @@ namespace CalleFen.Platform.StorageServer
 	using System.Collections.Generic;
 	using System.Collections.Specialized;
 	using System.Configuration;
+	using System.IO;
 	using System.Security.Principal;
 	using System.Threading;
 	using System.Xml;
@@ -144,20 +145,22 @@ namespace CalleFen.Platform.StorageServer
 		}
 
 		/// <summary>
-		/// The add/remove/clear entries of a section of the group, read from its XML whatever handler
-		/// declares it; empty when the section is absent.
+		/// The add/remove/clear entries of a section of the group, read from the configuration file's XML
+		/// whatever handler declares it; empty when the file or the section is absent.
 		/// </summary>
 		private static NameValueCollection ReadSection(Configuration configuration, string name)
 		{
 			NameValueCollection values = new NameValueCollection();
-			ConfigurationSection section = configuration.GetSection(SectionGroupName + "/" + name);
-			string xml = section != null ? section.SectionInformation.GetRawXml() : null;
-			if (String.IsNullOrEmpty(xml))
+			if (!File.Exists(configuration.FilePath))
 				return values;
 
 			XmlDocument document = new XmlDocument();
-			document.LoadXml(xml);
-			foreach (XmlNode node in document.DocumentElement.ChildNodes)
+			document.Load(configuration.FilePath);
+			XmlNode section = document.DocumentElement.SelectSingleNode(SectionGroupName + "/" + name);
+			if (section == null)
+				return values;
+
+			foreach (XmlNode node in section.ChildNodes)
 			{
 				XmlElement element = node as XmlElement;
 				if (element == null)

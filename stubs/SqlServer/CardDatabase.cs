@@ -1,7 +1,9 @@
 // Part of the SQL Server stand-in (see Program.cs): the card databases of its data folder. Each
 // subfolder is one database, named as the folder. It holds database.txt (Version=, LCID=,
-// FullTextEnabled= lines) and the card-definition XML of each card type (*.xml). The files are read
-// on every call, so a change shows at the next call.
+// FullTextEnabled= lines and the other values of dvsys_global_get_info), SecuritySchema.config (the security
+// schema, when the database has one) and the card-definition XML of each card type (*.xml). Any other
+// read procedure is answered from procedures/<name>.xml (see ProcedureFile.cs). The files are read on
+// every call, so a change shows at the next call.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -42,13 +44,21 @@ namespace CalleFen.Stubs.SqlServer
 				case "dvsys_global_get_info":
 					Dictionary<string, string> info = ReadInfo();
 					ResultSet global = new ResultSet(
-						new Column("Version", ColumnType.Int), new Column("LCID", ColumnType.Int), new Column("FullTextEnabled", ColumnType.Bit));
-					global.Rows.Add(new object[] { ToInt(info, "Version"), ToInt(info, "LCID"), IsFullTextEnabled(info) });
+						new Column("Version", ColumnType.Int), new Column("LCID", ColumnType.Int), new Column("FullTextEnabled", ColumnType.Bit),
+						new Column("SessionTTL", ColumnType.Int), new Column("LogStrategy", ColumnType.Int), new Column("ArchiveState", ColumnType.TinyInt),
+						new Column("ReplState", ColumnType.TinyInt), new Column("FileStorage", ColumnType.TinyInt), new Column("MinStreamSize", ColumnType.Int),
+						new Column("OfflineFilesDir", ColumnType.NVarChar), new Column("StreamFileTypes", ColumnType.NVarChar),
+						new Column("SecuritySchema", ColumnType.NVarChar));
+					string security = Path.Combine(folder, "SecuritySchema.config");
+					global.Rows.Add(new object[] { ToInt(info, "Version"), ToInt(info, "LCID"), IsFullTextEnabled(info),
+						ToInt(info, "SessionTTL"), ToInt(info, "LogStrategy"), ToByte(info, "ArchiveState"), ToByte(info, "ReplState"),
+						ToByte(info, "FileStorage"), ToInt(info, "MinStreamSize"), ToText(info, "OfflineFilesDir"), ToText(info, "StreamFileTypes"),
+						File.Exists(security) ? File.ReadAllText(security) : null });
 					return global;
 
 				case "dvsys_global_get_server_info":
-					ResultSet server = new ResultSet(new Column("Version", ColumnType.NVarChar));
-					server.Rows.Add(new object[] { ServerVersion });
+					ResultSet server = new ResultSet(new Column("Version", ColumnType.NVarChar), new Column("ProductVersion", ColumnType.NVarChar));
+					server.Rows.Add(new object[] { ServerVersion, ServerVersion });
 					return server;
 
 				case "dvsys_cardtype_list":
@@ -97,6 +107,31 @@ namespace CalleFen.Stubs.SqlServer
 			return info.TryGetValue(key, out value) && value.Length > 0 ? (object)Int32.Parse(value) : null;
 		}
 
+		private static object ToByte(Dictionary<string, string> info, string key)
+		{
+			string value;
+			return info.TryGetValue(key, out value) && value.Length > 0 ? (object)Byte.Parse(value) : null;
+		}
+
+		private static object ToText(Dictionary<string, string> info, string key)
+		{
+			string value;
+			return info.TryGetValue(key, out value) ? value : null;
+		}
+
+		/// <summary>
+		/// The answer of procedures/&lt;procedure&gt;.xml to a call with these parameters, or null when the
+		/// database has no such file. Names compare without regard to case, as the server's collation
+		/// compares them.
+		/// </summary>
+		public ProcedureAnswer Answer(string procedure, IList<RpcParameter> parameters)
+		{
+			string procedures = Path.Combine(folder, "procedures");
+			string file = Directory.Exists(procedures) ? Directory.GetFiles(procedures, "*.xml").FirstOrDefault(
+				f => String.Equals(Path.GetFileNameWithoutExtension(f), procedure, StringComparison.OrdinalIgnoreCase)) : null;
+			return file != null ? ProcedureFile.Answer(XDocument.Load(file).Root, parameters) : null;
+		}
+
 		private static bool IsFullTextEnabled(Dictionary<string, string> info)
 		{
 			string value;
@@ -136,6 +171,12 @@ namespace CalleFen.Stubs.SqlServer
 		Guid,
 		/// <summary>nvarchar(max)</summary>
 		NVarChar,
+		TinyInt,
+		BigInt,
+		Float,
+		DateTime,
+		/// <summary>varbinary(max)</summary>
+		VarBinary,
 	}
 
 	internal sealed class Column

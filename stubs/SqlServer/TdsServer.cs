@@ -2,7 +2,8 @@
 // specification. It speaks TDS 7.4 without encryption: PRELOGIN is answered with ENCRYPT_NOT_SUP, so
 // the client must connect with Encrypt=false (SqlClient's default). LOGIN7 takes a SQL login (any user
 // and password) to a database of the data folder; Windows authentication is refused, as an untrusted
-// domain would be. SQL batches and RPC requests are logged and answered from CardDatabase.
+// domain would be. SQL batches and RPC requests are logged and answered from CardDatabase; an RPC's output
+// parameters come back as RETURNVALUE tokens in the types the client declared.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -302,34 +303,53 @@ namespace CalleFen.Stubs.SqlServer
 				}
 				reader.UShort(); // option flags
 
-				List<string> parameters = new List<string>();
+				List<RpcParameter> parameters = new List<RpcParameter>();
+				List<string> logged = new List<string>();
 				while (!reader.AtEnd && reader.Peek() != 0x80 && reader.Peek() != 0xFF)
 				{
-					string parameter = reader.Unicode(reader.Byte());
-					reader.Byte(); // status flags
-					string value;
-					if (!reader.TryValue(out value))
+					RpcParameter parameter = new RpcParameter();
+					parameter.Name = reader.Unicode(reader.Byte()).TrimStart('@');
+					parameter.Output = (reader.Byte() & 0x01) != 0; // status flags: fByRefValue
+					if (!reader.TryValue(parameter))
 					{
-						parameters.Add(parameter + "=(value of an unread type)");
+						logged.Add("@" + parameter.Name + "=(value of an unread type)");
 						reader.Skip();
 						break;
 					}
-					parameters.Add(parameter + "=" + value);
+					parameters.Add(parameter);
+					logged.Add("@" + parameter.Name + "=" + (parameter.Value ?? "NULL") + (parameter.Output ? " OUTPUT" : ""));
 				}
-				server.Log(String.Format("{0} RPC {1} {2}", session, name, String.Join(", ", parameters)));
+				server.Log(String.Format("{0} RPC {1} {2}", session, name, String.Join(", ", logged)));
 				if (!reader.AtEnd)
 					reader.Byte(); // batch separator
 
 				string procedure = name.Split('.').Last().Trim('[', ']');
-				ResultSet result = database != null ? database.Execute(procedure) : null;
-				if (result != null)
+				ProcedureAnswer answer = new ProcedureAnswer();
+				if (database != null)
+				{
+					ResultSet builtIn = database.Execute(procedure);
+					if (builtIn != null)
+						answer.ResultSets.Add(builtIn);
+					else
+						answer = database.Answer(procedure, parameters) ?? answer;
+				}
+				foreach (ResultSet result in answer.ResultSets)
 				{
 					tokens.ColMetadata(result.Columns);
 					foreach (object[] row in result.Rows)
 						tokens.Row(result.Columns, row);
 					tokens.Done(0xFF, DoneCount | DoneMore, result.Rows.Count);
 				}
-				tokens.ReturnStatus(0);
+				tokens.ReturnStatus(answer.ReturnValue);
+				for (int i = 0; i < parameters.Count; i++)
+				{
+					if (parameters[i].Output)
+					{
+						string value;
+						answer.Outputs.TryGetValue(parameters[i].Name, out value);
+						tokens.ReturnValue(i, parameters[i], value);
+					}
+				}
 				tokens.Done(0xFE, (ushort)(reader.AtEnd ? 0 : DoneMore), 0);
 			}
 			return tokens.ToArray();
@@ -376,6 +396,12 @@ namespace CalleFen.Stubs.SqlServer
 			return BitConverter.ToUInt16(data, pos - 2);
 		}
 
+		private int Int()
+		{
+			pos += 4;
+			return BitConverter.ToInt32(data, pos - 4);
+		}
+
 		public string Unicode(int chars)
 		{
 			pos += chars * 2;
@@ -383,25 +409,126 @@ namespace CalleFen.Stubs.SqlServer
 		}
 
 		/// <summary>
-		/// Reads TYPE_INFO and the value after it, shown as text; false for a type it does not read. It reads
-		/// the types of the parameters that SearchUtil sends: INTN and BITN.
+		/// Reads TYPE_INFO and the value after it into the parameter, the value shown as text; false for a
+		/// type it does not read. It reads the types that SqlClient sends for the parameters of the
+		/// project's calls: the integer, bit, float, money, decimal, date and time types, uniqueidentifier,
+		/// and the (max) character and binary types.
 		/// </summary>
-		public bool TryValue(out string value)
+		public bool TryValue(RpcParameter parameter)
 		{
+			int start = pos;
 			byte type = Byte();
-			value = "NULL";
-			if (type != 0x26 && type != 0x68)
-				return false;
-			Byte(); // maximum length
-			int length = Byte();
-			if (length > 0)
+			parameter.Type = type;
+			byte[] value;
+			switch (type)
 			{
-				long number = length == 1 ? data[pos] : length == 2 ? BitConverter.ToInt16(data, pos) :
-					length == 4 ? BitConverter.ToInt32(data, pos) : BitConverter.ToInt64(data, pos);
-				value = number.ToString(CultureInfo.InvariantCulture);
-				pos += length;
+				case 0x26: case 0x68: case 0x6D: case 0x6E: case 0x6F: case 0x24: // INTN BITN FLTN MONEYN DATETIMN GUID
+					parameter.MaxLength = Byte();
+					parameter.TypeInfo = Slice(start, pos - start);
+					value = Bytes(Byte());
+					parameter.Value = value.Length == 0 ? null : Fixed(type, value);
+					return true;
+				case 0x6A: case 0x6C: // DECIMALN NUMERICN
+					parameter.MaxLength = Byte();
+					Byte(); // precision
+					int scale = Byte();
+					parameter.TypeInfo = Slice(start, pos - start);
+					value = Bytes(Byte());
+					parameter.Value = value.Length == 0 ? null : Decimal(value, scale);
+					return true;
+				case 0x28: // DATEN
+					parameter.TypeInfo = Slice(start, pos - start);
+					value = Bytes(Byte());
+					parameter.Value = value.Length == 0 ? null : new DateTime(1, 1, 1).AddDays(value[0] | value[1] << 8 | value[2] << 16).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+					return true;
+				case 0x29: case 0x2A: case 0x2B: // TIMEN DATETIME2N DATETIMEOFFSETN
+					Byte(); // scale
+					parameter.TypeInfo = Slice(start, pos - start);
+					value = Bytes(Byte());
+					parameter.Value = value.Length == 0 ? null : "0x" + BitConverter.ToString(value).Replace("-", "");
+					return true;
+				case 0xE7: case 0xEF: case 0xA7: case 0xAF: // NVARCHAR NCHAR BIGVARCHAR BIGCHAR
+				case 0xA5: case 0xAD: // BIGVARBINARY BIGBINARY
+					parameter.MaxLength = UShort();
+					bool text = type != 0xA5 && type != 0xAD;
+					if (text)
+						pos += 5; // collation
+					parameter.TypeInfo = Slice(start, pos - start);
+					value = parameter.MaxLength == 0xFFFF ? Plp() : VarBytes();
+					parameter.Value = value == null ? null : !text ? "0x" + BitConverter.ToString(value).Replace("-", "")
+						: type == 0xE7 || type == 0xEF ? Encoding.Unicode.GetString(value) : Encoding.GetEncoding(1252).GetString(value);
+					return true;
+				default:
+					return false;
 			}
-			return true;
+		}
+
+		private byte[] Slice(int start, int length)
+		{
+			byte[] result = new byte[length];
+			Buffer.BlockCopy(data, start, result, 0, length);
+			return result;
+		}
+
+		private byte[] Bytes(int length)
+		{
+			pos += length;
+			return Slice(pos - length, length);
+		}
+
+		/// <summary>A USHORTLEN value; null for NULL.</summary>
+		private byte[] VarBytes()
+		{
+			int length = UShort();
+			return length == 0xFFFF ? null : Bytes(length);
+		}
+
+		/// <summary>A partially length-prefixed value: its chunks joined; null for NULL.</summary>
+		private byte[] Plp()
+		{
+			ulong total = BitConverter.ToUInt64(data, pos);
+			pos += 8;
+			if (total == UInt64.MaxValue)
+				return null;
+			MemoryStream value = new MemoryStream();
+			int chunk;
+			while ((chunk = Int()) != 0)
+				value.Write(Bytes(chunk), 0, chunk);
+			return value.ToArray();
+		}
+
+		private static string Fixed(byte type, byte[] value)
+		{
+			switch (type)
+			{
+				case 0x24:
+					return new Guid(value).ToString();
+				case 0x68:
+					return value[0] != 0 ? "1" : "0";
+				case 0x6D:
+					return (value.Length == 4 ? BitConverter.ToSingle(value, 0) : BitConverter.ToDouble(value, 0)).ToString("R", CultureInfo.InvariantCulture);
+				case 0x6E:
+					long money = value.Length == 4 ? BitConverter.ToInt32(value, 0) : ((long)BitConverter.ToInt32(value, 0) << 32) | BitConverter.ToUInt32(value, 4);
+					return (money / 10000m).ToString(CultureInfo.InvariantCulture);
+				case 0x6F:
+					DateTime day = new DateTime(1900, 1, 1).AddDays(BitConverter.ToInt32(value, 0));
+					DateTime time = value.Length == 4 ? day.AddMinutes(BitConverter.ToUInt16(value, 2)) : day.AddMilliseconds(BitConverter.ToUInt32(value, 4) * 10 / 3.0);
+					return time.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
+				default:
+					long number = value.Length == 1 ? value[0] : value.Length == 2 ? BitConverter.ToInt16(value, 0) :
+						value.Length == 4 ? BitConverter.ToInt32(value, 0) : BitConverter.ToInt64(value, 0);
+					return number.ToString(CultureInfo.InvariantCulture);
+			}
+		}
+
+		private static string Decimal(byte[] value, int scale)
+		{
+			byte[] magnitude = new byte[value.Length];
+			Buffer.BlockCopy(value, 1, magnitude, 0, value.Length - 1);
+			System.Numerics.BigInteger number = new System.Numerics.BigInteger(magnitude);
+			string digits = number.ToString(CultureInfo.InvariantCulture).PadLeft(scale + 1, '0');
+			string result = scale > 0 ? digits.Substring(0, digits.Length - scale) + "." + digits.Substring(digits.Length - scale) : digits;
+			return value[0] == 0 ? "-" + result : result;
 		}
 	}
 
@@ -522,6 +649,26 @@ namespace CalleFen.Stubs.SqlServer
 						Byte(0x24);
 						Byte(16);
 						break;
+					case ColumnType.TinyInt:
+						Byte(0x26);
+						Byte(1);
+						break;
+					case ColumnType.BigInt:
+						Byte(0x26);
+						Byte(8);
+						break;
+					case ColumnType.Float:
+						Byte(0x6D);
+						Byte(8);
+						break;
+					case ColumnType.DateTime:
+						Byte(0x6F);
+						Byte(8);
+						break;
+					case ColumnType.VarBinary:
+						Byte(0xA5);
+						UShort(0xFFFF);
+						break;
 					default:
 						Byte(0xE7);
 						UShort(0xFFFF);
@@ -555,22 +702,121 @@ namespace CalleFen.Stubs.SqlServer
 						if (value != null)
 							Write(((Guid)value).ToByteArray());
 						break;
+					case ColumnType.TinyInt:
+						Byte(value == null ? 0 : 1);
+						if (value != null)
+							Byte((byte)value);
+						break;
+					case ColumnType.BigInt:
+						Byte(value == null ? 0 : 8);
+						if (value != null)
+							Write(BitConverter.GetBytes((long)value));
+						break;
+					case ColumnType.Float:
+						Byte(value == null ? 0 : 8);
+						if (value != null)
+							Write(BitConverter.GetBytes((double)value));
+						break;
+					case ColumnType.DateTime:
+						Byte(value == null ? 0 : 8);
+						if (value != null)
+							Write(DateTimeBytes((DateTime)value));
+						break;
+					case ColumnType.VarBinary:
+						Plp((byte[])value);
+						break;
 					default:
-						if (value == null)
-						{
-							Write(BitConverter.GetBytes(UInt64.MaxValue));
-							break;
-						}
-						byte[] text = Encoding.Unicode.GetBytes((string)value);
-						Write(BitConverter.GetBytes((ulong)text.Length));
-						if (text.Length > 0)
-						{
-							Write(BitConverter.GetBytes(text.Length));
-							Write(text);
-						}
-						Write(BitConverter.GetBytes(0));
+						Plp(value == null ? null : Encoding.Unicode.GetBytes((string)value));
 						break;
 				}
+			}
+		}
+
+		/// <summary>A partially length-prefixed value in one chunk; NULL for null.</summary>
+		private void Plp(byte[] value)
+		{
+			if (value == null)
+			{
+				Write(BitConverter.GetBytes(UInt64.MaxValue));
+				return;
+			}
+			Write(BitConverter.GetBytes((ulong)value.Length));
+			if (value.Length > 0)
+			{
+				Write(BitConverter.GetBytes(value.Length));
+				Write(value);
+			}
+			Write(BitConverter.GetBytes(0));
+		}
+
+		/// <summary>DATETIME: days since 1900-01-01 and three-hundredths of a second since midnight.</summary>
+		private static byte[] DateTimeBytes(DateTime value)
+		{
+			byte[] bytes = new byte[8];
+			Buffer.BlockCopy(BitConverter.GetBytes((int)(value.Date - new DateTime(1900, 1, 1)).TotalDays), 0, bytes, 0, 4);
+			Buffer.BlockCopy(BitConverter.GetBytes((uint)Math.Round(value.TimeOfDay.TotalMilliseconds * 0.3)), 0, bytes, 4, 4);
+			return bytes;
+		}
+
+		/// <summary>
+		/// RETURNVALUE of an output parameter, in the type that the client declared for it; the value is
+		/// text from the procedure file, or null for NULL.
+		/// </summary>
+		public void ReturnValue(int ordinal, RpcParameter parameter, string value)
+		{
+			Byte(0xAC);
+			UShort(ordinal);
+			BVarChar("@" + parameter.Name);
+			Byte(0x01); // output parameter
+			Write(BitConverter.GetBytes(0)); // user type
+			UShort(0x0001); // nullable
+			Write(parameter.TypeInfo);
+			switch (parameter.Type)
+			{
+				case 0x24:
+					Byte(value == null ? 0 : 16);
+					if (value != null)
+						Write(new Guid(value).ToByteArray());
+					break;
+				case 0x68:
+					Byte(value == null ? 0 : 1);
+					if (value != null)
+						Byte(value == "1" || value.Equals("true", StringComparison.OrdinalIgnoreCase) ? 1 : 0);
+					break;
+				case 0x26:
+					Byte(value == null ? 0 : parameter.MaxLength);
+					if (value != null)
+					{
+						long number = Int64.Parse(value, CultureInfo.InvariantCulture);
+						Write(BitConverter.GetBytes(number).Take(parameter.MaxLength).ToArray());
+					}
+					break;
+				case 0x6D:
+					Byte(value == null ? 0 : 8);
+					if (value != null)
+						Write(BitConverter.GetBytes(Double.Parse(value, CultureInfo.InvariantCulture)));
+					break;
+				case 0x6F:
+					Byte(value == null ? 0 : 8);
+					if (value != null)
+						Write(DateTimeBytes(DateTime.Parse(value, CultureInfo.InvariantCulture)));
+					break;
+				case 0xE7: case 0xEF: case 0xA5: case 0xAD:
+					byte[] bytes = value == null ? null : parameter.Type == 0xA5 || parameter.Type == 0xAD
+						? Convert.FromBase64String(value) : Encoding.Unicode.GetBytes(value);
+					if (parameter.MaxLength == 0xFFFF)
+						Plp(bytes);
+					else if (bytes == null)
+						UShort(0xFFFF);
+					else
+					{
+						UShort(bytes.Length);
+						Write(bytes);
+					}
+					break;
+				default:
+					Byte(0); // NULL of a BYTELEN type
+					break;
 			}
 		}
 	}

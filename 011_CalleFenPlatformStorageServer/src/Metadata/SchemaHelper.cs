@@ -222,7 +222,7 @@ namespace CalleFen.Platform.StorageServer.Metadata
 		}
 
 		/// <summary>
-		/// Only Reference fields whose link type is not Loose count as holding a link.
+		/// Only card reference fields that have a link type count as holding a link.
 		/// </summary>
 		public static bool HoldLink(SectionField field)
 		{

@@ -378,7 +378,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 		}
 
 		/// <summary>
-		/// Only LinkType.HardLink counts; every other type skips the cycle check, the rights copy
+		/// Only LinkType.Hard counts; every other type skips the cycle check, the rights copy
 		/// and the cascading delete.
 		/// </summary>
 		private static bool IsHardLink(LinkType linkType)

@@ -650,7 +650,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 			bool isLogged = IsLoggedEvent(operationId);
 
 			// Under LogWhereTypeEnable, row events with a known section type are decided by that
-			// section's LogOperations flag alone. The per-operation result is not consulted for
+			// section's LogOptional flag alone. The per-operation result is not consulted for
 			// them.
 			if (isLogged && sessionRequest.Session.LogStrategy == LogStrategyEnum.LogWhereTypeEnable
 				&& typeID != Guid.Empty

@@ -830,8 +830,8 @@ namespace CalleFen.Platform.StorageServer.Methods
             }
 
             /// <summary>
-            /// A row is its own secure object only when the card type is not secure and the section
-            /// is not flagged NotSecured. Either flag makes it inherit from a parent.
+            /// A row is its own secure object only when neither the card type nor the section has
+            /// SimpleSecurity. Either flag makes it inherit from a parent.
             /// </summary>
             public bool IsSecureObject
             {

@@ -178,12 +178,17 @@ namespace CalleFen.Platform.StorageServer.Search
                 {
                     ProcessLimit();
                 }
+                // With And the attribute step narrows the rows that the file and full-text steps
+                // found, as it narrows a limited search.
+                else if (search.Definition.CombineResults == SearchCombineResults.And)
+                {
+                    search.HasLimit = true;
+                }
             }
 
-            // Если указано ограничение, то надо ограничить результат.
-            // Если ограничения нет и определен порядок операций per satisfying или
-            // если он не задан,
-            bool useScalarParams = search.HasLimit || search.Definition.CombineResults == SearchCombineResults.And;
+            // The attribute step marks rows (rather than inserting them) only on a limited search,
+            // so only then are the unmarked rows dropped after it.
+            bool useScalarParams = search.HasLimit;
 
             // Сначала объявляются табличные параметры
             GenerateCollectionParameterScript(search);
