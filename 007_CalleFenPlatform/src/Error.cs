@@ -36,6 +36,11 @@ namespace CalleFen.Platform
 			return (new Win32Exception(Marshal.GetLastWin32Error()));
 		}
 
+		public static Exception LastWin32Error(string message)
+		{
+			return (new Win32Exception(Marshal.GetLastWin32Error(), message));
+		}
+
 		public static Exception Win32Error(int errorCode)
 		{
 			return (new Win32Exception(errorCode));

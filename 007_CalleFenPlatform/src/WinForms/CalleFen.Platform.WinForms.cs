@@ -1,6 +1,7 @@
 namespace CalleFen.Platform.WinForms {
     using System;
     using System.ComponentModel;
+    using System.ComponentModel.Design;
     using System.Collections;
     using System.Collections.Generic;
     using System.Windows.Forms;
@@ -11,7 +12,6 @@ namespace CalleFen.Platform.WinForms {
     using System.Threading;
     using CardModel = CalleFen.Platform.ObjectManager;
     using CardHost = CalleFen.Platform.CardHost;
-    using CardDesignTime = CalleFen.Platform.CardHost.DesignTime;
     
     #region CardControl
     

@@ -1,20 +1,22 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
-using DvInterop = CalleFen.Platform.Navigator.Interop;
+using DvInterop = CalleFen.Platform.WinForms.DvInterop;
 using CalleFen.Platform;
 using CalleFen.Platform.CardHost;
 using CalleFen.Platform.Interop;
+using CalleFen.Platform.ObjectManager;
+using CalleFen.Platform.WinForms;
 using System.Windows.Forms;
 
-namespace CalleFen.Platform.WinForms
+namespace CalleFen.Platform.CardHost
 {
     /// <summary>
     /// Object that is used to manage the card frame UI.
     /// </summary>
     [ToolboxItem(false)]
     public sealed class CardFrame 
-        : Component, IServiceProvider, IWin32Window
+        : Component, IServiceProvider, IWin32Window, ICardFrame
     {
         /// <summary>
         /// Set to null by Dispose; the ICardFrame property relies on that to detect use after
@@ -22,7 +24,7 @@ namespace CalleFen.Platform.WinForms
         /// </summary>
         private DvInterop.ICardFrame cardFrame;
 
-        private CardHost.CardHost cardHost;
+        private CardHost cardHost;
         private NativeServiceProvider serviceProvider;
 
         #region Private.
@@ -32,6 +34,14 @@ namespace CalleFen.Platform.WinForms
 
         /// <exclude/>
         public CardFrame(object cardFrame)
+            : this(cardFrame, null)
+        {
+        }
+
+        /// <summary>
+        /// The frame of a card of the given session; its host serves the session.
+        /// </summary>
+        public CardFrame(object cardFrame, UserSession session)
         {
             // A null and a wrong type are rejected separately so the caller gets
             // ArgumentNullException versus ArgumentException.
@@ -45,7 +55,7 @@ namespace CalleFen.Platform.WinForms
 
             // The host wrapper is created first so it can be disposed together with the frame in
             // Dispose.
-            this.cardHost = new CardHost.CardHost(this.cardFrame.Host);
+            this.cardHost = new CardHost(this.cardFrame.Host, session);
             this.serviceProvider = new NativeServiceProvider(cardFrame);
 
             // The native ID and window handle are read once here and cached, so Id and Handle keep
@@ -63,7 +73,7 @@ namespace CalleFen.Platform.WinForms
         /// <summary>
         /// Provides access to the card host.
         /// </summary>
-        public CardHost.CardHost CardHost { get { return this.cardHost; } }
+        public CardHost CardHost { get { return this.cardHost; } }
 
         /// <summary>
         /// Contains the external card ID.

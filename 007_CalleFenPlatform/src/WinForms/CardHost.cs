@@ -5,24 +5,27 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using System.ComponentModel;
 
-using DvInterop;
+using static CalleFen.Platform.WinForms.DvInterop;
 
+using CalleFen.Platform.Extensibility;
 using CalleFen.Platform.Interop;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.Helpers;
+using CalleFen.Platform.WinForms;
 
-namespace CalleFen.Platform.WinForms
+namespace CalleFen.Platform.CardHost
 {
     /// <summary>
     /// Класс отображения документов
     /// </summary>
     [ToolboxItem(false)]
-    public sealed class CardHost : Component, IServiceProvider
+    public sealed class CardHost : Component, IServiceProvider, ICardHost
     {
         #region Переменные
 
-        private ICardHost cardHost;
+        private DvInterop.ICardHost cardHost;
         private NativeServiceProvider serviceProvider;
+        private UserSession session;
         private object navControl;
         private Guid folderCardId;
         private Guid searchCardId;
@@ -41,7 +44,7 @@ namespace CalleFen.Platform.WinForms
 
             // The argument must implement ICardHost. Any other COM or managed object is rejected,
             // so every later call can rely on that interface.
-            this.cardHost = cardHost as ICardHost;
+            this.cardHost = cardHost as DvInterop.ICardHost;
             if (this.cardHost == null)
             {
                 throw new ArgumentException("Invalid CardHost object", "cardHost");
@@ -59,11 +62,20 @@ namespace CalleFen.Platform.WinForms
         }
 
         /// <summary>
+        /// The host of the given session; the session is one of the host's services.
+        /// </summary>
+        public CardHost(object cardHost, UserSession session)
+            : this(cardHost)
+        {
+            this.session = session;
+        }
+
+        /// <summary>
         /// This constructor is used only by CreateInstance, which must also own the navigator
         /// object that produced the host.
         /// </summary>
-        private CardHost(object cardHost, object navControl)
-            : this(cardHost)
+        private CardHost(object cardHost, object navControl, UserSession session)
+            : this(cardHost, session)
         {
             this.navControl = navControl;
         }
@@ -108,7 +120,7 @@ namespace CalleFen.Platform.WinForms
         /// Every member goes through this accessor, so any use after Dispose throws
         /// ObjectDisposedException instead of calling a released COM object.
         /// </summary>
-        private ICardHost ICardHost
+        private DvInterop.ICardHost ICardHost
         {
             get
             {
@@ -201,7 +213,7 @@ namespace CalleFen.Platform.WinForms
             INavigatorHost navController = (INavigatorHost)navHost;
             // The navigator object must outlive the host it created, so it is kept as navControl
             // and released only in Dispose, after the host.
-            return new CardHost(navController.CreateHost(sessionImpl.ToIntPtr()), navHost);
+            return new CardHost(navController.CreateHost(sessionImpl.ToIntPtr()), navHost, session);
         }
 
         /// <summary>
@@ -265,6 +277,25 @@ namespace CalleFen.Platform.WinForms
         public Guid SelectFolder(string caption, int allowedTypes, Guid currentFolderId)
         {
             return ConvertHelper.StringToGuid(ICardHost.SelectFolder(caption, allowedTypes, ConvertHelper.GuidToString(currentFolderId)));
+        }
+
+        /// <summary>
+        /// Отображает диалоговое окно и возвращает идентификатор выбранной страницы
+        /// </summary>
+        /// <param name="caption">Заголовок диалогового окна</param>
+        /// <param name="selectParams">Параметры выбора</param>
+        /// <returns>Идентификатор страницы</returns>
+        public Guid SelectFolder(string caption, object selectParams)
+        {
+            return ConvertHelper.StringToGuid(ICardHost4.SelectFolderEx(caption, ParameterCollection.MarshalToNative(selectParams)));
+        }
+
+        /// <summary>
+        /// The navigator's extensions, as the host offers them among its services.
+        /// </summary>
+        public INavExtensionManager ExtensionManager
+        {
+            get { return (INavExtensionManager)GetService(typeof(INavExtensionManager)); }
         }
 
         /// <summary>
@@ -509,6 +540,10 @@ namespace CalleFen.Platform.WinForms
             if (serviceInstance == null && this.serviceProvider != null)
             {
                 serviceInstance = this.serviceProvider.GetService(serviceType);
+            }
+            if (serviceInstance == null && serviceType == typeof(UserSession))
+            {
+                serviceInstance = this.session;
             }
             return serviceInstance;
         }

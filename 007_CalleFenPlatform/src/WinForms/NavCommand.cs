@@ -1,7 +1,7 @@
 using System.Drawing;
 using CalleFen.Platform;
 
-namespace CalleFen.Platform.WinForms
+namespace CalleFen.Platform.Extensibility
 {
 	/// <summary>
 	/// Every property is virtual so a derived command can compute its values instead of storing

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using CalleFen.Platform.Extensibility;
-using CalleFen.Platform.Interop.NativeMethods;
+using static CalleFen.Platform.Interop.NativeMethods;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.SystemCards;
 

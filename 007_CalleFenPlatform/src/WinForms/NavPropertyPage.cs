@@ -1,7 +1,7 @@
 using System;
 using CalleFen.Platform;
 
-namespace CalleFen.Platform.WinForms
+namespace CalleFen.Platform.Extensibility
 {
 	/// <summary>
 	/// Plain data holder; PageType says which kind of object the page applies to.

@@ -1,7 +1,7 @@
 using System;
-using DvInterop = CalleFen.Platform.Navigator.Interop;
+using DvInterop = CalleFen.Platform.WinForms.DvInterop;
 
-namespace CalleFen.Platform.WinForms
+namespace CalleFen.Platform.CardHost
 {
     /// <summary>
     /// Defines flags controlling action host behavior.
@@ -38,6 +38,16 @@ namespace CalleFen.Platform.WinForms
         /// The card frame's status bar should be hidden.
         /// </summary>
         HideStatusBar = 0x4000,
+
+        /// <summary>
+        /// Let the host go on as it does by default (the name the card-host callers use).
+        /// </summary>
+        DoDefault = ContinueAction,
+
+        /// <summary>
+        /// Save the data (the name the card-host callers use).
+        /// </summary>
+        Save = CommittedData,
     }
 
     /// <summary>
@@ -91,6 +101,16 @@ namespace CalleFen.Platform.WinForms
         /// The createnew property will not be generated.
         /// </summary>
         NoCreateNew = 0x80,
+
+        /// <summary>
+        /// Bit 0x2 of the native flags' low byte, set apart from the shifted flags above.
+        /// </summary>
+        ShowSplash = 0x01000000,
+
+        /// <summary>
+        /// The same native bit under the name the WPF card uses.
+        /// </summary>
+        CardMode = ShowSplash,
     }
 
     /// <summary>
@@ -149,6 +169,21 @@ namespace CalleFen.Platform.WinForms
         /// The third button is the default button.
         /// </summary>
         DefButton3 = 0x0200,
+
+        /// <summary>
+        /// The low bits that select the button set.
+        /// </summary>
+        TypeMask = 0x0F,
+
+        /// <summary>
+        /// The Yes and No buttons with No as the default button.
+        /// </summary>
+        DefaultNo = YesNo | DefButton2,
+
+        // The spellings the callers also use.
+        OK = Ok,
+        OKCancel = OkCancel,
+        YESNO = YesNo,
     }
 
     /// <summary>
@@ -206,6 +241,8 @@ namespace CalleFen.Platform.WinForms
         /// The Continue button was clicked.
         /// </summary>
         Continue = 11,
+
+        OK = Ok,
     }
 
     /// <summary>
@@ -232,6 +269,11 @@ namespace CalleFen.Platform.WinForms
         /// Information icon.
         /// </summary>
         Information = 0x4,
+
+        // The names the callers also use for the same icons.
+        Info = Information,
+        Exclamation = Warning,
+        Confirmation = Question,
     }
 
     /// <summary>
@@ -263,5 +305,10 @@ namespace CalleFen.Platform.WinForms
         /// The card is to be displayed to specify the link.
         /// </summary>
         Select = 4,
+
+        /// <summary>
+        /// The card is to be displayed for printing.
+        /// </summary>
+        Print = 5,
     }
 }

@@ -1,6 +1,6 @@
 using System;
 
-namespace CalleFen.Platform.WinForms {
+namespace CalleFen.Platform.Extensibility {
 
     /// <summary>
     /// Account kinds can be combined, for example User | Group = 3 to offer both users and groups.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Runtime.InteropServices;
-using DvInterop = CalleFen.Platform.Navigator.Interop;
+using DvInterop = CalleFen.Platform.WinForms.DvInterop;
 using CalleFen.Platform;
 using CalleFen.Platform.CardHost;
 

@@ -100,9 +100,9 @@ namespace CalleFen.Platform.Security.Configuration
 				// seen decides its level: 1 for container, 2 for inherit-only, otherwise 0.
 				if (accessRight.Id != Guid.Empty && !objectTypes.ContainsKey(accessRight.Id))
 				{
-					if ((accessRight.Flags & AccessFlags.ContainerObject) == AccessFlags.ContainerObject)
+					if ((accessRight.Flags & AccessRightFlags.AccessContainer) == AccessRightFlags.AccessContainer)
 						objectTypes.Add(accessRight.Id, 1);
-					else if ((accessRight.Flags & AccessFlags.InheritOnly) == AccessFlags.InheritOnly)
+					else if ((accessRight.Flags & AccessRightFlags.InheritOnly) == AccessRightFlags.InheritOnly)
 						objectTypes.Add(accessRight.Id, 2);
 					else
 						objectTypes.Add(accessRight.Id, 0);
@@ -110,18 +110,18 @@ namespace CalleFen.Platform.Security.Configuration
 
 				// If several rights are marked Default the last one wins, and with none the index
 				// stays 0. IndexOf returns the first equal entry.
-				if ((accessRight.Flags & AccessFlags.Default) == AccessFlags.Default)
+				if ((accessRight.Flags & AccessRightFlags.AccessDefault) == AccessRightFlags.AccessDefault)
 					defaultAccess = accessRights.IndexOf(accessRight);
 
 				// Each generic right is the OR of the masks mapped to it. For example, masks 0x1
 				// and 0x4 both mapped to Read give GenericRead 0x5.
-				if ((accessRight.Mappings & AccessMapping.Read) == AccessMapping.Read)
+				if ((accessRight.Mappings & AccessRightMappings.GenericRead) == AccessRightMappings.GenericRead)
 					genericMapping.GenericRead |= accessRight.Mask;
-				if ((accessRight.Mappings & AccessMapping.Write) == AccessMapping.Write)
+				if ((accessRight.Mappings & AccessRightMappings.GenericWrite) == AccessRightMappings.GenericWrite)
 					genericMapping.GenericWrite |= accessRight.Mask;
-				if ((accessRight.Mappings & AccessMapping.Execute) == AccessMapping.Execute)
+				if ((accessRight.Mappings & AccessRightMappings.GenericExecute) == AccessRightMappings.GenericExecute)
 					genericMapping.GenericExecute |= accessRight.Mask;
-				if ((accessRight.Mappings & AccessMapping.All) == AccessMapping.All)
+				if ((accessRight.Mappings & AccessRightMappings.GenericAll) == AccessRightMappings.GenericAll)
 					genericMapping.GenericAll |= accessRight.Mask;
 			}
 		}

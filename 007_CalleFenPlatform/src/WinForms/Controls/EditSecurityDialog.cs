@@ -10,10 +10,8 @@ using System.Security.Principal;
 using System.Threading;
 using System.Windows.Forms;
 using CalleFen.Platform.Interop;
-using CalleFen.Platform.Properties;
 using CalleFen.Platform.Security.AccessControl;
 using CalleFen.Platform.Security.Configuration;
-using CalleFen.Platform.WinForms.Controls.Security;
 
 namespace CalleFen.Platform.WinForms.Controls
 {
@@ -347,7 +345,7 @@ namespace CalleFen.Platform.WinForms.Controls
 			// remove the ADS_RIGHT_SYNCHRONIZE (0x00100000) flag from the access mask if the 'Allow' checkbox in the 
 			// effective permissions page is checked. Otherwise this function will map GENERIC_ALL to a value that 
 			// includes ADS_RIGHT_SYNCHRONIZE.
-			accessMask = accessMask & (~NativeMethods.ADS_RIGHT_SYNCHRONIZE);
+			accessMask = SecurityManager.MapGenericRights(ref mapping, accessMask) & (~NativeMethods.ADS_RIGHT_SYNCHRONIZE);
 		}
 
 		int NativeMethods.ISecurityInformation.PropertySheetPageCallback(IntPtr hWnd, int uMsg, int pageIndex)
@@ -613,7 +611,7 @@ namespace CalleFen.Platform.WinForms.Controls
 			pGrantedAccessList = Marshal.AllocHGlobal(IntPtr.Size);
 			grantedAccessListLength = 0;
 
-			using (ISecurityContext securityContext = GetSecurityContext(new SecurityIdentifier(pUserSid)))
+			using (SecurityContext securityContext = GetSecurityContext(new SecurityIdentifier(pUserSid)))
 			{
 				IntPtr pAccessListCurrent = securityClass.AccessRights;
 				IntPtr pGrantedAccessListCurrent = pGrantedAccessList;
@@ -674,7 +672,9 @@ namespace CalleFen.Platform.WinForms.Controls
 
 			if (extension != null)
 			{
-				SecurityIdentifier[] sids = extension.PickAccounts(hWnd, multiselect);
+				SecurityIdentifier[] sids = extension.PickAccounts(hWnd);
+				if (!multiselect && sids != null && sids.Length > 1)
+					sids = new SecurityIdentifier[] { sids[0] };
 				if (sids != null && sids.Length > 0)
 				{
 					string[] names = new string[sids.Length];
@@ -787,11 +787,11 @@ namespace CalleFen.Platform.WinForms.Controls
 		/// A null SID creates a context for the default identity. Otherwise the context is created
 		/// from the SID's string form.
 		/// </summary>
-		protected virtual ISecurityContext GetSecurityContext(SecurityIdentifier userSid)
+		protected virtual SecurityContext GetSecurityContext(SecurityIdentifier userSid)
 		{
 			if (userSid != null)
 			{
-				return securityManager.CreateSecurityContext(userSid.ToString());
+				return securityManager.CreateSecurityContext(userSid);
 			}
 
 			return securityManager.CreateSecurityContext();
@@ -1001,13 +1001,12 @@ namespace CalleFen.Platform.WinForms.Controls
 				out IntPtr ppObjectTypeList, out int pcObjectTypeListLength, out IntPtr ppGrantedAccessList,
 				out int pcGrantedAccessListLength)
 			{
-				pcObjectTypeListLength = 0;
 				((NativeMethods.IEffectivePermission)securityDialog).GetEffectivePermission(pObjectType,
 					pUserSid,
 					pszServerName,
 					pSD,
 					out ppObjectTypeList,
-					out pcGrantedAccessListLength,
+					out pcObjectTypeListLength,
 					out ppGrantedAccessList,
 					out pcGrantedAccessListLength);
 			}

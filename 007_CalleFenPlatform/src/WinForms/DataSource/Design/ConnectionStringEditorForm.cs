@@ -2,8 +2,6 @@ using System.Windows.Forms;
 
 using CalleFen.Platform.CardHost;
 using CalleFen.Platform.ObjectManager;
-using CalleFen.Platform.ObjectManager.Metadata;
-using CalleFen.Platform.ObjectManager.SessionElements;
 
 namespace CalleFen.Platform.WinForms.DataSource.Design
 {
