@@ -48,7 +48,7 @@ namespace CalleFen.Platform.WinForms.DataSource.Design
 			SessionSource sessionSource = this.sessionSourcePanel.SessionSource;
 			if (sessionSource == null)
 			{
-				UIServiceHelper.ShowError(this.Site, global::CalleFen.Platform.WinForms.DataSource.Design.Resources.Error_DataSource_SpecifySessionSource);
+				UIServiceHelper.ShowError(this.Site, global::CalleFen.Platform.Resources.Error_DataSource_SpecifySessionSource);
 				e.Cancel = true;
 				return;
 			}
@@ -68,7 +68,7 @@ namespace CalleFen.Platform.WinForms.DataSource.Design
 			}
 			else if (this.showConnectionError)
 			{
-				UIServiceHelper.ShowMessage(this.Site, global::CalleFen.Platform.WinForms.DataSource.Design.Resources.Error_RowDataSourceWizardForm_InvalidConnectionSettings);
+				UIServiceHelper.ShowMessage(this.Site, global::CalleFen.Platform.Resources.Error_RowDataSourceWizardForm_InvalidConnectionSettings);
 				this.showConnectionError = false;
 			}
 		}
@@ -79,7 +79,7 @@ namespace CalleFen.Platform.WinForms.DataSource.Design
 		{
 			if ((this.sessionSourcePanel.SessionSource.Session != null) && (this.cardsTreeView.SectionTypeId == Guid.Empty))
 			{
-				UIServiceHelper.ShowError(this.Site, global::CalleFen.Platform.WinForms.DataSource.Design.Resources.Error_RowDataSourceWizardForm_SpecifyCardSection);
+				UIServiceHelper.ShowError(this.Site, global::CalleFen.Platform.Resources.Error_RowDataSourceWizardForm_SpecifyCardSection);
 				e.Cancel = true;
 			}
 		}
@@ -102,8 +102,8 @@ namespace CalleFen.Platform.WinForms.DataSource.Design
 			this.grpCardInstance.Enabled = !this.cardsTreeView.DictionarySelected;
 
 			this.lblCaption.Text = this.cardsTreeView.DictionarySelected
-				? global::CalleFen.Platform.WinForms.DataSource.Design.Resources.RowDataSource_DictionarySelected
-				: global::CalleFen.Platform.WinForms.DataSource.Design.Resources.RowDataSource_CardSelected;
+				? global::CalleFen.Platform.Resources.RowDataSource_DictionarySelected
+				: global::CalleFen.Platform.Resources.RowDataSource_CardSelected;
 
 			if (this.cardsTreeView.DictionarySelected)
 			{
@@ -127,11 +127,11 @@ namespace CalleFen.Platform.WinForms.DataSource.Design
 				UserSession session = sessionSource.Session;
 
 				string filter = string.Format(CultureInfo.InvariantCulture,
-				   global::CalleFen.Platform.WinForms.DataSource.Design.Resources.RowDataSource_CardTypeFilter,
+				   global::CalleFen.Platform.Resources.RowDataSource_CardTypeFilter,
 				   ConvertHelper.GuidToString(this.cardsTreeView.CardTypeId));
 
 			    this.cardInstanceId = sessionSource.CardHost.SelectCard(
-			        global::CalleFen.Platform.WinForms.DataSource.Design.Resources.RowDataSource_SelectCard, filter);
+			        global::CalleFen.Platform.Resources.RowDataSource_SelectCard, filter);
 
 			    if (this.cardInstanceId != Guid.Empty)
 				{
@@ -179,12 +179,12 @@ namespace CalleFen.Platform.WinForms.DataSource.Design
 			{
 				if ((this.cardInstanceId == Guid.Empty) && (!this.cardsTreeView.DictionarySelected) && (!this.chkRuntimeCard.Checked))
 				{
-					UIServiceHelper.ShowError(this.Site, global::CalleFen.Platform.WinForms.DataSource.Design.Resources.Error_RowDataSourceWizardForm_SpecifyCardId);
+					UIServiceHelper.ShowError(this.Site, global::CalleFen.Platform.Resources.Error_RowDataSourceWizardForm_SpecifyCardId);
 					okToClose = false;
 				}
 				else if (this.cardsTreeView.SectionTypeId == Guid.Empty)
 				{
-					UIServiceHelper.ShowError(this.Site, global::CalleFen.Platform.WinForms.DataSource.Design.Resources.Error_RowDataSourceWizardForm_SpecifyCardSection);
+					UIServiceHelper.ShowError(this.Site, global::CalleFen.Platform.Resources.Error_RowDataSourceWizardForm_SpecifyCardSection);
 					okToClose = false;
 				}
 			}

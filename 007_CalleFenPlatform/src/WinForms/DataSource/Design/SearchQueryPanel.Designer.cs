@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.SystemCards;
 
-using Resources = CalleFen.Platform.WinForms.DataSource.Design.Resources;
+using Resources = CalleFen.Platform.Resources;
 
 namespace CalleFen.Platform.WinForms.DataSource.Design
 {

@@ -4,7 +4,7 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using CalleFen.Platform.ObjectManager;
-using Resources = CalleFen.Platform.WinForms.DataSource.Design.Resources;
+using Resources = CalleFen.Platform.Resources;
 
 
 namespace CalleFen.Platform.WinForms.DataSource.Design
@@ -136,8 +136,8 @@ namespace CalleFen.Platform.WinForms.DataSource.Design
 			private void InitializeComponent()
 			{
 				this.imageList = new System.Windows.Forms.ImageList();
-				this.imageList.Images.Add(CalleFen.Platform.WinForms.DataSource.Design.Resources.Icon_None);
-				this.imageList.Images.Add(CalleFen.Platform.WinForms.DataSource.Design.Resources.Icon_Session);
+				this.imageList.Images.Add(CalleFen.Platform.Resources.Icon_None);
+				this.imageList.Images.Add(CalleFen.Platform.Resources.Icon_Session);
 				this.BorderStyle = BorderStyle.None;
 				this.HotTracking = true;
 				this.ImageList = this.imageList;
