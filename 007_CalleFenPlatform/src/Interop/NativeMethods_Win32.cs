@@ -61,6 +61,7 @@ namespace CalleFen.Platform.Interop
 
 		public const int WM_NOTIFY = 0x004E;
 		public const int WM_INITDIALOG = 0x0110;
+		public const int WM_KEYDOWN = 0x0100;
 		public const int EM_SETRECT = 0x00B3;
 		public const int WS_CHILD = 0x40000000;
 

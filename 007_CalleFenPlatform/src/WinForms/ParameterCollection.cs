@@ -5,7 +5,7 @@ using DvInterop = CalleFen.Platform.WinForms.DvInterop;
 using CalleFen.Platform;
 using CalleFen.Platform.CardHost;
 
-namespace CalleFen.Platform.WinForms
+namespace CalleFen.Platform.CardHost
 {
 	/// <summary>
 	/// Represents the named parameter collection.

@@ -8,9 +8,8 @@ using System.Security.Permissions;
 using System.Windows.Forms;
 using CalleFen.Platform.Interop;
 using CalleFen.Platform.ObjectManager;
-using CalleFen.Platform.Utils;
+using SearchModel = CalleFen.Platform.ObjectManager.SearchModel;
 using CalleFen.Platform.WinForms;
-using CalleFen.Platform.WinForms.SearchForm;
 
 namespace CalleFen.Platform.WinForms.Controls
 {

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Security.Permissions;
 using System.Windows.Forms;
 using SearchModelConditionOperation = CalleFen.Platform.ObjectManager.SearchModel.ConditionOperation;
+using SystemCards = CalleFen.Platform.ObjectManager.SystemCards;
 
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.Metadata;
