@@ -302,7 +302,8 @@ EXPORT BOOL AuthzAccessCheck(uint32_t flags, client_context *clientContext, cons
 	sd_parts descriptor;
 	if (clientContext == NULL)
 		return fail(ERROR_INVALID_HANDLE);
-	if (request == NULL || reply == NULL || reply->ResultListLength == 0)
+	if (request == NULL || reply == NULL || reply->ResultListLength == 0
+		|| reply->GrantedAccessMask == NULL || reply->Error == NULL)
 		return fail(ERROR_INVALID_PARAMETER);
 	if (optionalSecurityDescriptorCount != 0 || accessCheckResults != NULL)
 		return fail(ERROR_NOT_SUPPORTED);
