@@ -69,10 +69,10 @@ namespace CalleFen.Platform.Tests
 			return new CommonAce(flags, qualifier, mask, sid, false, null);
 		}
 
-		private static RawSecurityDescriptor Descriptor(SecurityIdentifier owner, params CommonAce[] aces)
+		private static RawSecurityDescriptor Descriptor(SecurityIdentifier owner, params GenericAce[] aces)
 		{
-			var dacl = new RawAcl(GenericAcl.AclRevision, aces.Length);
-			foreach (CommonAce ace in aces)
+			var dacl = new RawAcl(GenericAcl.AclRevisionDS, aces.Length);
+			foreach (GenericAce ace in aces)
 				dacl.InsertAce(dacl.Count, ace);
 			return new RawSecurityDescriptor(ControlFlags.DiscretionaryAclPresent, owner, World, null, dacl);
 		}
@@ -112,6 +112,12 @@ namespace CalleFen.Platform.Tests
 				Assert.Equal(0, granted);
 				Assert.True(manager.AccessCheck(context, descriptor, Document, Guid.Empty, 0x1, null, out granted));
 				Assert.Equal(0x1, granted);
+
+				// an object ACE grants only to a check for its object type
+				RawSecurityDescriptor typed = Descriptor(User, new ObjectAce(AceFlags.None, AceQualifier.AccessAllowed, 0x2, Editors,
+					ObjectAceFlags.ObjectAceTypePresent, Folder, Guid.Empty, false, null));
+				Assert.True(manager.AccessCheck(context, typed, Document, Folder, 0x2, null, out granted));
+				Assert.False(manager.AccessCheck(context, typed, Document, Document, 0x2, null, out granted));
 
 				Assert.Throws<InvalidOperationException>(() => context.AddGroup(Auditors, false));
 			}

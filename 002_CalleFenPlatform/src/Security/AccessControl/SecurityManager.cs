@@ -1063,18 +1063,18 @@ namespace CalleFen.Platform.Security.AccessControl
 				if (objectType != Guid.Empty)
 				{
 					// One OBJECT_TYPE_LIST entry and its GUID share one block: a 2-byte level
-					// padded to 4, then the GUID pointer, then the GUID itself at 4 + IntPtr.Size.
-					// On 64-bit that is 4 + 8 + 16 = 28 bytes, and the GUID starts at offset 12.
-					request.pObjectTypeList = Marshal.AllocCoTaskMem(4 + IntPtr.Size + Marshal.SizeOf(typeof(Guid)));
+					// padded to IntPtr.Size, then the GUID pointer, then the GUID itself at
+					// 2 * IntPtr.Size. On 64-bit that is 8 + 8 + 16 = 32 bytes, and the GUID starts at offset 16.
+					request.pObjectTypeList = Marshal.AllocCoTaskMem(2 * IntPtr.Size + Marshal.SizeOf(typeof(Guid)));
 					request.ObjectTypeListLength = 1;
 
-					IntPtr pObjectTypeList = NativeMethods.IntPtrAdd(request.pObjectTypeList, 4 + IntPtr.Size);
+					IntPtr pObjectTypeList = NativeMethods.IntPtrAdd(request.pObjectTypeList, 2 * IntPtr.Size);
 					Marshal.StructureToPtr(objectType, pObjectTypeList, false);
-					// Level 0 marks the single entry as the object itself. The pointer at offset 4
-					// targets the GUID stored in the same block, so one FreeCoTaskMem releases
-					// both.
+					// Level 0 marks the single entry as the object itself. The pointer at offset
+					// IntPtr.Size targets the GUID stored in the same block, so one FreeCoTaskMem
+					// releases both.
 					Marshal.WriteInt32(request.pObjectTypeList, 0);
-					Marshal.WriteIntPtr(request.pObjectTypeList, 4, pObjectTypeList);
+					Marshal.WriteIntPtr(request.pObjectTypeList, IntPtr.Size, pObjectTypeList);
 				}
 
 				NativeMethods.AUTHZ_ACCESS_REPLY reply = new NativeMethods.AUTHZ_ACCESS_REPLY();
