@@ -1,5 +1,3 @@
-using System;
-using System.CodeDom.Compiler;
 using System.IO;
 using CalleFen.Platform.Data.Metadata.DatabaseModel;
 
@@ -128,7 +126,6 @@ namespace CalleFen.Platform.Data.Scripting.Database
 
 		#region Database
 
-		[GeneratedCode("StencilGenerator", "1.0.0.0")]
 		private void database_start(TextWriter writer)
 		{
 			writer.Write("\r\n-------------------------------------------------------------------------------\r\n-- DATABASE: options\r\n-------------------------------------------------------------------------------\r\n\r\nDECLARE @DbName sysname\r\nDECLARE @Sql nvarchar(4000)\r\nSELECT @DbName = QUOTENAME(DB_NAME())\r\n\r\nSELECT @Sql =\r\n    N'ALTER DATABASE ' + @DbName + N' SET ANSI_NULLS ON ' +\r\n    N'ALTER DATABASE ' + @DbName + N' SET ANSI_PADDING ON ' +\r\n    N'ALTER DATABASE ' + @DbName + N' SET ANSI_WARNINGS ON ' +\r\n    N'ALTER DATABASE ' + @DbName + N' SET CONCAT_NULL_YIELDS_NULL ON ' +\r\n    N'ALTER DATABASE ' + @DbName + N' SET NUMERIC_ROUNDABORT OFF ' +\r\n    N'ALTER DATABASE ' + @DbName + N' SET QUOTED_IDENTIFIER ON ' +\r\n    N'ALTER DATABASE ' + @DbName + N' SET ARITHABORT ON'\r\nEXECUTE (@Sql)\r\n");
@@ -143,7 +140,6 @@ namespace CalleFen.Platform.Data.Scripting.Database
 		/// The database version is the build number of this assembly, which the storage server
 		/// compares with its own; it is written last, once every object is in place.
 		/// </summary>
-		[GeneratedCode("StencilGenerator", "1.0.0.0")]
 		private void database_end(TextWriter writer)
 		{
 			writer.Write("\r\n-------------------------------------------------------------------------------\r\n-- DATABASE: version ");
@@ -151,7 +147,7 @@ namespace CalleFen.Platform.Data.Scripting.Database
 			writer.Write(".");
 			writer.Write(GetBuildNumber());
 			writer.Write("\r\n-------------------------------------------------------------------------------\r\n\r\nUPDATE ");
-			writer.Write(GetFullName("system.global"));
+			writer.Write(GetFullName("system.globalinfo"));
 			writer.Write(" WITH(ROWLOCK)\r\nSET [Version] = ");
 			writer.Write(GetBuildNumber());
 			writer.Write("\r\n\r\n--Delimiter\r\nGO\r\n\r\n");
@@ -160,11 +156,10 @@ namespace CalleFen.Platform.Data.Scripting.Database
 		/// <summary>
 		/// The one row of the global info table, written once; an upgrade keeps the row it finds.
 		/// </summary>
-		[GeneratedCode("StencilGenerator", "1.0.0.0")]
 		private void system_data(TextWriter writer)
 		{
 			writer.Write("\r\n-------------------------------------------------------------------------------\r\n-- DATA: global info\r\n-------------------------------------------------------------------------------\r\n\r\nIF NOT EXISTS(SELECT * FROM ");
-			writer.Write(GetFullName("system.global"));
+			writer.Write(GetFullName("system.globalinfo"));
 			writer.Write(")\r\nBEGIN\r\n    DECLARE @DbLCID int\r\n");
 			if (GetLocaleId() == -1)
 			{
@@ -177,10 +172,68 @@ namespace CalleFen.Platform.Data.Scripting.Database
 				writer.Write("\r\n");
 			}
 			writer.Write("\r\n    INSERT ");
-			writer.Write(GetFullName("system.global"));
+			writer.Write(GetFullName("system.globalinfo"));
 			writer.Write(" WITH(ROWLOCK) ([Version], [LCID], [FullTextEnabled])\r\n    VALUES (0, @DbLCID, ");
 			writer.Write(IsFullTextSearch() ? "1" : "0");
 			writer.Write(")\r\nEND\r\n\r\n--Delimiter\r\nGO\r\n\r\n");
+		}
+
+		#endregion
+
+		#region System objects
+
+		/// <summary>
+		/// The body of a procedure that the model declares with the parameters its callers pass:
+		/// its T-SQL is not part of these sources, so it does nothing and returns success.
+		/// </summary>
+		private void declared(TextWriter writer)
+		{
+			writer.Write("\r\n-- declared: the callers' parameters only, no body in these sources\r\nBEGIN\r\n    SET NOCOUNT ON\r\n    RETURN 0\r\nEND\r\n\r\n");
+		}
+
+		/// <summary>
+		/// The body of a declared scalar function (see <see cref="declared"/>): it returns NULL.
+		/// </summary>
+		private void declared_function(TextWriter writer)
+		{
+			writer.Write("\r\n-- declared: the callers' parameters only, no body in these sources\r\nBEGIN\r\n    RETURN NULL\r\nEND\r\n\r\n");
+		}
+
+		/// <summary>
+		/// The body of a declared table-valued function (see <see cref="declared"/>): it returns
+		/// its table empty.
+		/// </summary>
+		private void declared_table_function(TextWriter writer)
+		{
+			writer.Write("\r\n-- declared: the callers' parameters only, no body in these sources\r\nBEGIN\r\n    RETURN\r\nEND\r\n\r\n");
+		}
+
+		/// <summary>
+		/// Every card instance, in use or archived.
+		/// </summary>
+		private void view_instances(TextWriter writer)
+		{
+			WriteWithArchive(writer, "system.instances");
+		}
+
+		/// <summary>
+		/// Every file, in use or archived.
+		/// </summary>
+		private void view_files(TextWriter writer)
+		{
+			WriteWithArchive(writer, "system.files");
+		}
+
+		/// <summary>
+		/// The rows of a table and of its archive table, which has the same columns.
+		/// </summary>
+		private void WriteWithArchive(TextWriter writer, string table)
+		{
+			writer.Write("SELECT * FROM ");
+			writer.Write(GetFullName(table));
+			writer.Write(" WITH(NOLOCK)\r\nUNION ALL\r\nSELECT * FROM ");
+			writer.Write(GetFullName(table + "_archive"));
+			writer.Write(" WITH(NOLOCK)\r\n");
 		}
 
 		#endregion
@@ -191,7 +244,6 @@ namespace CalleFen.Platform.Data.Scripting.Database
 		/// The SQL Agent jobs of the database, named as the database manager deletes them:
 		/// dvjob_&lt;database&gt;_clear_log and dvjob_&lt;database&gt;_purge_deleted_cards.
 		/// </summary>
-		[GeneratedCode("StencilGenerator", "1.0.0.0")]
 		private void system_jobs(TextWriter writer)
 		{
 			system_job(writer, "clear_log", "ClearLog", "EXECUTE " + GetFullName("system.log_clear"));
@@ -220,7 +272,6 @@ namespace CalleFen.Platform.Data.Scripting.Database
 		/// The system full-text catalog indexes the card descriptions of the instances table and
 		/// the file contents of the binaries table, which the full-text searches read.
 		/// </summary>
-		[GeneratedCode("StencilGenerator", "1.0.0.0")]
 		private void create_system_full_text(TextWriter writer)
 		{
 			writer.Write("\r\nIF FULLTEXTSERVICEPROPERTY('IsFulltextInstalled') = 1\r\nBEGIN\r\n    DECLARE @FTRootDir nvarchar(100)\r\n    SELECT @FTRootDir = ");
@@ -230,30 +281,33 @@ namespace CalleFen.Platform.Data.Scripting.Database
 				writer.Write("CAST(DATABASEPROPERTYEX(DB_NAME(), 'LCID') AS int)");
 			else
 				writer.Write(GetFullTextSearchLocaleId());
-			writer.Write("\r\n\r\n    IF FULLTEXTCATALOGPROPERTY('dvcatalog_system', 'ItemCount') IS NULL\r\n        EXECUTE [dbo].[sp_fulltext_catalog] 'dvcatalog_system', 'create', @FTRootDir\r\n\r\n    IF OBJECTPROPERTY(OBJECT_ID('");
-			writer.Write(GetFullName("system.instances"));
-			writer.Write("'), 'TableHasActiveFulltextIndex') = 0\r\n    BEGIN\r\n        EXECUTE [dbo].[sp_fulltext_table] '");
-			writer.Write(GetFullName("system.instances"));
-			writer.Write("', 'create', 'dvcatalog_system', '");
-			writer.Write(Unquote(GetName("system.instances.pk_instanceid")));
-			writer.Write("'\r\n        EXECUTE [dbo].[sp_fulltext_column] '");
-			writer.Write(GetFullName("system.instances"));
-			writer.Write("', 'Description', 'add', @BaseLCID\r\n        EXECUTE [dbo].[sp_fulltext_table] '");
-			writer.Write(GetFullName("system.instances"));
-			writer.Write("', 'activate'\r\n    END\r\n\r\n    IF OBJECTPROPERTY(OBJECT_ID('");
-			writer.Write(GetFullName("system.binaries"));
-			writer.Write("'), 'TableHasActiveFulltextIndex') = 0\r\n    BEGIN\r\n        EXECUTE [dbo].[sp_fulltext_table] '");
-			writer.Write(GetFullName("system.binaries"));
-			writer.Write("', 'create', 'dvcatalog_system', '");
-			writer.Write(Unquote(GetName("system.binaries.pk_id")));
-			writer.Write("'\r\n        EXECUTE [dbo].[sp_fulltext_column] '");
-			writer.Write(GetFullName("system.binaries"));
-			writer.Write("', 'Data', 'add', @BaseLCID, 'Type'\r\n        EXECUTE [dbo].[sp_fulltext_table] '");
-			writer.Write(GetFullName("system.binaries"));
-			writer.Write("', 'activate'\r\n    END\r\nEND\r\n\r\n--Delimiter\r\nGO\r\n\r\n");
+			writer.Write("\r\n\r\n    IF FULLTEXTCATALOGPROPERTY('dvcatalog_system', 'ItemCount') IS NULL\r\n        EXECUTE [dbo].[sp_fulltext_catalog] 'dvcatalog_system', 'create', @FTRootDir\r\n");
+			WriteCreateFullTextIndex(writer, "system.instances", "pk_instanceid", "'Description', 'add', @BaseLCID");
+			WriteCreateFullTextIndex(writer, "system.binaries", "pk_id", "'Data', 'add', @BaseLCID, 'Type'");
+			writer.Write("END\r\n\r\n--Delimiter\r\nGO\r\n\r\n");
 		}
 
-		[GeneratedCode("StencilGenerator", "1.0.0.0")]
+		/// <summary>
+		/// Indexes one column of a system table in the system catalog, keyed by its primary key.
+		/// </summary>
+		private void WriteCreateFullTextIndex(TextWriter writer, string table, string primaryKey, string columnArguments)
+		{
+			string tableName = GetFullName(table);
+			writer.Write("\r\n    IF OBJECTPROPERTY(OBJECT_ID('");
+			writer.Write(tableName);
+			writer.Write("'), 'TableHasActiveFulltextIndex') = 0\r\n    BEGIN\r\n        EXECUTE [dbo].[sp_fulltext_table] '");
+			writer.Write(tableName);
+			writer.Write("', 'create', 'dvcatalog_system', '");
+			writer.Write(Unquote(GetName(table + "." + primaryKey)));
+			writer.Write("'\r\n        EXECUTE [dbo].[sp_fulltext_column] '");
+			writer.Write(tableName);
+			writer.Write("', ");
+			writer.Write(columnArguments);
+			writer.Write("\r\n        EXECUTE [dbo].[sp_fulltext_table] '");
+			writer.Write(tableName);
+			writer.Write("', 'activate'\r\n    END\r\n");
+		}
+
 		private void delete_system_full_text(TextWriter writer)
 		{
 			writer.Write("\r\nIF FULLTEXTSERVICEPROPERTY('IsFulltextInstalled') = 1\r\nBEGIN\r\n    IF OBJECTPROPERTY(OBJECT_ID('");
