@@ -17,9 +17,6 @@ namespace CalleFen.Platform.WinForms.Tests
 	/// </summary>
 	public class SecurityTests
 	{
-		private const string WaitsForWin32StandIn =
-			"SecurityManager's constructor and the descriptor checks call authz.dll and advapi32.dll, whose stand-ins are on another branch (i20)";
-
 		private static readonly Guid FolderClass = new Guid("11111111-0000-0000-0000-000000000001");
 
 		private const string SchemaXml =
@@ -77,7 +74,7 @@ namespace CalleFen.Platform.WinForms.Tests
 			return new SecurityManager(schema);
 		}
 
-		[Fact(Skip = WaitsForWin32StandIn)]
+		[Fact]
 		public void SecurityInformationMapsRightsAndReadsAndWritesTheDescriptor()
 		{
 			var folder = new Folder { Descriptor = Descriptor(0x1) };
