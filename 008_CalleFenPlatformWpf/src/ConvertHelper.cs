@@ -4,7 +4,7 @@ using System.IO;
 using System.Windows;
 
 using CalleFen.Platform.CardHost;
-using CalleFen.Platform.Interop.NativeMethods;
+using static CalleFen.Platform.Interop.NativeMethods;
 using CalleFen.Platform.ObjectManager;
 
 namespace CalleFen.Platform.Wpf

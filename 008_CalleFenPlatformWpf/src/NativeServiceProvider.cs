@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using CalleFen.Platform.Interop.NativeMethods;
+using static CalleFen.Platform.Interop.NativeMethods;
 
 namespace CalleFen.Platform.Wpf
 {

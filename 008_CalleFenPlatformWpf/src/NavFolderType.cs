@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Drawing;
 using CalleFen.Platform.Extensibility;
-using CalleFen.Platform.Interop.NativeMethods;
+using static CalleFen.Platform.Interop.NativeMethods;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.SystemCards;
 using CalleFen.Platform.CardHost;

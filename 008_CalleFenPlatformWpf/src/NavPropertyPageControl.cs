@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows.Interop;
 using System.ComponentModel;
-using CalleFen.Platform.Interop.NativeMethods;
+using static CalleFen.Platform.Interop.NativeMethods;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.CardHost;
 

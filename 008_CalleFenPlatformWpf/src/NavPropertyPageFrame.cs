@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.ComponentModel;
 using System.Windows.Interop;
-using CalleFen.Platform.Interop.NativeMethods;
+using static CalleFen.Platform.Interop.NativeMethods;
 using CalleFen.Platform.ObjectManager;
 
 namespace CalleFen.Platform.Wpf

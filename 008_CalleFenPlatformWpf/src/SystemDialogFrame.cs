@@ -7,7 +7,7 @@ using System.ComponentModel;
 using CalleFen.Platform.Interop;
 using CalleFen.Platform.CardHost;
 using CalleFen.Platform.ObjectManager;
-using CalleFen.Platform.Interop.NativeMethods;
+using static CalleFen.Platform.Interop.NativeMethods;
 
 namespace CalleFen.Platform.Wpf
 {

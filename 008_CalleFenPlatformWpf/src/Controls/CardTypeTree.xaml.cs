@@ -12,6 +12,9 @@ using CalleFen.Platform.ObjectManager.Metadata;
 
 namespace CalleFen.Platform.Wpf.Controls
 {
+	// CardLibrary alone would name the card-library registration class of the enclosing namespace.
+	using CardLibrary = CalleFen.Platform.ObjectManager.Metadata.CardLibrary;
+
 	public partial class CardTypeTree : UserControl
 	{
 		public CardTypeTree()

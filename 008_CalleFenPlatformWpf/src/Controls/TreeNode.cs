@@ -11,6 +11,9 @@ using CalleFen.Platform.ObjectManager.Metadata;
 
 namespace CalleFen.Platform.Wpf.Controls
 {
+	// CardLibrary alone would name the card-library registration class of the enclosing namespace.
+	using CardLibrary = CalleFen.Platform.ObjectManager.Metadata.CardLibrary;
+
 	// Класс, представляющий элемент вида карточки в дереве видов карточек
 	public abstract class TreeNode : INotifyPropertyChanged
 	{

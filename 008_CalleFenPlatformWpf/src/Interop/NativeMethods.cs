@@ -1,0 +1,371 @@
+// 008's own copy of part 007's Interop/NativeMethods.cs (the Navigator and card-host COM interfaces);
+// messages are WPF's MSG here, and the card, property-page and system-dialog interfaces that 008
+// implements are added in the shapes its classes call.
+namespace CalleFen.Platform.Interop {
+    using System;
+    using System.Collections;
+    using System.Runtime.InteropServices;
+    using System.Runtime.InteropServices.ComTypes;
+    using System.Windows.Interop;
+
+    internal static partial class NativeMethods {
+        [ComImport, Guid("10256BDD-C79E-4590-B6DF-B68B3EC7C8D2"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface ICardSubTypeCollection : IEnumerable {
+            /// <summary>
+            /// The "new" GetEnumerator hides IEnumerable.GetEnumerator so that foreach goes through
+            /// this COM slot. DispId -4 is the standard COM enumerator id. The custom marshaler
+            /// wraps the returned IEnumVARIANT as an IEnumerator.
+            /// </summary>
+            [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler))][DispId(-4)]
+            new IEnumerator GetEnumerator();
+
+            /// <summary>
+            /// DispId 0 makes this the default member for late-bound callers. The index is a
+            /// VARIANT, so it can carry either a key string or a position.
+            /// </summary>
+            object this[object index] { [DispId(0)][return: MarshalAs(UnmanagedType.Interface)] get; }
+
+            int Count { get; }
+
+            [return: MarshalAs(UnmanagedType.VariantBool)]
+            bool Contains([In, MarshalAs(UnmanagedType.BStr)] string key);
+
+            [return: MarshalAs(UnmanagedType.Interface)]
+            object AddNew([In, MarshalAs(UnmanagedType.BStr)] string subTypeID, [In, MarshalAs(UnmanagedType.Interface)] object type, [In, MarshalAs(UnmanagedType.Interface)] object library);
+
+            /// <summary>
+            /// The index is marshalled as a VARIANT, so the same key-or-position forms accepted by
+            /// the indexer can be passed.
+            /// </summary>
+            void Remove([In, MarshalAs(UnmanagedType.Struct)] object index);
+
+            void Clear();
+        }
+
+        /// <summary>
+        /// Dual interfaces are still called through the vtable from managed code. Member order must
+        /// match the native declaration, and the same holds for every interface below.
+        /// </summary>
+        [ComImport, Guid("D2567AFF-377E-417d-B9EA-8925420F69F2"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface ICardUI {
+            void Load([In]IntPtr cardFrame);
+
+            void Unload();
+
+            int QueryActivate([In]IntPtr cardHost, [In]int activateFlags, [In, MarshalAs(UnmanagedType.BStr)]string modeID, [In, MarshalAs(UnmanagedType.BStr)]string shortcutID, [In, MarshalAs(UnmanagedType.BStr)]string folderId, [In, MarshalAs(UnmanagedType.Struct)]object activateParams);
+
+            void Activate([In]int activateFlags, [In, MarshalAs(UnmanagedType.BStr)]string modeID, [In, MarshalAs(UnmanagedType.BStr)]string shortcutID, [In, MarshalAs(UnmanagedType.BStr)]string folderId, [In, MarshalAs(UnmanagedType.Struct)]object activateParams);
+
+            int QueryClose();
+
+            void Close();
+
+            void GetWindowSize([In]int activateFlags, [In, Out]ref int width, [In, Out]ref int height, [In, Out]ref int minWidth, [In, Out]ref int minHeight, [In, Out, MarshalAs(UnmanagedType.VariantBool)]ref bool canResize);
+        }
+
+        [ComImport, Guid("D2567AFF-377D-417D-B9EA-8925420F69F2"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface ICardUI2 {
+            /// <summary>
+            /// VariantBool marshals as a 16-bit VARIANT_BOOL, where true is -1, rather than a
+            /// 4-byte BOOL. ref lets the host see changes made to the message.
+            /// </summary>
+            [return: MarshalAs(UnmanagedType.VariantBool)]
+            bool FilterMessage([In, Out]ref MSG lpMsg);
+
+            void Idle();
+        }
+
+        [ComImport, Guid("6F1499AC-72CF-41BD-AA55-FAE215C760D4"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface ICardUIAction {
+            void Perform([In]IntPtr cardHost, [In, MarshalAs(UnmanagedType.BStr)]string actionID, [In, MarshalAs(UnmanagedType.BStr)]string modeID);
+        }
+
+        [ComImport, Guid("DCAB1B91-807D-4572-BEA9-C78356052B23"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface ICardUIAction2 {
+            /// <summary>
+            /// The optional VARIANT lets callers omit hostParams by passing Type.Missing.
+            /// </summary>
+            void Perform([In]IntPtr cardHost, [In, MarshalAs(UnmanagedType.BStr)]string actionID, [In, MarshalAs(UnmanagedType.BStr)]string modeID, [In, Optional, MarshalAs(UnmanagedType.Struct)]object hostParams);
+        }
+
+        [ComImport, Guid("44E30646-AC98-4E51-B19D-970E8BD9D69E"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface IFolderExtType {
+            string ID { [return: MarshalAs(UnmanagedType.BStr)] get; }
+
+            string Name { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+
+            int Flags { get; set; }
+
+            /// <summary>
+            /// This property is exposed as an untyped interface pointer. Cast it to the collection
+            /// interface the host actually returns before enumerating.
+            /// </summary>
+            object SubTypes { [return: MarshalAs(UnmanagedType.Interface)] get; }
+
+            string PropCardID { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+
+            int DefaultStyle { get; set; }
+
+            string DefaultViewID { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+
+            string DefaultTemplateID { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+
+            string Url { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+
+            /// <summary>
+            /// Icon is a VARIANT, so it can carry whatever form the host stores for the picture.
+            /// </summary>
+            object Icon { [return: MarshalAs(UnmanagedType.Struct)] get; [param: MarshalAs(UnmanagedType.Struct)] set; }
+
+            int ViewCycleCount { get; set; }
+
+            int RefreshTimeout { get; set; }
+
+            object AllowedViews { [return: MarshalAs(UnmanagedType.Interface)] get; }
+
+            object AllowedTemplates { [return: MarshalAs(UnmanagedType.Interface)] get; }
+
+            object AllowedCardTypes { [return: MarshalAs(UnmanagedType.Interface)] get; }
+
+            object AllowedFolderTypes { [return: MarshalAs(UnmanagedType.Interface)] get; }
+
+            string FolderCardLocation { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+        }
+
+        [ComImport, Guid("69944FB3-F303-4A8C-ADCA-337B9D2059D5"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface IFolderExtTypeCollection : IEnumerable {
+            [return: MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(System.Runtime.InteropServices.CustomMarshalers.EnumeratorToEnumVariantMarshaler))][DispId(-4)]
+            new IEnumerator GetEnumerator();
+
+            object this[object index] { [DispId(0)][return: MarshalAs(UnmanagedType.Interface)] get; }
+
+            int Count { get; }
+
+            [return: MarshalAs(UnmanagedType.VariantBool)]
+            bool Contains([In, MarshalAs(UnmanagedType.BStr)] string key);
+
+            [return: MarshalAs(UnmanagedType.Interface)]
+            IFolderExtType AddNew([In, MarshalAs(UnmanagedType.BStr)] string folderTypeID);
+
+            void Remove([In, MarshalAs(UnmanagedType.Struct)] object index);
+
+            void Clear();
+        }
+
+        [ComImport, Guid("5BEE8DB7-B32F-4092-9012-534FD1DF9FB8"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface INavCardSubTypesExtension {
+            void GetCardSubTypes([In]IntPtr cardTypes);
+
+            /// <summary>
+            /// Both arguments are VARIANTs. The result is produced by the callee and replaces
+            /// anything the caller held.
+            /// </summary>
+            void LookupSubTypes([In, MarshalAs(UnmanagedType.Struct)]object arrCardIds, [Out, MarshalAs(UnmanagedType.Struct)]out object arrCardTypeIds);
+        }
+
+        [ComImport, Guid("F62D5E84-47F1-4315-8569-64EB322E89A6"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface INavCommandExtension {
+            int Count { get; }
+
+            /// <summary>
+            /// Each ref argument is both read and overwritten by the callee. Initialise the strings
+            /// to null or a value before the call.
+            /// </summary>
+            int GetCommandInfo([In]int index, [In, Out, MarshalAs(UnmanagedType.BStr)]ref string cmdName, [In, Out, MarshalAs(UnmanagedType.Struct)]ref object picture, [In, Out, MarshalAs(UnmanagedType.BStr)]ref string cmdDesc, [In, Out, MarshalAs(UnmanagedType.BStr)]ref string subCmdName);
+
+            int QueryStatus([In]int index, [In]int folderType, [In, MarshalAs(UnmanagedType.BStr)]string folderId, [In, MarshalAs(UnmanagedType.Struct)]object selectionIDs);
+
+            void InvokeCommand([In]int index, [In]int folderType, [In, MarshalAs(UnmanagedType.BStr)]string folderId, [In, MarshalAs(UnmanagedType.Struct)]object selectionIDs);
+        }
+
+        [ComImport, Guid("2F7316DF-600E-4855-946F-0F3CB0171017"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface INavCommandExtension2 {
+            /// <summary>
+            /// The result is a VARIANT with one entry per element of indices, in the same order.
+            /// </summary>
+            [return: MarshalAs(UnmanagedType.Struct)]
+            object QueryStatusEx([In, MarshalAs(UnmanagedType.Struct)]object indices, [In]int folderType, [In, MarshalAs(UnmanagedType.BStr)]string folderId, [In, MarshalAs(UnmanagedType.Struct)]object selectionIDs);
+        }
+
+        [ComImport, Guid("D28BFF38-9E26-47D9-83FE-F73EB210F702"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface INavControlExtension {
+            int FolderControl([In]int folderType, [In, MarshalAs(UnmanagedType.BStr)]string folderId);
+        }
+
+        [ComImport, Guid("EBD68EAC-FAE9-4DAA-91E7-1E8A3D8272FE"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface INavEventExtension {
+            void OnStartup();
+
+            void OnShutdown();
+        }
+
+        [ComImport, Guid("673D2D72-E95C-4F47-86A9-BF36E4709F53"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface INavExtension {
+            int SupportedTypes { get; }
+
+            [return: MarshalAs(UnmanagedType.BStr)]
+            string GetName([In]int extensionType);
+        }
+
+        [ComImport, Guid("F6745266-62FE-4B2B-AF45-4EB123F0236A"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface INavFolderExtTypesExtension {
+            void GetTypes([In, MarshalAs(UnmanagedType.Interface)]object types);
+        }
+
+        [ComImport, Guid("D28BFF18-9E26-47D9-83FE-F73EB210F702"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface INavPickerExtension {
+            [return: MarshalAs(UnmanagedType.Struct)]
+            object PickAccounts([In]int accountTypes);
+
+            /// <summary>
+            /// accountSids is a VARIANT, and the three out values come back as separate VARIANTs.
+            /// They are expected to line up element by element with the input.
+            /// </summary>
+            void LookupSids([In, MarshalAs(UnmanagedType.Struct)]object accountSids, [MarshalAs(UnmanagedType.Struct)]out object accountNames, [MarshalAs(UnmanagedType.Struct)]out object commonNames, [MarshalAs(UnmanagedType.Struct)]out object accountTypes);
+
+            /// <summary>
+            /// This is the reverse of LookupSids, keyed by account names. The outputs follow the
+            /// same parallel layout.
+            /// </summary>
+            void LookupAccounts([In, MarshalAs(UnmanagedType.Struct)]object accountNames, [MarshalAs(UnmanagedType.Struct)]out object accountSids, [MarshalAs(UnmanagedType.Struct)]out object commonNames, [MarshalAs(UnmanagedType.Struct)]out object accountTypes);
+        }
+
+        [ComImport, Guid("91A18BE2-039C-42ff-88C9-CAE50E9AC947"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface INavPickerExtension2 {
+            /// <summary>
+            /// formatOffered and formatDesired select the input and output name forms. names and
+            /// result are VARIANTs.
+            /// </summary>
+            void LookupNames([In]int formatOffered, [In]int formatDesired, [In, MarshalAs(UnmanagedType.Struct)]object names, [MarshalAs(UnmanagedType.Struct)]out object result);
+        }
+
+        [ComImport, Guid("129EF01D-7B08-4819-B192-20460D9786FE"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface INavPropPagesExtension {
+            int GetCount([In]int pageType);
+
+            /// <summary>
+            /// pageIndex is expected to lie in the range 0 to GetCount(pageType) minus 1.
+            /// </summary>
+            void GetPropPageInfo([In]int pageType, [In]int pageIndex, [Out, MarshalAs(UnmanagedType.BStr)]out string pageName, [Out, MarshalAs(UnmanagedType.BStr)]out string classId);
+        }
+
+        [ComImport, Guid("1EEFA974-BE82-49c2-9B39-45631DE21172"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface INavReportExtension {
+            void CreateReport([In, MarshalAs(UnmanagedType.Struct)]object grid, [In]IntPtr infoRowCollection, [In, MarshalAs(UnmanagedType.BStr)]string folderId);
+        }
+
+        [ComImport, Guid("00DA7B3E-57A4-4678-827B-22B41F71C25C"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface INavStandardCommandExtension {
+            int Count { get; }
+
+            int GetCommandInfo([In]int index);
+
+            /// <summary>
+            /// commandParams is an optional VARIANT. Callers that have none pass Type.Missing
+            /// rather than null.
+            /// </summary>
+            int QueryStatus([In]int command, [In]int folderType, [In, MarshalAs(UnmanagedType.BStr)]string folderId, [In, MarshalAs(UnmanagedType.Struct)]object selectionIds, [In, Optional, MarshalAs(UnmanagedType.Struct)]object commandParams);
+
+            void InvokeCommand([In]int command, [In]int folderType, [In, MarshalAs(UnmanagedType.BStr)]string folderId, [In, MarshalAs(UnmanagedType.Struct)]object selectionIds, [In, Optional, MarshalAs(UnmanagedType.Struct)]object commandParams);
+
+            /// <summary>
+            /// indices and the result are VARIANTs, normally arrays, which lets one call cover
+            /// several commands. The result lines up with the indices passed in.
+            /// </summary>
+            [return: MarshalAs(UnmanagedType.Struct)]
+            object QueryStatusEx([In, MarshalAs(UnmanagedType.Struct)]object indices, [In]int folderType, [In, MarshalAs(UnmanagedType.BStr)]string folderId, [In, MarshalAs(UnmanagedType.Struct)]object selectionIds, [In, Optional, MarshalAs(UnmanagedType.Struct)]object commandParams);
+        }
+
+        /// <summary>
+        /// The bit of the native activate flags that part 007's CardControl reads as 0x2 of the
+        /// low byte; the WPF card reports it as CardMode.
+        /// </summary>
+        [Flags]
+        public enum ActivateFlags {
+            CardMode = 0x2,
+        }
+
+        /// <summary>
+        /// The result a system dialog reports when it closes (Win32's IDCANCEL).
+        /// </summary>
+        public enum SystemDialogResult {
+            SD_CANCEL = 2,
+        }
+
+        [ComImport, Guid("6C418315-4660-4EF7-B9E6-EB6B9B2AB1C3"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface ICard {
+            string ID { [return: MarshalAs(UnmanagedType.BStr)] get; }
+
+            void Refresh();
+        }
+
+        [ComImport, Guid("15644914-1C60-4FA3-A34B-D4DCF9A24D1B"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface ISystemDialogFrame {
+            object Session { [return: MarshalAs(UnmanagedType.Interface)] get; }
+
+            object Host { [return: MarshalAs(UnmanagedType.Interface)] get; }
+
+            string Caption { [return: MarshalAs(UnmanagedType.BStr)] get; [param: MarshalAs(UnmanagedType.BStr)] set; }
+
+            object Icon { [return: MarshalAs(UnmanagedType.Struct)] get; [param: MarshalAs(UnmanagedType.Struct)] set; }
+
+            void Close([In]SystemDialogResult result);
+
+            int hWnd { get; }
+
+            void GetWindowSize([In, Out]ref int width, [In, Out]ref int height, [In, Out]ref int minWidth, [In, Out]ref int minHeight, [In, Out, MarshalAs(UnmanagedType.VariantBool)]ref bool canResize);
+
+            void SetWindowSize([In]int width, [In]int height, [In]int minWidth, [In]int minHeight, [In, MarshalAs(UnmanagedType.VariantBool)]bool canResize);
+
+            void Commit([In]int status);
+        }
+
+        [ComImport, Guid("C9D43FC4-7E0D-4ECC-81B0-C2D683068C56"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface ISystemDialogUI {
+            void Init([In]IntPtr frame, [In, MarshalAs(UnmanagedType.Interface)]object parameters);
+
+            [return: MarshalAs(UnmanagedType.VariantBool)]
+            bool BeforeClose();
+
+            void Close();
+        }
+
+        [ComImport, Guid("57BD249D-8D78-4115-AF1D-2934F6E4D936"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface ISystemDialogUI2 {
+            [return: MarshalAs(UnmanagedType.VariantBool)]
+            bool FilterMessage([In, Out]ref MSG lpMsg);
+
+            void Idle();
+        }
+
+        [ComImport, Guid("b4b98862-74ba-4865-bf11-19098cafd0ab"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface IPropertyPageUI {
+            void Init([In]IntPtr frame, [In, MarshalAs(UnmanagedType.Interface)]object activateParams);
+
+            void Close();
+
+            void Apply();
+
+            void Activated();
+
+            void Deactivated();
+        }
+
+        [ComImport, Guid("825d09a9-163b-4762-9b04-0c9e659e7165"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface IPropertyPageUI2 {
+            [return: MarshalAs(UnmanagedType.VariantBool)]
+            bool FilterMessage([In, Out]ref MSG lpMsg);
+
+            void Idle();
+        }
+
+        [ComImport, Guid("F6065003-D00F-4764-8019-CDF75ED57C53"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
+        public interface IPropertyPageFrame {
+            object Session { [return: MarshalAs(UnmanagedType.Interface)] get; }
+
+            object Host { [return: MarshalAs(UnmanagedType.Interface)] get; }
+
+            int hWnd { get; }
+        }
+    }
+}
