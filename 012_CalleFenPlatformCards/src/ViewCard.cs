@@ -20,6 +20,8 @@ using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.SystemCards;
 using CalleFen.Platform.ObjectManager.ViewModel;
 using CalleFen.Platform.Cards.Constants;
+using CalleFen.Platform.CardHost;
+using CalleFen.Platform.Extensibility;
 using CalleFen.Platform.Wpf;
 using Excel = Microsoft.Office.Interop.Excel;
 using Xceed.Wpf.DataGrid;
@@ -1386,7 +1388,7 @@ namespace CalleFen.Platform.Cards
 		private void PrepareViewReadRequest(ViewReadRequest request)
 		{
 			// Установка флагов чтения данных
-			request.CursorType = CursorType.Step;
+			request.CursorType = ObjectManager.CursorType.Step;
 			request.CurrentPage = 0;
 			if (request.PageSize <= 0)
 			{

@@ -304,12 +304,12 @@ namespace CalleFen.Platform.Cards
 				{
 					var dataRow = dataCell.ParentRow as DataRow;
 
-					var shortcutId = ConvertHelper.ToGuid((dataRow.Cells[ViewCard.InfoRowShortcutId]).Content) ?? Guid.Empty;
+					var shortcutId = ConvertHelper.ToGuid((dataRow.Cells[Constants.ViewCard.InfoRowShortcutId]).Content) ?? Guid.Empty;
 					// With forceHardLink the shortcut overlay is never drawn; otherwise a row is a
 					// shortcut when it is not a hard link or has no shortcut id.
-					isShortcut = !forceHardLink ? !(ConvertHelper.ToBoolean((dataRow.Cells[ViewCard.InfoRowHardLink]).Content) ?? false) || shortcutId == Guid.Empty : false;
-					isTemplate = ConvertHelper.ToBoolean((dataRow.Cells[ViewCard.InfoRowTemplateCard]).Content) ?? false;
-					isArchived = (ConvertHelper.ToInt32(dataRow.Cells[ViewCard.InfoRowArchiveState].Content) ?? 0) != 0;
+					isShortcut = !forceHardLink ? !(ConvertHelper.ToBoolean((dataRow.Cells[Constants.ViewCard.InfoRowHardLink]).Content) ?? false) || shortcutId == Guid.Empty : false;
+					isTemplate = ConvertHelper.ToBoolean((dataRow.Cells[Constants.ViewCard.InfoRowTemplateCard]).Content) ?? false;
+					isArchived = (ConvertHelper.ToInt32(dataRow.Cells[Constants.ViewCard.InfoRowArchiveState].Content) ?? 0) != 0;
 				}
 
 				var imageFactoryElement = new FrameworkElementFactory(typeof(Image));
@@ -523,7 +523,7 @@ namespace CalleFen.Platform.Cards
 					{
 						var dataRow = dataCell.ParentRow as DataRow;
 						
-						var topicIndentCell = dataRow.Cells[ViewCard.InfoRowTopicIndent];
+						var topicIndentCell = dataRow.Cells[Constants.ViewCard.InfoRowTopicIndent];
 
 						if (topicIndentCell != null)
 						{

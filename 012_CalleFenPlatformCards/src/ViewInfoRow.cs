@@ -66,7 +66,7 @@ namespace CalleFen.Platform.Cards
 			{
 				// The topic chain is not a stored column; it is computed by the collection, so
 				// this alias must be handled before the lookup in the native row.
-				if (alias == ViewCard.InfoRowTopicChain)
+				if (alias == Constants.ViewCard.InfoRowTopicChain)
 				{
 					return TopicChain;
 				}
@@ -96,7 +96,7 @@ namespace CalleFen.Platform.Cards
 		{
 			// The field must exist in the source collection before the colour is read, so a view
 			// without this pseudo-field reports no colour instead of reading a missing column.
-			get { return this.collection.SourceCollection.Fields.Contains(ViewCard.InfoRowBackColor) && this.BackColor != null; }
+			get { return this.collection.SourceCollection.Fields.Contains(Constants.ViewCard.InfoRowBackColor) && this.BackColor != null; }
 		}
 
 		/// <summary>
@@ -104,7 +104,7 @@ namespace CalleFen.Platform.Cards
 		/// </summary>
 		public bool HasForeColor
 		{
-			get { return this.collection.SourceCollection.Fields.Contains(ViewCard.InfoRowForeColor) && this.ForeColor != null; }
+			get { return this.collection.SourceCollection.Fields.Contains(Constants.ViewCard.InfoRowForeColor) && this.ForeColor != null; }
 		}
 		
 		/// <summary>
@@ -131,7 +131,7 @@ namespace CalleFen.Platform.Cards
 			// When the collection reports no unread cards, every row counts as read without
 			// touching the field; otherwise a missing or non-numeric value counts as 0, that is
 			// unread.
-			get { return !this.collection.NoUnreadCard ? (ConvertHelper.ToInt32(this[ViewCard.InfoRowWasRead]) ?? 0) != 0 : true; }
+			get { return !this.collection.NoUnreadCard ? (ConvertHelper.ToInt32(this[Constants.ViewCard.InfoRowWasRead]) ?? 0) != 0 : true; }
 		}
 		
 		/// <summary>
@@ -139,7 +139,7 @@ namespace CalleFen.Platform.Cards
 		/// </summary>
 		public bool IsCardDeleted
 		{
-			get { return ConvertHelper.ToBoolean(this[ViewCard.InfoRowDeletedCard]).GetValueOrDefault(); }
+			get { return ConvertHelper.ToBoolean(this[Constants.ViewCard.InfoRowDeletedCard]).GetValueOrDefault(); }
 		}
 
 		/// <summary>
@@ -147,7 +147,7 @@ namespace CalleFen.Platform.Cards
 		/// </summary>
 		public bool IsShortcutDeleted
 		{
-			get { return ConvertHelper.ToBoolean(this[ViewCard.InfoRowDeletedShortcut]).GetValueOrDefault(); }
+			get { return ConvertHelper.ToBoolean(this[Constants.ViewCard.InfoRowDeletedShortcut]).GetValueOrDefault(); }
 		}
 		
 		/// <summary>
@@ -164,7 +164,7 @@ namespace CalleFen.Platform.Cards
 		public Guid InstanceId
 		{
 			// A missing or unconvertible id yields Guid.Empty rather than null.
-			get { return ConvertHelper.ToGuid(this[ViewCard.InfoRowInstanceId]) ?? Guid.Empty; }
+			get { return ConvertHelper.ToGuid(this[Constants.ViewCard.InfoRowInstanceId]) ?? Guid.Empty; }
 		}
 
 		/// <summary>
@@ -175,7 +175,7 @@ namespace CalleFen.Platform.Cards
 			// Only the card type column is translated, to the type name or a fallback text when
 			// the session does not know the id; every other alias is exported as its raw row
 			// value.
-			get { return ConvertHelper.ToGuid(this[ViewCard.InfoRowShortcutId]) ?? Guid.Empty; }
+			get { return ConvertHelper.ToGuid(this[Constants.ViewCard.InfoRowShortcutId]) ?? Guid.Empty; }
 		}
 		
 		/// <summary>
@@ -213,7 +213,7 @@ namespace CalleFen.Platform.Cards
 		/// </summary>
 		public string Topic
 		{
-			get { return this.HasTopics ? Convert.ToString(this[ViewCard.InfoRowTopic]) : string.Empty; }
+			get { return this.HasTopics ? Convert.ToString(this[Constants.ViewCard.InfoRowTopic]) : string.Empty; }
 		}
 
 		/// <summary>
@@ -228,7 +228,7 @@ namespace CalleFen.Platform.Cards
 					return Guid.Empty;
 				}
 				
-				return ConvertHelper.ToGuid(this[ViewCard.InfoRowTopicId]) ?? Guid.Empty;
+				return ConvertHelper.ToGuid(this[Constants.ViewCard.InfoRowTopicId]) ?? Guid.Empty;
 			}
 		}
 		
@@ -244,7 +244,7 @@ namespace CalleFen.Platform.Cards
 					return 0;
 				}
 				
-				return ConvertHelper.ToInt32(this[ViewCard.InfoRowTopicOrder]) ?? 0;
+				return ConvertHelper.ToInt32(this[Constants.ViewCard.InfoRowTopicOrder]) ?? 0;
 			}
 		}
 
@@ -260,7 +260,7 @@ namespace CalleFen.Platform.Cards
 					return 0;
 				}
 				
-				return ConvertHelper.ToInt32(this[ViewCard.InfoRowTopicIndex]) ?? 0;
+				return ConvertHelper.ToInt32(this[Constants.ViewCard.InfoRowTopicIndex]) ?? 0;
 			}
 		}
 
@@ -276,7 +276,7 @@ namespace CalleFen.Platform.Cards
 					return Guid.Empty;
 				}
 				
-				return ConvertHelper.ToGuid(this[ViewCard.InfoRowTopicParentId]) ?? Guid.Empty;
+				return ConvertHelper.ToGuid(this[Constants.ViewCard.InfoRowTopicParentId]) ?? Guid.Empty;
 			}
 		}
 
@@ -320,7 +320,7 @@ namespace CalleFen.Platform.Cards
 		/// </summary>
 		public int Order
 		{
-			get { return ConvertHelper.ToInt32(this[ViewCard.InfoRowOrder]) ?? 0; }
+			get { return ConvertHelper.ToInt32(this[Constants.ViewCard.InfoRowOrder]) ?? 0; }
 		}
 		
 		/// <summary>
@@ -328,7 +328,7 @@ namespace CalleFen.Platform.Cards
 		/// </summary>
 		public bool Selected
 		{
-			get { return ConvertHelper.ToBoolean(this[ViewCard.InfoRowSelected]) ?? false; }
+			get { return ConvertHelper.ToBoolean(this[Constants.ViewCard.InfoRowSelected]) ?? false; }
 		}
 
 		#endregion
@@ -380,7 +380,7 @@ namespace CalleFen.Platform.Cards
 		{
 			switch (alias)
 			{	
-				case ViewCard.InfoRowCardTypeId:
+				case Constants.ViewCard.InfoRowCardTypeId:
 					Guid cardTypeID = ConvertHelper.ToGuid(this[alias]) ?? Guid.Empty;
 
 					return this.collection.Session.CardManager.CardTypes.Contains(cardTypeID) ? this.collection.Session.CardManager.CardTypes[cardTypeID].Name : Resources.UnknownCardType;
