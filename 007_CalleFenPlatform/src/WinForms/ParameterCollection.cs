@@ -1,11 +1,11 @@
 using System;
 using System.Collections;
 using System.Runtime.InteropServices;
-using DvInterop = CalleFen.Platform.Navigator.Interop;
+using DvInterop = CalleFen.Platform.WinForms.DvInterop;
 using CalleFen.Platform;
 using CalleFen.Platform.CardHost;
 
-namespace CalleFen.Platform.WinForms
+namespace CalleFen.Platform.CardHost
 {
 	/// <summary>
 	/// Represents the named parameter collection.
