@@ -46,7 +46,7 @@ namespace CalleFen.Platform.StorageServer.Search
 		public bool IncludeDeleted { get { return m_search.IncludeDeleted; } }
 		/// <summary>
 		/// True only when a non-empty full-text string is given and the mode covers cards (Cards or
-		/// All).
+		/// CardsAndFiles).
 		/// </summary>
 		public bool HasCardsFulltextQuery
 		{
@@ -75,10 +75,10 @@ namespace CalleFen.Platform.StorageServer.Search
 		}
 
 		/// <summary>
-		/// Files are searched either for a non-empty full-text query in Files or All mode with full
-		/// text enabled, or in None mode when the scope enables files. With no full-text definition
-		/// the mode defaults to All, but the first branch still needs a definition, so only the
-		/// scope flag can then enable files.
+		/// Files are searched either for a non-empty full-text query in Files or CardsAndFiles mode
+		/// with full text enabled, or in FilesByName mode when the scope enables files. With no
+		/// full-text definition the mode defaults to CardsAndFiles, but the first branch still needs a
+		/// definition, so no file search is made then.
 		/// </summary>
 		public bool HasFilesQuery(string ftQuery, bool fulltextEnabled)
 		{
