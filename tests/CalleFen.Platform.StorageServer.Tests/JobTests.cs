@@ -21,6 +21,7 @@ namespace CalleFen.Platform.StorageServer.Tests
 	/// The storage server's jobs against the SQL Server stand-in: the login through the in-process host,
 	/// refused by the licence check, and each job right behind that check.
 	/// </summary>
+	[Collection(ServerFixture.Collection)]
 	public sealed class JobTests : IDisposable
 	{
 		private static readonly Guid DocumentType = new Guid("{5B0D3E71-2A64-4C19-8F3E-9A1B2C3D4E01}");

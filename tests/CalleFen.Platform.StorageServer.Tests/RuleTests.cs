@@ -9,6 +9,7 @@ namespace CalleFen.Platform.StorageServer.Tests
 	/// Rules the jobs rest on: the session settings that a borrowed session hands back, and the check of a
 	/// search query before its SQL is built.
 	/// </summary>
+	[Collection(ServerFixture.Collection)]
 	public sealed class RuleTests : IDisposable
 	{
 		private readonly ServerFixture fixture = new ServerFixture();

@@ -27,6 +27,12 @@ namespace CalleFen.Platform.StorageServer.Tests
 	{
 		public const string BaseName = "StorageDB";
 
+		/// <summary>
+		/// The test classes run one after the other: the first encryption of a connection string makes
+		/// the machine's DPAPI key, which Mono keeps in a file.
+		/// </summary>
+		public const string Collection = "Storage server";
+
 		/// <summary>The session's user: the SID that the test database's descriptors grant.</summary>
 		public static readonly SecurityIdentifier UserSid = new SecurityIdentifier("S-1-5-21-100-200-300-1001");
 
