@@ -130,15 +130,16 @@ namespace CalleFen.Platform.ObjectManager
 			return Session.AccessManager.AccessCheck(CalleFen.Platform.Security.AccessControl.SecureObjectType.File, Id, Guid.Empty, accessMask);
 		}
 
-		/// <summary>The whole content of the file.</summary>
+		/// <summary>The whole content of the file: its blocks, read until the file's size or an empty block.</summary>
 		public Stream OpenReadStream()
 		{
+			long size = LongSize;
 			Guid handle;
 			Session.Server.FileOpen(Session.Id, Id, false, out handle);
 			MemoryStream content = new MemoryStream();
 			try
 			{
-				while (true)
+				while (content.Length < size)
 				{
 					bool compressed;
 					byte[] block;

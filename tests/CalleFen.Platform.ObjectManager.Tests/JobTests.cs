@@ -1,0 +1,155 @@
+using System;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using CalleFen.Platform.ObjectManager.Metadata;
+using CalleFen.Platform.ObjectManager.SearchModel;
+using CalleFen.Platform.StorageServer;
+using Xunit;
+using DataSearch = CalleFen.Platform.Data.Metadata.SearchModel;
+
+namespace CalleFen.Platform.ObjectManager.Tests
+{
+	/// <summary>
+	/// The client's jobs against the SQL Server stand-in: the connection, refused by the licence check,
+	/// and each job right behind that check, through a session of the in-process storage server.
+	/// </summary>
+	public sealed class JobTests : IDisposable
+	{
+		internal static readonly Guid OrderType = new Guid("{D1A0C1E0-0000-4000-8000-000000000001}");
+		internal static readonly Guid MainInfo = new Guid("{D1A0C1E0-0000-4000-8000-000000000010}");
+		internal static readonly Guid Lines = new Guid("{D1A0C1E0-0000-4000-8000-000000000011}");
+		internal static readonly Guid Library = new Guid("{D1A0C1E0-0000-4000-8000-0000000000A1}");
+		internal static readonly Guid OrderA = new Guid("{D1A0C1E0-0000-4000-8000-000000000051}");
+		internal static readonly Guid Line2 = new Guid("{D1A0C1E0-0000-4000-8000-000000000062}");
+		internal static readonly Guid TermsFile = new Guid("{D1A0C1E0-0000-4000-8000-000000000081}");
+
+		private readonly ServerSession server = new ServerSession();
+
+		public void Dispose()
+		{
+			server.Dispose();
+		}
+
+		[Fact]
+		public void ConnectingIsRefusedByTheLicence()
+		{
+			string config = Path.GetTempFileName();
+			try
+			{
+				File.WriteAllText(config,
+					"<?xml version='1.0' encoding='utf-8'?><configuration><configSections>" +
+					"<sectionGroup name='CalleFen.StorageServer'>" +
+					"<section name='appSettings' type='System.Configuration.NameValueSectionHandler' />" +
+					"<section name='databases' type='System.Configuration.NameValueSectionHandler' />" +
+					"</sectionGroup></configSections><CalleFen.StorageServer>" +
+					"<databases><add key='ClientDB' value='" + server.ConnectionString + "' /></databases>" +
+					"</CalleFen.StorageServer></configuration>");
+				InProcessApplication host = InProcessApplication.FromConfiguration(ConfigurationManager.OpenMappedExeConfiguration(
+					new ExeConfigurationFileMap { ExeConfigFilename = config }, ConfigurationUserLevel.None));
+
+				int logged = server.Log().Length;
+				SessionManager manager = SessionManager.CreateInstance();
+				manager.Connect("ConnectAddress=127.0.0.1;BaseName=ClientDB;Compression=False;LocaleID=1049", host);
+				StorageServerException error = Assert.Throws<StorageServerException>(() => manager.CreateSession());
+
+				Assert.Equal(2048, error.ErrorCode); // InvalidLicense
+				Assert.Equal(logged, server.Log().Length);
+			}
+			finally
+			{
+				File.Delete(config);
+			}
+		}
+
+		[Fact]
+		public void CardDataGivesItsSectionsAndRows()
+		{
+			CardData card = server.Session.CardManager.GetCardData(OrderA);
+
+			Assert.Equal(OrderType, card.Type.Id);
+			Assert.Equal("Order 42", card.Description);
+			Assert.Equal(new DateTime(2026, 3, 2, 9, 30, 0), card.CreateDate);
+			Assert.Equal(42, card.Sections[MainInfo].FirstRow["Number"]);
+			Assert.Equal(new[] { "Bolt", "Nut" }, card.Sections[Lines].Rows.Select(r => r.GetString("Name")));
+			Assert.Equal(7, card.Sections[Lines].GetRow(Line2).GetInt32("Count"));
+		}
+
+		[Fact]
+		public void ChangedRowIsSavedWithItsNewValue()
+		{
+			RowData line = server.Session.CardManager.GetCardData(OrderA).Sections[Lines].GetRow(Line2);
+			line["Count"] = 9;
+
+			Assert.Equal(9, line["Count"]);
+			string call = Assert.Single(server.Calls("dvsp_row_set_data_" + Lines.ToString("B").ToUpperInvariant()));
+			Assert.Contains("@RowID=" + Line2, call);
+			Assert.Contains("@Count=9", call);
+		}
+
+		[Fact]
+		public void FileIsCreatedAndAStoredFileRead()
+		{
+			FileData created = server.Session.FileManager.CreateFile("Invoice.pdf");
+			Assert.Contains("@FileID=" + created.Id + ", @Name=Invoice.pdf, @Ext=.pdf", Assert.Single(server.Calls("dvsys_file_create")));
+
+			FileData terms = server.Session.FileManager.GetFile(TermsFile);
+			Assert.Equal("Terms.txt", terms.Name);
+			Assert.Equal(OrderA, terms.OwnerCardId);
+			using (StreamReader reader = new StreamReader(terms.OpenReadStream()))
+				Assert.Equal("Delivery within 30 days.\n", reader.ReadToEnd());
+		}
+
+		[Fact]
+		public void SectionQueryAndSearchGiveTheXmlOfTheSearchModel()
+		{
+			SectionQuery query = server.Session.CreateSectionQuery();
+			query.SectionId = Lines;
+			query.ConditionGroup.Operation = ConditionGroupOperation.Or;
+			query.ConditionGroup.Conditions.AddNew("Name", FieldType.Unistring, ConditionOperation.StrEqualsInSensitive, "bolt");
+			query.ConditionGroup.ConditionGroups.AddNew().Conditions.AddNew("Count", FieldType.Integer, ConditionOperation.OneOf, new[] { 5, 7 });
+
+			DataSearch.SectionQuery sectionQuery = new DataSearch.SectionQuery();
+			using (XmlReader reader = XmlReader.Create(new StringReader(query.GetXml(null, true))))
+				sectionQuery.Load(reader);
+			Assert.Equal(Lines, sectionQuery.SectionId);
+			Assert.Equal(DataSearch.ConditionGroupOperation.Or, sectionQuery.ConditionGroup.Operation);
+			DataSearch.Condition name = sectionQuery.ConditionGroup.Conditions.Single();
+			Assert.Equal("Name", name.ConditionField.Name);
+			Assert.Equal(DataSearch.ConditionOperation.StrEquals, name.Operation);
+			Assert.Equal(new[] { "bolt" }, name.Value);
+			DataSearch.Condition count = sectionQuery.ConditionGroup.ConditionGroups.Single().Conditions.Single();
+			Assert.Equal(DataSearch.ConditionOperation.OneOf, count.Operation);
+			Assert.Equal(new[] { "5", "7" }, count.Value);
+
+			SearchQuery search = server.Session.CreateSearchQuery();
+			search.AttributiveSearch.CardTypeQueries.AddNew(OrderType).SectionQueries.AddNew(MainInfo)
+				.ConditionGroup.Conditions.AddNew("Number", FieldType.Integer, ConditionOperation.GreaterEqual, 40);
+
+			DataSearch.SearchQuery searchQuery = new DataSearch.SearchQuery();
+			using (XmlReader reader = XmlReader.Create(new StringReader(search.GetXml())))
+				searchQuery.Load(reader);
+			DataSearch.CardTypeQuery cardTypeQuery = searchQuery.AttributiveSearch.CardTypeQueries.Single();
+			Assert.Equal(OrderType, cardTypeQuery.CardTypeId);
+			DataSearch.Condition number = cardTypeQuery.SectionQueries.Single().ConditionGroup.Conditions.Single();
+			Assert.Equal(DataSearch.ConditionOperation.GreaterEqual, number.Operation);
+			Assert.Equal(new[] { "40" }, number.Value);
+		}
+
+		[Fact]
+		public void CardTypesAndLibrariesAreListed()
+		{
+			CardType order = server.Session.CardManager.CardTypes.Single();
+			Assert.Equal(OrderType, order.Id);
+			Assert.Equal("Order", order.Name);
+			Assert.Equal(CardTypeFlags.None, order.Flags & CardTypeFlags.DictionaryType);
+			Assert.Equal(new[] { "MainInfo", "Lines" }, order.Sections.Select(s => s.Alias));
+			Assert.Equal(FieldType.Integer, order.Sections["Lines"].Fields["Count"].Type);
+
+			CardLibrary library = server.Session.CardManager.CardLibraries[Library];
+			Assert.Equal("Sales documents", library.Name);
+			Assert.Same(order, library.CardTypes.Single());
+		}
+	}
+}
