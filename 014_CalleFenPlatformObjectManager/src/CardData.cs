@@ -201,6 +201,12 @@ namespace CalleFen.Platform.ObjectManager
 			return Description;
 		}
 
+		/// <summary>Whether the card's rows have been read.</summary>
+		internal bool IsLoaded
+		{
+			get { return sections != null; }
+		}
+
 		/// <summary>A card just created on the server: no rows and no information to read.</summary>
 		internal void SetCreated()
 		{

@@ -98,13 +98,35 @@ namespace CalleFen.Platform.ObjectManager
 			return AddCard(new CardData(Session, cardId, null));
 		}
 
-		/// <summary>The data of a card whose type is known.</summary>
-		public CardData GetCardData(Guid cardId, Guid cardTypeId)
+		/// <summary>
+		/// The data of the card that holds an object: the card itself when <paramref name="typeId"/> is
+		/// its card type; the card that holds the row when it is a section (a card read already, or the
+		/// one RowGetInfo names), the dictionary for a section of a dictionary type.
+		/// </summary>
+		public CardData GetCardData(Guid objectId, Guid typeId)
 		{
 			CardData card;
-			if (cards.TryGetValue(cardId, out card))
+			if (CardTypes.Contains(typeId))
+			{
+				if (cards.TryGetValue(objectId, out card))
+					return card;
+				return AddCard(new CardData(Session, objectId, CardTypes[typeId]));
+			}
+
+			CardType owner = CardTypes.FirstOrDefault(t => t.AllSections.Contains(typeId));
+			if (owner == null)
+				throw new ObjectManagerException(ObjectManagerException.InvalidSection, "No card type has section " + typeId + ".");
+			if ((owner.Flags & CardTypeFlags.DictionaryType) != 0)
+				return GetDictionaryData(owner.Id);
+
+			// A card read already that holds the row (a row added or copied here, too) answers first.
+			card = cards.Values.FirstOrDefault(c => c.IsLoaded && c.Type.Id == owner.Id && c.Sections[typeId].RowExists(objectId));
+			if (card != null)
 				return card;
-			return AddCard(new CardData(Session, cardId, CardTypes[cardTypeId]));
+
+			Guid cardId, parentRowId, parentTreeRowId;
+			Session.Server.RowGetInfo(Session.Id, typeId, objectId, out cardId, out parentRowId, out parentTreeRowId);
+			return cards.TryGetValue(cardId, out card) ? card : AddCard(new CardData(Session, cardId, owner));
 		}
 
 		/// <summary>The data of a dictionary: the one card of a dictionary type, whose id is the type's.</summary>
