@@ -281,6 +281,17 @@ namespace CalleFen.Platform.ObjectManager
 			return ServerXml.Decompress(info, compressed);
 		}
 
+		internal System.Collections.ObjectModel.ReadOnlyCollection<Transformation> GetTransformations(Guid cardTypeId)
+		{
+			string xml;
+			Session.Server.TransformGetList(Session.Id, cardTypeId, out xml);
+			return ServerXml.Rows(xml).Select(row => new Transformation(Session,
+				ServerXml.GuidValue(row, ServerXml.Value(row, "TransformID") != null ? "TransformID" : "ID"),
+				ServerXml.Value(row, "Alias"), ServerXml.Value(row, "Name"),
+				Int32.Parse(ServerXml.Value(row, "LocaleID") ?? "0", System.Globalization.CultureInfo.InvariantCulture),
+				ServerXml.Value(row, "Default") == "1")).ToList().AsReadOnly();
+		}
+
 		internal string GetCardLibraryInfo(Guid libraryId, CardTypeInfoEnum infoType)
 		{
 			string info;

@@ -22,6 +22,7 @@ namespace CalleFen.Platform.ObjectManager.Tests
 		internal static readonly Guid Lines = new Guid("{D1A0C1E0-0000-4000-8000-000000000011}");
 		internal static readonly Guid Library = new Guid("{D1A0C1E0-0000-4000-8000-0000000000A1}");
 		internal static readonly Guid OrderA = new Guid("{D1A0C1E0-0000-4000-8000-000000000051}");
+		internal static readonly Guid OrderB = new Guid("{D1A0C1E0-0000-4000-8000-000000000052}");
 		internal static readonly Guid Line2 = new Guid("{D1A0C1E0-0000-4000-8000-000000000062}");
 		internal static readonly Guid TermsFile = new Guid("{D1A0C1E0-0000-4000-8000-000000000081}");
 

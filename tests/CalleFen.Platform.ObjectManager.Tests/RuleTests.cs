@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Xml;
 using CalleFen.Platform.ObjectManager.Metadata;
 using CalleFen.Platform.ObjectManager.SearchModel;
 using Xunit;
@@ -66,6 +68,31 @@ namespace CalleFen.Platform.ObjectManager.Tests
 
 			RowData part = card.Sections[JobTests.Lines].GetRow(Line1).ChildSections.Single().Rows.First();
 			Assert.Same(card.Sections[JobTests.Lines].GetRow(Line1), part.SubSection.ParentRow);
+		}
+
+		[Fact]
+		public void CardXmlHasTheFormOfTheServersCardData()
+		{
+			CardData card = server.Session.CardManager.GetCardData(JobTests.OrderB);
+			XmlDocument full = new XmlDocument(), skipped = new XmlDocument();
+			using (MemoryStream stream = new MemoryStream())
+			{
+				card.SaveXml(stream);
+				stream.Position = 0;
+				full.Load(stream);
+			}
+			using (MemoryStream stream = new MemoryStream())
+			{
+				card.SaveXml(stream, ExportFlags.SkipNullFields);
+				stream.Position = 0;
+				skipped.Load(stream);
+			}
+
+			string mainInfo = "/CardData/SectionData[@ID='" + JobTests.MainInfo.ToString("D").ToUpperInvariant() + "']/Data/row";
+			Assert.Equal("Order 43", full.SelectSingleNode("/CardData/@Description").Value);
+			Assert.Equal("43", full.SelectSingleNode(mainInfo + "/@Number").Value);
+			Assert.Equal("", full.SelectSingleNode(mainInfo + "/@Subject").Value);
+			Assert.Null(skipped.SelectSingleNode(mainInfo + "/@Subject"));
 		}
 
 		[Fact]

@@ -20,6 +20,7 @@ namespace CalleFen.Platform.ObjectManager.Metadata
 		private SectionCollection allSections;
 		private Icon icon;
 		private bool iconRead;
+		private System.Collections.ObjectModel.ReadOnlyCollection<Transformation> transformations;
 
 		internal CardType(CardTypeCollection owner, Guid id, string alias, string name, Guid libraryId, string definition)
 		{
@@ -70,6 +71,12 @@ namespace CalleFen.Platform.ObjectManager.Metadata
 				}
 				return icon;
 			}
+		}
+
+		/// <summary>The transformations of the card type's XML (TransformGetList).</summary>
+		public System.Collections.ObjectModel.ReadOnlyCollection<Transformation> Transformations
+		{
+			get { return transformations ?? (transformations = owner.Manager.GetTransformations(Id)); }
 		}
 
 		/// <summary>The top-level sections of the card type.</summary>
