@@ -254,6 +254,12 @@ namespace CalleFen.Platform.ObjectManager
 		/// <summary>The field's definition.</summary>
 		public Field Type { get; private set; }
 
+		/// <summary>The type of the field's values.</summary>
+		public FieldType DataType
+		{
+			get { return Type.Type; }
+		}
+
 		public Type ValueType
 		{
 			get { return Type.ValueType; }
