@@ -13,7 +13,7 @@ namespace CalleFen.Platform.ObjectManager
 	/// extension methods. When the answer carries its XDR schema, the values have the schema's
 	/// types; otherwise they are text.
 	/// </summary>
-	public sealed class InfoRowCollection : IEnumerable<InfoRow>
+	public sealed partial class InfoRowCollection : IEnumerable<InfoRow>
 	{
 		private const string DataTypes = "urn:schemas-microsoft-com:datatypes";
 
