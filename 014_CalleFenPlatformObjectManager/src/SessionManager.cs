@@ -15,7 +15,7 @@ namespace CalleFen.Platform.ObjectManager
 	/// client's configuration file, and the connection string names the database (BaseName) and
 	/// the session settings (Compression, MinCompressSize, FileBlockSize, LocaleID).
 	/// </summary>
-	public sealed class SessionManager
+	public sealed partial class SessionManager
 	{
 		private static readonly XmlSerializer SettingsSerializer = new XmlSerializer(typeof(Settings));
 
@@ -87,8 +87,16 @@ namespace CalleFen.Platform.ObjectManager
 			SessionPropertyCollection properties = SessionPropertyCollection.FromSettings(userSettings);
 			properties.Set("ConnectAddress", GetValue("ConnectAddress") ?? String.Empty);
 			properties.Set("BaseName", GetValue("BaseName") ?? String.Empty);
-			return new UserSession(target, sessionId, properties);
+			UserSession session = null;
+			CreateUserSession(target, sessionId, properties, ref session);
+			return session ?? new UserSession(target, sessionId, properties);
 		}
+
+		/// <summary>
+		/// Gives the session object of a login (a type derived from <see cref="UserSession"/>); leaves
+		/// <paramref name="session"/> null for a plain <see cref="UserSession"/>.
+		/// </summary>
+		partial void CreateUserSession(IStorageServer server, Guid sessionId, SessionPropertyCollection properties, ref UserSession session);
 
 		/// <summary>The session settings of the login, as the server's &lt;Settings&gt; document.</summary>
 		private string GetLoginSettings()
