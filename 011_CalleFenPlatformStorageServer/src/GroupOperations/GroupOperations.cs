@@ -232,7 +232,7 @@ namespace CalleFen.Platform.StorageServer.GroupOperations
 			if (Items.Count > 0)
 			{
 				using (DatabaseCommand command = SessionRequest.Current.Connection.PrepareCommand(
-					String.Format("DELETE {0} WITH(ROWLOCK) WHERE [GroupID] = @GroupID", "[dbo].[welmevo_file_group]"),
+					String.Format("DELETE {0} WITH(ROWLOCK) WHERE [GroupID] = @GroupID", Constants.GroupOperationTables.Files),
 					CommandType.Text))
 				{
 					command.SetParameter("GroupID", m_groupId);
@@ -251,7 +251,7 @@ namespace CalleFen.Platform.StorageServer.GroupOperations
 		public override void CheckResults(string traceMessage)
 		{
 			using (DatabaseCommand command = SessionRequest.Current.Connection.PrepareCommand(
-				String.Format("SELECT [FileID], [Err] FROM {0} WITH(NOLOCK) WHERE [GroupID] = @GroupID AND [Err] <> 0", "[dbo].[welmevo_file_group]"),
+				String.Format("SELECT [FileID], [Err] FROM {0} WITH(NOLOCK) WHERE [GroupID] = @GroupID AND [Err] <> 0", Constants.GroupOperationTables.Files),
 				CommandType.Text))
 			{
 				command.SetParameter("GroupID", m_groupId);
@@ -283,7 +283,7 @@ namespace CalleFen.Platform.StorageServer.GroupOperations
 		protected override void PrepareInputTable()
 		{
 			using (DatabaseCommand command = SessionRequest.Current.Connection.PrepareCommand(
-				String.Format("INSERT {0} WITH(ROWLOCK) (GroupID, FileID) VALUES(@GroupID, @FileID)", "[dbo].[welmevo_file_group]"),
+				String.Format("INSERT {0} WITH(ROWLOCK) (GroupID, FileID) VALUES(@GroupID, @FileID)", Constants.GroupOperationTables.Files),
 				CommandType.Text))
 			{
 				command.SetParameter("GroupID", m_groupId);
@@ -306,7 +306,7 @@ namespace CalleFen.Platform.StorageServer.GroupOperations
 		protected override void SetSqlError(Guid id, int errorCode)
 		{
 			using (DatabaseCommand command = SessionRequest.Current.Connection.PrepareCommand(
-				String.Format("UPDATE tFiles SET [Err] = @Err FROM {0} tFiles WITH(ROWLOCK) WHERE [GroupID] = @GroupID AND [FileID] = @FileID", "[dbo].[welmevo_file_group]"),
+				String.Format("UPDATE tFiles SET [Err] = @Err FROM {0} tFiles WITH(ROWLOCK) WHERE [GroupID] = @GroupID AND [FileID] = @FileID", Constants.GroupOperationTables.Files),
 				CommandType.Text))
 			{
 				command.SetParameter("GroupID", m_groupId);
