@@ -8,7 +8,7 @@ using CalleFen.Platform.SystemCards.ObjectModel.Mapping;
 namespace CalleFen.BackOffice.ObjectModel
 {
     using System.Xml.Serialization;
-    using CalleFen.BackOffice.CardLib;
+    using CardDefs = CalleFen.BackOffice.CardLib.CardDefs;
     using CalleFen.BackOffice.Helpers;
     using CalleFen.BackOffice.Xml.Schemas;
     

@@ -1,6 +1,5 @@
 namespace CalleFen.BackOffice.ObjectModel
 {
-	using Platform.Collections;
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;
@@ -15,7 +14,6 @@ namespace CalleFen.BackOffice.ObjectModel
 	using CalleFen.Platform.ObjectModel;
 	using CalleFen.Platform.ObjectModel.Mapping;
 	using CalleFen.Platform.ObjectModel.Validation;
-	using CalleFen.Platform.StorageServer.Interfaces.GlobalSecurity;
 	using System.Reflection.Emit;
 
 	/// <summary>

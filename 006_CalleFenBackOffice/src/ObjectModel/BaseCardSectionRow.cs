@@ -125,7 +125,7 @@ namespace CalleFen.BackOffice.ObjectModel
                     // A property already registered on the type is reused, matched by name
                     // ignoring case, so aliases like "Name" and "name" map to one property.
                     // SingleOrDefault throws if two registered names differ only by case.
-                    IEnumerable<ObjectProperty> registered = ObjectProperty.GetRegistered(key.OwnerType, false);
+                    IEnumerable<ObjectProperty> registered = ObjectProperty.GetRegistered(key.OwnerType).Where(p => p.OwnerType == key.OwnerType);
                     ObjectProperty property = registered.SingleOrDefault(p => p.Name.Equals(key.PropertyName, StringComparison.OrdinalIgnoreCase))
                         ?? ObjectProperty.Register(key.PropertyName, propertyType, key.OwnerType);
                     // The property type of the first request wins; a later request for the same

@@ -55,7 +55,7 @@ namespace CalleFen.BackOffice.ObjectModel
 
                 IServiceFactoryRegistry serviceFactoryRegistry = objContext.GetService<IServiceFactoryRegistry>();
                 serviceFactoryRegistry.RegisterFactory(typeof(SystemCardsServiceFactory));
-                serviceFactoryRegistry.RegisterFactory(typeof(BackOffice.ObjectModel.Services.BackOfficeServiceFactory));
+                serviceFactoryRegistry.RegisterFactory(typeof(Services.BackOfficeServiceFactory));
                 serviceFactoryRegistry.RegisterFactory(typeof(WinForms.ObjectManagerServiceFactory));
 
                 // The persistent store is built from this initialized service, so Initialize has

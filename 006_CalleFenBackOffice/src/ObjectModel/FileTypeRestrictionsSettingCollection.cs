@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using CalleFen.BackOffice.Helpers.SettingsCard;
-using CalleFen.BackOffice.Localization.ObjectModel.SettingsCard;
-using CalleFen.BackOffice.ObjectModel.Resources;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectModel;
 

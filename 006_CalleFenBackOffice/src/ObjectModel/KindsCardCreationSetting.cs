@@ -1,7 +1,6 @@
 using System;
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.SystemCards.ObjectModel;
-using CalleFen.BackOffice.ObjectModel.Resources;
 
 namespace CalleFen.BackOffice.ObjectModel
 {

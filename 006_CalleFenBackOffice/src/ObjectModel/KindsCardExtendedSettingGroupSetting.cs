@@ -42,12 +42,12 @@ namespace CalleFen.BackOffice.ObjectModel
 		}
 
         /// <summary>
-        /// Stored as Int32 and cast to FieldType, so an unknown number still yields a FieldType
-        /// value with no check.
+        /// Stored as Int32 and cast to KindsCardExtendedSettingDataType, so an unknown number still
+        /// yields a value with no check.
         /// </summary>
-        public FieldType DataType
+        public KindsCardExtendedSettingDataType DataType
         {
-            get { return (CalleFen.Platform.Data.Metadata.CardModel.FieldType)(Int32)GetValue(DataTypeProperty); }
+            get { return (KindsCardExtendedSettingDataType)(Int32)GetValue(DataTypeProperty); }
             set { SetValue(DataTypeProperty, (Int32)value); }
         }
 

@@ -51,11 +51,11 @@ namespace CalleFen.BackOffice.ObjectModel
             // other type is returned as stored.
             switch (setting.DataType)
             {
-                case FieldType.CardReference:
-                case FieldType.CardType:
-                case FieldType.Catalog:
-                case FieldType.FileVersion:
-                case FieldType.Section:
+                case KindsCardExtendedSettingDataType.CardReference:
+                case KindsCardExtendedSettingDataType.CardType:
+                case KindsCardExtendedSettingDataType.Catalog:
+                case KindsCardExtendedSettingDataType.FileVersion:
+                case KindsCardExtendedSettingDataType.Section:
                     // An empty stored string gives Guid.Empty instead of throwing. Text that is
                     // not a valid Guid makes the Guid constructor throw FormatException.
                     return string.IsNullOrEmpty(setting.Value.ToString()) ? Guid.Empty : new Guid(setting.Value.ToString());
@@ -77,7 +77,7 @@ namespace CalleFen.BackOffice.ObjectModel
             // second entry from this method.
             var setting = this.FirstOrDefault(g => g.Name == name);
             // A null value is typed as text, so a new setting created with null gets
-            // FieldType.Text.
+            // KindsCardExtendedSettingDataType.Text.
             var dataType = value != null ? GetSettingType(value.GetType()) : GetSettingType(typeof(string));
             
             // A new setting is added to the collection before its value is assigned, so it stays
@@ -115,26 +115,26 @@ namespace CalleFen.BackOffice.ObjectModel
         /// </summary>
         /// <param name="type">Тип CLR.</param>
         /// <returns>Тип данных.</returns>
-        private FieldType GetSettingType(Type type)
+        private KindsCardExtendedSettingDataType GetSettingType(Type type)
         {
-            FieldType result;
+            KindsCardExtendedSettingDataType result;
 
             // Exact type matches only: long, double, decimal, DateTime and enum types all map to
-            // FieldType.Unknown.
+            // KindsCardExtendedSettingDataType.Unknown.
             if (type == typeof(int))
-                result = FieldType.Int;
+                result = KindsCardExtendedSettingDataType.Int;
             else if (type == typeof(bool))
-                result = FieldType.Bool;
+                result = KindsCardExtendedSettingDataType.Bool;
             else if (type == typeof(float))
-                result = FieldType.Real;
+                result = KindsCardExtendedSettingDataType.Real;
             else if (type == typeof(string))
-                result = FieldType.Text;
+                result = KindsCardExtendedSettingDataType.Text;
             else if (type == typeof(Enum))
-                result = FieldType.Int;
+                result = KindsCardExtendedSettingDataType.Int;
             else if (type == typeof(Guid))
-                result = FieldType.Catalog;
+                result = KindsCardExtendedSettingDataType.Catalog;
             else
-                result = FieldType.Unknown;
+                result = KindsCardExtendedSettingDataType.Unknown;
 
             return result;
         }

@@ -1,8 +1,6 @@
 using CalleFen.Platform.ObjectModel;
-using CalleFen.Platform.ObjectModel.CardHost;
 using CalleFen.Platform.ObjectModel.Mapping;
 using CalleFen.Platform.StorageServer;
-using CalleFen.Platform.StorageServer.Data;
 using System.Xml.Serialization;
 
 namespace CalleFen.BackOffice.ObjectModel

@@ -7,6 +7,7 @@ using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectManager;
 
 using CalleFen.BackOffice.CardLib.CardDefs;
+using CardDefs = CalleFen.BackOffice.CardLib.CardDefs;
 using CalleFen.BackOffice.ObjectModel.Services;
 using CalleFen.Platform.SystemCards.ObjectModel;
 

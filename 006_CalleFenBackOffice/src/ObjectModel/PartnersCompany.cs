@@ -4,18 +4,10 @@ namespace CalleFen.BackOffice.ObjectModel
     using System.Linq;
 
 	using CalleFen.Platform;
-	using CalleFen.Platform.CardLib.CardDepartment;
 	using CalleFen.Platform.ObjectManager;
 	using CalleFen.Platform.ObjectModel;
-	using CalleFen.Platform.ObjectModel.Linq;
 	using CalleFen.Platform.StorageServer;
-	using CalleFen.Platform.SystemCards.ObjectModel;
-	using CalleFen.Platform.SystemObjects;
-	using CalleFen.Platform.SystemObjects.ObjectModel;
-	using CalleFen.Platform.SystemObjects.ObjectModel.Enums;
-	using CalleFen.Platform.SystemObjects.ObjectModel.Interfaces;
 
-	using CalleFen.BackOffice.ObjectComponents;
 
 	/// <summary>
 	/// Организация-контрагент

@@ -5,10 +5,8 @@ namespace CalleFen.BackOffice.ObjectModel
 	using CalleFen.Platform;
 	using CalleFen.Platform.ObjectManager;
 	using CalleFen.Platform.ObjectModel;
-	using CalleFen.Platform.ObjectModel.Linq;
 	using CalleFen.Platform.StorageServer;
 
-	using CalleFen.BackOffice.ObjectComponents;
 
 	/// <summary>
 	/// Контакты

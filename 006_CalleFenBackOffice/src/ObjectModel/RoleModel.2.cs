@@ -1,5 +1,4 @@
 using CalleFen.Platform.ObjectManager;
-using CalleFen.Platform.ObjectManager.SearchModel;
 using CalleFen.Platform.ObjectModel;
 
 namespace CalleFen.BackOffice.ObjectModel

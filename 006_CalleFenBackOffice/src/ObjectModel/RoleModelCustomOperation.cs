@@ -1,6 +1,5 @@
 using System;
 using CalleFen.Platform.ObjectManager;
-using CalleFen.Platform.ObjectManager.SearchModel;
 using CalleFen.Platform.ObjectModel;
 
 namespace CalleFen.BackOffice.ObjectModel

@@ -1,8 +1,6 @@
 using System;
 using CalleFen.Platform.ObjectManager;
-using CalleFen.Platform.ObjectManager.SearchModel;
 using CalleFen.Platform.ObjectModel;
-using ObjectPropertyCollection = CalleFen.Platform.ObjectModel.ObjectPropertyCollection;
 
 namespace CalleFen.BackOffice.ObjectModel
 {

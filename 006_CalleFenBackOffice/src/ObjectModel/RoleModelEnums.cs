@@ -185,6 +185,28 @@ namespace CalleFen.BackOffice.ObjectModel
 		DeputyForSign = 16,
 
 		/// <summary>
+		/// Staff parameters that RoleModelRoleConditionMapper reads and writes with the staff value
+		/// columns, the card-bound parameters that a common role may not use, and Custom, whose
+		/// value a trigger computes. They follow the relations to the current user.
+		/// </summary>
+		Holding = 17,
+		Group_Obsolete = 18,
+		Department_Obsolete = 19,
+		Post_Obsolete = 20,
+		InstanceAuthor = 21,
+		InstanceInitiator = 22,
+		Originator = 23,
+		OriginatorGroup = 24,
+		OriginatorDepartment = 25,
+		OriginatorHolding = 26,
+		OriginatorManager = 27,
+		Card = 28,
+		Employee = 29,
+		Department = 30,
+		Function = 31,
+		Custom = 32,
+
+		/// <summary>
 		/// Today, Now and Field take 96 to 98, and Everyone takes 100. The number 99 is not used.
 		/// </summary>
 		Today = 96,

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CalleFen.Platform.ObjectManager;
-using CalleFen.Platform.ObjectManager.SearchModel;
 using CalleFen.Platform.ObjectModel;
 
 namespace CalleFen.BackOffice.ObjectModel

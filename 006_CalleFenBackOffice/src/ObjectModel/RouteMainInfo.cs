@@ -1,10 +1,7 @@
 using System;
 using System.Xml.Schema;
-using CalleFen.BackOffice.ObjectModel.CommonSettings;
-using CalleFen.BackOffice.ObjectModel.Resources;
 using CalleFen.Platform;
 using CalleFen.Platform.ObjectModel;
-using CalleFen.Platform.Utils;
 
 namespace CalleFen.BackOffice.ObjectModel
 {

@@ -5,7 +5,6 @@ namespace CalleFen.BackOffice.ObjectModel
     using CalleFen.Platform.ObjectModel.Search;
     using CalleFen.BackOffice.Localization;
     using System;
-    using Workflow.Interfaces;
     using System.Diagnostics.CodeAnalysis;
 
     /// <summary>

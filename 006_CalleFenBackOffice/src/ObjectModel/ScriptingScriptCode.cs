@@ -7,7 +7,7 @@ namespace CalleFen.BackOffice.ObjectModel
     using CalleFen.Platform.ObjectModel;
     using CalleFen.Platform.Tracing;
     using CalleFen.Platform.SystemCards.ObjectModel;
-    using CalleFen.BackOffice.CardLib;
+    using CardDefs = CalleFen.BackOffice.CardLib.CardDefs;
     using System.IO;
 
     /// <summary>

@@ -1,5 +1,4 @@
 using System.Linq;
-using CalleFen.BackOffice.ObjectModel.Resources;
 using CalleFen.Platform;
 using CalleFen.Platform.ObjectModel;
 

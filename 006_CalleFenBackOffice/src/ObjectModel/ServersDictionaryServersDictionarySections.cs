@@ -1,8 +1,6 @@
 using System;
-using CalleFen.BackOffice.ObjectModel.Resources;
 using CalleFen.Platform;
 using CalleFen.Platform.ObjectModel;
-using CalleFen.Platform.Utils;
 
 namespace CalleFen.BackOffice.ObjectModel
 {

@@ -2,7 +2,6 @@ namespace CalleFen.BackOffice.ObjectModel
 {
     using System.ComponentModel;
 
-    using CalleFen.Platform.ObjectManager.ContentProcessing;
     using CalleFen.Platform.ObjectModel;
 
     /// <summary>

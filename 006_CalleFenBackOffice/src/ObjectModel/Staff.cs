@@ -2,7 +2,6 @@ using System.Linq;
 using System.Collections.Generic;
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectManager;
-using CalleFen.Workflow.Objects;
 
 namespace CalleFen.BackOffice.ObjectModel
 {

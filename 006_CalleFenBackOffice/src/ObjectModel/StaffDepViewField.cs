@@ -2,7 +2,6 @@ using System;
 
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectManager;
-using CalleFen.Platform.SystemCards.ObjectModel;
 
 using CalleFen.BackOffice.Xml.Schemas;
 

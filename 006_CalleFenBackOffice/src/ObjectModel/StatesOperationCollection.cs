@@ -6,7 +6,6 @@ namespace CalleFen.BackOffice.ObjectModel
 
 	using CalleFen.Platform;
 	using CalleFen.Platform.ObjectModel;
-	using CalleFen.Platform.Collections.Specialized;
 
 	/// <summary>
 	/// Specialized <see cref="ObjectCollection{T}"/> for list of operations for the state. 

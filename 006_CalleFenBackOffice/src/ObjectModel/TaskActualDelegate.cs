@@ -1,5 +1,4 @@
 using CalleFen.Platform.ObjectModel;
-using CalleFen.Platform.SystemCards.ObjectModel;
 
 namespace CalleFen.BackOffice.ObjectModel
 {

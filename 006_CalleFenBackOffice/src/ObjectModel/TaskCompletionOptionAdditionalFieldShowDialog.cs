@@ -1,5 +1,4 @@
 using CalleFen.Platform.ObjectManager;
-using CalleFen.BackOffice.ObjectModel.Services;
 
 namespace CalleFen.BackOffice.ObjectModel
 {

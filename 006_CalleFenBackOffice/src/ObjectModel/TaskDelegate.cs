@@ -5,11 +5,6 @@ using CalleFen.Platform.ObjectModel;
 namespace CalleFen.BackOffice.ObjectModel
 {
 	/// <summary>
-	/// Values start at 1, so an unset stored value of 0 matches no named reason.
-	/// </summary>
-	public enum TaskDelegateReason { MilitaryMobilisation = 1, Retirement, Vacation, AcquaitanceOthers, SelfRemoval }
-
-	/// <summary>
 	/// Section row describing one delegation; nested delegations are kept in Delegates, and each
 	/// nested row reaches its parent through PreviousDelegate.
 	/// </summary>

@@ -4,7 +4,6 @@ namespace CalleFen.BackOffice.ObjectModel
     using CalleFen.BackOffice.CardLib.CardDefs;
     using CalleFen.Platform;
     using CalleFen.Platform.ObjectModel;
-    using CalleFen.Workflow.Interfaces;
     using System;
     using System.Linq;
 

@@ -2,7 +2,6 @@ namespace CalleFen.BackOffice.ObjectModel
 {
     using System;
 
-    using CalleFen.BackOffice.ObjectModel.Services;
     using CalleFen.Platform.ObjectModel;
     using CalleFen.Platform.ObjectManager;
     using CalleFen.BackOffice.Localization;

@@ -1,7 +1,5 @@
 using System;
-using CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting;
 using CalleFen.Platform.ObjectModel;
-using CalleFen.BackOffice.ObjectModel.Resources;
 
 namespace CalleFen.BackOffice.ObjectModel
 {

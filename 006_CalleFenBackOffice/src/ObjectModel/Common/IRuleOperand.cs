@@ -1,4 +1,3 @@
-using CalleFen.BackOffice.ObjectModel.Services;
 
 namespace CalleFen.BackOffice.ObjectModel.Common
 {

@@ -4,7 +4,6 @@ using System.Xml;
 using System.Xml.Serialization;
 
 using CalleFen.BackOffice.Helpers;
-using CalleFen.BackOffice.ObjectModel.Properties;
 using CalleFen.Platform;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectModel;
@@ -159,7 +158,7 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
 				return getRowDisplayString(rawData);
 			}
 
-			return objInfo.GetDisplayString(rawData);
+			return objInfo.GetDisplayString(new object[] { rawData });
 		}
 
 		/// <summary>

@@ -1,7 +1,6 @@
 using System;
 
 using CalleFen.BackOffice.Helpers;
-using CalleFen.BackOffice.ObjectModel.Properties;
 
 
 namespace CalleFen.BackOffice.ObjectModel.Controls

@@ -1,5 +1,4 @@
 using CalleFen.BackOffice.Helpers;
-using CalleFen.Platform.ObjectModel.View;
 
 namespace CalleFen.BackOffice.ObjectModel.Controls
 {

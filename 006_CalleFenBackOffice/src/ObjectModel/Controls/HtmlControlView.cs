@@ -5,7 +5,6 @@ using System.Xml.XPath;
 using System.Xml.Xsl;
 
 using CalleFen.BackOffice.Helpers;
-using CalleFen.BackOffice.ObjectModel.Properties;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.Metadata;
 

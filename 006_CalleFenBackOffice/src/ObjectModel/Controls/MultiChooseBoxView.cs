@@ -24,7 +24,7 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
                     var helper = ObjectContext.GetService<IObjectInfoHelperService>();
                     if (helper != null)
                     {
-                        return helper.GetDisplayString(rowData);
+                        return helper.GetDisplayString(new object[] { rowData });
                     }
                 }
             }

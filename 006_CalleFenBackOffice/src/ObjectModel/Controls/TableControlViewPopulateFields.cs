@@ -431,7 +431,7 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
 													{
 														if (this.objectInfoHelperService != null)
 														{
-															valueString = this.objectInfoHelperService.GetDisplayString(referencedCard);
+															valueString = this.objectInfoHelperService.GetDisplayString(new object[] { referencedCard });
 														}
 														else
 														{

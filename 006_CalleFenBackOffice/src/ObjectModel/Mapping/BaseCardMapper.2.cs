@@ -10,7 +10,6 @@ using CalleFen.Platform.Tracing;
 using CalleFen.Platform.Data.Metadata;
 using CalleFen.Platform.Data.Metadata.CardModel;
 
-using CalleFen.BackOffice.ObjectModel.CardHelpers;
 using CalleFen.BackOffice.CardLib.CardDefs;
 
 namespace CalleFen.BackOffice.ObjectModel.Mapping

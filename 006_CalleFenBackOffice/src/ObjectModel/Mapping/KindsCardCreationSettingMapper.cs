@@ -1,10 +1,11 @@
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectModel.Mapping;
 
-using Cards = CalleFen.BackOffice.CardLib.CardDefs;
 
 namespace CalleFen.BackOffice.ObjectModel.Mapping
 {
+	using Cards = CalleFen.BackOffice.CardLib.CardDefs;
+
 	/// <summary>
 	/// Maps rows of the kinds directory's creation-settings section, which say how a card of a kind
 	/// is created and shown.

@@ -1,10 +1,11 @@
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectModel.Mapping;
 
-using Cards = CalleFen.BackOffice.CardLib.CardDefs;
 
 namespace CalleFen.BackOffice.ObjectModel.Mapping
 {
+	using Cards = CalleFen.BackOffice.CardLib.CardDefs;
+
 	/// <summary>
 	/// Maps rows of the layouts directory's localization section to LayoutsLocalization objects.
 	/// There is one row per locale.

@@ -1,10 +1,11 @@
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectModel.Mapping;
 
-using Cards = CalleFen.BackOffice.CardLib.CardDefs;
 
 namespace CalleFen.BackOffice.ObjectModel.Mapping
 {
+	using Cards = CalleFen.BackOffice.CardLib.CardDefs;
+
 	/// <summary>
 	/// Maps rows of the partners directory's Fields section. Each row names one field and its
 	/// position in a company's unique-attribute set.

@@ -4,10 +4,9 @@ using CalleFen.Platform;
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectModel.Mapping;
 using CalleFen.Platform.ObjectManager;
-using CalleFen.Platform.ObjectServices;
 using CalleFen.Platform.StorageServer;
 using CalleFen.BackOffice;
-using CalleFen.BackOffice.CardLib;
+using CardDefs = CalleFen.BackOffice.CardLib.CardDefs;
 using CalleFen.BackOffice.CardLib.CardDefs;
 
 namespace CalleFen.BackOffice.ObjectModel.Mapping

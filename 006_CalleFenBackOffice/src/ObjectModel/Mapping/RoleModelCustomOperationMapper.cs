@@ -1,6 +1,5 @@
 using CalleFen.BackOffice.CardLib;
 using CalleFen.BackOffice.ObjectModel;
-using CalleFen.Platform.Customization;
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectModel.Mapping;
 using CalleFen.Platform.ObjectModel.Persistence;

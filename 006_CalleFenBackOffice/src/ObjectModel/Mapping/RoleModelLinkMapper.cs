@@ -1,4 +1,4 @@
-using CalleFen.BackOffice.CardLib;
+using CardDefs = CalleFen.BackOffice.CardLib.CardDefs;
 using CalleFen.BackOffice.ObjectModel;
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectModel.Mapping;

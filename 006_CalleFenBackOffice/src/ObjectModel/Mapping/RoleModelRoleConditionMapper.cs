@@ -7,15 +7,12 @@ using System.Globalization;
 
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectModel.Mapping;
-using CalleFen.Platform.ObjectModel.DirectoryObjects;
 using CalleFen.Platform.ObjectModel.Persistence;
 using CalleFen.Platform.Data.Metadata;
 using CalleFen.Platform.Data.Metadata.CardModel;
-using CalleFen.Platform.Customization;
 
 using CalleFen.BackOffice.Helpers;
 using CalleFen.BackOffice.ObjectModel;
-using CalleFen.BackOffice.ObjectModel.Services;
 using CalleFen.BackOffice.CardLib;
 using CalleFen.BackOffice.CardLib.CardDefs;
 
@@ -145,7 +142,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 			IObjectInfoHelperService objectInfoService = ObjectContext.GetService<IObjectInfoHelperService>();
 			if (objectInfoService != null)
 			{
-				return ConcatCardSectionAndSectionField(cardSection, sectionField, item => objectInfoService.GetDisplayString(item));
+				return ConcatCardSectionAndSectionField(cardSection, sectionField, item => objectInfoService.GetDisplayString(new object[] { item }));
 			}
 
 			return ConcatCardSectionAndSectionField(cardSection, sectionField, LocalizationHelper.GetDisplayString);

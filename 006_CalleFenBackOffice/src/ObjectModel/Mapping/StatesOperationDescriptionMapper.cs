@@ -1,10 +1,11 @@
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectModel.Mapping;
 
-using Cards = CalleFen.BackOffice.CardLib.CardDefs;
 
 namespace CalleFen.BackOffice.ObjectModel.Mapping
 {
+	using Cards = CalleFen.BackOffice.CardLib.CardDefs;
+
 	/// <summary>
 	/// Maps the per-locale operation names stored in the states directory.
 	/// </summary>

@@ -1,10 +1,11 @@
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectModel.Mapping;
 
-using Cards = CalleFen.BackOffice.CardLib.CardDefs;
 
 namespace CalleFen.BackOffice.ObjectModel.Mapping
 {
+	using Cards = CalleFen.BackOffice.CardLib.CardDefs;
+
 	/// <summary>
 	/// Maps the presets section of a task group card. It holds the default dates, reminders,
 	/// delegation, rejection and reporting options for tasks created from the group.

@@ -1,9 +1,9 @@
-using CalleFen.Platform.Configuration;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectModel.Mapping;
 using CalleFen.Platform.StorageServer;
 using CalleFen.BackOffice.CardLib.CardDefs;
+using CardDefs = CalleFen.BackOffice.CardLib.CardDefs;
 
 namespace CalleFen.BackOffice.ObjectModel.Mapping
 {

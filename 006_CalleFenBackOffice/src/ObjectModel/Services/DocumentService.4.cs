@@ -7,7 +7,7 @@ using CalleFen.Platform.ObjectManager.SystemCards;
 
 using CalleFen.BackOffice.Localization;
 using CalleFen.BackOffice.Xml.Schemas;
-using CalleFen.BackOffice.ObjectModel.Cards;
+using CalleFen.BackOffice.CardLib.CardDefs;
 using CalleFen.BackOffice.ObjectModel.Services.Entities;
 
 
