@@ -11,7 +11,9 @@ namespace CalleFen.Platform.ObjectModel
     }
 
     /// <summary>
-    /// Bit flags: ReadOnly | ParentLink is 3, and None is the empty combination.
+    /// Bit flags: ReadOnly | ParentLink is 3, and None is the empty combination. A VirtualProperty is
+    /// loaded from its field but never written back; AutoRefresh marks a reference the owner wants
+    /// read anew.
     /// </summary>
     [Flags]
     public enum ObjectPropertyOptions
@@ -19,5 +21,7 @@ namespace CalleFen.Platform.ObjectModel
         None = 0,
         ReadOnly = 1,
         ParentLink = 2,
+        VirtualProperty = 4,
+        AutoRefresh = 8,
     }
 }

@@ -229,6 +229,14 @@ namespace CalleFen.Platform.ObjectModel
 		}
 
 		/// <summary>
+		/// Gets the value of the specified property as <typeparamref name="T"/>.
+		/// </summary>
+		public T GetValue<T>(ObjectProperty property)
+		{
+			return (T)GetValue(property);
+		}
+
+		/// <summary>
 		/// Gets a reference value of the specified property.
 		/// </summary>
 		public Guid? GetReferenceValue(ObjectProperty property)

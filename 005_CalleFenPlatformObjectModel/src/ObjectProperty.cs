@@ -23,6 +23,7 @@ namespace CalleFen.Platform.ObjectModel
 			PropertyType = propertyType;
 			OwnerType = ownerType;
 			ReadOnly = (options & ObjectPropertyOptions.ReadOnly) != 0;
+			Virtual = (options & ObjectPropertyOptions.VirtualProperty) != 0;
 			DefaultValue = defaultValue;
 			Index = index;
 		}
@@ -34,6 +35,11 @@ namespace CalleFen.Platform.ObjectModel
 		public Type OwnerType { get; private set; }
 
 		public bool ReadOnly { get; private set; }
+
+		/// <summary>
+		/// True for a property that is loaded from its field but never written back.
+		/// </summary>
+		public bool Virtual { get; private set; }
 
 		public object DefaultValue { get; private set; }
 

@@ -14,6 +14,11 @@ namespace CalleFen.Platform.ObjectModel
 		Deleted = 4,
 		Attached = 8,
 		DeletedFromParent = 16,
+		/// <summary>
+		/// The store has reported every version of the object's data as read in full. No store of
+		/// this assembly reports it, so a caller that requires it reads the object anew.
+		/// </summary>
+		AllVersionCompleted = 32,
 	}
 
 	[Flags]

@@ -19,7 +19,7 @@ namespace CalleFen.Platform.SystemCards.ObjectModel
 		/// When no value has been set, Security defaults to the value ObjectBaseSecurity builds for
 		/// the group's row access control.
 		/// </summary>
-		internal static ObjectProperty SecurityProperty = ObjectProperty.Register("Security", typeof(ObjectBaseSecurity), typeof(ComponentsFileGroup), new ObjectPropertyOptions(), ObjectBaseSecurity.GetDefaultValue(ObjectAccessControlType.Row));
+		internal static ObjectProperty SecurityProperty = ObjectProperty.Register("Security", typeof(ObjectBaseSecurity), typeof(ComponentsFileGroup), new ObjectPropertyOptions(), ObjectBaseSecurity.GetDefaultValue(ObjectAccessControlType.CreateUpdate));
 		internal static ObjectProperty FilesProperty = ObjectProperty.Register("Files", typeof(ObjectCollection<ComponentsFile>), typeof(ComponentsFileGroup));
 		
 		

@@ -84,7 +84,7 @@ namespace CalleFen.Platform.SystemCards.ObjectModel
 			FoldersProperty = ObjectProperty.Register("Folders", typeof(ObjectCollection<FoldersFolder>), typeof(FoldersFolder));
 			// When nothing has been set, Security starts from the folder row's access control
 			// supplied by ObjectBaseSecurity.
-			SecurityProperty = ObjectProperty.Register("Security", typeof(ObjectBaseSecurity), typeof(FoldersFolder), ObjectPropertyOptions.None, ObjectBaseSecurity.GetDefaultValue(ObjectAccessControlType.Row));
+			SecurityProperty = ObjectProperty.Register("Security", typeof(ObjectBaseSecurity), typeof(FoldersFolder), ObjectPropertyOptions.None, ObjectBaseSecurity.GetDefaultValue(ObjectAccessControlType.CardType));
 			CreatedByProperty = ObjectProperty.Register("CreatedBy", typeof(string), typeof(FoldersFolder));
 			CreateDateProperty = ObjectProperty.Register("CreateDate", typeof(DateTime), typeof(FoldersFolder));
 			// Nullable, so null means no extended type is set.

@@ -134,6 +134,23 @@ namespace CalleFen.Platform.ObjectModel.Tests
 		}
 
 		[Fact]
+		public void AVirtualPropertyIsReadFromItsFieldButNeverStored()
+		{
+			var kg = context.GetObject<Unit>(Meta.UnitKg);
+			Assert.Equal("Kilogram", kg.GetValue(Unit.LabelProperty));
+
+			kg.SetValue(Unit.LabelProperty, "Kilo");
+			kg.SetValue(Unit.NameProperty, "kilo");
+			context.SaveObject(kg);
+			context.Dispose();
+			context = Meta.Open(dir);
+
+			kg = context.GetObject<Unit>(Meta.UnitKg);
+			Assert.Equal("kilo", kg.Name);
+			Assert.Equal("Kilogram", kg.GetValue(Unit.LabelProperty));
+		}
+
+		[Fact]
 		public void GivesDisplayStringsAndStateEvents()
 		{
 			var info = context.GetService<IObjectInfoService>();

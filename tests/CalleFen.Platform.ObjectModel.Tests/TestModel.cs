@@ -41,6 +41,7 @@ namespace CalleFen.Platform.ObjectModel.Tests
 	public class Unit : ObjectBase
 	{
 		public static readonly ObjectProperty NameProperty = ObjectProperty.Register("Name", typeof(string), typeof(Unit));
+		public static readonly ObjectProperty LabelProperty = ObjectProperty.Register("Label", typeof(string), typeof(Unit), ObjectPropertyOptions.VirtualProperty);
 		public Unit() { }
 		public Unit(ObjectInitializationData data) : base(data) { }
 		public string Name => (string)GetValue(NameProperty);
@@ -91,6 +92,7 @@ namespace CalleFen.Platform.ObjectModel.Tests
 		{
 			var map = new ObjectMap { ObjectTypeId = Meta.ItemsSection, ParentObjectId = Meta.UnitsType };
 			map.Field(Unit.NameProperty, "Name");
+			map.Field(Unit.LabelProperty, "Label");
 			return map;
 		}
 	}
@@ -122,7 +124,7 @@ namespace CalleFen.Platform.ObjectModel.Tests
 			library.Cards.Add(Card(OrderType, "Order", Section(LinesSection, "Lines", "Order lines",
 				Field(NameField, "Name", FieldType.String, "Name"), Field(CountField, "Count", FieldType.Int, "Quantity"))));
 			library.Cards.Add(Card(UnitsType, "Units", Section(ItemsSection, "Items", "Units",
-				Field(UnitName, "Name", FieldType.String, "Name"))));
+				Field(UnitName, "Name", FieldType.String, "Name"), Field(Guid.NewGuid(), "Label", FieldType.String, "Label"))));
 
 			using (var writer = XmlWriter.Create(Path.Combine(dir, "Library.xml")))
 				library.Save(writer);
@@ -136,7 +138,7 @@ namespace CalleFen.Platform.ObjectModel.Tests
 				"</Lines></Order></CardData>");
 			File.WriteAllText(Path.Combine(dir, UnitsType + ".xml"),
 				$"<?xml version=\"1.0\" encoding=\"utf-8\"?><CardData><Units CardTypeID=\"{UnitsType}\"><Items>" +
-				$"<ItemsRow RowID=\"{UnitKg}\" Name=\"kg\" /><ItemsRow RowID=\"{UnitM}\" Name=\"m\" />" +
+				$"<ItemsRow RowID=\"{UnitKg}\" Name=\"kg\" Label=\"Kilogram\" /><ItemsRow RowID=\"{UnitM}\" Name=\"m\" />" +
 				"</Items></Units></CardData>");
 		}
 

@@ -30,12 +30,13 @@ namespace CalleFen.Platform.ObjectModel.Mapping
 			// Обрабатываем только свойства плоской структуры
 			foreach (FieldMap map in objectMap.Fields)
 			{
-				// Only writable properties that have a value and have changed are written.
-				// Untouched fields keep their stored value.
+				// Only writable, non-virtual properties that have a value and have changed are
+				// written. Untouched fields keep their stored value.
 				if //	Свойство не является свойством только для чтения,
 					//	свойство присутствует и оно было изменено
 					(
 						map.ObjectProperty.ReadOnly == false &&
+						map.ObjectProperty.Virtual == false &&
 						objectInstance.HasValue(map.ObjectProperty) &&
 						objectInstance.ValueChanged(map.ObjectProperty)
 					)

@@ -3,6 +3,7 @@ namespace CalleFen.BackOffice.ObjectModel
 	using System;
 	using CalleFen.Platform;
 	using CalleFen.Platform.ObjectModel;
+	using CalleFen.Platform.ObjectModel.Validation;
 
 	/// <summary>
 	/// Represents a document number.

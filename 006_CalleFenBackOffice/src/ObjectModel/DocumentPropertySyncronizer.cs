@@ -7,6 +7,8 @@ using CalleFen.Platform;
 using CalleFen.Platform.IO;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectModel;
+using CalleFen.BackOffice.ObjectModel.Services;
+using CalleFen.BackOffice.ObjectModel.Services.Entities;
 using CalleFen.Platform.Data.Metadata;
 using CalleFen.Platform.Data.Metadata.CardModel;
 using CardModel = CalleFen.Platform.Data.Metadata.CardModel;

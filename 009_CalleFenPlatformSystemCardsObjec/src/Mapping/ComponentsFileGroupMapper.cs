@@ -40,7 +40,7 @@ namespace CalleFen.Platform.SystemCards.ObjectModel.Mapping
 			result.Collection(ComponentsFileGroup.FilesProperty, ComponentsCard.Files.ID);
 
 			// Security is mapped to the group row's own access control.
-			result.Security(ComponentsFileGroup.SecurityProperty, ObjectAccessControlType.Row);
+			result.Security(ComponentsFileGroup.SecurityProperty, ObjectAccessControlType.None);
 
 			return result;
         }

@@ -47,7 +47,7 @@ namespace CalleFen.Platform.SystemCards.ObjectModel.Mapping
 			result.Collection(FoldersFolder.FoldersProperty, FoldersCard.Folders.ID);
 
 			// Security is mapped to the folder row's own access control.
-			result.Security(FoldersFolder.SecurityProperty, ObjectAccessControlType.Row);
+			result.Security(FoldersFolder.SecurityProperty, ObjectAccessControlType.None);
 
 			return result;
         }

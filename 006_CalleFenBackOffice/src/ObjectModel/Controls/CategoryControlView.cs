@@ -147,7 +147,7 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
             var service = ObjectContext.GetService<IObjectStateService>();
             var objectState = service.GetObjectState(categoryListRef);
 
-            if (objectState != null && (objectState.Flags & ObjectActualityFlags.AllVersionCompleted) != ObjectActualityFlags.AllVersionCompleted)
+            if (objectState != null && (objectState.Flags & ObjectStateFlags.AllVersionCompleted) != ObjectStateFlags.AllVersionCompleted)
             {
                 ObjectContext.RefreshObject(categoryList);
                 return ObjectContext.GetObject<CategoryList>(categoryListRef);

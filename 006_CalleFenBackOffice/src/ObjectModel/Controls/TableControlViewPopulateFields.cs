@@ -37,8 +37,8 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
 			this.objectContext = objectContext;
 			this.getCardData = getCardData;
 			this.getCardSection = getCardSection;
-			this.provider = this.objectContext.QueryService<IMetadataProvider>();
-			this.objectInfoHelperService = this.objectContext.QueryService<IObjectInfoHelperService>();
+			this.provider = this.objectContext.FindService<IMetadataProvider>();
+			this.objectInfoHelperService = this.objectContext.FindService<IObjectInfoHelperService>();
 		}
 
 		public void PopulateFields(TableControlRow tableControlRow, BaseCardProperty property, Guid cardSectionId)

@@ -14,7 +14,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
     /// Преобразовывает информацию о документе
     ///   <see cref="DocumentMainInfo"/>
     /// </summary>
-    [ObjectMapper(CardDocument.MainInfo.ID, Restriction = ObjectMapperRestriction.Never)]
+    [ObjectMapper(typeof(CardDocument.MainInfo), Restriction = ObjectMapperRestriction.Never)]
     internal sealed class DocumentMainInfoMapper : BaseCardSectionRowMapper<DocumentMainInfo>
     {
 

@@ -13,7 +13,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
     /// <summary>
     /// Преобразовывает Вид карточки
     /// </summary>
-    [ObjectMapper(RefKinds.CardKinds.ID)]
+    [ObjectMapper(typeof(RefKinds.CardKinds))]
     internal sealed class KindsCardKindMapper : DictionaryRowMapper<KindsCardKind>
     {
         

@@ -12,7 +12,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
     /// <summary>
     /// Преобразовывает информацию о листах Процесса в Виде карточки
     /// </summary>
-    [ObjectMapper(RefKinds.Processes.ID)]
+    [ObjectMapper(typeof(RefKinds.Processes))]
     public class KindsCardProcessMapper : DictionaryRowMapper<KindsCardProcess>
     {
         #region Class members

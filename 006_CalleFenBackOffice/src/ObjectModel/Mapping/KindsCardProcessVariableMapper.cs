@@ -12,7 +12,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
     /// <summary>
     /// Преобразовывает информацию о переменных Процесса в Виде карточки
     /// </summary>
-    [ObjectMapper(RefKinds.Variables.ID)]
+    [ObjectMapper(typeof(RefKinds.Variables))]
     public class KindsCardProcessVariableMapper : DictionaryRowMapper<KindsCardProcessVariable>
     {
         #region Class members

@@ -14,7 +14,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
     /// Преобразует информацию о типе карточки
     ///   <see cref="KindsCardType"/>
     /// </summary>
-    [ObjectMapper(RefKinds.CardTypes.ID)]
+    [ObjectMapper(typeof(RefKinds.CardTypes))]
     internal sealed class KindsCardTypeMapper : DictionaryRowMapper<KindsCardType>
     {
         #region Class members

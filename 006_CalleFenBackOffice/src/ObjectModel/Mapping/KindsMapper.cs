@@ -14,7 +14,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
     /// Преобразует информацию о видах карточек
     ///   <see cref="Kinds"/>
     /// </summary>
-    [ObjectMapper(RefKinds.ID)]
+    [ObjectMapper(typeof(RefKinds))]
     internal sealed class KindsMapper : DictionaryMapper<Kinds>
     {
         #region Class members

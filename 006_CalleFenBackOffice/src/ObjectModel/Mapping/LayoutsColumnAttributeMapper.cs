@@ -14,7 +14,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
     /// Преобразует дополнительный атрибут столбца
     ///   <see cref="LayoutsColumnAttribute"/>
     /// </summary>
-    [ObjectMapper(RefLayouts.ColumnAttributes.ID)]
+    [ObjectMapper(typeof(RefLayouts.ColumnAttributes))]
     internal sealed class LayoutsColumnAttributeMapper : DictionaryRowMapper<LayoutsColumnAttribute>
     {
         #region Class members

@@ -14,7 +14,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
     /// Преобразует узел дерева разметки карточек
     ///   <see cref="LayoutsDesignTree"/>
     /// </summary>
-    [ObjectMapper(RefLayouts.DesignTree.ID)]
+    [ObjectMapper(typeof(RefLayouts.DesignTree))]
     internal sealed class LayoutsDesignTreeMapper : DictionaryRowMapper<LayoutsDesignTree>
     {
         #region Class members

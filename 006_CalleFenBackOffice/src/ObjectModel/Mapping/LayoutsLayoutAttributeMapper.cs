@@ -14,7 +14,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
     /// Преобразует дополнительный атрибут макета
     ///   <see cref="LayoutsLayoutAttribute"/>
     /// </summary>
-    [ObjectMapper(RefLayouts.LayoutAttributes.ID)]
+    [ObjectMapper(typeof(RefLayouts.LayoutAttributes))]
     internal sealed class LayoutsLayoutAttributeMapper : DictionaryRowMapper<LayoutsLayoutAttribute>
     {
         #region Class members

@@ -17,7 +17,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
     /// Преобразует макет
     ///   <see cref="LayoutsLayout"/>
     /// </summary>
-    [ObjectMapper(RefLayouts.Layouts.ID)]
+    [ObjectMapper(typeof(RefLayouts.Layouts))]
     internal sealed class LayoutsLayoutMapper : DictionaryRowMapper<LayoutsLayout>
     {
         #region Class members

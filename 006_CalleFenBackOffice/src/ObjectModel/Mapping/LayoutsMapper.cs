@@ -14,7 +14,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
     /// Преобразует информацию о дополнительных фрагментах макетов
     ///   <see cref="Layouts"/>
     /// </summary>
-    [ObjectMapper(RefLayouts.ID)]
+    [ObjectMapper(typeof(RefLayouts))]
     internal sealed class LayoutsMapper : DictionaryMapper<Layouts>
     {
         #region Class members

@@ -10,7 +10,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
     /// Преобразует дополнительный фрагмент макета
     ///   <see cref="LayoutsProperty"/>
     /// </summary>
-    [ObjectMapper(RefLayouts.Properties.ID)]
+    [ObjectMapper(typeof(RefLayouts.Properties))]
     internal sealed class LayoutsPropertyMapper : DictionaryRowMapper<LayoutsProperty>
     {
         #region Class members

@@ -13,7 +13,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
     /// <summary>
     /// Преобразовывает строку таблицы адресов контрагента
     /// </summary>
-    [ObjectMapper(RefPartners.Addresses.ID)]
+    [ObjectMapper(typeof(RefPartners.Addresses))]
     public class PartnersAddresseMapper : DictionaryRowMapper<PartnersAddresse>
     {
         #region Class members

@@ -14,7 +14,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
     /// Преобразовывает поле в просмотре всех контрагентов
     ///   <see cref="PartnersAllDepViewField"/>
     /// </summary>
-    [ObjectMapper(RefPartners.AllDepViewFields.ID)]
+    [ObjectMapper(typeof(RefPartners.AllDepViewFields))]
     public class PartnersAllDepViewFieldMapper : DictionaryRowMapper<PartnersAllDepViewField>
     {
         #region Class members

@@ -13,7 +13,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
     /// <summary>
     /// Преобразовывает поле в просмотре всех контрагентов
     /// </summary>
-    [ObjectMapper(RefPartners.AllEmplViewFields.ID)]
+    [ObjectMapper(typeof(RefPartners.AllEmplViewFields))]
     public class PartnersAllEmplViewFieldMapper : DictionaryRowMapper<PartnersAllEmplViewField>
     {
         #region Class members

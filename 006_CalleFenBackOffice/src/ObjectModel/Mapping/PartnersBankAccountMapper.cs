@@ -13,7 +13,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
     /// <summary>
     /// Преобразовывает информацию о банковском счёте контрагента
     /// </summary>
-    [ObjectMapper(RefPartners.BankAccounts.ID)]
+    [ObjectMapper(typeof(RefPartners.BankAccounts))]
     public class PartnersBankAccountMapper : DictionaryRowMapper<PartnersBankAccount>
     {
         #region Class members

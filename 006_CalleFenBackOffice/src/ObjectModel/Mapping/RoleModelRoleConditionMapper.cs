@@ -154,8 +154,8 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 		}
 		
 		/// <summary>
-		/// Every parameter without a case here, Custom included, throws on load, although Custom is
-		/// accepted on save.
+		/// The relations to the current user (I to DeputyForSign) and the staff parameters read the
+		/// staff value columns; Everyone and Custom carry no value. Any other parameter throws.
 		/// </summary>
 		private void LoadConditionValue(PropertyStore store, RoleModelRoleCondition condition)
 		{
@@ -163,6 +163,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 			
 			switch (condition.Parameter)
 			{
+				case var relation when relation >= RoleModelRoleConditionParameter.I && relation <= RoleModelRoleConditionParameter.DeputyForSign:
 				case RoleModelRoleConditionParameter.Holding:
 				case RoleModelRoleConditionParameter.Group_Obsolete:
 				case RoleModelRoleConditionParameter.Department_Obsolete:
@@ -185,6 +186,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 					v = GetTimeValue(store);
 					break;
 				case RoleModelRoleConditionParameter.Everyone:
+				case RoleModelRoleConditionParameter.Custom:
 					v = null;
 					break;
 				case RoleModelRoleConditionParameter.Field:
@@ -362,6 +364,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 		{
 			switch (condition.Parameter)
 			{
+				case var relation when relation >= RoleModelRoleConditionParameter.I && relation <= RoleModelRoleConditionParameter.DeputyForSign:
 				case RoleModelRoleConditionParameter.Holding:
 				case RoleModelRoleConditionParameter.Group_Obsolete:
 				case RoleModelRoleConditionParameter.Department_Obsolete:
