@@ -296,7 +296,7 @@ namespace CalleFen.BackOffice.DigitalSignature
 				}
 			}
 
-			if (signatureInfo == null || signatureInfo.Type == ObjectModel.SignatureType.Empty)
+			if (signatureInfo == null || signatureInfo.Type == ObjectModel.SignatureType.Unknown)
 			{
 				var signatureParseResult = ParseSignature(signatureRawData);
 				if (signatureParseResult.Exception == null)

@@ -1,5 +1,3 @@
-using AkzenteIT.Util.Asn1;
-
 namespace CalleFen.BackOffice.DigitalSignature
 {
 	internal static class ObjectIdentifiers

@@ -15,8 +15,9 @@ namespace CalleFen.BackOffice.DigitalSignature.CadesSignatureBase
 
 		public CadesVerifierCustomSignatureBase(DigitalSignatureKind signatureKind)
 		{
-			// Unknown and hash signatures have no CAdES verification path through the module.
-			if (signatureKind == DigitalSignatureKind.Unknown || signatureKind == DigitalSignatureKind.HashSignature)
+			// Auto (no kind chosen) and hash signatures have no CAdES verification path through the
+			// module.
+			if (signatureKind == DigitalSignatureKind.Auto || signatureKind == DigitalSignatureKind.HashSignature)
 			{
 				throw new ArgumentOutOfRangeException(nameof(signatureKind));
 			}
