@@ -2,9 +2,14 @@
  * Stand-in for the kernel32.dll functions that part 002 calls: FileTimeToDosDateTime and
  * DosDateTimeToFileTime. Like Windows, neither converts between time zones. A FILETIME counts
  * 100-nanosecond intervals since 1601-01-01; a DOS date holds the years 1980 to 2107 and a DOS
- * time counts seconds in steps of two.
+ * time counts seconds in steps of two. Part 006 calls LocalAlloc and LocalFree for the buffers it
+ * hands to crypt32 (fixed memory only, as 006 asks for).
  */
+#include <stdlib.h>
 #include "win32.h"
+
+#define LMEM_MOVEABLE 0x0002u
+#define LMEM_ZEROINIT 0x0040u
 
 #define TICKS_PER_SECOND 10000000LL
 
@@ -56,4 +61,24 @@ EXPORT BOOL DosDateTimeToFileTime(uint16_t fatDate, uint16_t fatTime, int64_t *f
 		return fail(ERROR_INVALID_PARAMETER);
 	*fileTime = ((days_from_1601(year, month, day) * 86400) + hour * 3600 + minute * 60 + second) * TICKS_PER_SECOND;
 	return TRUE;
+}
+
+EXPORT void *LocalAlloc(uint32_t flags, size_t bytes)
+{
+	if (flags & LMEM_MOVEABLE)
+	{
+		errno = ERROR_NOT_SUPPORTED;
+		return NULL;
+	}
+	void *memory = (flags & LMEM_ZEROINIT) ? calloc(1, bytes ? bytes : 1) : malloc(bytes ? bytes : 1);
+	if (memory == NULL)
+		errno = ERROR_NOT_ENOUGH_MEMORY;
+	return memory;
+}
+
+/* answers NULL, as Windows does when the memory is freed */
+EXPORT void *LocalFree(void *memory)
+{
+	free(memory);
+	return NULL;
 }
