@@ -46,7 +46,7 @@ namespace CalleFen.Platform.StorageServer.Search
 		public bool IncludeDeleted { get { return m_search.IncludeDeleted; } }
 		/// <summary>
 		/// True only when a non-empty full-text string is given and the mode covers cards (Cards or
-		/// All).
+		/// CardsAndFiles).
 		/// </summary>
 		public bool HasCardsFulltextQuery
 		{
@@ -55,7 +55,7 @@ namespace CalleFen.Platform.StorageServer.Search
 				return ((m_search.FullTextSearch != null) &&
 						!string.IsNullOrEmpty(m_search.FullTextSearch.QueryString) &&
 						((m_search.FullTextSearch.Mode == FullTextSearchMode.Cards) ||
-						 (m_search.FullTextSearch.Mode == FullTextSearchMode.All)));
+						 (m_search.FullTextSearch.Mode == FullTextSearchMode.CardsAndFiles)));
 			}
 		}
 
@@ -75,20 +75,20 @@ namespace CalleFen.Platform.StorageServer.Search
 		}
 
 		/// <summary>
-		/// Files are searched either for a non-empty full-text query in Files or All mode with full
-		/// text enabled, or in None mode when the scope enables files. With no full-text definition
-		/// the mode defaults to All, but the first branch still needs a definition, so only the
-		/// scope flag can then enable files.
+		/// Files are searched either for a non-empty full-text query in Files or CardsAndFiles mode
+		/// with full text enabled, or in FilesByName mode when the scope enables files. With no
+		/// full-text definition the mode defaults to CardsAndFiles, but the first branch still needs a
+		/// definition, so no file search is made then.
 		/// </summary>
 		public bool HasFilesQuery(string ftQuery, bool fulltextEnabled)
 		{
 			bool fileEnabled = (m_search.Scope != null) && m_search.Scope.FileEnabled;
 			FullTextSearchMode mode = (m_search.FullTextSearch != null) ?
-				m_search.FullTextSearch.Mode : FullTextSearchMode.All;
+				m_search.FullTextSearch.Mode : FullTextSearchMode.CardsAndFiles;
 			return ((((mode == FullTextSearchMode.Files) ||
-			          (mode == FullTextSearchMode.All)) && (m_search.FullTextSearch != null) &&
+			          (mode == FullTextSearchMode.CardsAndFiles)) && (m_search.FullTextSearch != null) &&
 			         fulltextEnabled && !String.IsNullOrEmpty(ftQuery)) ||
-			        ((mode == FullTextSearchMode.None) && fileEnabled));
+			        ((mode == FullTextSearchMode.FilesByName) && fileEnabled));
 		}
 
 		/// <summary>
