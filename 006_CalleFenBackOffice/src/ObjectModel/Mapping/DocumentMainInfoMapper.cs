@@ -75,7 +75,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
         private static void InitializeObjectMap()
         {
             map = new ObjectMap();
-            // The type id must match the section id in the ObjectMapper attribute, or the map
+            // The type id must match the ID of the section the ObjectMapper attribute names, or the map
             // would describe a different section than the one this mapper is registered for.
             map.ObjectTypeId = CardDocument.MainInfo.ID;
 

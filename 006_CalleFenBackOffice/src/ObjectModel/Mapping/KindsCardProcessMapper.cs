@@ -70,7 +70,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
         {
             map = new ObjectMap();
             map.ParentObjectId = RefKinds.ID;
-            // ObjectTypeId must equal the Processes id in the ObjectMapper attribute so this map
+            // ObjectTypeId must equal the ID of the Processes section the ObjectMapper attribute names so this map
             // matches the section it is registered for.
             map.ObjectTypeId = RefKinds.Processes.ID;
 
