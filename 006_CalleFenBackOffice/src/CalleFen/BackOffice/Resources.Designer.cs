@@ -676,5 +676,2480 @@ namespace CalleFen.BackOffice {
                 return ResourceManager.GetString("TableItem_BinaryData", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The state passed does not belong to the card kind..
+        /// </summary>
+        internal static string AccessCheckingService_ErrorWrongStatePassed {
+            get {
+                return ResourceManager.GetString("AccessCheckingService_ErrorWrongStatePassed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The maximum number of running instances of the business process has been reached[rest of string was truncated].
+        /// </summary>
+        internal static string BaseCardService_BusinessProcessExceedeMaxInstancesCount {
+            get {
+                return ResourceManager.GetString("BaseCardService_BusinessProcessExceedeMaxInstancesCount", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to You do not have enough rights to start the business process..
+        /// </summary>
+        internal static string BaseCardService_BusinessProcessNotEnoughRightToStart {
+            get {
+                return ResourceManager.GetString("BaseCardService_BusinessProcessNotEnoughRightToStart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The operation that starts the business process does not exist..
+        /// </summary>
+        internal static string BaseCardService_BusinessProcessOperationNotExists {
+            get {
+                return ResourceManager.GetString("BaseCardService_BusinessProcessOperationNotExists", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to by command.
+        /// </summary>
+        internal static string BaseCardService_BusinessProcessPolicyCommand {
+            get {
+                return ResourceManager.GetString("BaseCardService_BusinessProcessPolicyCommand", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to on a state transition.
+        /// </summary>
+        internal static string BaseCardService_BusinessProcessPolicyStateBranch {
+            get {
+                return ResourceManager.GetString("BaseCardService_BusinessProcessPolicyStateBranch", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to on a state operation.
+        /// </summary>
+        internal static string BaseCardService_BusinessProcessPolicyStateOperation {
+            get {
+                return ResourceManager.GetString("BaseCardService_BusinessProcessPolicyStateOperation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The business process template '{0}' is not valid: {1}.
+        /// </summary>
+        internal static string BaseCardService_BusinessProcessTemplateInvalid {
+            get {
+                return ResourceManager.GetString("BaseCardService_BusinessProcessTemplateInvalid", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The card subtypes are not configured..
+        /// </summary>
+        internal static string BaseCardService_CardSubtypesNotConfigured {
+            get {
+                return ResourceManager.GetString("BaseCardService_CardSubtypesNotConfigured", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The certificate does not match the signature..
+        /// </summary>
+        internal static string BaseCardService_CertificateNotMatched {
+            get {
+                return ResourceManager.GetString("BaseCardService_CertificateNotMatched", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The digest transformation of the card kind '{0}' failed..
+        /// </summary>
+        internal static string BaseCardService_DigestXsltTransform {
+            get {
+                return ResourceManager.GetString("BaseCardService_DigestXsltTransform", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No document types are set in the business process '{0}'..
+        /// </summary>
+        internal static string BaseCardService_DocumentTypeNotSet {
+            get {
+                return ResourceManager.GetString("BaseCardService_DocumentTypeNotSet", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The business process '{0}' does not accept this card type..
+        /// </summary>
+        internal static string BaseCardService_DocumentTypeWrongSet {
+            get {
+                return ResourceManager.GetString("BaseCardService_DocumentTypeWrongSet", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The first state of the card kind is not configured..
+        /// </summary>
+        internal static string BaseCardService_FirstStateNotConfigured {
+            get {
+                return ResourceManager.GetString("BaseCardService_FirstStateNotConfigured", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The hash is correct..
+        /// </summary>
+        internal static string BaseCardService_HashCorrect {
+            get {
+                return ResourceManager.GetString("BaseCardService_HashCorrect", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The initial document variable is not set in the business process '{0}'..
+        /// </summary>
+        internal static string BaseCardService_InitialDocumentVariableNotSet {
+            get {
+                return ResourceManager.GetString("BaseCardService_InitialDocumentVariableNotSet", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Signature of the operation '{0}' ({1}).
+        /// </summary>
+        internal static string BaseCardService_OperationSignature {
+            get {
+                return ResourceManager.GetString("BaseCardService_OperationSignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The required property '{0}' of the card kind '{1}' is empty..
+        /// </summary>
+        internal static string BaseCardService_RequiredPropertyEmpty {
+            get {
+                return ResourceManager.GetString("BaseCardService_RequiredPropertyEmpty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The signature cannot be validated..
+        /// </summary>
+        internal static string BaseCardService_SignatureCanNotBeValidated {
+            get {
+                return ResourceManager.GetString("BaseCardService_SignatureCanNotBeValidated", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The signature is correct..
+        /// </summary>
+        internal static string BaseCardService_SignatureCorrect {
+            get {
+                return ResourceManager.GetString("BaseCardService_SignatureCorrect", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The signature is not correct..
+        /// </summary>
+        internal static string BaseCardService_SignatureIncorrect {
+            get {
+                return ResourceManager.GetString("BaseCardService_SignatureIncorrect", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The calendar is not valid..
+        /// </summary>
+        internal static string CalendarService_InvalidCalendar {
+            get {
+                return ResourceManager.GetString("CalendarService_InvalidCalendar", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The script language '{0}' is not supported..
+        /// </summary>
+        internal static string CardTypeSetting_InvalidScriptLanguage {
+            get {
+                return ResourceManager.GetString("CardTypeSetting_InvalidScriptLanguage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The category is locked by {0}..
+        /// </summary>
+        internal static string CategoriesService_CategoryLocked {
+            get {
+                return ResourceManager.GetString("CategoriesService_CategoryLocked", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Folder '{0}' created for the category '{1}'..
+        /// </summary>
+        internal static string CategoriesService_FolderCreated {
+            get {
+                return ResourceManager.GetString("CategoriesService_FolderCreated", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Could not create the folder of the category '{0}': {1}.
+        /// </summary>
+        internal static string CategoriesService_FolderCreationError {
+            get {
+                return ResourceManager.GetString("CategoriesService_FolderCreationError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Folder '{0}' deleted..
+        /// </summary>
+        internal static string CategoriesService_FolderDeleted {
+            get {
+                return ResourceManager.GetString("CategoriesService_FolderDeleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Could not delete the folder '{0}': {1}.
+        /// </summary>
+        internal static string CategoriesService_FolderDeletionError {
+            get {
+                return ResourceManager.GetString("CategoriesService_FolderDeletionError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rebuilding of the category folders was canceled..
+        /// </summary>
+        internal static string CategoriesService_RebuildCanceled {
+            get {
+                return ResourceManager.GetString("CategoriesService_RebuildCanceled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rebuilding of the category folders completed..
+        /// </summary>
+        internal static string CategoriesService_RebuildCompleted {
+            get {
+                return ResourceManager.GetString("CategoriesService_RebuildCompleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rebuilding of the category folders started..
+        /// </summary>
+        internal static string CategoriesService_RebuildStarted {
+            get {
+                return ResourceManager.GetString("CategoriesService_RebuildStarted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Category: {0}.
+        /// </summary>
+        internal static string CategoriesService_SavedSearchName {
+            get {
+                return ResourceManager.GetString("CategoriesService_SavedSearchName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Attachments.
+        /// </summary>
+        internal static string DocumentService_AttachmentSignature {
+            get {
+                return ResourceManager.GetString("DocumentService_AttachmentSignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The main file cannot be unlocked: {0}.
+        /// </summary>
+        internal static string DocumentService_CanNotUnlockMainFileReason {
+            get {
+                return ResourceManager.GetString("DocumentService_CanNotUnlockMainFileReason", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The document is not a template..
+        /// </summary>
+        internal static string DocumentService_DocumentIsNotTemplate {
+            get {
+                return ResourceManager.GetString("DocumentService_DocumentIsNotTemplate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The document template was not found..
+        /// </summary>
+        internal static string DocumentService_DocumentTemplateNotFound {
+            get {
+                return ResourceManager.GetString("DocumentService_DocumentTemplateNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The document has no card kind, so it cannot be exported to HTML..
+        /// </summary>
+        internal static string DocumentService_ExportDocumentToHtml_No_CardKind {
+            get {
+                return ResourceManager.GetString("DocumentService_ExportDocumentToHtml_No_CardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card fields.
+        /// </summary>
+        internal static string DocumentService_FieldsSignature {
+            get {
+                return ResourceManager.GetString("DocumentService_FieldsSignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file name contains invalid characters..
+        /// </summary>
+        internal static string DocumentService_FileNameContainsInvalidCharacters {
+            get {
+                return ResourceManager.GetString("DocumentService_FileNameContainsInvalidCharacters", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file name extension cannot be changed..
+        /// </summary>
+        internal static string DocumentService_FileNameExtensionCanNotBeChanged {
+            get {
+                return ResourceManager.GetString("DocumentService_FileNameExtensionCanNotBeChanged", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A file named '{0}' has already been added..
+        /// </summary>
+        internal static string DocumentService_FileWithTheSameNameHasAlreadyBeenAdded {
+            get {
+                return ResourceManager.GetString("DocumentService_FileWithTheSameNameHasAlreadyBeenAdded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The document has no main file..
+        /// </summary>
+        internal static string DocumentService_MainFileRequired {
+            get {
+                return ResourceManager.GetString("DocumentService_MainFileRequired", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main file '{0}'.
+        /// </summary>
+        internal static string DocumentService_MainFileSignature {
+            get {
+                return ResourceManager.GetString("DocumentService_MainFileSignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The signature file does not contain the signed file..
+        /// </summary>
+        internal static string DocumentService_P7sNotContainsFile {
+            get {
+                return ResourceManager.GetString("DocumentService_P7sNotContainsFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The document template does not suit this card kind..
+        /// </summary>
+        internal static string DocumentService_WrongDocumentTemplate {
+            get {
+                return ResourceManager.GetString("DocumentService_WrongDocumentTemplate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to &lt;Address Id="{0}" Name="{1}"&gt;{2}&lt;/Address&gt;.
+        /// </summary>
+        internal static string EmailFormat {
+            get {
+                return ResourceManager.GetString("EmailFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The service {0} is not available..
+        /// </summary>
+        internal static string Error_ServiceNotAvailable {
+            get {
+                return ResourceManager.GetString("Error_ServiceNotAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Could not stop the execution of the related tasks..
+        /// </summary>
+        internal static string Extension_StopExecutionRelatedTasksError {
+            get {
+                return ResourceManager.GetString("Extension_StopExecutionRelatedTasksError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The total size of the files ({0} KB) exceeds the limit of {1} KB..
+        /// </summary>
+        internal static string FileRestrictionsService_AllFilesExceedMaxSize {
+            get {
+                return ResourceManager.GetString("FileRestrictionsService_AllFilesExceedMaxSize", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Files of type '{0}' cannot be added to '{1}'..
+        /// </summary>
+        internal static string FileRestrictionsService_ForbiddenAddFileType {
+            get {
+                return ResourceManager.GetString("FileRestrictionsService_ForbiddenAddFileType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file '{0}' exceeds the size limit of {1} KB..
+        /// </summary>
+        internal static string FileRestrictionsService_SingleFileExceedMaxSize {
+            get {
+                return ResourceManager.GetString("FileRestrictionsService_SingleFileExceedMaxSize", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New kind of {0}.
+        /// </summary>
+        internal static string KindService_DefaultCardKindName {
+            get {
+                return ResourceManager.GetString("KindService_DefaultCardKindName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Current folder.
+        /// </summary>
+        internal static string KindService_DefaultCardLocationCurrentFolder {
+            get {
+                return ResourceManager.GetString("KindService_DefaultCardLocationCurrentFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Selected folder.
+        /// </summary>
+        internal static string KindService_DefaultCardLocationCustom {
+            get {
+                return ResourceManager.GetString("KindService_DefaultCardLocationCustom", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Folder of the initial card.
+        /// </summary>
+        internal static string KindService_DefaultCardLocationInitialCardFolder {
+            get {
+                return ResourceManager.GetString("KindService_DefaultCardLocationInitialCardFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Not set.
+        /// </summary>
+        internal static string KindService_DefaultCardLocationNone {
+            get {
+                return ResourceManager.GetString("KindService_DefaultCardLocationNone", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Personal folder.
+        /// </summary>
+        internal static string KindService_DefaultCardLocationPersonalFolder {
+            get {
+                return ResourceManager.GetString("KindService_DefaultCardLocationPersonalFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Layout {0}.
+        /// </summary>
+        internal static string Layout_DefaultLayoutName {
+            get {
+                return ResourceManager.GetString("Layout_DefaultLayoutName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New property.
+        /// </summary>
+        internal static string LayoutsPropertyItem_DefaultPropertyName {
+            get {
+                return ResourceManager.GetString("LayoutsPropertyItem_DefaultPropertyName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New button.
+        /// </summary>
+        internal static string LayoutsPropertyItem_DefaultToolbarItemName {
+            get {
+                return ResourceManager.GetString("LayoutsPropertyItem_DefaultToolbarItemName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Permanent lock.
+        /// </summary>
+        internal static string LockedTaskInfo_PermanentlyLock {
+            get {
+                return ResourceManager.GetString("LockedTaskInfo_PermanentlyLock", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Temporary lock.
+        /// </summary>
+        internal static string LockedTaskInfo_TemporaryLock {
+            get {
+                return ResourceManager.GetString("LockedTaskInfo_TemporaryLock", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card log.
+        /// </summary>
+        internal static string LogService_LogResourceName {
+            get {
+                return ResourceManager.GetString("LogService_LogResourceName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to You do not have enough rights for the operation '{0}'..
+        /// </summary>
+        internal static string MessageNotEnoughRightsOperation {
+            get {
+                return ResourceManager.GetString("MessageNotEnoughRightsOperation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The object is locked by {0}..
+        /// </summary>
+        internal static string ObjectLocked {
+            get {
+                return ResourceManager.GetString("ObjectLocked", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Operation {0}.
+        /// </summary>
+        internal static string Operation_DefaultName {
+            get {
+                return ResourceManager.GetString("Operation_DefaultName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Company address.
+        /// </summary>
+        internal static string PartnersDictionary_CompanyAddressFieldCaption {
+            get {
+                return ResourceManager.GetString("PartnersDictionary_CompanyAddressFieldCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employees of my department.
+        /// </summary>
+        internal static string PerformerSearchWordsManager_DepartmentEmployees {
+            get {
+                return ResourceManager.GetString("PerformerSearchWordsManager_DepartmentEmployees", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to I am deputy for.
+        /// </summary>
+        internal static string PerformerSearchWordsManager_DeputyFor {
+            get {
+                return ResourceManager.GetString("PerformerSearchWordsManager_DeputyFor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Units I manage.
+        /// </summary>
+        internal static string PerformerSearchWordsManager_ManagedUnits {
+            get {
+                return ResourceManager.GetString("PerformerSearchWordsManager_ManagedUnits", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to My manager.
+        /// </summary>
+        internal static string PerformerSearchWordsManager_Manager {
+            get {
+                return ResourceManager.GetString("PerformerSearchWordsManager_Manager", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to My deputies.
+        /// </summary>
+        internal static string PerformerSearchWordsManager_MyDeputies {
+            get {
+                return ResourceManager.GetString("PerformerSearchWordsManager_MyDeputies", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to My subordinates.
+        /// </summary>
+        internal static string PerformerSearchWordsManager_Subordinates {
+            get {
+                return ResourceManager.GetString("PerformerSearchWordsManager_Subordinates", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to All my subordinates.
+        /// </summary>
+        internal static string PerformerSearchWordsManager_SubordinatesAll {
+            get {
+                return ResourceManager.GetString("PerformerSearchWordsManager_SubordinatesAll", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The opposite link of the card '{0}' cannot be deleted..
+        /// </summary>
+        internal static string ReferenceListService_CanNotDeleteOppositeLink {
+            get {
+                return ResourceManager.GetString("ReferenceListService_CanNotDeleteOppositeLink", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card: {0}.
+        /// </summary>
+        internal static string ReferenceListService_ObjectCard {
+            get {
+                return ResourceManager.GetString("ReferenceListService_ObjectCard", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Folder: {0}.
+        /// </summary>
+        internal static string ReferenceListService_ObjectFolder {
+            get {
+                return ResourceManager.GetString("ReferenceListService_ObjectFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Link: {0}.
+        /// </summary>
+        internal static string ReferenceListService_ObjectUrl {
+            get {
+                return ResourceManager.GetString("ReferenceListService_ObjectUrl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unknown card type.
+        /// </summary>
+        internal static string ReferenceListService_UnknownCardType {
+            get {
+                return ResourceManager.GetString("ReferenceListService_UnknownCardType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to a day off.
+        /// </summary>
+        internal static string RoleModelService_ConditionValueDateNotWork {
+            get {
+                return ResourceManager.GetString("RoleModelService_ConditionValueDateNotWork", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to a working day.
+        /// </summary>
+        internal static string RoleModelService_ConditionValueDateWork {
+            get {
+                return ResourceManager.GetString("RoleModelService_ConditionValueDateWork", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to off-hours.
+        /// </summary>
+        internal static string RoleModelService_ConditionValueTimeNotWork {
+            get {
+                return ResourceManager.GetString("RoleModelService_ConditionValueTimeNotWork", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to working hours.
+        /// </summary>
+        internal static string RoleModelService_ConditionValueTimeWork {
+            get {
+                return ResourceManager.GetString("RoleModelService_ConditionValueTimeWork", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} ({1}).
+        /// </summary>
+        internal static string RoleModelService_TemplateDynamicRoleName {
+            get {
+                return ResourceManager.GetString("RoleModelService_TemplateDynamicRoleName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to contains.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationContains {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationContains", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to equals.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationEquals {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationEquals", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to greater than.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationGreater {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationGreater", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to greater than or equal to.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationGreaterOrEquals {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationGreaterOrEquals", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to holds the position.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationHoldsPosition {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationHoldsPosition", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to is in the department.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationInDepartment {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationInDepartment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to is in the group.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationInGroup {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationInGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to is the manager of.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationIsManager {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationIsManager", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to less than.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationLess {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationLess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to less than or equal to.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationLessOrEquals {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationLessOrEquals", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to does not equal.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationNotEquals {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationNotEquals", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to is not in the department.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationNotInDepartment {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationNotInDepartment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to is not in the group.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationNotInGroup {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationNotInGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to is in the same department as.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationSameDepartment {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationSameDepartment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to starts with.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationStartsWith {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationStartsWith", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to whom I deputize.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterDeputized {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterDeputized", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to my deputy.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterDeputy {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterDeputy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to me.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterI {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterI", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to my manager.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterManager {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterManager", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to now.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterNow {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterNow", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to my subordinates.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterSubordinates {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterSubordinates", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to all my subordinates.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterSubordinatesAll {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterSubordinatesAll", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to permanent deputies of my subordinates.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterSubordinatesPermDeputies {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterSubordinatesPermDeputies", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to temporary deputies of my subordinates.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterSubordinatesTempDeputies {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterSubordinatesTempDeputies", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to today.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterToday {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterToday", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to deputy for signing.
+        /// </summary>
+        internal static string RoleModel_DeputyForSign {
+            get {
+                return ResourceManager.GetString("RoleModel_DeputyForSign", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The role '{0}' of the card kind '{1}' has wrong settings: {2}.
+        /// </summary>
+        internal static string RoleModel_Err_CommonRoleSettings {
+            get {
+                return ResourceManager.GetString("RoleModel_Err_CommonRoleSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The condition value of the field '{0}' is not set in the role '{1}' of the card [rest of string was truncated].
+        /// </summary>
+        internal static string RoleModel_Err_ConditionValueNotSet {
+            get {
+                return ResourceManager.GetString("RoleModel_Err_ConditionValueNotSet", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Field.
+        /// </summary>
+        internal static string RoleModel_Field {
+            get {
+                return ResourceManager.GetString("RoleModel_Field", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to first active deputy.
+        /// </summary>
+        internal static string RoleModel_FirstActiveDeputy {
+            get {
+                return ResourceManager.GetString("RoleModel_FirstActiveDeputy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to first active deputy for performing.
+        /// </summary>
+        internal static string RoleModel_FirstActiveDeputyByPerf {
+            get {
+                return ResourceManager.GetString("RoleModel_FirstActiveDeputyByPerf", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to first active deputy for signing.
+        /// </summary>
+        internal static string RoleModel_FirstActiveDeputyBySignature {
+            get {
+                return ResourceManager.GetString("RoleModel_FirstActiveDeputyBySignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to first active deputy of the responsible performer.
+        /// </summary>
+        internal static string RoleModel_FirstActiveDeputyOfTheResponsiblePerformer {
+            get {
+                return ResourceManager.GetString("RoleModel_FirstActiveDeputyOfTheResponsiblePerformer", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to first active permanent deputy.
+        /// </summary>
+        internal static string RoleModel_FirstActivePermanentDeputy {
+            get {
+                return ResourceManager.GetString("RoleModel_FirstActivePermanentDeputy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to first active temporary deputy.
+        /// </summary>
+        internal static string RoleModel_FirstActiveTempDeputy {
+            get {
+                return ResourceManager.GetString("RoleModel_FirstActiveTempDeputy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to I am inactive and my deputy is the first active one.
+        /// </summary>
+        internal static string RoleModel_InactiveMeIsFirstActive {
+            get {
+                return ResourceManager.GetString("RoleModel_InactiveMeIsFirstActive", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to I am the first permanent deputy.
+        /// </summary>
+        internal static string RoleModel_MeIsFirstPermanent {
+            get {
+                return ResourceManager.GetString("RoleModel_MeIsFirstPermanent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Everyone.
+        /// </summary>
+        internal static string RoleModel_Res_RoleEveryone {
+            get {
+                return ResourceManager.GetString("RoleModel_Res_RoleEveryone", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to an administrator.
+        /// </summary>
+        internal static string ServersService_AdministratorRoleGenetiveCase {
+            get {
+                return ResourceManager.GetString("ServersService_AdministratorRoleGenetiveCase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to an administrator.
+        /// </summary>
+        internal static string ServersService_AdministratorRoleInstrumentalCase {
+            get {
+                return ResourceManager.GetString("ServersService_AdministratorRoleInstrumentalCase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The main server already exists..
+        /// </summary>
+        internal static string ServersService_MainServerAlreadyExists {
+            get {
+                return ResourceManager.GetString("ServersService_MainServerAlreadyExists", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New server.
+        /// </summary>
+        internal static string ServersService_NewServerDefaultFullName {
+            get {
+                return ResourceManager.GetString("ServersService_NewServerDefaultFullName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Server.
+        /// </summary>
+        internal static string ServersService_NewServerDefaultShortName {
+            get {
+                return ResourceManager.GetString("ServersService_NewServerDefaultShortName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to a participant.
+        /// </summary>
+        internal static string ServersService_ParticipantRoleGenetiveCase {
+            get {
+                return ResourceManager.GetString("ServersService_ParticipantRoleGenetiveCase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to a participant.
+        /// </summary>
+        internal static string ServersService_ParticipantRoleInstrumentalCase {
+            get {
+                return ResourceManager.GetString("ServersService_ParticipantRoleInstrumentalCase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to a reader.
+        /// </summary>
+        internal static string ServersService_ReaderRoleGenetiveCase {
+            get {
+                return ResourceManager.GetString("ServersService_ReaderRoleGenetiveCase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to a reader.
+        /// </summary>
+        internal static string ServersService_ReaderRoleInstrumentalCase {
+            get {
+                return ResourceManager.GetString("ServersService_ReaderRoleInstrumentalCase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The server name is empty..
+        /// </summary>
+        internal static string ServersService_ServerNameIsEmpty {
+            get {
+                return ResourceManager.GetString("ServersService_ServerNameIsEmpty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A server with the short name '{0}' already exists..
+        /// </summary>
+        internal static string ServersService_ServerWithShortNameAlreadyExists {
+            get {
+                return ResourceManager.GetString("ServersService_ServerWithShortNameAlreadyExists", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Position.
+        /// </summary>
+        internal static string StaffDictionary_EmployeePositionNameFieldCaption {
+            get {
+                return ResourceManager.GetString("StaffDictionary_EmployeePositionNameFieldCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Position (short).
+        /// </summary>
+        internal static string StaffDictionary_EmployeePositionShortNameFieldCaption {
+            get {
+                return ResourceManager.GetString("StaffDictionary_EmployeePositionShortNameFieldCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Short name.
+        /// </summary>
+        internal static string StaffDictionary_EmployeeShortNameFieldCaption {
+            get {
+                return ResourceManager.GetString("StaffDictionary_EmployeeShortNameFieldCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unit.
+        /// </summary>
+        internal static string StaffDictionary_EmployeeUnitNameFieldCaption {
+            get {
+                return ResourceManager.GetString("StaffDictionary_EmployeeUnitNameFieldCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No.
+        /// </summary>
+        internal static string StaffDictionary_NoCaption {
+            get {
+                return ResourceManager.GetString("StaffDictionary_NoCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Adding the employee '{0}' to the group '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncAddingEmployeeToGroup {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncAddingEmployeeToGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error adding the employee '{0}' to the group '{1}': {2}.
+        /// </summary>
+        internal static string StaffDictionary_SyncAddingEmployeeToGroupError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncAddingEmployeeToGroupError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot create the personal folder of the employee '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotCreatePersonalFolder {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotCreatePersonalFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the employee '{0}' in the directory..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindADEmployee {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindADEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the group '{0}' in the directory..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindADGroup {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindADGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the directory group of the role '{0}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindADGroupForRole {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindADGroupForRole", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the role '{0}' in the directory..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindADRole {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindADRole", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the unit '{0}' in the directory..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindADUnit {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindADUnit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the domain '{0}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindDomain {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindDomain", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the group or role '{0}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindRoleGroupOrRole {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindRoleGroupOrRole", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the unit of the role '{0}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindRoleUnit {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindRoleUnit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error creating the folder of the employee '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncCreatingEmployeeFolderError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCreatingEmployeeFolderError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error creating the folder of the unit '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncCreatingUnitFolderError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCreatingUnitFolderError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The domain name cannot be empty..
+        /// </summary>
+        internal static string StaffDictionary_SyncDomainNameCannotBeEmpty {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncDomainNameCannotBeEmpty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee '{0}' deleted..
+        /// </summary>
+        internal static string StaffDictionary_SyncEmployeeDeleted {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncEmployeeDeleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error deleting the employee '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncEmployeeDeletingError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncEmployeeDeletingError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The domain of the employee '{0}' differs from the domain of the unit..
+        /// </summary>
+        internal static string StaffDictionary_SyncEmployeeDomainDifferFromUnitDomain {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncEmployeeDomainDifferFromUnitDomain", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Synchronization finished..
+        /// </summary>
+        internal static string StaffDictionary_SyncEnd {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncEnd", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Folder '{0}' created for '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncFolderCreated {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncFolderCreated", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Group '{0}' deleted..
+        /// </summary>
+        internal static string StaffDictionary_SyncGroupDeleted {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncGroupDeleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error deleting the group '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncGroupDeletingError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncGroupDeletingError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Synchronizing groups..
+        /// </summary>
+        internal static string StaffDictionary_SyncGroups {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncGroups", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Groups synchronized..
+        /// </summary>
+        internal static string StaffDictionary_SyncGroupsCompleted {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncGroupsCompleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The account of the employee '{0}' is not correct..
+        /// </summary>
+        internal static string StaffDictionary_SyncIncorrectEmployeeAccount {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncIncorrectEmployeeAccount", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The account of the group '{0}' is not correct..
+        /// </summary>
+        internal static string StaffDictionary_SyncIncorrectGroupAccount {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncIncorrectGroupAccount", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Removing the employee '{0}' from the group '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncRemovingEmployeeFromGroup {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncRemovingEmployeeFromGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error removing employees from the group '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncRemovingEmployeesFromGroupError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncRemovingEmployeesFromGroupError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Synchronizing roles..
+        /// </summary>
+        internal static string StaffDictionary_SyncRoles {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncRoles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Roles synchronized..
+        /// </summary>
+        internal static string StaffDictionary_SyncRolesCompleted {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncRolesCompleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Saving the certificate of the employee '{0}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncSaveSertificate {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncSaveSertificate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Synchronization started..
+        /// </summary>
+        internal static string StaffDictionary_SyncStart {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncStart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Existing employee '{0}' transferred..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferredExistingEmployee {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferredExistingEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Moved employee '{0}' transferred to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferredMovedEmployee {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferredMovedEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New employee '{0}' transferred to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferredNewEmployee {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferredNewEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error transferring the employee '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringEmployeeError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringEmployeeError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the existing group '{0}' to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringExistingGroup {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringExistingGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error transferring the existing group '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringExistingGroupError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringExistingGroupError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the existing unit '{0}' to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringExistingUnit {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringExistingUnit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error transferring the existing unit '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringExistingUnitError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringExistingUnitError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the group '{0}' to the directory '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringGroupToAD {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringGroupToAD", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the moved group '{0}' to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringMovedGroup {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringMovedGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the moved unit '{0}' to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringMovedUnit {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringMovedUnit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the new group '{0}' to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringNewGroup {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringNewGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error transferring the group '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringNewOrMovedGroupError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringNewOrMovedGroupError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error transferring the unit '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringNewOrMovedUnitError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringNewOrMovedUnitError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the new unit '{0}' to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringNewUnit {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringNewUnit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the role '{0}' to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringRole {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringRole", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error transferring the role '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringRoleError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringRoleError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the role '{0}' to the directory '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringRoleToAD {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringRoleToAD", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Synchronization stopped..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringStoped {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringStoped", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the unit '{0}' to the directory '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringUnitToAD {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringUnitToAD", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unit '{0}' deleted..
+        /// </summary>
+        internal static string StaffDictionary_SyncUnitDeleted {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncUnitDeleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error deleting the unit '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncUnitDeletingError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncUnitDeletingError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The unit '{0}' is not synchronized with the directory..
+        /// </summary>
+        internal static string StaffDictionary_SyncUnitNotSynchronizable {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncUnitNotSynchronizable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The parent folder of the unit '{0}' is not specified..
+        /// </summary>
+        internal static string StaffDictionary_SyncUnitParentFolderNotSpecified {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncUnitParentFolderNotSpecified", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Synchronizing units..
+        /// </summary>
+        internal static string StaffDictionary_SyncUnits {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncUnits", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Units synchronized..
+        /// </summary>
+        internal static string StaffDictionary_SyncUnitsCompleted {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncUnitsCompleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unit address.
+        /// </summary>
+        internal static string StaffDictionary_UnitAddressFieldCaption {
+            get {
+                return ResourceManager.GetString("StaffDictionary_UnitAddressFieldCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Additional fields.
+        /// </summary>
+        internal static string StaffDictionary_ViewFieldsDynamicFieldsGroupCaption {
+            get {
+                return ResourceManager.GetString("StaffDictionary_ViewFieldsDynamicFieldsGroupCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Yes.
+        /// </summary>
+        internal static string StaffDictionary_YesCaption {
+            get {
+                return ResourceManager.GetString("StaffDictionary_YesCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to synchronize the group '{0}'..
+        /// </summary>
+        internal static string StaffGroupADSaver_UnableToSyncGroup {
+            get {
+                return ResourceManager.GetString("StaffGroupADSaver_UnableToSyncGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to synchronize the member '{0}' of the group '{1}'..
+        /// </summary>
+        internal static string StaffGroupADSaver_UnableToSyncGroupMember {
+            get {
+                return ResourceManager.GetString("StaffGroupADSaver_UnableToSyncGroupMember", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to synchronize the members of the group '{0}'..
+        /// </summary>
+        internal static string StaffGroupADSaver_UnableToSyncGroupMembers {
+            get {
+                return ResourceManager.GetString("StaffGroupADSaver_UnableToSyncGroupMembers", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to synchronize the member '{0}' of the role '{1}'..
+        /// </summary>
+        internal static string StaffGroupADSaver_UnableToSyncRoleMember {
+            get {
+                return ResourceManager.GetString("StaffGroupADSaver_UnableToSyncRoleMember", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to synchronize the members of the role '{0}'..
+        /// </summary>
+        internal static string StaffGroupADSaver_UnableToSyncRoleMembers {
+            get {
+                return ResourceManager.GetString("StaffGroupADSaver_UnableToSyncRoleMembers", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to synchronize the role '{0}'..
+        /// </summary>
+        internal static string StaffRoleADSaver_UnableToSyncRole {
+            get {
+                return ResourceManager.GetString("StaffRoleADSaver_UnableToSyncRole", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to find the employee of the account '{0}'..
+        /// </summary>
+        internal static string StaffService_Error_UnableToGetSessionEmployee {
+            get {
+                return ResourceManager.GetString("StaffService_Error_UnableToGetSessionEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to act on behalf of another user..
+        /// </summary>
+        internal static string StaffService_Error_UnableToImpersonate {
+            get {
+                return ResourceManager.GetString("StaffService_Error_UnableToImpersonate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Administrator.
+        /// </summary>
+        internal static string StaffService_GroupRoleAdministrator {
+            get {
+                return ResourceManager.GetString("StaffService_GroupRoleAdministrator", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Participant.
+        /// </summary>
+        internal static string StaffService_GroupRoleParticipant {
+            get {
+                return ResourceManager.GetString("StaffService_GroupRoleParticipant", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reader.
+        /// </summary>
+        internal static string StaffService_GroupRoleReader {
+            get {
+                return ResourceManager.GetString("StaffService_GroupRoleReader", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to &lt;p&gt;You have been added to the work group &lt;b&gt;{0}&lt;/b&gt; in the role of {1}.&lt;/p&gt;&lt;p&gt;{2[rest of string was truncated].
+        /// </summary>
+        internal static string StaffService_MailNotificationAddUserToWorkGroupBody {
+            get {
+                return ResourceManager.GetString("StaffService_MailNotificationAddUserToWorkGroupBody", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to You have been added to a work group.
+        /// </summary>
+        internal static string StaffService_MailNotificationAddUserToWorkGroupTheme {
+            get {
+                return ResourceManager.GetString("StaffService_MailNotificationAddUserToWorkGroupTheme", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to &lt;p&gt;You have been removed from the work group &lt;b&gt;{0}&lt;/b&gt;.&lt;/p&gt;&lt;p&gt;{1}&lt;/p&gt;.
+        /// </summary>
+        internal static string StaffService_MailNotificationRemoveUserFromWorkGroupBody {
+            get {
+                return ResourceManager.GetString("StaffService_MailNotificationRemoveUserFromWorkGroupBody", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to You have been removed from a work group.
+        /// </summary>
+        internal static string StaffService_MailNotificationRemoveUserFromWorkGroupTheme {
+            get {
+                return ResourceManager.GetString("StaffService_MailNotificationRemoveUserFromWorkGroupTheme", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to &lt;p&gt;The work group &lt;b&gt;{0}&lt;/b&gt;, in which you were {1}, has been removed.&lt;/p&gt;&lt;p&gt;{2}[rest of string was truncated].
+        /// </summary>
+        internal static string StaffService_MailNotificationRemoveWorkGroupBody {
+            get {
+                return ResourceManager.GetString("StaffService_MailNotificationRemoveWorkGroupBody", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A work group has been removed.
+        /// </summary>
+        internal static string StaffService_MailNotificationRemoveWorkGroupTheme {
+            get {
+                return ResourceManager.GetString("StaffService_MailNotificationRemoveWorkGroupTheme", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to synchronize the employee '{0}' of the unit '{1}': {2}.
+        /// </summary>
+        internal static string StaffUnitADSaver_UnableToSyncEmployee {
+            get {
+                return ResourceManager.GetString("StaffUnitADSaver_UnableToSyncEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The employee has no account..
+        /// </summary>
+        internal static string StaffUnitADSaver_UnspecifiedEmployeeAccount {
+            get {
+                return ResourceManager.GetString("StaffUnitADSaver_UnspecifiedEmployeeAccount", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Operation {0}.
+        /// </summary>
+        internal static string StateOperationName_OperationDefaultName {
+            get {
+                return ResourceManager.GetString("StateOperationName_OperationDefaultName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Errors occurred while starting the business processes of the card '{0}'..
+        /// </summary>
+        internal static string StateService_ErrorStartProcesses {
+            get {
+                return ResourceManager.GetString("StateService_ErrorStartProcesses", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0}: {1}.
+        /// </summary>
+        internal static string StateService_StartProcessErrorDetail {
+            get {
+                return ResourceManager.GetString("StateService_StartProcessErrorDetail", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to State {0}.
+        /// </summary>
+        internal static string State_DefaultName {
+            get {
+                return ResourceManager.GetString("State_DefaultName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Answer.
+        /// </summary>
+        internal static string SurveyService_AnswerSignature {
+            get {
+                return ResourceManager.GetString("SurveyService_AnswerSignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The reference list '{0}' is locked by {1}..
+        /// </summary>
+        internal static string TaskListService_ReferenceListLockedByUser {
+            get {
+                return ResourceManager.GetString("TaskListService_ReferenceListLockedByUser", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task list is locked..
+        /// </summary>
+        internal static string TaskListService_TaskListLocked {
+            get {
+                return ResourceManager.GetString("TaskListService_TaskListLocked", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task '{0}' is locked by {1}..
+        /// </summary>
+        internal static string TaskListService_TaskLockedByUser {
+            get {
+                return ResourceManager.GetString("TaskListService_TaskLockedByUser", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The saved view of the task tree does not exist..
+        /// </summary>
+        internal static string TaskListService_TaskTreeSavedViewNotExists {
+            get {
+                return ResourceManager.GetString("TaskListService_TaskTreeSavedViewNotExists", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task '{0}' is waiting for acceptance.
+        /// </summary>
+        internal static string TaskService_AcceptanceMailNotificationInfo {
+            get {
+                return ResourceManager.GetString("TaskService_AcceptanceMailNotificationInfo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task '{0}' has been completed and is waiting for your acceptance as controll[rest of string was truncated].
+        /// </summary>
+        internal static string TaskService_AcceptanceMailNotificationInfoBodyForController {
+            get {
+                return ResourceManager.GetString("TaskService_AcceptanceMailNotificationInfoBodyForController", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task '{0}' has been completed and is waiting for your acceptance as responsi[rest of string was truncated].
+        /// </summary>
+        internal static string TaskService_AcceptanceMailNotificationInfoBodyForResponciblePerformer {
+            get {
+                return ResourceManager.GetString("TaskService_AcceptanceMailNotificationInfoBodyForResponciblePerformer", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Author.
+        /// </summary>
+        internal static string TaskService_Author {
+            get {
+                return ResourceManager.GetString("TaskService_Author", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The end date has been changed to {0}..
+        /// </summary>
+        internal static string TaskService_ChangeExecutionDateComment {
+            get {
+                return ResourceManager.GetString("TaskService_ChangeExecutionDateComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Fill in the required fields: .
+        /// </summary>
+        internal static string TaskService_CompleteRequiredFields {
+            get {
+                return ResourceManager.GetString("TaskService_CompleteRequiredFields", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task '{0}' completed.
+        /// </summary>
+        internal static string TaskService_CompletionMailNotificationInfo {
+            get {
+                return ResourceManager.GetString("TaskService_CompletionMailNotificationInfo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task '{0}' has been completed by {1}: {2}.
+        /// </summary>
+        internal static string TaskService_CompletionMailNotificationInfoBody {
+            get {
+                return ResourceManager.GetString("TaskService_CompletionMailNotificationInfoBody", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The results of the task '{0}' have been copied to the parent task '{1}'..
+        /// </summary>
+        internal static string TaskService_CopiedResultsToParentTask {
+            get {
+                return ResourceManager.GetString("TaskService_CopiedResultsToParentTask", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to several employees.
+        /// </summary>
+        internal static string TaskService_DelegateAlternate {
+            get {
+                return ResourceManager.GetString("TaskService_DelegateAlternate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The delegate was not found..
+        /// </summary>
+        internal static string TaskService_DelegateNotFound {
+            get {
+                return ResourceManager.GetString("TaskService_DelegateNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Automatic delegation.
+        /// </summary>
+        internal static string TaskService_DelegateReasonAutomatic {
+            get {
+                return ResourceManager.GetString("TaskService_DelegateReasonAutomatic", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delegation.
+        /// </summary>
+        internal static string TaskService_DelegateReasonDelegation {
+            get {
+                return ResourceManager.GetString("TaskService_DelegateReasonDelegation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The performer is not active.
+        /// </summary>
+        internal static string TaskService_DelegateReasonPerformerNotActive {
+            get {
+                return ResourceManager.GetString("TaskService_DelegateReasonPerformerNotActive", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parallel.
+        /// </summary>
+        internal static string TaskService_ExecutionTypeParallel {
+            get {
+                return ResourceManager.GetString("TaskService_ExecutionTypeParallel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Serial.
+        /// </summary>
+        internal static string TaskService_ExecutionTypeSerial {
+            get {
+                return ResourceManager.GetString("TaskService_ExecutionTypeSerial", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task fields.
+        /// </summary>
+        internal static string TaskService_FieldsSignature {
+            get {
+                return ResourceManager.GetString("TaskService_FieldsSignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to All performers of the task are inactive and have no active deputies..
+        /// </summary>
+        internal static string TaskService_InactivePerformers {
+            get {
+                return ResourceManager.GetString("TaskService_InactivePerformers", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Manual delegation is not allowed for this task..
+        /// </summary>
+        internal static string TaskService_ManualDelegationNotAllowed {
+            get {
+                return ResourceManager.GetString("TaskService_ManualDelegationNotAllowed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Name.
+        /// </summary>
+        internal static string TaskService_Name {
+            get {
+                return ResourceManager.GetString("TaskService_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add a report to complete the task..
+        /// </summary>
+        internal static string TaskService_NeedAddReport {
+            get {
+                return ResourceManager.GetString("TaskService_NeedAddReport", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add a report file to complete the task..
+        /// </summary>
+        internal static string TaskService_NeedAddReportFile {
+            get {
+                return ResourceManager.GetString("TaskService_NeedAddReportFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Performers.
+        /// </summary>
+        internal static string TaskService_Performers {
+            get {
+                return ResourceManager.GetString("TaskService_Performers", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task '{0}' rejected.
+        /// </summary>
+        internal static string TaskService_RejectionMailNotificationInfo {
+            get {
+                return ResourceManager.GetString("TaskService_RejectionMailNotificationInfo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task '{0}' has been rejected by {1}: {2}.
+        /// </summary>
+        internal static string TaskService_RejectionMailNotificationInfoBody {
+            get {
+                return ResourceManager.GetString("TaskService_RejectionMailNotificationInfoBody", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task '{0}' has been rejected by {1}: {2}. Comment: {3}.
+        /// </summary>
+        internal static string TaskService_RejectionMailNotificationInfoBodyWithComment {
+            get {
+                return ResourceManager.GetString("TaskService_RejectionMailNotificationInfoBodyWithComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task accepted.
+        /// </summary>
+        internal static string TaskService_TaskAccept {
+            get {
+                return ResourceManager.GetString("TaskService_TaskAccept", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task completed.
+        /// </summary>
+        internal static string TaskService_TaskComplete {
+            get {
+                return ResourceManager.GetString("TaskService_TaskComplete", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task '{0}' is not completed..
+        /// </summary>
+        internal static string TaskService_TaskIsNotInCompletedState {
+            get {
+                return ResourceManager.GetString("TaskService_TaskIsNotInCompletedState", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task is not a template..
+        /// </summary>
+        internal static string TaskService_TaskIsNotTemplate {
+            get {
+                return ResourceManager.GetString("TaskService_TaskIsNotTemplate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task returned from delegation.
+        /// </summary>
+        internal static string TaskService_TaskReturnFromDelegation {
+            get {
+                return ResourceManager.GetString("TaskService_TaskReturnFromDelegation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task template was not found..
+        /// </summary>
+        internal static string TaskService_TaskTemplateNotFound {
+            get {
+                return ResourceManager.GetString("TaskService_TaskTemplateNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task template does not suit this card kind..
+        /// </summary>
+        internal static string TaskService_WrongTaskTemplate {
+            get {
+                return ResourceManager.GetString("TaskService_WrongTaskTemplate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task.
+        /// </summary>
+        internal static string TaskTreeNodeInfo_TaskText {
+            get {
+                return ResourceManager.GetString("TaskTreeNodeInfo_TaskText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to read the hash algorithm settings of the time-stamp service..
+        /// </summary>
+        internal static string TspService_UnableToGetAlgorithmSettings {
+            get {
+                return ResourceManager.GetString("TspService_UnableToGetAlgorithmSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to read the address of the time-stamp service..
+        /// </summary>
+        internal static string TspService_UnableToGetServiceAddress {
+            get {
+                return ResourceManager.GetString("TspService_UnableToGetServiceAddress", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file to check in was not found: {0}.
+        /// </summary>
+        internal static string VersioningService_ErrorCheckInFileNotFound {
+            get {
+                return ResourceManager.GetString("VersioningService_ErrorCheckInFileNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file cannot be checked in: it is locked by {0}..
+        /// </summary>
+        internal static string VersioningService_ErrorCheckInLocked {
+            get {
+                return ResourceManager.GetString("VersioningService_ErrorCheckInLocked", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file cannot be checked in: it is not checked out..
+        /// </summary>
+        internal static string VersioningService_ErrorCheckInNotLocked {
+            get {
+                return ResourceManager.GetString("VersioningService_ErrorCheckInNotLocked", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file is already checked out..
+        /// </summary>
+        internal static string VersioningService_ErrorCheckOutCheckedOut {
+            get {
+                return ResourceManager.GetString("VersioningService_ErrorCheckOutCheckedOut", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file cannot be checked out: it is locked..
+        /// </summary>
+        internal static string VersioningService_ErrorCheckOutLocked {
+            get {
+                return ResourceManager.GetString("VersioningService_ErrorCheckOutLocked", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The version to download was not found..
+        /// </summary>
+        internal static string VersioningService_ErrorDownloadVersionNotFound {
+            get {
+                return ResourceManager.GetString("VersioningService_ErrorDownloadVersionNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file path is too long..
+        /// </summary>
+        internal static string VersioningService_ErrorOverflowFileLength {
+            get {
+                return ResourceManager.GetString("VersioningService_ErrorOverflowFileLength", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The check-out cannot be undone..
+        /// </summary>
+        internal static string VersioningService_ErrorUndoCheckOutGeneral {
+            get {
+                return ResourceManager.GetString("VersioningService_ErrorUndoCheckOutGeneral", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The check-out cannot be undone: the file is locked by {0}..
+        /// </summary>
+        internal static string VersioningService_ErrorUndoCheckOutLocked {
+            get {
+                return ResourceManager.GetString("VersioningService_ErrorUndoCheckOutLocked", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file does not exist: {0}.
+        /// </summary>
+        internal static string VersioningService_FileNotExists {
+            get {
+                return ResourceManager.GetString("VersioningService_FileNotExists", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file operation was canceled..
+        /// </summary>
+        internal static string VersioningService_OperationCanceled {
+            get {
+                return ResourceManager.GetString("VersioningService_OperationCanceled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to unknown user.
+        /// </summary>
+        internal static string VersioningService_UnknownUser {
+            get {
+                return ResourceManager.GetString("VersioningService_UnknownUser", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to &lt;?xml version="1.0" encoding="utf-8"?&gt;[rest of string was truncated].
+        /// </summary>
+        internal static string MailXslt {
+            get {
+                return ResourceManager.GetString("MailXslt", resourceCulture);
+            }
+        }
     }
 }

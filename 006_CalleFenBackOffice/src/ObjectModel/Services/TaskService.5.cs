@@ -120,7 +120,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				// The kind's own XSLT takes precedence over the built-in mail template whenever it
 				// has any non-blank text.
 				string xslt = string.IsNullOrWhiteSpace(settings.EmailNotification.MessageXslt) ?
-					CalleFen.BackOffice.ObjectModel.Resources.MailXslt :
+					Resources.MailXslt :
 					settings.EmailNotification.MessageXslt;
 				XElement xml = this.CreateMailInfoXml(task, mailType, taskCardUrl);
 				xml.Add(CreateEmployeeElement(receiver, taskCardUrl));
@@ -380,7 +380,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 			{
 				case BeautifulMailType.Completion:
 					message = string.Format(
-							CalleFen.BackOffice.ObjectModel.Resources.TaskService_CompletionMailNotificationInfoBody,
+							Resources.TaskService_CompletionMailNotificationInfoBody,
 							task.MainInfo.Name,
 							task.MainInfo.CompletedUser.DisplayName,
 							taskCardUrl
@@ -396,7 +396,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 					if (string.IsNullOrEmpty(comment))
 					{
 						message = string.Format(
-							CalleFen.BackOffice.ObjectModel.Resources.TaskService_RejectionMailNotificationInfoBody,
+							Resources.TaskService_RejectionMailNotificationInfoBody,
 							task.MainInfo.Name,
 							task.MainInfo.RejectedUser.DisplayName,
 							taskCardUrl
@@ -405,7 +405,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 					else
 					{
 						message = string.Format(
-							CalleFen.BackOffice.ObjectModel.Resources.TaskService_RejectionMailNotificationInfoBodyWithComment,
+							Resources.TaskService_RejectionMailNotificationInfoBodyWithComment,
 							task.MainInfo.Name,
 							task.MainInfo.RejectedUser.DisplayName,
 							taskCardUrl,
@@ -418,8 +418,8 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 					{
 						message = string.Format(
 								this.Context.GetObjectRef(task.MainInfo.Controller).Id == task.MainInfo.ResponsibleTaskPerformerId ?
-									CalleFen.BackOffice.ObjectModel.Resources.TaskService_AcceptanceMailNotificationInfoBodyForResponciblePerformer :
-									CalleFen.BackOffice.ObjectModel.Resources.TaskService_AcceptanceMailNotificationInfoBodyForController,
+									Resources.TaskService_AcceptanceMailNotificationInfoBodyForResponciblePerformer :
+									Resources.TaskService_AcceptanceMailNotificationInfoBodyForController,
 								task.MainInfo.Name,
 								taskCardUrl
 								);
@@ -432,7 +432,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 							throw Error.ArgumentNull("task.MainInfo.ResponsibleTaskPerformerId");
 						var user = Context.GetObject<StaffEmployee>(task.MainInfo.ResponsibleTaskPerformerId);
 						message = string.Format(
-							CalleFen.BackOffice.ObjectModel.Resources.TaskService_AcceptanceMailNotificationInfoBodyForResponciblePerformer,
+							Resources.TaskService_AcceptanceMailNotificationInfoBodyForResponciblePerformer,
 							task.MainInfo.Name,
 							taskCardUrl
 							);

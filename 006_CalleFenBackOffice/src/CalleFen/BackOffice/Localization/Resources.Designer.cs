@@ -64,5 +64,293 @@ namespace CalleFen.BackOffice.Localization {
                 return ResourceManager.GetString("Error_ServiceNotAvailable", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the employee '{0}' in the directory..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindADEmployee {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindADEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the directory group of the role '{0}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindADGroupForRole {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindADGroupForRole", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the domain '{0}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindDomain {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindDomain", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The domain name cannot be empty..
+        /// </summary>
+        internal static string StaffDictionary_SyncDomainNameCannotBeEmpty {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncDomainNameCannotBeEmpty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Synchronization finished..
+        /// </summary>
+        internal static string StaffDictionary_SyncEnd {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncEnd", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Synchronizing groups..
+        /// </summary>
+        internal static string StaffDictionary_SyncGroups {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncGroups", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Groups synchronized..
+        /// </summary>
+        internal static string StaffDictionary_SyncGroupsCompleted {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncGroupsCompleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Synchronizing roles..
+        /// </summary>
+        internal static string StaffDictionary_SyncRoles {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncRoles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Roles synchronized..
+        /// </summary>
+        internal static string StaffDictionary_SyncRolesCompleted {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncRolesCompleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Synchronization started..
+        /// </summary>
+        internal static string StaffDictionary_SyncStart {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncStart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Synchronization stopped..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringStoped {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringStoped", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Synchronizing units..
+        /// </summary>
+        internal static string StaffDictionary_SyncUnits {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncUnits", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Units synchronized..
+        /// </summary>
+        internal static string StaffDictionary_SyncUnitsCompleted {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncUnitsCompleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Additional file.
+        /// </summary>
+        internal static string DocumentService_AdditionalFileType {
+            get {
+                return ResourceManager.GetString("DocumentService_AdditionalFileType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The document has no card kind, so it cannot be exported to HTML..
+        /// </summary>
+        internal static string DocumentService_ExportDocumentToHtml_No_CardKind {
+            get {
+                return ResourceManager.GetString("DocumentService_ExportDocumentToHtml_No_CardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A file named '{0}' has already been added..
+        /// </summary>
+        internal static string DocumentService_FileWithTheSameNameHasAlreadyBeenAdded {
+            get {
+                return ResourceManager.GetString("DocumentService_FileWithTheSameNameHasAlreadyBeenAdded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main file.
+        /// </summary>
+        internal static string DocumentService_MainFileType {
+            get {
+                return ResourceManager.GetString("DocumentService_MainFileType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to You do not have enough rights for the operation '{0}'..
+        /// </summary>
+        internal static string MessageNotEnoughRightsOperation {
+            get {
+                return ResourceManager.GetString("MessageNotEnoughRightsOperation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Adding the employee '{0}' to the group '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncAddingEmployeeToGroup {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncAddingEmployeeToGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error adding the employee '{0}' to the group '{1}': {2}.
+        /// </summary>
+        internal static string StaffDictionary_SyncAddingEmployeeToGroupError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncAddingEmployeeToGroupError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the group '{0}' in the directory..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindADGroup {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindADGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Group '{0}' deleted..
+        /// </summary>
+        internal static string StaffDictionary_SyncGroupDeleted {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncGroupDeleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error deleting the group '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncGroupDeletingError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncGroupDeletingError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The account of the employee '{0}' is not correct..
+        /// </summary>
+        internal static string StaffDictionary_SyncIncorrectEmployeeAccount {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncIncorrectEmployeeAccount", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The account of the group '{0}' is not correct..
+        /// </summary>
+        internal static string StaffDictionary_SyncIncorrectGroupAccount {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncIncorrectGroupAccount", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Removing the employee '{0}' from the group '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncRemovingEmployeeFromGroup {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncRemovingEmployeeFromGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error removing employees from the group '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncRemovingEmployeesFromGroupError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncRemovingEmployeesFromGroupError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the existing group '{0}' to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringExistingGroup {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringExistingGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error transferring the existing group '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringExistingGroupError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringExistingGroupError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the moved group '{0}' to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringMovedGroup {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringMovedGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the new group '{0}' to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringNewGroup {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringNewGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error transferring the group '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringNewOrMovedGroupError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringNewOrMovedGroupError", resourceCulture);
+            }
+        }
     }
 }

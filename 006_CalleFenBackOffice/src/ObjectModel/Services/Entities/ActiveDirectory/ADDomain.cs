@@ -1,6 +1,5 @@
 using System;
 using System.DirectoryServices;
-using CalleFen.BackOffice.ObjectModel.Services.Entities.ObjectModel;
 
 namespace CalleFen.BackOffice.ObjectModel.Services.Entities.ActiveDirectory
 {

@@ -1,6 +1,5 @@
 using System;
 using CalleFen.Platform.ObjectModel;
-using CalleFen.BackOffice.ObjectModel.EDS;
 using CalleFen.Platform.Data.Metadata.CardModel;
 using System.ComponentModel;
 using System.IO;

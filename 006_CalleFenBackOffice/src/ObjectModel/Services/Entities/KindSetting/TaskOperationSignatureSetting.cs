@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using CalleFen.Platform.ObjectModel;
-using CalleFen.BackOffice.ObjectModel.EDS;
 using CalleFen.BackOffice.ObjectModel.Services;
 
 namespace CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting
