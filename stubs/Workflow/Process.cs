@@ -27,6 +27,14 @@ namespace CalleFen.Workflow.Objects
 		Erase = 1,
 	}
 
+	/// <summary>How the actions of a process run: side by side, one after another, or as a script.</summary>
+	public enum ProcessRunMode
+	{
+		Parallel = 0,
+		Sequential = 1,
+		Scenario = 2,
+	}
+
 	public enum VarTypeEnum
 	{
 		Card = 0,
@@ -64,6 +72,11 @@ namespace CalleFen.Workflow.Objects
 		public Guid TemplateProcess { get; set; }
 
 		public bool ReadyToRun { get; set; }
+
+		public ProcessRunMode RunMode { get; set; }
+
+		/// <summary>The account the process runs on behalf of.</summary>
+		public string Owner { get; set; }
 
 		public VariableCollection Variables { get; }
 
@@ -123,6 +136,8 @@ namespace CalleFen.Workflow.Objects
 				Name = this.Name,
 				ExecutionMode = this.ExecutionMode,
 				AfterFinishBehavior = this.AfterFinishBehavior,
+				RunMode = this.RunMode,
+				Owner = this.Owner,
 			};
 			foreach (DictionaryEntry entry in this.Variables)
 				((Variable)entry.Value).CopyTo(copy.Variables.Add((Guid)entry.Key));

@@ -3151,5 +3151,4856 @@ namespace CalleFen.BackOffice {
                 return ResourceManager.GetString("MailXslt", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allowed card types.
+        /// </summary>
+        internal static string Category_AllowedCardTypes {
+            get {
+                return ResourceManager.GetString("Category_AllowedCardTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allowed link types.
+        /// </summary>
+        internal static string Category_AllowedLinkTypes {
+            get {
+                return ResourceManager.GetString("Category_AllowedLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card kinds.
+        /// </summary>
+        internal static string Category_CardKinds {
+            get {
+                return ResourceManager.GetString("Category_CardKinds", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Completion.
+        /// </summary>
+        internal static string Category_Completion {
+            get {
+                return ResourceManager.GetString("Category_Completion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Completion main.
+        /// </summary>
+        internal static string Category_CompletionMain {
+            get {
+                return ResourceManager.GetString("Category_CompletionMain", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Completion parameters.
+        /// </summary>
+        internal static string Category_CompletionParameters {
+            get {
+                return ResourceManager.GetString("Category_CompletionParameters", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default attached files.
+        /// </summary>
+        internal static string Category_DefaultAttachedFiles {
+            get {
+                return ResourceManager.GetString("Category_DefaultAttachedFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default main files.
+        /// </summary>
+        internal static string Category_DefaultMainFiles {
+            get {
+                return ResourceManager.GetString("Category_DefaultMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delegation.
+        /// </summary>
+        internal static string Category_Delegation {
+            get {
+                return ResourceManager.GetString("Category_Delegation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Depending on related tasks completion.
+        /// </summary>
+        internal static string Category_DependingOnRelatedTasksCompletion {
+            get {
+                return ResourceManager.GetString("Category_DependingOnRelatedTasksCompletion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document kind settings.
+        /// </summary>
+        internal static string Category_DocumentKindSettings {
+            get {
+                return ResourceManager.GetString("Category_DocumentKindSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document signature.
+        /// </summary>
+        internal static string Category_DocumentSignature {
+            get {
+                return ResourceManager.GetString("Category_DocumentSignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee settings.
+        /// </summary>
+        internal static string Category_EmployeeSettings {
+            get {
+                return ResourceManager.GetString("Category_EmployeeSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export.
+        /// </summary>
+        internal static string Category_Export {
+            get {
+                return ResourceManager.GetString("Category_Export", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Fields.
+        /// </summary>
+        internal static string Category_Fields {
+            get {
+                return ResourceManager.GetString("Category_Fields", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Group settings.
+        /// </summary>
+        internal static string Category_GroupSettings {
+            get {
+                return ResourceManager.GetString("Category_GroupSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kind settings.
+        /// </summary>
+        internal static string Category_KindSettings {
+            get {
+                return ResourceManager.GetString("Category_KindSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Labels.
+        /// </summary>
+        internal static string Category_Labels {
+            get {
+                return ResourceManager.GetString("Category_Labels", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main document link types.
+        /// </summary>
+        internal static string Category_MainDocumentLinkTypes {
+            get {
+                return ResourceManager.GetString("Category_MainDocumentLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Operation signatures.
+        /// </summary>
+        internal static string Category_OperationSignatures {
+            get {
+                return ResourceManager.GetString("Category_OperationSignatures", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Performing.
+        /// </summary>
+        internal static string Category_Performing {
+            get {
+                return ResourceManager.GetString("Category_Performing", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Properties.
+        /// </summary>
+        internal static string Category_Properties {
+            get {
+                return ResourceManager.GetString("Category_Properties", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to References.
+        /// </summary>
+        internal static string Category_References {
+            get {
+                return ResourceManager.GetString("Category_References", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rejection.
+        /// </summary>
+        internal static string Category_Rejection {
+            get {
+                return ResourceManager.GetString("Category_Rejection", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Role settings.
+        /// </summary>
+        internal static string Category_RoleSettings {
+            get {
+                return ResourceManager.GetString("Category_RoleSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Route kind settings.
+        /// </summary>
+        internal static string Category_RouteKindSettings {
+            get {
+                return ResourceManager.GetString("Category_RouteKindSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Routing.
+        /// </summary>
+        internal static string Category_Routing {
+            get {
+                return ResourceManager.GetString("Category_Routing", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Search word settings.
+        /// </summary>
+        internal static string Category_SearchWordSettings {
+            get {
+                return ResourceManager.GetString("Category_SearchWordSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task copy.
+        /// </summary>
+        internal static string Category_TaskCopy {
+            get {
+                return ResourceManager.GetString("Category_TaskCopy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task group kind.
+        /// </summary>
+        internal static string Category_TaskGroupKind {
+            get {
+                return ResourceManager.GetString("Category_TaskGroupKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task group kind settings.
+        /// </summary>
+        internal static string Category_TaskGroupKindSettings {
+            get {
+                return ResourceManager.GetString("Category_TaskGroupKindSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task kind.
+        /// </summary>
+        internal static string Category_TaskKind {
+            get {
+                return ResourceManager.GetString("Category_TaskKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transformations.
+        /// </summary>
+        internal static string Category_Transformations {
+            get {
+                return ResourceManager.GetString("Category_Transformations", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unique attributes.
+        /// </summary>
+        internal static string Category_UniqueAttributes {
+            get {
+                return ResourceManager.GetString("Category_UniqueAttributes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unit settings.
+        /// </summary>
+        internal static string Category_UnitSettings {
+            get {
+                return ResourceManager.GetString("Category_UnitSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add new item type.
+        /// </summary>
+        internal static string Name_AddNewItemType {
+            get {
+                return ResourceManager.GetString("Name_AddNewItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Base universal item type.
+        /// </summary>
+        internal static string Name_AddNewItemType_BaseUniversalItemType {
+            get {
+                return ResourceManager.GetString("Name_AddNewItemType_BaseUniversalItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Additional files sorting.
+        /// </summary>
+        internal static string Name_AdditionalFilesSorting {
+            get {
+                return ResourceManager.GetString("Name_AdditionalFilesSorting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Additional files view mode.
+        /// </summary>
+        internal static string Name_AdditionalFilesViewMode {
+            get {
+                return ResourceManager.GetString("Name_AdditionalFilesViewMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allow delegate manual.
+        /// </summary>
+        internal static string Name_AllowDelegateManual {
+            get {
+                return ResourceManager.GetString("Name_AllowDelegateManual", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allow delegate to any employee.
+        /// </summary>
+        internal static string Name_AllowDelegateToAnyEmployee {
+            get {
+                return ResourceManager.GetString("Name_AllowDelegateToAnyEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allow delegate to employee from list.
+        /// </summary>
+        internal static string Name_AllowDelegateToEmployeeFromList {
+            get {
+                return ResourceManager.GetString("Name_AllowDelegateToEmployeeFromList", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allowed card types.
+        /// </summary>
+        internal static string Name_AllowedCardTypes {
+            get {
+                return ResourceManager.GetString("Name_AllowedCardTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allowed link types.
+        /// </summary>
+        internal static string Name_AllowedLinkTypes {
+            get {
+                return ResourceManager.GetString("Name_AllowedLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Attachment document link types.
+        /// </summary>
+        internal static string Name_AttachmentDocumentLinkTypes {
+            get {
+                return ResourceManager.GetString("Name_AttachmentDocumentLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Attachment invisible.
+        /// </summary>
+        internal static string Name_AttachmentInvisible {
+            get {
+                return ResourceManager.GetString("Name_AttachmentInvisible", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Change barcode.
+        /// </summary>
+        internal static string Name_BarcodeService_ChangeBarcode {
+            get {
+                return ResourceManager.GetString("Name_BarcodeService_ChangeBarcode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document.
+        /// </summary>
+        internal static string Name_BarcodeService_ChangeBarcode_Document {
+            get {
+                return ResourceManager.GetString("Name_BarcodeService_ChangeBarcode_Document", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New barсode.
+        /// </summary>
+        internal static string Name_BarcodeService_ChangeBarcode_NewBarсode {
+            get {
+                return ResourceManager.GetString("Name_BarcodeService_ChangeBarcode_NewBarсode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Generate barcode.
+        /// </summary>
+        internal static string Name_BarcodeService_GenerateBarcode {
+            get {
+                return ResourceManager.GetString("Name_BarcodeService_GenerateBarcode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Generate barcode by date.
+        /// </summary>
+        internal static string Name_BarcodeService_GenerateBarcodeByDate {
+            get {
+                return ResourceManager.GetString("Name_BarcodeService_GenerateBarcodeByDate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document.
+        /// </summary>
+        internal static string Name_BarcodeService_GenerateBarcode_Document {
+            get {
+                return ResourceManager.GetString("Name_BarcodeService_GenerateBarcode_Document", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document date.
+        /// </summary>
+        internal static string Name_BarcodeService_GenerateBarcode_DocumentDate {
+            get {
+                return ResourceManager.GetString("Name_BarcodeService_GenerateBarcode_DocumentDate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to String.
+        /// </summary>
+        internal static string Name_BarcodeService_GenerateBarcode_String {
+            get {
+                return ResourceManager.GetString("Name_BarcodeService_GenerateBarcode_String", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can copy item type.
+        /// </summary>
+        internal static string Name_CanCopyItemType {
+            get {
+                return ResourceManager.GetString("Name_CanCopyItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Boolean.
+        /// </summary>
+        internal static string Name_CanCopyItemType_Boolean {
+            get {
+                return ResourceManager.GetString("Name_CanCopyItemType_Boolean", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can move item type.
+        /// </summary>
+        internal static string Name_CanMoveItemType {
+            get {
+                return ResourceManager.GetString("Name_CanMoveItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Boolean.
+        /// </summary>
+        internal static string Name_CanMoveItemType_Boolean {
+            get {
+                return ResourceManager.GetString("Name_CanMoveItemType_Boolean", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Moved item type.
+        /// </summary>
+        internal static string Name_CanMoveItemType_MovedItemType {
+            get {
+                return ResourceManager.GetString("Name_CanMoveItemType_MovedItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Target item type.
+        /// </summary>
+        internal static string Name_CanMoveItemType_TargetItemType {
+            get {
+                return ResourceManager.GetString("Name_CanMoveItemType_TargetItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can start business process.
+        /// </summary>
+        internal static string Name_CanStartBusinessProcess {
+            get {
+                return ResourceManager.GetString("Name_CanStartBusinessProcess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Boolean.
+        /// </summary>
+        internal static string Name_CanStartBusinessProcess_Boolean {
+            get {
+                return ResourceManager.GetString("Name_CanStartBusinessProcess_Boolean", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_CanStartBusinessProcess_Card {
+            get {
+                return ResourceManager.GetString("Name_CanStartBusinessProcess_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error message.
+        /// </summary>
+        internal static string Name_CanStartBusinessProcess_ErrorMessage {
+            get {
+                return ResourceManager.GetString("Name_CanStartBusinessProcess_ErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Process settings.
+        /// </summary>
+        internal static string Name_CanStartBusinessProcess_ProcessSettings {
+            get {
+                return ResourceManager.GetString("Name_CanStartBusinessProcess_ProcessSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card kind.
+        /// </summary>
+        internal static string Name_CardKind {
+            get {
+                return ResourceManager.GetString("Name_CardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card kinds.
+        /// </summary>
+        internal static string Name_CardKinds {
+            get {
+                return ResourceManager.GetString("Name_CardKinds", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card type.
+        /// </summary>
+        internal static string Name_CardType {
+            get {
+                return ResourceManager.GetString("Name_CardType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Collection.
+        /// </summary>
+        internal static string Name_Collection {
+            get {
+                return ResourceManager.GetString("Name_Collection", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Complete children at task completion.
+        /// </summary>
+        internal static string Name_CompleteChildrenAtTaskCompletion {
+            get {
+                return ResourceManager.GetString("Name_CompleteChildrenAtTaskCompletion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Complete children task groups.
+        /// </summary>
+        internal static string Name_CompleteChildrenTaskGroups {
+            get {
+                return ResourceManager.GetString("Name_CompleteChildrenTaskGroups", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Completion main.
+        /// </summary>
+        internal static string Name_CompletionMain {
+            get {
+                return ResourceManager.GetString("Name_CompletionMain", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Completion parameters.
+        /// </summary>
+        internal static string Name_CompletionParameters {
+            get {
+                return ResourceManager.GetString("Name_CompletionParameters", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Copy item type.
+        /// </summary>
+        internal static string Name_CopyItemType {
+            get {
+                return ResourceManager.GetString("Name_CopyItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Base universal item type.
+        /// </summary>
+        internal static string Name_CopyItemType_BaseUniversalItemType {
+            get {
+                return ResourceManager.GetString("Name_CopyItemType_BaseUniversalItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Copied item type.
+        /// </summary>
+        internal static string Name_CopyItemType_CopiedItemType {
+            get {
+                return ResourceManager.GetString("Name_CopyItemType_CopiedItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Target item type.
+        /// </summary>
+        internal static string Name_CopyItemType_TargetItemType {
+            get {
+                return ResourceManager.GetString("Name_CopyItemType_TargetItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Copy link.
+        /// </summary>
+        internal static string Name_CopyLink {
+            get {
+                return ResourceManager.GetString("Name_CopyLink", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Creatable.
+        /// </summary>
+        internal static string Name_Creatable {
+            get {
+                return ResourceManager.GetString("Name_Creatable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default.
+        /// </summary>
+        internal static string Name_Default {
+            get {
+                return ResourceManager.GetString("Name_Default", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default attached files.
+        /// </summary>
+        internal static string Name_DefaultAttachedFiles {
+            get {
+                return ResourceManager.GetString("Name_DefaultAttachedFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default main file.
+        /// </summary>
+        internal static string Name_DefaultMainFile {
+            get {
+                return ResourceManager.GetString("Name_DefaultMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default main file is template.
+        /// </summary>
+        internal static string Name_DefaultMainFileIsTemplate {
+            get {
+                return ResourceManager.GetString("Name_DefaultMainFileIsTemplate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default main file name.
+        /// </summary>
+        internal static string Name_DefaultMainFileName {
+            get {
+                return ResourceManager.GetString("Name_DefaultMainFileName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default main files.
+        /// </summary>
+        internal static string Name_DefaultMainFiles {
+            get {
+                return ResourceManager.GetString("Name_DefaultMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default message card kind.
+        /// </summary>
+        internal static string Name_DefaultMessageCardKind {
+            get {
+                return ResourceManager.GetString("Name_DefaultMessageCardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default task card kind.
+        /// </summary>
+        internal static string Name_DefaultTaskCardKind {
+            get {
+                return ResourceManager.GetString("Name_DefaultTaskCardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delegate to deputy.
+        /// </summary>
+        internal static string Name_DelegateToDeputy {
+            get {
+                return ResourceManager.GetString("Name_DelegateToDeputy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Depending on related tasks completion.
+        /// </summary>
+        internal static string Name_DependingOnRelatedTasksCompletion {
+            get {
+                return ResourceManager.GetString("Name_DependingOnRelatedTasksCompletion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Description.
+        /// </summary>
+        internal static string Name_Description {
+            get {
+                return ResourceManager.GetString("Name_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Direction.
+        /// </summary>
+        internal static string Name_Direction {
+            get {
+                return ResourceManager.GetString("Name_Direction", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Display field.
+        /// </summary>
+        internal static string Name_DisplayField {
+            get {
+                return ResourceManager.GetString("Name_DisplayField", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Display field section.
+        /// </summary>
+        internal static string Name_DisplayFieldSection {
+            get {
+                return ResourceManager.GetString("Name_DisplayFieldSection", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Display field type.
+        /// </summary>
+        internal static string Name_DisplayFieldType {
+            get {
+                return ResourceManager.GetString("Name_DisplayFieldType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Display type.
+        /// </summary>
+        internal static string Name_DisplayType {
+            get {
+                return ResourceManager.GetString("Name_DisplayType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document load source.
+        /// </summary>
+        internal static string Name_DocumentLoadSource {
+            get {
+                return ResourceManager.GetString("Name_DocumentLoadSource", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add additional file.
+        /// </summary>
+        internal static string Name_DocumentService_AddAdditionalFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AddAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add additional file by versioned.
+        /// </summary>
+        internal static string Name_DocumentService_AddAdditionalFileByVersioned {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AddAdditionalFileByVersioned", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add additional files.
+        /// </summary>
+        internal static string Name_DocumentService_AddAdditionalFiles {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AddAdditionalFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add main file.
+        /// </summary>
+        internal static string Name_DocumentService_AddMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AddMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add main file comment.
+        /// </summary>
+        internal static string Name_DocumentService_AddMainFileComment {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AddMainFileComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_AddMainFile_Return {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AddMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add main files.
+        /// </summary>
+        internal static string Name_DocumentService_AddMainFiles {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AddMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File paths param.
+        /// </summary>
+        internal static string Name_DocumentService_AddMainFiles_FilePathsParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AddMainFiles_FilePathsParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_AdditionalFile_Return {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AdditionalFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_AdditionalFiles_Return {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AdditionalFiles_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Apply kind settings.
+        /// </summary>
+        internal static string Name_DocumentService_ApplyKindSettings {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_ApplyKindSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File name param.
+        /// </summary>
+        internal static string Name_DocumentService_AttachMainFile_FileNameParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AttachMainFile_FileNameParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Base card signature param.
+        /// </summary>
+        internal static string Name_DocumentService_BaseCardSignatureParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_BaseCardSignatureParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can attach main file.
+        /// </summary>
+        internal static string Name_DocumentService_CanAttachMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CanAttachMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can cancel lock main file.
+        /// </summary>
+        internal static string Name_DocumentService_CanCancelLockMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CanCancelLockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can edit main file.
+        /// </summary>
+        internal static string Name_DocumentService_CanEditMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CanEditMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can lock main file.
+        /// </summary>
+        internal static string Name_DocumentService_CanLockMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CanLockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Force unlock param.
+        /// </summary>
+        internal static string Name_DocumentService_CanLockMainFile_ForceUnlockParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CanLockMainFile_ForceUnlockParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can remove main file.
+        /// </summary>
+        internal static string Name_DocumentService_CanRemoveMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CanRemoveMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can remove main files.
+        /// </summary>
+        internal static string Name_DocumentService_CanRemoveMainFiles {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CanRemoveMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can unlock main file.
+        /// </summary>
+        internal static string Name_DocumentService_CanUnlockMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CanUnlockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cancel lock main file.
+        /// </summary>
+        internal static string Name_DocumentService_CancelLockMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CancelLockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Check all main files signed.
+        /// </summary>
+        internal static string Name_DocumentService_CheckAllMainFilesSigned {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CheckAllMainFilesSigned", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Check main file signed.
+        /// </summary>
+        internal static string Name_DocumentService_CheckMainFileSigned {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CheckMainFileSigned", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Comment param.
+        /// </summary>
+        internal static string Name_DocumentService_CommentParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CommentParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Create document.
+        /// </summary>
+        internal static string Name_DocumentService_CreateDocument {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CreateDocument", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Create document with kind.
+        /// </summary>
+        internal static string Name_DocumentService_CreateDocumentWithKind {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CreateDocumentWithKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File path param.
+        /// </summary>
+        internal static string Name_DocumentService_CreateDocument_FilePathParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CreateDocument_FilePathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_CreateDocument_Return {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CreateDocument_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document files.
+        /// </summary>
+        internal static string Name_DocumentService_DocumentFiles {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DocumentFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document param.
+        /// </summary>
+        internal static string Name_DocumentService_DocumentParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DocumentParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download additional file.
+        /// </summary>
+        internal static string Name_DocumentService_DownloadAdditionalFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DownloadAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download additional file by path.
+        /// </summary>
+        internal static string Name_DocumentService_DownloadAdditionalFileByPath {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DownloadAdditionalFileByPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download file.
+        /// </summary>
+        internal static string Name_DocumentService_DownloadFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DownloadFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_DownloadFile_ReturnPath {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DownloadFile_ReturnPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download main file.
+        /// </summary>
+        internal static string Name_DocumentService_DownloadMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DownloadMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download main file by path.
+        /// </summary>
+        internal static string Name_DocumentService_DownloadMainFileByPath {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DownloadMainFileByPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param.
+        /// </summary>
+        internal static string Name_DocumentService_DownloadMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DownloadMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_DownloadMainFile_ReturnPath {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DownloadMainFile_ReturnPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Edit main file.
+        /// </summary>
+        internal static string Name_DocumentService_EditMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_EditMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param.
+        /// </summary>
+        internal static string Name_DocumentService_EditMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_EditMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export to html.
+        /// </summary>
+        internal static string Name_DocumentService_ExportToHtml {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_ExportToHtml", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export to html file.
+        /// </summary>
+        internal static string Name_DocumentService_ExportToHtmlFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_ExportToHtmlFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_ExportToHtmlFile_Return {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_ExportToHtmlFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_ExportToHtml_Return {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_ExportToHtml_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File param.
+        /// </summary>
+        internal static string Name_DocumentService_FileParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_FileParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Files param.
+        /// </summary>
+        internal static string Name_DocumentService_FilesParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_FilesParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to For version param.
+        /// </summary>
+        internal static string Name_DocumentService_ForVersionParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_ForVersionParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get additional file.
+        /// </summary>
+        internal static string Name_DocumentService_GetAdditionalFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_GetAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get additional files.
+        /// </summary>
+        internal static string Name_DocumentService_GetAdditionalFiles {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_GetAdditionalFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get files.
+        /// </summary>
+        internal static string Name_DocumentService_GetFiles {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_GetFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_GetFiles_Return {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_GetFiles_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get main file.
+        /// </summary>
+        internal static string Name_DocumentService_GetMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_GetMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get main files.
+        /// </summary>
+        internal static string Name_DocumentService_GetMainFiles {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_GetMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Has edited main file.
+        /// </summary>
+        internal static string Name_DocumentService_HasEditedMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_HasEditedMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Has free main file.
+        /// </summary>
+        internal static string Name_DocumentService_HasFreeMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_HasFreeMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Has free main files.
+        /// </summary>
+        internal static string Name_DocumentService_HasFreeMainFiles {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_HasFreeMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Has locked main file.
+        /// </summary>
+        internal static string Name_DocumentService_HasLockedMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_HasLockedMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kind param.
+        /// </summary>
+        internal static string Name_DocumentService_KindParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_KindParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Level param.
+        /// </summary>
+        internal static string Name_DocumentService_LevelParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_LevelParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Lock main file.
+        /// </summary>
+        internal static string Name_DocumentService_LockMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_LockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Lock main file in temp.
+        /// </summary>
+        internal static string Name_DocumentService_LockMainFileInTemp {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_LockMainFileInTemp", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param.
+        /// </summary>
+        internal static string Name_DocumentService_LockMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_LockMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_LockMainFile_ReturnPath {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_LockMainFile_ReturnPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New file name param.
+        /// </summary>
+        internal static string Name_DocumentService_NewFileNameParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_NewFileNameParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Remove additional file.
+        /// </summary>
+        internal static string Name_DocumentService_RemoveAdditionalFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_RemoveAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Remove main file.
+        /// </summary>
+        internal static string Name_DocumentService_RemoveMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_RemoveMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rename additional file.
+        /// </summary>
+        internal static string Name_DocumentService_RenameAdditionalFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_RenameAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rename main file.
+        /// </summary>
+        internal static string Name_DocumentService_RenameMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_RenameMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_ReturnBoolean {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_ReturnBoolean", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unlock main file.
+        /// </summary>
+        internal static string Name_DocumentService_UnlockMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_UnlockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unlock main file by path.
+        /// </summary>
+        internal static string Name_DocumentService_UnlockMainFileByPath {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_UnlockMainFileByPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unlock main file by path with comment.
+        /// </summary>
+        internal static string Name_DocumentService_UnlockMainFileByPathWithComment {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_UnlockMainFileByPathWithComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unlock main file with comment.
+        /// </summary>
+        internal static string Name_DocumentService_UnlockMainFileWithComment {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_UnlockMainFileWithComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param.
+        /// </summary>
+        internal static string Name_DocumentService_UnlockMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_UnlockMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Upload main file.
+        /// </summary>
+        internal static string Name_DocumentService_UploadMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_UploadMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee param.
+        /// </summary>
+        internal static string Name_DocumentService_UploadMainFile_EmployeeParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_UploadMainFile_EmployeeParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param.
+        /// </summary>
+        internal static string Name_DocumentService_UploadMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_UploadMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Versioned file card id param.
+        /// </summary>
+        internal static string Name_DocumentService_VersionedFileCardIdParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_VersionedFileCardIdParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Versioned file card param.
+        /// </summary>
+        internal static string Name_DocumentService_VersionedFileCardParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_VersionedFileCardParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document signature.
+        /// </summary>
+        internal static string Name_DocumentSignature {
+            get {
+                return ResourceManager.GetString("Name_DocumentSignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document unique attributes union type.
+        /// </summary>
+        internal static string Name_DocumentUniqueAttributesUnionType {
+            get {
+                return ResourceManager.GetString("Name_DocumentUniqueAttributesUnionType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee.
+        /// </summary>
+        internal static string Name_Employee {
+            get {
+                return ResourceManager.GetString("Name_Employee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee settings.
+        /// </summary>
+        internal static string Name_EmployeeSettings {
+            get {
+                return ResourceManager.GetString("Name_EmployeeSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export.
+        /// </summary>
+        internal static string Name_Export {
+            get {
+                return ResourceManager.GetString("Name_Export", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Field alias.
+        /// </summary>
+        internal static string Name_FieldAlias {
+            get {
+                return ResourceManager.GetString("Name_FieldAlias", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Field id.
+        /// </summary>
+        internal static string Name_FieldId {
+            get {
+                return ResourceManager.GetString("Name_FieldId", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Field name.
+        /// </summary>
+        internal static string Name_FieldName {
+            get {
+                return ResourceManager.GetString("Name_FieldName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Fields.
+        /// </summary>
+        internal static string Name_Fields {
+            get {
+                return ResourceManager.GetString("Name_Fields", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File.
+        /// </summary>
+        internal static string Name_File {
+            get {
+                return ResourceManager.GetString("Name_File", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File name.
+        /// </summary>
+        internal static string Name_FileName {
+            get {
+                return ResourceManager.GetString("Name_FileName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get business processes to start.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToStart {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToStart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Branch.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToStart_Branch {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToStart_Branch", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToStart_Card {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToStart_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Collection kinds card process.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToStart_CollectionKindsCardProcess {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToStart_CollectionKindsCardProcess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Operation.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToStart_Operation {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToStart_Operation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get business processes to stop.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToStop {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToStop", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToStop_Card {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToStop_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Collection kinds card process.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToStop_CollectionKindsCardProcess {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToStop_CollectionKindsCardProcess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get business processes to view.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToView {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToView", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToView_Card {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToView_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Collection kinds card process.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToView_CollectionKindsCardProcess {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToView_CollectionKindsCardProcess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get user roles.
+        /// </summary>
+        internal static string Name_GetUserRoles {
+            get {
+                return ResourceManager.GetString("Name_GetUserRoles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_GetUserRoles_Card {
+            get {
+                return ResourceManager.GetString("Name_GetUserRoles_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee.
+        /// </summary>
+        internal static string Name_GetUserRoles_Employee {
+            get {
+                return ResourceManager.GetString("Name_GetUserRoles_Employee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Role model roles.
+        /// </summary>
+        internal static string Name_GetUserRoles_RoleModelRoles {
+            get {
+                return ResourceManager.GetString("Name_GetUserRoles_RoleModelRoles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Group.
+        /// </summary>
+        internal static string Name_Group {
+            get {
+                return ResourceManager.GetString("Name_Group", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Group settings.
+        /// </summary>
+        internal static string Name_GroupSettings {
+            get {
+                return ResourceManager.GetString("Name_GroupSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Access checking service.
+        /// </summary>
+        internal static string Name_IAccessCheckingService {
+            get {
+                return ResourceManager.GetString("Name_IAccessCheckingService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Barcode service.
+        /// </summary>
+        internal static string Name_IBarcodeService {
+            get {
+                return ResourceManager.GetString("Name_IBarcodeService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Base universal service.
+        /// </summary>
+        internal static string Name_IBaseUniversalService {
+            get {
+                return ResourceManager.GetString("Name_IBaseUniversalService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document service.
+        /// </summary>
+        internal static string Name_IDocumentService {
+            get {
+                return ResourceManager.GetString("Name_IDocumentService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Image.
+        /// </summary>
+        internal static string Name_Image {
+            get {
+                return ResourceManager.GetString("Name_Image", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Inherited.
+        /// </summary>
+        internal static string Name_Inherited {
+            get {
+                return ResourceManager.GetString("Name_Inherited", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Initialize system info.
+        /// </summary>
+        internal static string Name_InitializeSystemInfo {
+            get {
+                return ResourceManager.GetString("Name_InitializeSystemInfo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_InitializeSystemInfo_Card {
+            get {
+                return ResourceManager.GetString("Name_InitializeSystemInfo_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card kind.
+        /// </summary>
+        internal static string Name_InitializeSystemInfo_CardKind {
+            get {
+                return ResourceManager.GetString("Name_InitializeSystemInfo_CardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Is operation allowed.
+        /// </summary>
+        internal static string Name_IsOperationAllowed {
+            get {
+                return ResourceManager.GetString("Name_IsOperationAllowed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Boolean.
+        /// </summary>
+        internal static string Name_IsOperationAllowed_Boolean {
+            get {
+                return ResourceManager.GetString("Name_IsOperationAllowed_Boolean", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_IsOperationAllowed_Card {
+            get {
+                return ResourceManager.GetString("Name_IsOperationAllowed_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Operation.
+        /// </summary>
+        internal static string Name_IsOperationAllowed_Operation {
+            get {
+                return ResourceManager.GetString("Name_IsOperationAllowed_Operation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Item type.
+        /// </summary>
+        internal static string Name_ItemType {
+            get {
+                return ResourceManager.GetString("Name_ItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kind.
+        /// </summary>
+        internal static string Name_Kind {
+            get {
+                return ResourceManager.GetString("Name_Kind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kind settings.
+        /// </summary>
+        internal static string Name_KindSettings {
+            get {
+                return ResourceManager.GetString("Name_KindSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kind type.
+        /// </summary>
+        internal static string Name_KindType {
+            get {
+                return ResourceManager.GetString("Name_KindType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Label.
+        /// </summary>
+        internal static string Name_Label {
+            get {
+                return ResourceManager.GetString("Name_Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Labels.
+        /// </summary>
+        internal static string Name_Labels {
+            get {
+                return ResourceManager.GetString("Name_Labels", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Link type.
+        /// </summary>
+        internal static string Name_LinkType {
+            get {
+                return ResourceManager.GetString("Name_LinkType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Link variable.
+        /// </summary>
+        internal static string Name_LinkVariable {
+            get {
+                return ResourceManager.GetString("Name_LinkVariable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main document link types.
+        /// </summary>
+        internal static string Name_MainDocumentLinkTypes {
+            get {
+                return ResourceManager.GetString("Name_MainDocumentLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main documents invisible.
+        /// </summary>
+        internal static string Name_MainDocumentsInvisible {
+            get {
+                return ResourceManager.GetString("Name_MainDocumentsInvisible", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main files sorting.
+        /// </summary>
+        internal static string Name_MainFilesSorting {
+            get {
+                return ResourceManager.GetString("Name_MainFilesSorting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main files view mode.
+        /// </summary>
+        internal static string Name_MainFilesViewMode {
+            get {
+                return ResourceManager.GetString("Name_MainFilesViewMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Operation signatures.
+        /// </summary>
+        internal static string Name_OperationSignatures {
+            get {
+                return ResourceManager.GetString("Name_OperationSignatures", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Order.
+        /// </summary>
+        internal static string Name_Order {
+            get {
+                return ResourceManager.GetString("Name_Order", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Output file name.
+        /// </summary>
+        internal static string Name_OutputFileName {
+            get {
+                return ResourceManager.GetString("Name_OutputFileName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parameter item setting.
+        /// </summary>
+        internal static string Name_ParameterItemSetting {
+            get {
+                return ResourceManager.GetString("Name_ParameterItemSetting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parent card kind.
+        /// </summary>
+        internal static string Name_ParentCardKind {
+            get {
+                return ResourceManager.GetString("Name_ParentCardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parent card type.
+        /// </summary>
+        internal static string Name_ParentCardType {
+            get {
+                return ResourceManager.GetString("Name_ParentCardType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Performing by any employee.
+        /// </summary>
+        internal static string Name_PerformingByAnyEmployee {
+            get {
+                return ResourceManager.GetString("Name_PerformingByAnyEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Performing by employee from list.
+        /// </summary>
+        internal static string Name_PerformingByEmployeeFromList {
+            get {
+                return ResourceManager.GetString("Name_PerformingByEmployeeFromList", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Performing by favorites.
+        /// </summary>
+        internal static string Name_PerformingByFavorites {
+            get {
+                return ResourceManager.GetString("Name_PerformingByFavorites", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Preview disabled.
+        /// </summary>
+        internal static string Name_PreviewDisabled {
+            get {
+                return ResourceManager.GetString("Name_PreviewDisabled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Properties.
+        /// </summary>
+        internal static string Name_Properties {
+            get {
+                return ResourceManager.GetString("Name_Properties", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Property name.
+        /// </summary>
+        internal static string Name_PropertyName {
+            get {
+                return ResourceManager.GetString("Name_PropertyName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Recall children mode.
+        /// </summary>
+        internal static string Name_RecallChildrenMode {
+            get {
+                return ResourceManager.GetString("Name_RecallChildrenMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Recall children task groups mode.
+        /// </summary>
+        internal static string Name_RecallChildrenTaskGroupsMode {
+            get {
+                return ResourceManager.GetString("Name_RecallChildrenTaskGroupsMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to References.
+        /// </summary>
+        internal static string Name_References {
+            get {
+                return ResourceManager.GetString("Name_References", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report document link types.
+        /// </summary>
+        internal static string Name_ReportDocumentLinkTypes {
+            get {
+                return ResourceManager.GetString("Name_ReportDocumentLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report file required.
+        /// </summary>
+        internal static string Name_ReportFileRequired {
+            get {
+                return ResourceManager.GetString("Name_ReportFileRequired", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report invisible.
+        /// </summary>
+        internal static string Name_ReportInvisible {
+            get {
+                return ResourceManager.GetString("Name_ReportInvisible", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report required.
+        /// </summary>
+        internal static string Name_ReportRequired {
+            get {
+                return ResourceManager.GetString("Name_ReportRequired", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Request comment.
+        /// </summary>
+        internal static string Name_RequestComment {
+            get {
+                return ResourceManager.GetString("Name_RequestComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reset roles cache.
+        /// </summary>
+        internal static string Name_ResetRolesCache {
+            get {
+                return ResourceManager.GetString("Name_ResetRolesCache", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_ResetRolesCache_Card {
+            get {
+                return ResourceManager.GetString("Name_ResetRolesCache_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Role.
+        /// </summary>
+        internal static string Name_Role {
+            get {
+                return ResourceManager.GetString("Name_Role", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Role settings.
+        /// </summary>
+        internal static string Name_RoleSettings {
+            get {
+                return ResourceManager.GetString("Name_RoleSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Root category.
+        /// </summary>
+        internal static string Name_RootCategory {
+            get {
+                return ResourceManager.GetString("Name_RootCategory", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Routing type.
+        /// </summary>
+        internal static string Name_RoutingType {
+            get {
+                return ResourceManager.GetString("Name_RoutingType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Search word.
+        /// </summary>
+        internal static string Name_SearchWord {
+            get {
+                return ResourceManager.GetString("Name_SearchWord", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Search word settings.
+        /// </summary>
+        internal static string Name_SearchWordSettings {
+            get {
+                return ResourceManager.GetString("Name_SearchWordSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Section name.
+        /// </summary>
+        internal static string Name_SectionName {
+            get {
+                return ResourceManager.GetString("Name_SectionName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Section path.
+        /// </summary>
+        internal static string Name_SectionPath {
+            get {
+                return ResourceManager.GetString("Name_SectionPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sign attachments.
+        /// </summary>
+        internal static string Name_SignAttachments {
+            get {
+                return ResourceManager.GetString("Name_SignAttachments", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sign document.
+        /// </summary>
+        internal static string Name_SignDocument {
+            get {
+                return ResourceManager.GetString("Name_SignDocument", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Signature name.
+        /// </summary>
+        internal static string Name_SignatureName {
+            get {
+                return ResourceManager.GetString("Name_SignatureName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Signed operations.
+        /// </summary>
+        internal static string Name_SignedOperations {
+            get {
+                return ResourceManager.GetString("Name_SignedOperations", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task auto completion type.
+        /// </summary>
+        internal static string Name_TaskAutoCompletionType {
+            get {
+                return ResourceManager.GetString("Name_TaskAutoCompletionType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task card kind responsible performer.
+        /// </summary>
+        internal static string Name_TaskCardKindResponsiblePerformer {
+            get {
+                return ResourceManager.GetString("Name_TaskCardKindResponsiblePerformer", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task depending completion type.
+        /// </summary>
+        internal static string Name_TaskDependingCompletionType {
+            get {
+                return ResourceManager.GetString("Name_TaskDependingCompletionType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Tasks link type.
+        /// </summary>
+        internal static string Name_TasksLinkType {
+            get {
+                return ResourceManager.GetString("Name_TasksLinkType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Text.
+        /// </summary>
+        internal static string Name_Text {
+            get {
+                return ResourceManager.GetString("Name_Text", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transformations.
+        /// </summary>
+        internal static string Name_Transformations {
+            get {
+                return ResourceManager.GetString("Name_Transformations", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unique attributes.
+        /// </summary>
+        internal static string Name_UniqueAttributes {
+            get {
+                return ResourceManager.GetString("Name_UniqueAttributes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unit.
+        /// </summary>
+        internal static string Name_Unit {
+            get {
+                return ResourceManager.GetString("Name_Unit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unit settings.
+        /// </summary>
+        internal static string Name_UnitSettings {
+            get {
+                return ResourceManager.GetString("Name_UnitSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Update business process active instances properties.
+        /// </summary>
+        internal static string Name_UpdateBusinessProcessActiveInstancesProperties {
+            get {
+                return ResourceManager.GetString("Name_UpdateBusinessProcessActiveInstancesProperties", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_UpdateBusinessProcessActiveInstancesProperties_Card {
+            get {
+                return ResourceManager.GetString("Name_UpdateBusinessProcessActiveInstancesProperties_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Update business process active instances variables.
+        /// </summary>
+        internal static string Name_UpdateBusinessProcessActiveInstancesVariables {
+            get {
+                return ResourceManager.GetString("Name_UpdateBusinessProcessActiveInstancesVariables", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_UpdateBusinessProcessActiveInstancesVariables_Card {
+            get {
+                return ResourceManager.GetString("Name_UpdateBusinessProcessActiveInstancesVariables_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Url link type.
+        /// </summary>
+        internal static string Name_UrlLinkType {
+            get {
+                return ResourceManager.GetString("Name_UrlLinkType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Versioning type.
+        /// </summary>
+        internal static string Name_VersioningType {
+            get {
+                return ResourceManager.GetString("Name_VersioningType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Warning about changing signed objects.
+        /// </summary>
+        internal static string Name_WarningAboutChangingSignedObjects {
+            get {
+                return ResourceManager.GetString("Name_WarningAboutChangingSignedObjects", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to With children.
+        /// </summary>
+        internal static string Name_WithChildren {
+            get {
+                return ResourceManager.GetString("Name_WithChildren", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add new item type..
+        /// </summary>
+        internal static string Description_AddNewItemType {
+            get {
+                return ResourceManager.GetString("Description_AddNewItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Base universal item type..
+        /// </summary>
+        internal static string Description_AddNewItemType_BaseUniversalItemType {
+            get {
+                return ResourceManager.GetString("Description_AddNewItemType_BaseUniversalItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Additional files sorting..
+        /// </summary>
+        internal static string Description_AdditionalFilesSorting {
+            get {
+                return ResourceManager.GetString("Description_AdditionalFilesSorting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Additional files view mode..
+        /// </summary>
+        internal static string Description_AdditionalFilesViewMode {
+            get {
+                return ResourceManager.GetString("Description_AdditionalFilesViewMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allow delegate manual..
+        /// </summary>
+        internal static string Description_AllowDelegateManual {
+            get {
+                return ResourceManager.GetString("Description_AllowDelegateManual", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allow delegate to any employee..
+        /// </summary>
+        internal static string Description_AllowDelegateToAnyEmployee {
+            get {
+                return ResourceManager.GetString("Description_AllowDelegateToAnyEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allow delegate to employee from list..
+        /// </summary>
+        internal static string Description_AllowDelegateToEmployeeFromList {
+            get {
+                return ResourceManager.GetString("Description_AllowDelegateToEmployeeFromList", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allowed card types..
+        /// </summary>
+        internal static string Description_AllowedCardTypes {
+            get {
+                return ResourceManager.GetString("Description_AllowedCardTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allowed link types..
+        /// </summary>
+        internal static string Description_AllowedLinkTypes {
+            get {
+                return ResourceManager.GetString("Description_AllowedLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Attachment document link types..
+        /// </summary>
+        internal static string Description_AttachmentDocumentLinkTypes {
+            get {
+                return ResourceManager.GetString("Description_AttachmentDocumentLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Attachment invisible..
+        /// </summary>
+        internal static string Description_AttachmentInvisible {
+            get {
+                return ResourceManager.GetString("Description_AttachmentInvisible", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Change barcode..
+        /// </summary>
+        internal static string Description_BarcodeService_ChangeBarcode {
+            get {
+                return ResourceManager.GetString("Description_BarcodeService_ChangeBarcode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document..
+        /// </summary>
+        internal static string Description_BarcodeService_ChangeBarcode_Document {
+            get {
+                return ResourceManager.GetString("Description_BarcodeService_ChangeBarcode_Document", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New barсode..
+        /// </summary>
+        internal static string Description_BarcodeService_ChangeBarcode_NewBarсode {
+            get {
+                return ResourceManager.GetString("Description_BarcodeService_ChangeBarcode_NewBarсode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Generate barcode..
+        /// </summary>
+        internal static string Description_BarcodeService_GenerateBarcode {
+            get {
+                return ResourceManager.GetString("Description_BarcodeService_GenerateBarcode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Generate barcode by date..
+        /// </summary>
+        internal static string Description_BarcodeService_GenerateBarcodeByDate {
+            get {
+                return ResourceManager.GetString("Description_BarcodeService_GenerateBarcodeByDate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document..
+        /// </summary>
+        internal static string Description_BarcodeService_GenerateBarcode_Document {
+            get {
+                return ResourceManager.GetString("Description_BarcodeService_GenerateBarcode_Document", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document date..
+        /// </summary>
+        internal static string Description_BarcodeService_GenerateBarcode_DocumentDate {
+            get {
+                return ResourceManager.GetString("Description_BarcodeService_GenerateBarcode_DocumentDate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to String..
+        /// </summary>
+        internal static string Description_BarcodeService_GenerateBarcode_String {
+            get {
+                return ResourceManager.GetString("Description_BarcodeService_GenerateBarcode_String", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can copy item type..
+        /// </summary>
+        internal static string Description_CanCopyItemType {
+            get {
+                return ResourceManager.GetString("Description_CanCopyItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Boolean..
+        /// </summary>
+        internal static string Description_CanCopyItemType_Boolean {
+            get {
+                return ResourceManager.GetString("Description_CanCopyItemType_Boolean", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can move item type..
+        /// </summary>
+        internal static string Description_CanMoveItemType {
+            get {
+                return ResourceManager.GetString("Description_CanMoveItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Boolean..
+        /// </summary>
+        internal static string Description_CanMoveItemType_Boolean {
+            get {
+                return ResourceManager.GetString("Description_CanMoveItemType_Boolean", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Moved item type..
+        /// </summary>
+        internal static string Description_CanMoveItemType_MovedItemType {
+            get {
+                return ResourceManager.GetString("Description_CanMoveItemType_MovedItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Target item type..
+        /// </summary>
+        internal static string Description_CanMoveItemType_TargetItemType {
+            get {
+                return ResourceManager.GetString("Description_CanMoveItemType_TargetItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can start business process..
+        /// </summary>
+        internal static string Description_CanStartBusinessProcess {
+            get {
+                return ResourceManager.GetString("Description_CanStartBusinessProcess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Boolean..
+        /// </summary>
+        internal static string Description_CanStartBusinessProcess_Boolean {
+            get {
+                return ResourceManager.GetString("Description_CanStartBusinessProcess_Boolean", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_CanStartBusinessProcess_Card {
+            get {
+                return ResourceManager.GetString("Description_CanStartBusinessProcess_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error message..
+        /// </summary>
+        internal static string Description_CanStartBusinessProcess_ErrorMessage {
+            get {
+                return ResourceManager.GetString("Description_CanStartBusinessProcess_ErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Process settings..
+        /// </summary>
+        internal static string Description_CanStartBusinessProcess_ProcessSettings {
+            get {
+                return ResourceManager.GetString("Description_CanStartBusinessProcess_ProcessSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card kind..
+        /// </summary>
+        internal static string Description_CardKind {
+            get {
+                return ResourceManager.GetString("Description_CardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card kinds..
+        /// </summary>
+        internal static string Description_CardKinds {
+            get {
+                return ResourceManager.GetString("Description_CardKinds", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card type..
+        /// </summary>
+        internal static string Description_CardType {
+            get {
+                return ResourceManager.GetString("Description_CardType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Collection..
+        /// </summary>
+        internal static string Description_Collection {
+            get {
+                return ResourceManager.GetString("Description_Collection", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Complete children at task completion..
+        /// </summary>
+        internal static string Description_CompleteChildrenAtTaskCompletion {
+            get {
+                return ResourceManager.GetString("Description_CompleteChildrenAtTaskCompletion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Complete children task groups..
+        /// </summary>
+        internal static string Description_CompleteChildrenTaskGroups {
+            get {
+                return ResourceManager.GetString("Description_CompleteChildrenTaskGroups", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Completion main..
+        /// </summary>
+        internal static string Description_CompletionMain {
+            get {
+                return ResourceManager.GetString("Description_CompletionMain", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Completion parameters..
+        /// </summary>
+        internal static string Description_CompletionParameters {
+            get {
+                return ResourceManager.GetString("Description_CompletionParameters", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Copy item type..
+        /// </summary>
+        internal static string Description_CopyItemType {
+            get {
+                return ResourceManager.GetString("Description_CopyItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Base universal item type..
+        /// </summary>
+        internal static string Description_CopyItemType_BaseUniversalItemType {
+            get {
+                return ResourceManager.GetString("Description_CopyItemType_BaseUniversalItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Copied item type..
+        /// </summary>
+        internal static string Description_CopyItemType_CopiedItemType {
+            get {
+                return ResourceManager.GetString("Description_CopyItemType_CopiedItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Target item type..
+        /// </summary>
+        internal static string Description_CopyItemType_TargetItemType {
+            get {
+                return ResourceManager.GetString("Description_CopyItemType_TargetItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Copy link..
+        /// </summary>
+        internal static string Description_CopyLink {
+            get {
+                return ResourceManager.GetString("Description_CopyLink", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Creatable..
+        /// </summary>
+        internal static string Description_Creatable {
+            get {
+                return ResourceManager.GetString("Description_Creatable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default..
+        /// </summary>
+        internal static string Description_Default {
+            get {
+                return ResourceManager.GetString("Description_Default", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default attached files..
+        /// </summary>
+        internal static string Description_DefaultAttachedFiles {
+            get {
+                return ResourceManager.GetString("Description_DefaultAttachedFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default main file..
+        /// </summary>
+        internal static string Description_DefaultMainFile {
+            get {
+                return ResourceManager.GetString("Description_DefaultMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default main file is template..
+        /// </summary>
+        internal static string Description_DefaultMainFileIsTemplate {
+            get {
+                return ResourceManager.GetString("Description_DefaultMainFileIsTemplate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default main file name..
+        /// </summary>
+        internal static string Description_DefaultMainFileName {
+            get {
+                return ResourceManager.GetString("Description_DefaultMainFileName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default main files..
+        /// </summary>
+        internal static string Description_DefaultMainFiles {
+            get {
+                return ResourceManager.GetString("Description_DefaultMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default message card kind..
+        /// </summary>
+        internal static string Description_DefaultMessageCardKind {
+            get {
+                return ResourceManager.GetString("Description_DefaultMessageCardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default task card kind..
+        /// </summary>
+        internal static string Description_DefaultTaskCardKind {
+            get {
+                return ResourceManager.GetString("Description_DefaultTaskCardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delegate to deputy..
+        /// </summary>
+        internal static string Description_DelegateToDeputy {
+            get {
+                return ResourceManager.GetString("Description_DelegateToDeputy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Depending on related tasks completion..
+        /// </summary>
+        internal static string Description_DependingOnRelatedTasksCompletion {
+            get {
+                return ResourceManager.GetString("Description_DependingOnRelatedTasksCompletion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Description..
+        /// </summary>
+        internal static string Description_Description {
+            get {
+                return ResourceManager.GetString("Description_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Direction..
+        /// </summary>
+        internal static string Description_Direction {
+            get {
+                return ResourceManager.GetString("Description_Direction", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Display field..
+        /// </summary>
+        internal static string Description_DisplayField {
+            get {
+                return ResourceManager.GetString("Description_DisplayField", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Display field section..
+        /// </summary>
+        internal static string Description_DisplayFieldSection {
+            get {
+                return ResourceManager.GetString("Description_DisplayFieldSection", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Display field type..
+        /// </summary>
+        internal static string Description_DisplayFieldType {
+            get {
+                return ResourceManager.GetString("Description_DisplayFieldType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Display type..
+        /// </summary>
+        internal static string Description_DisplayType {
+            get {
+                return ResourceManager.GetString("Description_DisplayType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document load source..
+        /// </summary>
+        internal static string Description_DocumentLoadSource {
+            get {
+                return ResourceManager.GetString("Description_DocumentLoadSource", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add additional file..
+        /// </summary>
+        internal static string Description_DocumentService_AddAdditionalFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AddAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add additional file by versioned..
+        /// </summary>
+        internal static string Description_DocumentService_AddAdditionalFileByVersioned {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AddAdditionalFileByVersioned", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add additional files..
+        /// </summary>
+        internal static string Description_DocumentService_AddAdditionalFiles {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AddAdditionalFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add main file..
+        /// </summary>
+        internal static string Description_DocumentService_AddMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AddMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add main file comment..
+        /// </summary>
+        internal static string Description_DocumentService_AddMainFileComment {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AddMainFileComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_AddMainFileComment_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AddMainFileComment_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_AddMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AddMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add main files..
+        /// </summary>
+        internal static string Description_DocumentService_AddMainFiles {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AddMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File paths param..
+        /// </summary>
+        internal static string Description_DocumentService_AddMainFiles_FilePathsParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AddMainFiles_FilePathsParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_AdditionalFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AdditionalFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_AdditionalFiles_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AdditionalFiles_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Apply kind settings..
+        /// </summary>
+        internal static string Description_DocumentService_ApplyKindSettings {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_ApplyKindSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File name param..
+        /// </summary>
+        internal static string Description_DocumentService_AttachMainFile_FileNameParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AttachMainFile_FileNameParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Base card signature param..
+        /// </summary>
+        internal static string Description_DocumentService_BaseCardSignatureParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_BaseCardSignatureParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can attach main file..
+        /// </summary>
+        internal static string Description_DocumentService_CanAttachMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanAttachMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CanAttachMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanAttachMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can cancel lock main file..
+        /// </summary>
+        internal static string Description_DocumentService_CanCancelLockMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanCancelLockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CanCancelLockMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanCancelLockMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can edit main file..
+        /// </summary>
+        internal static string Description_DocumentService_CanEditMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanEditMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CanEditMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanEditMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can lock main file..
+        /// </summary>
+        internal static string Description_DocumentService_CanLockMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanLockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Force unlock param..
+        /// </summary>
+        internal static string Description_DocumentService_CanLockMainFile_ForceUnlockParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanLockMainFile_ForceUnlockParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CanLockMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanLockMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can remove main file..
+        /// </summary>
+        internal static string Description_DocumentService_CanRemoveMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanRemoveMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CanRemoveMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanRemoveMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can remove main files..
+        /// </summary>
+        internal static string Description_DocumentService_CanRemoveMainFiles {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanRemoveMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CanRemoveMainFiles_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanRemoveMainFiles_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can unlock main file..
+        /// </summary>
+        internal static string Description_DocumentService_CanUnlockMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanUnlockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CanUnlockMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanUnlockMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cancel lock main file..
+        /// </summary>
+        internal static string Description_DocumentService_CancelLockMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CancelLockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Check all main files signed..
+        /// </summary>
+        internal static string Description_DocumentService_CheckAllMainFilesSigned {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CheckAllMainFilesSigned", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CheckAllMainFilesSigned_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CheckAllMainFilesSigned_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Check main file signed..
+        /// </summary>
+        internal static string Description_DocumentService_CheckMainFileSigned {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CheckMainFileSigned", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CheckMainFileSigned_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CheckMainFileSigned_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Comment param..
+        /// </summary>
+        internal static string Description_DocumentService_CommentParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CommentParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Create document..
+        /// </summary>
+        internal static string Description_DocumentService_CreateDocument {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CreateDocument", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Create document with kind..
+        /// </summary>
+        internal static string Description_DocumentService_CreateDocumentWithKind {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CreateDocumentWithKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File path param..
+        /// </summary>
+        internal static string Description_DocumentService_CreateDocument_FilePathParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CreateDocument_FilePathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CreateDocument_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CreateDocument_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document files..
+        /// </summary>
+        internal static string Description_DocumentService_DocumentFiles {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DocumentFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document param..
+        /// </summary>
+        internal static string Description_DocumentService_DocumentParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DocumentParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download additional file..
+        /// </summary>
+        internal static string Description_DocumentService_DownloadAdditionalFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DownloadAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download additional file by path..
+        /// </summary>
+        internal static string Description_DocumentService_DownloadAdditionalFileByPath {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DownloadAdditionalFileByPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download file..
+        /// </summary>
+        internal static string Description_DocumentService_DownloadFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DownloadFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_DownloadFile_ReturnPath {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DownloadFile_ReturnPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download main file..
+        /// </summary>
+        internal static string Description_DocumentService_DownloadMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DownloadMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download main file by path..
+        /// </summary>
+        internal static string Description_DocumentService_DownloadMainFileByPath {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DownloadMainFileByPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param..
+        /// </summary>
+        internal static string Description_DocumentService_DownloadMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DownloadMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_DownloadMainFile_ReturnPath {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DownloadMainFile_ReturnPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Edit main file..
+        /// </summary>
+        internal static string Description_DocumentService_EditMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_EditMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param..
+        /// </summary>
+        internal static string Description_DocumentService_EditMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_EditMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export to html..
+        /// </summary>
+        internal static string Description_DocumentService_ExportToHtml {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_ExportToHtml", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export to html file..
+        /// </summary>
+        internal static string Description_DocumentService_ExportToHtmlFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_ExportToHtmlFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_ExportToHtmlFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_ExportToHtmlFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_ExportToHtml_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_ExportToHtml_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File param..
+        /// </summary>
+        internal static string Description_DocumentService_FileParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_FileParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Files param..
+        /// </summary>
+        internal static string Description_DocumentService_FilesParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_FilesParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to For version param..
+        /// </summary>
+        internal static string Description_DocumentService_ForVersionParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_ForVersionParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get additional file..
+        /// </summary>
+        internal static string Description_DocumentService_GetAdditionalFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_GetAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get additional files..
+        /// </summary>
+        internal static string Description_DocumentService_GetAdditionalFiles {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_GetAdditionalFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get files..
+        /// </summary>
+        internal static string Description_DocumentService_GetFiles {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_GetFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_GetFiles_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_GetFiles_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get main file..
+        /// </summary>
+        internal static string Description_DocumentService_GetMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_GetMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get main files..
+        /// </summary>
+        internal static string Description_DocumentService_GetMainFiles {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_GetMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Has edited main file..
+        /// </summary>
+        internal static string Description_DocumentService_HasEditedMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_HasEditedMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_HasEditedMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_HasEditedMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Has free main file..
+        /// </summary>
+        internal static string Description_DocumentService_HasFreeMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_HasFreeMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_HasFreeMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_HasFreeMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Has free main files..
+        /// </summary>
+        internal static string Description_DocumentService_HasFreeMainFiles {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_HasFreeMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_HasFreeMainFiles_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_HasFreeMainFiles_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Has locked main file..
+        /// </summary>
+        internal static string Description_DocumentService_HasLockedMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_HasLockedMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_HasLockedMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_HasLockedMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kind param..
+        /// </summary>
+        internal static string Description_DocumentService_KindParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_KindParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Level param..
+        /// </summary>
+        internal static string Description_DocumentService_LevelParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_LevelParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Lock main file..
+        /// </summary>
+        internal static string Description_DocumentService_LockMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_LockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Lock main file in temp..
+        /// </summary>
+        internal static string Description_DocumentService_LockMainFileInTemp {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_LockMainFileInTemp", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param..
+        /// </summary>
+        internal static string Description_DocumentService_LockMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_LockMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_LockMainFile_ReturnPath {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_LockMainFile_ReturnPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New file name param..
+        /// </summary>
+        internal static string Description_DocumentService_NewFileNameParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_NewFileNameParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Remove additional file..
+        /// </summary>
+        internal static string Description_DocumentService_RemoveAdditionalFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_RemoveAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Remove main file..
+        /// </summary>
+        internal static string Description_DocumentService_RemoveMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_RemoveMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rename additional file..
+        /// </summary>
+        internal static string Description_DocumentService_RenameAdditionalFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_RenameAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rename main file..
+        /// </summary>
+        internal static string Description_DocumentService_RenameMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_RenameMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unlock main file..
+        /// </summary>
+        internal static string Description_DocumentService_UnlockMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_UnlockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unlock main file by path..
+        /// </summary>
+        internal static string Description_DocumentService_UnlockMainFileByPath {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_UnlockMainFileByPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unlock main file by path with comment..
+        /// </summary>
+        internal static string Description_DocumentService_UnlockMainFileByPathWithComment {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_UnlockMainFileByPathWithComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unlock main file with comment..
+        /// </summary>
+        internal static string Description_DocumentService_UnlockMainFileWithComment {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_UnlockMainFileWithComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param..
+        /// </summary>
+        internal static string Description_DocumentService_UnlockMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_UnlockMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_UnlockMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_UnlockMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Upload main file..
+        /// </summary>
+        internal static string Description_DocumentService_UploadMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_UploadMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee param..
+        /// </summary>
+        internal static string Description_DocumentService_UploadMainFile_EmployeeParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_UploadMainFile_EmployeeParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param..
+        /// </summary>
+        internal static string Description_DocumentService_UploadMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_UploadMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Versioned file card id param..
+        /// </summary>
+        internal static string Description_DocumentService_VersionedFileCardIdParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_VersionedFileCardIdParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Versioned file card param..
+        /// </summary>
+        internal static string Description_DocumentService_VersionedFileCardParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_VersionedFileCardParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document signature..
+        /// </summary>
+        internal static string Description_DocumentSignature {
+            get {
+                return ResourceManager.GetString("Description_DocumentSignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document unique attributes union type..
+        /// </summary>
+        internal static string Description_DocumentUniqueAttributesUnionType {
+            get {
+                return ResourceManager.GetString("Description_DocumentUniqueAttributesUnionType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee..
+        /// </summary>
+        internal static string Description_Employee {
+            get {
+                return ResourceManager.GetString("Description_Employee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee settings..
+        /// </summary>
+        internal static string Description_EmployeeSettings {
+            get {
+                return ResourceManager.GetString("Description_EmployeeSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export..
+        /// </summary>
+        internal static string Description_Export {
+            get {
+                return ResourceManager.GetString("Description_Export", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Field alias..
+        /// </summary>
+        internal static string Description_FieldAlias {
+            get {
+                return ResourceManager.GetString("Description_FieldAlias", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Field id..
+        /// </summary>
+        internal static string Description_FieldId {
+            get {
+                return ResourceManager.GetString("Description_FieldId", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Field name..
+        /// </summary>
+        internal static string Description_FieldName {
+            get {
+                return ResourceManager.GetString("Description_FieldName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Fields..
+        /// </summary>
+        internal static string Description_Fields {
+            get {
+                return ResourceManager.GetString("Description_Fields", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File..
+        /// </summary>
+        internal static string Description_File {
+            get {
+                return ResourceManager.GetString("Description_File", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File name..
+        /// </summary>
+        internal static string Description_FileName {
+            get {
+                return ResourceManager.GetString("Description_FileName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get business processes to start..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToStart {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToStart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Branch..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToStart_Branch {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToStart_Branch", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToStart_Card {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToStart_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Collection kinds card process..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToStart_CollectionKindsCardProcess {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToStart_CollectionKindsCardProcess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Operation..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToStart_Operation {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToStart_Operation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get business processes to stop..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToStop {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToStop", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToStop_Card {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToStop_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Collection kinds card process..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToStop_CollectionKindsCardProcess {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToStop_CollectionKindsCardProcess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get business processes to view..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToView {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToView", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToView_Card {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToView_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Collection kinds card process..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToView_CollectionKindsCardProcess {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToView_CollectionKindsCardProcess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get user roles..
+        /// </summary>
+        internal static string Description_GetUserRoles {
+            get {
+                return ResourceManager.GetString("Description_GetUserRoles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_GetUserRoles_Card {
+            get {
+                return ResourceManager.GetString("Description_GetUserRoles_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee..
+        /// </summary>
+        internal static string Description_GetUserRoles_Employee {
+            get {
+                return ResourceManager.GetString("Description_GetUserRoles_Employee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Role model roles..
+        /// </summary>
+        internal static string Description_GetUserRoles_RoleModelRoles {
+            get {
+                return ResourceManager.GetString("Description_GetUserRoles_RoleModelRoles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Group..
+        /// </summary>
+        internal static string Description_Group {
+            get {
+                return ResourceManager.GetString("Description_Group", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Group settings..
+        /// </summary>
+        internal static string Description_GroupSettings {
+            get {
+                return ResourceManager.GetString("Description_GroupSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Access checking service..
+        /// </summary>
+        internal static string Description_IAccessCheckingService {
+            get {
+                return ResourceManager.GetString("Description_IAccessCheckingService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Barcode service..
+        /// </summary>
+        internal static string Description_IBarcodeService {
+            get {
+                return ResourceManager.GetString("Description_IBarcodeService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Base universal service..
+        /// </summary>
+        internal static string Description_IBaseUniversalService {
+            get {
+                return ResourceManager.GetString("Description_IBaseUniversalService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document service..
+        /// </summary>
+        internal static string Description_IDocumentService {
+            get {
+                return ResourceManager.GetString("Description_IDocumentService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Image..
+        /// </summary>
+        internal static string Description_Image {
+            get {
+                return ResourceManager.GetString("Description_Image", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Inherited..
+        /// </summary>
+        internal static string Description_Inherited {
+            get {
+                return ResourceManager.GetString("Description_Inherited", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Initialize system info..
+        /// </summary>
+        internal static string Description_InitializeSystemInfo {
+            get {
+                return ResourceManager.GetString("Description_InitializeSystemInfo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_InitializeSystemInfo_Card {
+            get {
+                return ResourceManager.GetString("Description_InitializeSystemInfo_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card kind..
+        /// </summary>
+        internal static string Description_InitializeSystemInfo_CardKind {
+            get {
+                return ResourceManager.GetString("Description_InitializeSystemInfo_CardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Is operation allowed..
+        /// </summary>
+        internal static string Description_IsOperationAllowed {
+            get {
+                return ResourceManager.GetString("Description_IsOperationAllowed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Boolean..
+        /// </summary>
+        internal static string Description_IsOperationAllowed_Boolean {
+            get {
+                return ResourceManager.GetString("Description_IsOperationAllowed_Boolean", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_IsOperationAllowed_Card {
+            get {
+                return ResourceManager.GetString("Description_IsOperationAllowed_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Operation..
+        /// </summary>
+        internal static string Description_IsOperationAllowed_Operation {
+            get {
+                return ResourceManager.GetString("Description_IsOperationAllowed_Operation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Item type..
+        /// </summary>
+        internal static string Description_ItemType {
+            get {
+                return ResourceManager.GetString("Description_ItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kind..
+        /// </summary>
+        internal static string Description_Kind {
+            get {
+                return ResourceManager.GetString("Description_Kind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kind settings..
+        /// </summary>
+        internal static string Description_KindSettings {
+            get {
+                return ResourceManager.GetString("Description_KindSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kind type..
+        /// </summary>
+        internal static string Description_KindType {
+            get {
+                return ResourceManager.GetString("Description_KindType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Label..
+        /// </summary>
+        internal static string Description_Label {
+            get {
+                return ResourceManager.GetString("Description_Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Labels..
+        /// </summary>
+        internal static string Description_Labels {
+            get {
+                return ResourceManager.GetString("Description_Labels", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Link type..
+        /// </summary>
+        internal static string Description_LinkType {
+            get {
+                return ResourceManager.GetString("Description_LinkType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Link variable..
+        /// </summary>
+        internal static string Description_LinkVariable {
+            get {
+                return ResourceManager.GetString("Description_LinkVariable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main document link types..
+        /// </summary>
+        internal static string Description_MainDocumentLinkTypes {
+            get {
+                return ResourceManager.GetString("Description_MainDocumentLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main documents invisible..
+        /// </summary>
+        internal static string Description_MainDocumentsInvisible {
+            get {
+                return ResourceManager.GetString("Description_MainDocumentsInvisible", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main files sorting..
+        /// </summary>
+        internal static string Description_MainFilesSorting {
+            get {
+                return ResourceManager.GetString("Description_MainFilesSorting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main files view mode..
+        /// </summary>
+        internal static string Description_MainFilesViewMode {
+            get {
+                return ResourceManager.GetString("Description_MainFilesViewMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Operation signatures..
+        /// </summary>
+        internal static string Description_OperationSignatures {
+            get {
+                return ResourceManager.GetString("Description_OperationSignatures", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Order..
+        /// </summary>
+        internal static string Description_Order {
+            get {
+                return ResourceManager.GetString("Description_Order", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Output file name..
+        /// </summary>
+        internal static string Description_OutputFileName {
+            get {
+                return ResourceManager.GetString("Description_OutputFileName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parameter item setting..
+        /// </summary>
+        internal static string Description_ParameterItemSetting {
+            get {
+                return ResourceManager.GetString("Description_ParameterItemSetting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parent card kind..
+        /// </summary>
+        internal static string Description_ParentCardKind {
+            get {
+                return ResourceManager.GetString("Description_ParentCardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parent card type..
+        /// </summary>
+        internal static string Description_ParentCardType {
+            get {
+                return ResourceManager.GetString("Description_ParentCardType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Performing by any employee..
+        /// </summary>
+        internal static string Description_PerformingByAnyEmployee {
+            get {
+                return ResourceManager.GetString("Description_PerformingByAnyEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Performing by employee from list..
+        /// </summary>
+        internal static string Description_PerformingByEmployeeFromList {
+            get {
+                return ResourceManager.GetString("Description_PerformingByEmployeeFromList", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Performing by favorites..
+        /// </summary>
+        internal static string Description_PerformingByFavorites {
+            get {
+                return ResourceManager.GetString("Description_PerformingByFavorites", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Preview disabled..
+        /// </summary>
+        internal static string Description_PreviewDisabled {
+            get {
+                return ResourceManager.GetString("Description_PreviewDisabled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Properties..
+        /// </summary>
+        internal static string Description_Properties {
+            get {
+                return ResourceManager.GetString("Description_Properties", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Property name..
+        /// </summary>
+        internal static string Description_PropertyName {
+            get {
+                return ResourceManager.GetString("Description_PropertyName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Recall children mode..
+        /// </summary>
+        internal static string Description_RecallChildrenMode {
+            get {
+                return ResourceManager.GetString("Description_RecallChildrenMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Recall children task groups mode..
+        /// </summary>
+        internal static string Description_RecallChildrenTaskGroupsMode {
+            get {
+                return ResourceManager.GetString("Description_RecallChildrenTaskGroupsMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to References..
+        /// </summary>
+        internal static string Description_References {
+            get {
+                return ResourceManager.GetString("Description_References", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report document link types..
+        /// </summary>
+        internal static string Description_ReportDocumentLinkTypes {
+            get {
+                return ResourceManager.GetString("Description_ReportDocumentLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report file required..
+        /// </summary>
+        internal static string Description_ReportFileRequired {
+            get {
+                return ResourceManager.GetString("Description_ReportFileRequired", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report invisible..
+        /// </summary>
+        internal static string Description_ReportInvisible {
+            get {
+                return ResourceManager.GetString("Description_ReportInvisible", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report required..
+        /// </summary>
+        internal static string Description_ReportRequired {
+            get {
+                return ResourceManager.GetString("Description_ReportRequired", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Request comment..
+        /// </summary>
+        internal static string Description_RequestComment {
+            get {
+                return ResourceManager.GetString("Description_RequestComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reset roles cache..
+        /// </summary>
+        internal static string Description_ResetRolesCache {
+            get {
+                return ResourceManager.GetString("Description_ResetRolesCache", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_ResetRolesCache_Card {
+            get {
+                return ResourceManager.GetString("Description_ResetRolesCache_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Role..
+        /// </summary>
+        internal static string Description_Role {
+            get {
+                return ResourceManager.GetString("Description_Role", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Role settings..
+        /// </summary>
+        internal static string Description_RoleSettings {
+            get {
+                return ResourceManager.GetString("Description_RoleSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Root category..
+        /// </summary>
+        internal static string Description_RootCategory {
+            get {
+                return ResourceManager.GetString("Description_RootCategory", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Routing type..
+        /// </summary>
+        internal static string Description_RoutingType {
+            get {
+                return ResourceManager.GetString("Description_RoutingType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Search word..
+        /// </summary>
+        internal static string Description_SearchWord {
+            get {
+                return ResourceManager.GetString("Description_SearchWord", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Search word settings..
+        /// </summary>
+        internal static string Description_SearchWordSettings {
+            get {
+                return ResourceManager.GetString("Description_SearchWordSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Section name..
+        /// </summary>
+        internal static string Description_SectionName {
+            get {
+                return ResourceManager.GetString("Description_SectionName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Section path..
+        /// </summary>
+        internal static string Description_SectionPath {
+            get {
+                return ResourceManager.GetString("Description_SectionPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sign attachments..
+        /// </summary>
+        internal static string Description_SignAttachments {
+            get {
+                return ResourceManager.GetString("Description_SignAttachments", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sign document..
+        /// </summary>
+        internal static string Description_SignDocument {
+            get {
+                return ResourceManager.GetString("Description_SignDocument", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Signature name..
+        /// </summary>
+        internal static string Description_SignatureName {
+            get {
+                return ResourceManager.GetString("Description_SignatureName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Signed operations..
+        /// </summary>
+        internal static string Description_SignedOperations {
+            get {
+                return ResourceManager.GetString("Description_SignedOperations", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task auto completion type..
+        /// </summary>
+        internal static string Description_TaskAutoCompletionType {
+            get {
+                return ResourceManager.GetString("Description_TaskAutoCompletionType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task card kind responsible performer..
+        /// </summary>
+        internal static string Description_TaskCardKindResponsiblePerformer {
+            get {
+                return ResourceManager.GetString("Description_TaskCardKindResponsiblePerformer", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task depending completion type..
+        /// </summary>
+        internal static string Description_TaskDependingCompletionType {
+            get {
+                return ResourceManager.GetString("Description_TaskDependingCompletionType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Tasks link type..
+        /// </summary>
+        internal static string Description_TasksLinkType {
+            get {
+                return ResourceManager.GetString("Description_TasksLinkType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Text..
+        /// </summary>
+        internal static string Description_Text {
+            get {
+                return ResourceManager.GetString("Description_Text", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transformations..
+        /// </summary>
+        internal static string Description_Transformations {
+            get {
+                return ResourceManager.GetString("Description_Transformations", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unique attributes..
+        /// </summary>
+        internal static string Description_UniqueAttributes {
+            get {
+                return ResourceManager.GetString("Description_UniqueAttributes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unit..
+        /// </summary>
+        internal static string Description_Unit {
+            get {
+                return ResourceManager.GetString("Description_Unit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unit settings..
+        /// </summary>
+        internal static string Description_UnitSettings {
+            get {
+                return ResourceManager.GetString("Description_UnitSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Update business process active instances properties..
+        /// </summary>
+        internal static string Description_UpdateBusinessProcessActiveInstancesProperties {
+            get {
+                return ResourceManager.GetString("Description_UpdateBusinessProcessActiveInstancesProperties", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_UpdateBusinessProcessActiveInstancesProperties_Card {
+            get {
+                return ResourceManager.GetString("Description_UpdateBusinessProcessActiveInstancesProperties_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Update business process active instances variables..
+        /// </summary>
+        internal static string Description_UpdateBusinessProcessActiveInstancesVariables {
+            get {
+                return ResourceManager.GetString("Description_UpdateBusinessProcessActiveInstancesVariables", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_UpdateBusinessProcessActiveInstancesVariables_Card {
+            get {
+                return ResourceManager.GetString("Description_UpdateBusinessProcessActiveInstancesVariables_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Url link type..
+        /// </summary>
+        internal static string Description_UrlLinkType {
+            get {
+                return ResourceManager.GetString("Description_UrlLinkType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Versioning type..
+        /// </summary>
+        internal static string Description_VersioningType {
+            get {
+                return ResourceManager.GetString("Description_VersioningType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Warning about changing signed objects..
+        /// </summary>
+        internal static string Description_WarningAboutChangingSignedObjects {
+            get {
+                return ResourceManager.GetString("Description_WarningAboutChangingSignedObjects", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to With children..
+        /// </summary>
+        internal static string Description_WithChildren {
+            get {
+                return ResourceManager.GetString("Description_WithChildren", resourceCulture);
+            }
+        }
     }
 }
