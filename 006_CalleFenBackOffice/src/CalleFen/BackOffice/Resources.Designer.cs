@@ -741,7 +741,7 @@ namespace CalleFen.BackOffice {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The business process template '{0}' is not valid: {1}.
+        ///   Looks up a localized string similar to The template of the business process '{0}' does not exist or does not accept the card '{1}'..
         /// </summary>
         internal static string BaseCardService_BusinessProcessTemplateInvalid {
             get {
@@ -768,7 +768,7 @@ namespace CalleFen.BackOffice {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The digest transformation of the card kind '{0}' failed..
+        ///   Looks up a localized string similar to &lt;?xml version="1.0" encoding="utf-8"?&gt;[rest of string was truncated].
         /// </summary>
         internal static string BaseCardService_DigestXsltTransform {
             get {
@@ -831,7 +831,7 @@ namespace CalleFen.BackOffice {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The required property '{0}' of the card kind '{1}' is empty..
+        ///   Looks up a localized string similar to Required properties of the business process '{1}' are empty: {0}.
         /// </summary>
         internal static string BaseCardService_RequiredPropertyEmpty {
             get {
@@ -1137,7 +1137,7 @@ namespace CalleFen.BackOffice {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to New kind of {0}.
+        ///   Looks up a localized string similar to Kind {0}.
         /// </summary>
         internal static string KindService_DefaultCardKindName {
             get {
@@ -1425,7 +1425,7 @@ namespace CalleFen.BackOffice {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} ({1}).
+        ///   Looks up a localized string similar to {0} {1}.
         /// </summary>
         internal static string RoleModelService_TemplateDynamicRoleName {
             get {
@@ -1668,7 +1668,7 @@ namespace CalleFen.BackOffice {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The role '{0}' of the card kind '{1}' has wrong settings: {2}.
+        ///   Looks up a localized string similar to The role '{0}' has a condition that the common role settings do not allow: {1} {2}..
         /// </summary>
         internal static string RoleModel_Err_CommonRoleSettings {
             get {
@@ -1677,7 +1677,7 @@ namespace CalleFen.BackOffice {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The condition value of the field '{0}' is not set in the role '{1}' of the card [rest of string was truncated].
+        ///   Looks up a localized string similar to The role '{0}' has a condition without a value: {1} {2}..
         /// </summary>
         internal static string RoleModel_Err_ConditionValueNotSet {
             get {
@@ -2613,7 +2613,7 @@ namespace CalleFen.BackOffice {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Unable to synchronize the employee '{0}' of the unit '{1}': {2}.
+        ///   Looks up a localized string similar to Unable to synchronize the employee '{0}' (account '{1}') of the unit '{2}'..
         /// </summary>
         internal static string StaffUnitADSaver_UnableToSyncEmployee {
             get {
