@@ -7,7 +7,6 @@ using System.Linq;
 using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml.Linq;
-using AkzenteIT.Util.Asn1;
 using CalleFen.BackOffice.CardLib.CardDefs;
 using CalleFen.BackOffice.ObjectModel.Services.Entities;
 using CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting;

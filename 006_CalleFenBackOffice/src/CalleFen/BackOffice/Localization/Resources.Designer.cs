@@ -352,5 +352,14 @@ namespace CalleFen.BackOffice.Localization {
                 return ResourceManager.GetString("StaffDictionary_SyncTransferringNewOrMovedGroupError", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The attached signature is not correct..
+        /// </summary>
+        internal static string BaseCardService_NonDetachedSignatureIncorrect {
+            get {
+                return ResourceManager.GetString("BaseCardService_NonDetachedSignatureIncorrect", resourceCulture);
+            }
+        }
     }
 }
