@@ -7,15 +7,12 @@ using System.Globalization;
 
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectModel.Mapping;
-using CalleFen.Platform.ObjectModel.DirectoryObjects;
 using CalleFen.Platform.ObjectModel.Persistence;
 using CalleFen.Platform.Data.Metadata;
 using CalleFen.Platform.Data.Metadata.CardModel;
-using CalleFen.Platform.Customization;
 
 using CalleFen.BackOffice.Helpers;
 using CalleFen.BackOffice.ObjectModel;
-using CalleFen.BackOffice.ObjectModel.Services;
 using CalleFen.BackOffice.CardLib;
 using CalleFen.BackOffice.CardLib.CardDefs;
 
@@ -145,7 +142,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 			IObjectInfoHelperService objectInfoService = ObjectContext.GetService<IObjectInfoHelperService>();
 			if (objectInfoService != null)
 			{
-				return ConcatCardSectionAndSectionField(cardSection, sectionField, item => objectInfoService.GetDisplayString(item));
+				return ConcatCardSectionAndSectionField(cardSection, sectionField, item => objectInfoService.GetDisplayString(new object[] { item }));
 			}
 
 			return ConcatCardSectionAndSectionField(cardSection, sectionField, LocalizationHelper.GetDisplayString);
@@ -157,8 +154,8 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 		}
 		
 		/// <summary>
-		/// Every parameter without a case here, Custom included, throws on load, although Custom is
-		/// accepted on save.
+		/// The relations to the current user (I to DeputyForSign) and the staff parameters read the
+		/// staff value columns; Everyone and Custom carry no value. Any other parameter throws.
 		/// </summary>
 		private void LoadConditionValue(PropertyStore store, RoleModelRoleCondition condition)
 		{
@@ -166,6 +163,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 			
 			switch (condition.Parameter)
 			{
+				case var relation when relation >= RoleModelRoleConditionParameter.I && relation <= RoleModelRoleConditionParameter.DeputyForSign:
 				case RoleModelRoleConditionParameter.Holding:
 				case RoleModelRoleConditionParameter.Group_Obsolete:
 				case RoleModelRoleConditionParameter.Department_Obsolete:
@@ -188,6 +186,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 					v = GetTimeValue(store);
 					break;
 				case RoleModelRoleConditionParameter.Everyone:
+				case RoleModelRoleConditionParameter.Custom:
 					v = null;
 					break;
 				case RoleModelRoleConditionParameter.Field:
@@ -365,6 +364,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 		{
 			switch (condition.Parameter)
 			{
+				case var relation when relation >= RoleModelRoleConditionParameter.I && relation <= RoleModelRoleConditionParameter.DeputyForSign:
 				case RoleModelRoleConditionParameter.Holding:
 				case RoleModelRoleConditionParameter.Group_Obsolete:
 				case RoleModelRoleConditionParameter.Department_Obsolete:

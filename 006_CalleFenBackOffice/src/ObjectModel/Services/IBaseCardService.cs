@@ -493,7 +493,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		/// <param name="cardDescription">Описание карточки</param>
 		/// <param name="cardState">Состояние карточки</param>
 		/// <returns></returns>
-		BaseCardSignature AddSignature(SignatureList signatureList, X509Certificates.X509Certificate2 certificate, string cardDescription, StatesState cardState);
+		BaseCardSignature AddSignature(SignatureList signatureList, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate, string cardDescription, StatesState cardState);
 
 		/// <summary>
 		/// Добавляет для карточки её первую электронную подпись
@@ -505,7 +505,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
         /// <param name="signatureKind">Вид цифровой подписи.</param>
         /// <param name="skipOCSPCheck">Пропустить проверку сертификата с использованием OCSP.</param>
 		/// <returns></returns>
-		BaseCardSignature AddSignature(SignatureList signatureList, X509Certificates.X509Certificate2 certificate, string cardDescription, StatesState cardState,
+		BaseCardSignature AddSignature(SignatureList signatureList, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate, string cardDescription, StatesState cardState,
 										DigitalSignatureKind signatureKind, bool skipOCSPCheck);
 
 		/// <summary>
@@ -519,7 +519,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		/// <param name="signFrom">Кто ставил подпись</param>
 		/// <param name="signFromConfirmation">Подтверждение права подписывать от имени</param>
 		/// <returns></returns>
-		BaseCardSignature AddSignature(SignatureList signatureList, X509Certificates.X509Certificate2 certificate, string cardDescription, StatesState cardState,
+		BaseCardSignature AddSignature(SignatureList signatureList, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate, string cardDescription, StatesState cardState,
 										SignatureLabel label, StaffEmployee signFrom, string signFromConfirmation);
 
 		/// <summary>
@@ -535,7 +535,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
         /// <param name="signatureKind">Вид цифровой подписи.</param>
         /// <param name="skipOCSPCheck">Пропустить проверку сертификата с использованием OCSP.</param>
 		/// <returns></returns>
-		BaseCardSignature AddSignature(SignatureList signatureList, X509Certificates.X509Certificate2 certificate, string cardDescription, StatesState cardState,
+		BaseCardSignature AddSignature(SignatureList signatureList, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate, string cardDescription, StatesState cardState,
 										SignatureLabel label, StaffEmployee signFrom, string signFromConfirmation, DigitalSignatureKind signatureKind,
 										bool skipOCSPCheck);
 
@@ -547,7 +547,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		/// <param name="cardDescription">Описание карточки</param>
 		/// <param name="cardState">Состояние карточки</param>
 		/// <param name="operation">Действие, после которого создается подпись</param>
-		BaseCardSignature AddSignature(SignatureList signatureList, X509Certificates.X509Certificate2 certificate, string cardDescription, StatesState cardState, StatesOperation operation);
+		BaseCardSignature AddSignature(SignatureList signatureList, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate, string cardDescription, StatesState cardState, StatesOperation operation);
 
 		/// <summary>
 		/// Adds the first signature of the card tied to the state operation after which it is
@@ -556,7 +556,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		/// cost of that revocation check.
 		/// </summary>
 		BaseCardSignature AddSignature(
-			SignatureList signatureList, X509Certificates.X509Certificate2 certificate, string cardDescription, StatesState cardState,
+			SignatureList signatureList, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate, string cardDescription, StatesState cardState,
 			StatesOperation operation, DigitalSignatureKind signatureKind, bool skipOCSPCheck);
 
 		/// <summary>
@@ -636,7 +636,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		/// <param name="contentStream">Поток с подписываемым содержимым</param>
 		/// <param name="certificate">Сертификат подписчика</param>
 		/// <returns>Данные подписи в формате, указанном в спецификации CADES/CMS</returns>
-		byte[] ComputeSignature(Stream contentStream, X509Certificates.X509Certificate2 certificate);
+		byte[] ComputeSignature(Stream contentStream, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate);
 
 		/// <summary>
 		/// Создает электронную подпись
@@ -646,7 +646,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
         /// <param name="signatureKind">Вид цифровой подписи.</param>
         /// <param name="skipOCSPCheck">Пропустить проверку сертификата с использованием OCSP.</param>
 		/// <returns>Данные подписи в формате, указанном в спецификации CADES/CMS</returns>
-		byte[] ComputeSignature(Stream contentStream, X509Certificates.X509Certificate2 certificate, DigitalSignatureKind signatureKind, bool skipOCSPCheck);
+		byte[] ComputeSignature(Stream contentStream, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate, DigitalSignatureKind signatureKind, bool skipOCSPCheck);
 
 		/// <summary>
 		/// Создает электронную подпись
@@ -655,7 +655,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		/// <param name="certificate">Сертификат подписчика</param>
 		/// <param name="signedAttributes">Атрибуты, включаемые в подпись</param>
 		/// <returns>Данные подписи в формате, указанном в спецификации CADES/CMS</returns>
-		byte[] ComputeSignature(Stream contentStream, X509Certificates.X509Certificate2 certificate, Pkcs.Pkcs9AttributeObject[] signedAttributes);
+		byte[] ComputeSignature(Stream contentStream, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate, System.Security.Cryptography.Pkcs.Pkcs9AttributeObject[] signedAttributes);
 
 		/// <summary>
 		/// Создает электронную подпись
@@ -666,7 +666,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
         /// <param name="signatureKind">Вид цифровой подписи.</param>
         /// <param name="skipOCSPCheck">Пропустить проверку сертификата с использованием OCSP.</param>
 		/// <returns>Данные подписи в формате, указанном в спецификации CADES/CMS</returns>
-		byte[] ComputeSignature(Stream contentStream, X509Certificates.X509Certificate2 certificate, Pkcs.Pkcs9AttributeObject[] signedAttributes,
+		byte[] ComputeSignature(Stream contentStream, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate, System.Security.Cryptography.Pkcs.Pkcs9AttributeObject[] signedAttributes,
 			DigitalSignatureKind signatureKind, bool skipOCSPCheck);
 
 		/// <summary>
@@ -677,8 +677,8 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		/// <param name="signedAttributes">Атрибуты, включаемые в подпись</param>
 		/// <param name="detached">Признак отсоединенной подписи</param>
 		/// <returns>Данные подписи в формате, указанном в спецификации CADES/CMS</returns>
-		byte[] ComputeSignature(Stream contentStream, X509Certificates.X509Certificate2 certificate,
-			Pkcs.Pkcs9AttributeObject[] signedAttributes, bool detached);
+		byte[] ComputeSignature(Stream contentStream, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate,
+			System.Security.Cryptography.Pkcs.Pkcs9AttributeObject[] signedAttributes, bool detached);
 
 		/// <summary>
 		/// Создает электронную подпись
@@ -690,8 +690,8 @@ namespace CalleFen.BackOffice.ObjectModel.Services
         /// <param name="signatureKind">Вид цифровой подписи.</param>
         /// <param name="skipOCSPCheck">Пропустить проверку сертификата с использованием OCSP.</param>
 		/// <returns>Данные подписи в формате, указанном в спецификации CADES/CMS</returns>
-		byte[] ComputeSignature(Stream contentStream, X509Certificates.X509Certificate2 certificate,
-			Pkcs.Pkcs9AttributeObject[] signedAttributes, bool detached, DigitalSignatureKind signatureKind, bool skipOCSPCheck);
+		byte[] ComputeSignature(Stream contentStream, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate,
+			System.Security.Cryptography.Pkcs.Pkcs9AttributeObject[] signedAttributes, bool detached, DigitalSignatureKind signatureKind, bool skipOCSPCheck);
 
 		/// <summary>
 		/// Создает электронную подпись
@@ -701,8 +701,8 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		/// <param name="signedAttributes">Атрибуты, включаемые в подпись</param>
 		/// <param name="encodedMessage">Часть сообщения</param>
 		/// <returns>Данные подписи в формате, указанном в спецификации CADES/CMS</returns>
-		byte[] ComputeSignature(Stream contentStream, X509Certificates.X509Certificate2 certificate,
-			Pkcs.Pkcs9AttributeObject[] signedAttributes, byte[] encodedMessage);
+		byte[] ComputeSignature(Stream contentStream, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate,
+			System.Security.Cryptography.Pkcs.Pkcs9AttributeObject[] signedAttributes, byte[] encodedMessage);
 
 		/// <summary>
 		/// Создает электронную подпись
@@ -712,8 +712,8 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		/// <param name="signedAttributes">Атрибуты, включаемые в подпись</param>
 		/// <param name="encodedMessage">Часть сообщения</param>
 		/// <returns>Данные подписи в формате, указанном в спецификации CADES/CMS</returns>
-		byte[] ComputeSignature(Stream contentStream, X509Certificates.X509Certificate2 certificate,
-			Pkcs.Pkcs9AttributeObject[] signedAttributes, byte[] encodedMessage, bool detached);
+		byte[] ComputeSignature(Stream contentStream, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate,
+			System.Security.Cryptography.Pkcs.Pkcs9AttributeObject[] signedAttributes, byte[] encodedMessage, bool detached);
 		#endregion
 
 		/// <summary>
@@ -723,14 +723,14 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		/// <param name="contentStreams">Потоки с подписанными элементами карточки. Поток карточки идет под ключом BaseCardSignaturePart.Root</param>
 		/// <param name="certificate">Сертификат</param>
 		/// <returns></returns>
-		BaseCardSignatureVerification VerifySignature(BaseCardSignature signature, IDictionary<BaseCardSignaturePart, Stream> contentStreams, X509Certificates.X509Certificate2 certificate);
+		BaseCardSignatureVerification VerifySignature(BaseCardSignature signature, IDictionary<BaseCardSignaturePart, Stream> contentStreams, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate);
 
 		/// <summary>
 		/// Извлекает сертификат из паспорта подписи
 		/// </summary>
 		/// <param name="signaturePart">Паспорт подписи</param>
 		/// <returns></returns>
-		X509Certificates.X509Certificate2 ExtractCertificate(BaseCardSignaturePart signaturePart);
+		System.Security.Cryptography.X509Certificates.X509Certificate2 ExtractCertificate(BaseCardSignaturePart signaturePart);
 
 		/// <summary>
 		/// Получает метку подписи
@@ -752,21 +752,21 @@ namespace CalleFen.BackOffice.ObjectModel.Services
         /// AddSignature or ComputeSignature. If the flag is true, the returned kind may be weaker
         /// than one that would need a working OCSP check.
         /// </summary>
-        DigitalSignatureKind BestAvailableSignatureKind(X509Certificates.X509Certificate2 certificate, out bool ocspHasProblems);
+        DigitalSignatureKind BestAvailableSignatureKind(System.Security.Cryptography.X509Certificates.X509Certificate2 certificate, out bool ocspHasProblems);
 
         /// <summary>
         /// Returns the signature kind the system settings demand for this certificate. The out flag
         /// tells whether an OCSP check is required for that kind. Compare the result with
         /// BestAvailableSignatureKind to find out whether the certificate can meet the requirement.
         /// </summary>
-        DigitalSignatureKind SignatureKindRequiredBySystemSettings(X509Certificates.X509Certificate2 certificate, out bool ocspRequired);
+        DigitalSignatureKind SignatureKindRequiredBySystemSettings(System.Security.Cryptography.X509Certificates.X509Certificate2 certificate, out bool ocspRequired);
 
         /// <summary>
         /// Builds signature information for a single signature part, checked against its content
         /// stream and the given certificate. It differs from VerifySignature, which takes streams
         /// for every part of a signature at once.
         /// </summary>
-        SignatureInfo GetPartSignatureInfo(BaseCardSignaturePart signaturePart, Stream contentStream, X509Certificates.X509Certificate2 certificate);
+        SignatureInfo GetPartSignatureInfo(BaseCardSignaturePart signaturePart, Stream contentStream, System.Security.Cryptography.X509Certificates.X509Certificate2 certificate);
 		#endregion
 	}
 }
