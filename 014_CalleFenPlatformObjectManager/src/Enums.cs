@@ -57,6 +57,15 @@ namespace CalleFen.Platform.ObjectManager
 	}
 
 	/// <summary>
+	/// The kind of an encrypted object the server keeps for an object.
+	/// </summary>
+	public enum CryptObjectType
+	{
+		Certificate = 0,
+		Key = 1,
+	}
+
+	/// <summary>
 	/// How much of a card's data to read. The client reads every section of a card at once, so both
 	/// modes read the same data.
 	/// </summary>

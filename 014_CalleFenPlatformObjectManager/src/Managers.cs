@@ -77,6 +77,18 @@ namespace CalleFen.Platform.ObjectManager
 			Session.Server.CryptoDeleteObjectByID(Session.Id, cryptoId);
 		}
 
+		/// <summary>
+		/// The encrypted objects of a type kept for an object (its CryptoID and information), those of a
+		/// certificate and of the user the session's user stands for when given (CryptoListObjects).
+		/// </summary>
+		public InfoRowCollection GetCryptObjects(Guid objectId, CryptObjectType type, string certThumbprint, Guid representUserId)
+		{
+			string xml;
+			Session.Server.CryptoListObjects(Session.Id, objectId, (CryptoDataTypeEnum)(int)type,
+				representUserId == Guid.Empty ? null : ServerXml.GuidText(representUserId), certThumbprint, out xml);
+			return new InfoRowCollection(Session, xml);
+		}
+
 		internal static SecureObjectEnum ToServer(SecureObjectType objectType)
 		{
 			switch (objectType)
