@@ -13,7 +13,7 @@ namespace CalleFen.Platform.ObjectManager
 	/// extension methods. When the answer carries its XDR schema, the values have the schema's
 	/// types; otherwise they are text.
 	/// </summary>
-	public sealed class InfoRowCollection : IEnumerable<InfoRow>
+	public sealed partial class InfoRowCollection : IEnumerable<InfoRow>
 	{
 		private const string DataTypes = "urn:schemas-microsoft-com:datatypes";
 
@@ -74,11 +74,8 @@ namespace CalleFen.Platform.ObjectManager
 		/// <summary>The server cursor the rows were read from; Guid.Empty when it held one page.</summary>
 		public Guid CursorID { get; private set; }
 
-		/// <summary>The page of the cursor these rows are (all pages are read: 0).</summary>
-		public int CurrentPage
-		{
-			get { return 0; }
-		}
+		/// <summary>The page of the cursor these rows are (0 when all pages are read).</summary>
+		public int CurrentPage { get; internal set; }
 
 		public IEnumerator<InfoRow> GetEnumerator()
 		{

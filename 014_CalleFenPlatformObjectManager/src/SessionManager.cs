@@ -87,7 +87,7 @@ namespace CalleFen.Platform.ObjectManager
 			SessionPropertyCollection properties = SessionPropertyCollection.FromSettings(userSettings);
 			properties.Set("ConnectAddress", GetValue("ConnectAddress") ?? String.Empty);
 			properties.Set("BaseName", GetValue("BaseName") ?? String.Empty);
-			return new UserSession(target, sessionId, properties);
+			return new Helpers.UserSessionImpl(target, sessionId, properties);
 		}
 
 		/// <summary>The session settings of the login, as the server's &lt;Settings&gt; document.</summary>
