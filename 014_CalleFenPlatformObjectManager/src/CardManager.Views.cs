@@ -38,7 +38,7 @@ namespace CalleFen.Platform.ObjectManager
 			CursorInfoEx cursor;
 			Session.Server.ViewReadData(Session.Id, request.GetXml(), request.SearchXml, request.GetParameters().GetMethodCallXml(null, null), out cursor);
 			// The cursor stays open on the server: the first page is the page asked for.
-			return new InfoRowCollection(Session, ServerXml.Decompress(cursor.FirstPage ?? String.Empty, cursor.UsingCompression), cursor.ID) { CurrentPage = (int)cursor.CurrentPage };
+			return new InfoRowCollection(Session, ServerXml.Decompress(cursor.FirstPage ?? String.Empty, cursor.UsingCompression), cursor.ID) { CurrentPage = (int)cursor.CurrentPage, CursorOpen = cursor.ID != Guid.Empty };
 		}
 
 		/// <summary>The view of a folder's cards.</summary>

@@ -80,16 +80,30 @@ namespace CalleFen.Platform.ObjectManager
 		}
 	}
 
-	public sealed partial class InfoRowCollection
+	public sealed partial class InfoRowCollection : IDisposable
 	{
+		/// <summary>Whether the rows' cursor is still open on the server (a view read page by page).</summary>
+		internal bool CursorOpen { get; set; }
+
+		/// <summary>Closes the rows' cursor on the server when it is still open.</summary>
+		public void Dispose()
+		{
+			if (CursorOpen)
+			{
+				CursorOpen = false;
+				Session.Server.CursorClose(Session.Id, CursorID);
+			}
+		}
+
 		/// <summary>
 		/// Reads the request's page again and puts the card's new row in place of its old one (or
 		/// takes it out when the view no longer shows the card).
 		/// </summary>
 		public void UpdateRow(Guid instanceId, ViewReadRequest request)
 		{
-			InfoRowCollection fresh = Session.CardManager.ReadViewData(request);
-			InfoRow row = fresh.FirstOrDefault(r => r.GetGuid("_InstanceID") == instanceId);
+			InfoRow row;
+			using (InfoRowCollection fresh = Session.CardManager.ReadViewData(request))
+				row = fresh.FirstOrDefault(r => r.GetGuid("_InstanceID") == instanceId);
 			int index = rows.FindIndex(r => r.GetGuid("_InstanceID") == instanceId);
 			if (index < 0)
 			{

@@ -1,6 +1,7 @@
 // Part of the SQL Server stand-in (see Program.cs): the card databases of its data folder. Each
 // subfolder is one database, named as the folder. It holds database.txt (Version=, LCID=,
-// FullTextEnabled= lines and the other values of dvsys_global_get_info), SecuritySchema.config (the security
+// FullTextEnabled= lines, the other values of dvsys_global_get_info, and LibraryID=, the library of its
+// card types), SecuritySchema.config (the security
 // schema, when the database has one) and the card-definition XML of each card type (*.xml). Any other
 // read procedure is answered from procedures/<name>.xml (see ProcedureFile.cs). The files are read on
 // every call, so a change shows at the next call.
@@ -62,9 +63,18 @@ namespace CalleFen.Stubs.SqlServer
 					return server;
 
 				case "dvsys_cardtype_list":
-					ResultSet cards = new ResultSet(new Column("XMLSchema", ColumnType.NVarChar));
+					// The type's id, alias and name are the definition's; every type is in the library
+					// that database.txt names (LibraryID=).
+					ResultSet cards = new ResultSet(new Column("CardTypeID", ColumnType.Guid), new Column("LibraryID", ColumnType.Guid),
+						new Column("Alias", ColumnType.NVarChar), new Column("Name", ColumnType.NVarChar), new Column("XMLSchema", ColumnType.NVarChar));
+					string library = (string)ToText(ReadInfo(), "LibraryID");
 					foreach (string file in CardFiles())
-						cards.Rows.Add(new object[] { File.ReadAllText(file) });
+					{
+						XElement card = XDocument.Load(file).Root;
+						XElement name = card.Elements().Where(e => e.Name.LocalName == "Name").Elements().FirstOrDefault();
+						cards.Rows.Add(new object[] { new Guid((string)card.Attribute("ID")), String.IsNullOrEmpty(library) ? null : (object)new Guid(library),
+							(string)card.Attribute("Alias"), name != null ? name.Value : null, File.ReadAllText(file) });
+					}
 					return cards;
 
 				case "dvsys_sections_get_ft_status":

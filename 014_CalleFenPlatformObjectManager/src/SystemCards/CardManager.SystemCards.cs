@@ -12,6 +12,12 @@ namespace CalleFen.Platform.ObjectManager
 			return Wrap(GetCardData(cardId, refresh));
 		}
 
+		/// <summary>Drops the data of the card read so far.</summary>
+		internal void Release(Guid cardId)
+		{
+			cards.Remove(cardId);
+		}
+
 		partial void CreateSystemCard(CardData cardData, ref object card)
 		{
 			Guid type = cardData.Type.Id;

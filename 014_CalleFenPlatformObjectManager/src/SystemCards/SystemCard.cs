@@ -8,7 +8,7 @@ namespace CalleFen.Platform.ObjectManager.SystemCards
 	/// <see cref="CardManager.GetDictionary(Guid)"/> and <see cref="CardManager.CreateCard"/> give for it:
 	/// its members read and write the rows of the card's data.
 	/// </summary>
-	public abstract class SystemCard
+	public abstract class SystemCard : IDisposable
 	{
 		protected SystemCard(CardData cardData)
 		{
@@ -60,9 +60,43 @@ namespace CalleFen.Platform.ObjectManager.SystemCards
 			CardData.CancelUpdate();
 		}
 
+		/// <summary>
+		/// Lets the session read the card from the server again the next time it is asked for
+		/// (a card in update keeps its data).
+		/// </summary>
+		public void Dispose()
+		{
+			if (!CardData.InUpdate)
+				Session.CardManager.Release(CardData.Id);
+		}
+
 		public override string ToString()
 		{
 			return CardData.ToString();
+		}
+
+		/// <summary>
+		/// Makes the changes and saves them in one batch (BatchUpdate); a card in update keeps them
+		/// with its other changes. When a change fails, none is saved.
+		/// </summary>
+		internal void Update(Action change)
+		{
+			if (InUpdate)
+			{
+				change();
+				return;
+			}
+			BeginUpdate();
+			try
+			{
+				change();
+			}
+			catch
+			{
+				CancelUpdate();
+				throw;
+			}
+			EndUpdate();
 		}
 
 		/// <summary>The row of a struct section, made when the card has none yet.</summary>

@@ -45,7 +45,7 @@ namespace CalleFen.Platform.ObjectManager.SystemCards
 
 		public UserProfileSettings Settings
 		{
-			get { return new UserProfileSettings(CardData.Sections[SystemCardIds.UserProfileCard.Settings]); }
+			get { return new UserProfileSettings(this); }
 		}
 	}
 
@@ -55,11 +55,16 @@ namespace CalleFen.Platform.ObjectManager.SystemCards
 	/// </summary>
 	public sealed class UserProfileSettings
 	{
-		private readonly SectionData section;
+		private readonly UserProfileCard card;
 
-		internal UserProfileSettings(SectionData section)
+		internal UserProfileSettings(UserProfileCard card)
 		{
-			this.section = section;
+			this.card = card;
+		}
+
+		private RowDataCollection Rows
+		{
+			get { return card.CardData.Sections[SystemCardIds.UserProfileCard.Settings].Rows; }
 		}
 
 		public object GetValue(int settingId)
@@ -86,24 +91,27 @@ namespace CalleFen.Platform.ObjectManager.SystemCards
 			SetValue(settingId, value, Guid.Empty);
 		}
 
-		/// <summary>Sets the value of the setting for the object, adding the setting when missing.</summary>
+		/// <summary>Sets the value of the setting for the object, adding the setting when missing (one batch).</summary>
 		public void SetValue(int settingId, object value, Guid objectId)
 		{
-			RowData row = Find(settingId, objectId);
-			if (row == null)
+			card.Update(() =>
 			{
-				row = section.Rows.AddNew();
-				row.SetInt32("SettingID", settingId);
-				RowValues.SetGuid(row, "ObjectID", objectId);
-			}
-			FieldType type = FieldTypes.ForValue(value);
-			row.SetString("Value", FieldTypes.Format(value, type));
-			row.SetInt32("ValueType", (int)type);
+				RowData row = Find(settingId, objectId);
+				if (row == null)
+				{
+					row = Rows.AddNew();
+					row.SetInt32("SettingID", settingId);
+					RowValues.SetGuid(row, "ObjectID", objectId);
+				}
+				FieldType type = FieldTypes.ForValue(value);
+				row.SetString("Value", FieldTypes.Format(value, type));
+				row.SetInt32("ValueType", (int)type);
+			});
 		}
 
 		private RowData Find(int settingId, Guid objectId)
 		{
-			return section.Rows.FirstOrDefault(r => RowValues.Int32(r, "SettingID") == settingId && RowValues.Guid(r, "ObjectID") == objectId);
+			return Rows.FirstOrDefault(r => RowValues.Int32(r, "SettingID") == settingId && RowValues.Guid(r, "ObjectID") == objectId);
 		}
 	}
 }

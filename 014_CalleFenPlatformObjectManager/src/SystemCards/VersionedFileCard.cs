@@ -102,8 +102,12 @@ namespace CalleFen.Platform.ObjectManager.SystemCards
 		{
 			if (VersionRows.GetAllRows().Count > 0)
 				throw new InvalidOperationException("The versioned file card has its versions already.");
-			Name = Path.GetFileName(filePath);
-			AddVersion(filePath, 1, authorId);
+			FileData file = Upload(filePath);
+			Update(() =>
+			{
+				Name = Path.GetFileName(filePath);
+				AddVersion(file, 1, authorId);
+			});
 			if (checkOut)
 				CheckOut(filePath, authorId, false, false);
 			if (deleteFile)
@@ -124,21 +128,20 @@ namespace CalleFen.Platform.ObjectManager.SystemCards
 			if (download)
 				CurrentVersion.Download(filePath);
 			CardData.PlaceLock(permanently);
-			RowData main = Main;
-			main.SetBoolean("CheckedOut", true);
-			RowValues.SetGuid(main, "CheckoutUser", userId);
-			main.SetString("CheckoutPath", filePath);
-			main.SetDateTime("CheckoutDate", DateTime.Now);
+			Update(() =>
+			{
+				RowData main = Main;
+				main.SetBoolean("CheckedOut", true);
+				RowValues.SetGuid(main, "CheckoutUser", userId);
+				main.SetString("CheckoutPath", filePath);
+				main.SetDateTime("CheckoutDate", DateTime.Now);
+			});
 		}
 
 		/// <summary>Ends the check-out without a new version.</summary>
 		public void UndoCheckout()
 		{
-			RowData main = Main;
-			main.SetBoolean("CheckedOut", false);
-			main.SetGuid("CheckoutUser", null);
-			main.SetString("CheckoutPath", null);
-			main.SetDateTime("CheckoutDate", null);
+			Update(ClearCheckout);
 			CardData.RemoveLock();
 		}
 
@@ -153,10 +156,18 @@ namespace CalleFen.Platform.ObjectManager.SystemCards
 		{
 			if (filePath == null)
 				throw new ArgumentNullException("filePath");
-			FileVersion version = AddVersion(filePath, level, CheckoutUser);
-			Main.SetDateTime("CheckinDate", DateTime.Now);
-			if (!keepCheckedOut && CheckedOut)
-				UndoCheckout();
+			FileData file = Upload(filePath);
+			bool checkedOut = CheckedOut;
+			FileVersion version = null;
+			Update(() =>
+			{
+				version = AddVersion(file, level, CheckoutUser);
+				Main.SetDateTime("CheckinDate", DateTime.Now);
+				if (!keepCheckedOut)
+					ClearCheckout();
+			});
+			if (!keepCheckedOut && checkedOut)
+				CardData.RemoveLock();
 			if (deleteFile)
 				File.Delete(filePath);
 			return version;
@@ -189,13 +200,27 @@ namespace CalleFen.Platform.ObjectManager.SystemCards
 			main.SetString("CurrentVersion", version.VersionString);
 		}
 
-		/// <summary>Uploads the file as a new version at the level and makes it current.</summary>
-		private FileVersion AddVersion(string filePath, int level, Guid authorId)
+		private void ClearCheckout()
+		{
+			RowData main = Main;
+			main.SetBoolean("CheckedOut", false);
+			main.SetGuid("CheckoutUser", null);
+			main.SetString("CheckoutPath", null);
+			main.SetDateTime("CheckoutDate", null);
+		}
+
+		/// <summary>A new file of the card with the content of a file on disk.</summary>
+		private FileData Upload(string filePath)
 		{
 			FileData file = Session.FileManager.CreateFile(Path.GetFileName(filePath));
 			file.OwnerCardId = Id;
 			file.Upload(filePath);
+			return file;
+		}
 
+		/// <summary>Adds the file as a new version at the level and makes it current.</summary>
+		private FileVersion AddVersion(FileData file, int level, Guid authorId)
+		{
 			// The parent is the current version's version of level - 1 (none at level 1).
 			FileVersion current = CurrentVersion;
 			List<RowData> path = new List<RowData>();

@@ -77,7 +77,7 @@ namespace CalleFen.Platform.ObjectManager.SystemCards
 	/// A saved view: its name and its definition (a ViewRequest document), kept in the row or, when
 	/// the row names a file (ViewFileID), in that file as UTF-16 text.
 	/// </summary>
-	public sealed class SavedView
+	public sealed class SavedView : IDisposable
 	{
 		private readonly RowData row;
 
@@ -113,6 +113,11 @@ namespace CalleFen.Platform.ObjectManager.SystemCards
 			ViewModel.View view = new ViewModel.View();
 			view.ParseXml(Text);
 			return view;
+		}
+
+		/// <summary>A saved view holds nothing to release: its data is its card's.</summary>
+		public void Dispose()
+		{
 		}
 
 		public override string ToString()
