@@ -157,6 +157,27 @@ namespace CalleFen.Platform.ObjectManager.Tests
 		}
 
 		[Fact]
+		public void CheckInLevelPlacesTheVersionUnderTheCurrentOne()
+		{
+			VersionedFileCard file = (VersionedFileCard)database.Session.CardManager.GetCard(Id(0x81));
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
+			File.WriteAllText(path, "Delivery within 20 days.\n");
+			try
+			{
+				Assert.Equal(new[] { "1.1", "1.2", "1.2.1", "1.3", "2" },
+					new[] { 2, 2, 5, 2, 1 }.Select(level => file.CheckIn(path, level, false, false).VersionString));
+
+				Assert.Equal(new[] { "1.1", "1.2", "1.3" }, file.GetVersion(Id(0x83)).Versions.Select(v => v.VersionString));
+				Assert.Equal(3, file.Versions.Single(v => v.VersionString == "1.2.1").Level);
+				Assert.Throws<InvalidOperationException>(() => file.DeleteVersion(file.CurrentVersion.VersionId));
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
+
+		[Fact]
 		public void UserProfileGivesAndTakesASetting()
 		{
 			UserProfileCard profile = (UserProfileCard)database.Session.CardManager.GetCard(database.Session.ProfileManager.GetProfileId(String.Empty), false);
