@@ -32,12 +32,12 @@ namespace CalleFen.Platform.ObjectManager.SystemCards
 
 		/// <summary>
 		/// Whether the folder is there (Normal), deleted to the recycle bin (Deleted) or not there at
-		/// all (Erased).
+		/// all (Erased); a folder made since the card was read is asked of the server (RowExists).
 		/// </summary>
 		public ObjectState GetFolderState(Guid folderId)
 		{
 			if (!Folders.RowExists(folderId))
-				return ObjectState.Erased;
+				return Folders.CheckRow(folderId) ? ObjectState.Normal : ObjectState.Erased;
 			return RowValues.Boolean(Folders.GetRow(folderId), "Deleted") ? ObjectState.Deleted : ObjectState.Normal;
 		}
 
