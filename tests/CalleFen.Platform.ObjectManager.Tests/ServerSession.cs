@@ -18,7 +18,7 @@ using CalleFen.Stubs.SqlServer;
 namespace CalleFen.Platform.ObjectManager.Tests
 {
 	/// <summary>
-	/// The SQL Server stand-in on a free port with the database ClientDB (Data/ClientDB), the storage
+	/// The SQL Server stand-in on a free port with a database of Data (ClientDB unless one is named), the storage
 	/// server's host for it, and a session of that host as the code makes it behind the licence check:
 	/// the database parameters (with the licence's personal-licence count, 0 here) and the temporary
 	/// session a null SessionSettings gives, kept in the host's state under its id as a login keeps it.
@@ -26,7 +26,8 @@ namespace CalleFen.Platform.ObjectManager.Tests
 	/// </summary>
 	internal sealed class ServerSession : IDisposable
 	{
-		public const string BaseName = "ClientDB";
+		/// <summary>The database of the stand-in's data folder (ClientDB, or the system cards' SystemDB).</summary>
+		public readonly string BaseName;
 
 		/// <summary>The session's user: the SID that the test database's descriptors grant.</summary>
 		public static readonly SecurityIdentifier UserSid = new SecurityIdentifier("S-1-5-21-100-200-300-1001");
@@ -43,7 +44,13 @@ namespace CalleFen.Platform.ObjectManager.Tests
 		public readonly UserSession Session;
 
 		public ServerSession()
+			: this("ClientDB")
 		{
+		}
+
+		public ServerSession(string baseName)
+		{
+			BaseName = baseName;
 			server = new TdsServer(IPAddress.Loopback, 0, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data"), LogFile);
 			server.Start();
 			ConnectionString = new SqlConnectionStringBuilder

@@ -20,7 +20,7 @@ namespace CalleFen.Platform.ObjectManager.Tests
 		private static readonly Guid Contracts = Id(0x11);
 		private static readonly Guid ContractsByDate = Id(0x21);
 
-		private readonly SystemDatabase database = new SystemDatabase();
+		private readonly ServerSession database = new ServerSession("SystemDB");
 
 		public void Dispose()
 		{
