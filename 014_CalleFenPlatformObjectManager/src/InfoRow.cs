@@ -74,11 +74,8 @@ namespace CalleFen.Platform.ObjectManager
 		/// <summary>The server cursor the rows were read from; Guid.Empty when it held one page.</summary>
 		public Guid CursorID { get; private set; }
 
-		/// <summary>The page of the cursor these rows are (all pages are read: 0).</summary>
-		public int CurrentPage
-		{
-			get { return 0; }
-		}
+		/// <summary>The page of the cursor these rows are (0 when all pages are read).</summary>
+		public int CurrentPage { get; internal set; }
 
 		public IEnumerator<InfoRow> GetEnumerator()
 		{

@@ -87,16 +87,8 @@ namespace CalleFen.Platform.ObjectManager
 			SessionPropertyCollection properties = SessionPropertyCollection.FromSettings(userSettings);
 			properties.Set("ConnectAddress", GetValue("ConnectAddress") ?? String.Empty);
 			properties.Set("BaseName", GetValue("BaseName") ?? String.Empty);
-			UserSession session = null;
-			CreateUserSession(target, sessionId, properties, ref session);
-			return session ?? new UserSession(target, sessionId, properties);
+			return new Helpers.UserSessionImpl(target, sessionId, properties);
 		}
-
-		/// <summary>
-		/// Gives the session object of a login (a type derived from <see cref="UserSession"/>); leaves
-		/// <paramref name="session"/> null for a plain <see cref="UserSession"/>.
-		/// </summary>
-		partial void CreateUserSession(IStorageServer server, Guid sessionId, SessionPropertyCollection properties, ref UserSession session);
 
 		/// <summary>The session settings of the login, as the server's &lt;Settings&gt; document.</summary>
 		private string GetLoginSettings()
