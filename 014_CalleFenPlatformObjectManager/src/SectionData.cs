@@ -62,10 +62,10 @@ namespace CalleFen.Platform.ObjectManager
 			get { return fields ?? (fields = new RowFieldCollection(Type.Fields.Select(f => new RowField(f)))); }
 		}
 
-		/// <summary>Every row of the section, those of a tree at every level.</summary>
-		public ReadOnlyCollection<RowData> GetAllRows()
+		/// <summary>Every row of the section, those of a tree at every level (by index or by row id).</summary>
+		public RowDataCollection GetAllRows()
 		{
-			return rows.AsReadOnly();
+			return new RowDataCollection(this, () => rows, null);
 		}
 
 		public RowData GetRow(Guid rowId)

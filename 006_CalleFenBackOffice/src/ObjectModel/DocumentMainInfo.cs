@@ -1,6 +1,5 @@
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.SystemCards;
-using CalleFen.Platform.ObjectManager.SystemCards.ObjectModel;
 using CalleFen.Platform.ObjectModel;
 using System;
 using System.Diagnostics;

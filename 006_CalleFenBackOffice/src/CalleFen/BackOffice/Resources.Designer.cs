@@ -48,15 +48,6 @@ namespace CalleFen.BackOffice {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The card kind has no section with the type ID of this mapping..
-        /// </summary>
-        internal static string BaseCardSectionRowMapper_InvalidSectionTypeId {
-            get {
-                return ResourceManager.GetString("BaseCardSectionRowMapper_InvalidSectionTypeId", resourceCulture);
-            }
-        }
-        
-        /// <summary>
         ///   Looks up a localized string similar to Change date.
         /// </summary>
         internal static string ChangeDate {

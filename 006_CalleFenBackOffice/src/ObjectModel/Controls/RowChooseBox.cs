@@ -64,7 +64,7 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
 					CardData cardData = null;
 					// A singleton card type is opened by its type id, while other types need a
 					// card instance id; with neither, the section stays null.
-					if ((Session.CardManager.CardTypes[ReferenceCardTypeId].Flags & CardTypeFlag.IsSingleton) == CardTypeFlag.IsSingleton)
+					if ((Session.CardManager.CardTypes[ReferenceCardTypeId].Flags & Platform.ObjectManager.Metadata.CardTypeFlags.Dictionary) == Platform.ObjectManager.Metadata.CardTypeFlags.Dictionary)
 					{
 						cardData = GetCardData(ReferenceCardTypeId);
 					}

@@ -68,7 +68,7 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
 							if (sectionField != null)
 							{
 								// Ссылка на карточку.
-								if (sectionField.FieldType == CardModel.FieldType.Reference)
+								if (sectionField.FieldType == CardModel.FieldType.RefCardId)
 								{
 									var referencedCard = this.getCardData(guid);
 									// A missing card and a card with an empty description both
@@ -79,7 +79,7 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
 								}
 
 								// Ссылка на строку секции.
-								else if (sectionField.FieldType == CardModel.FieldType.SectionReference)
+								else if (sectionField.FieldType == CardModel.FieldType.RefId)
 								{
 									if (sectionField.LinkedCardTypeId != Guid.Empty && sectionField.LinkedSectionId != Guid.Empty)
 									{
@@ -168,13 +168,13 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
 									}
 
 									double resultDouble;
-									if (sectionField.FieldType == CardModel.FieldType.Numeric && double.TryParse((string)value, NumberStyles.Float, CultureInfo.InvariantCulture, out resultDouble))
+									if (sectionField.FieldType == CardModel.FieldType.Float && double.TryParse((string)value, NumberStyles.Float, CultureInfo.InvariantCulture, out resultDouble))
 									{
 										value = resultDouble;
 									}
 
 									int resultInt;
-									if (sectionField.FieldType == CardModel.FieldType.Integer && int.TryParse((string)value, NumberStyles.Integer, CultureInfo.InvariantCulture, out resultInt))
+									if (sectionField.FieldType == CardModel.FieldType.Int && int.TryParse((string)value, NumberStyles.Integer, CultureInfo.InvariantCulture, out resultInt))
 									{
 										value = resultInt;
 									}
@@ -196,7 +196,7 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
 								SectionField sectionField = section.FindField(fieldLink.Alias);
 								if (sectionField != null)
 								{
-									if (sectionField.FieldType == CardModel.FieldType.Blob)
+									if (sectionField.FieldType == CardModel.FieldType.Binary)
 									{
 										try
 										{
@@ -274,7 +274,7 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
 								else
 								{
 									// Ссылка на карточку.
-									if (linkField.FieldType == CardModel.FieldType.Reference)
+									if (linkField.FieldType == CardModel.FieldType.RefCardId)
 									{
 										var card = section.GetParent<CardModel.Card>(true);
 										var parentCard = this.getCardData(card.Id);
@@ -289,7 +289,7 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
 										}
 									}
 									// Ссылка на строку секции.
-									else if (linkField.FieldType == CardModel.FieldType.SectionReference ||
+									else if (linkField.FieldType == CardModel.FieldType.RefId ||
 											  linkField.FieldType == CardModel.FieldType.Enum)
 									{
 										if ((linkField.LinkedCardTypeId != Guid.Empty && linkField.LinkedSectionId != Guid.Empty) ||
@@ -331,8 +331,9 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
 									{
 										CardModel.Card parentCard = linkField.GetParent<CardModel.Card>();
 										// Only functional cards keep referenced rows in a section
-										// of their own card, so other cards skip this step.
-										if (parentCard != null && ((parentCard.CardFlags & CardFlags.IsFunctional) == CardFlags.IsFunctional))
+										// of their own card, so other cards skip this step. Such a
+										// card is read by its type id: a dictionary (one card).
+										if (parentCard != null && ((parentCard.CardFlags & CardFlags.Dictionary) == CardFlags.Dictionary))
 											{
 											CardModel.CardSection parentSection = linkField.GetParent<CardModel.CardSection>();
 											if (parentSection != null)
@@ -420,7 +421,7 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
 										if (fieldFilter != null)
 										{
 											// Ссылка на карточку.
-											if (fieldFilter.FieldType == CardModel.FieldType.Reference)
+											if (fieldFilter.FieldType == CardModel.FieldType.RefCardId)
 											{
 												var valueId = row.GetGuid(decodeField);
 												if (valueId != null && valueId != Guid.Empty)
@@ -445,7 +446,7 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
 												}
 											}
 											// Ссылка на строку секции.
-											else if (fieldFilter.FieldType == CardModel.FieldType.SectionReference &&
+											else if (fieldFilter.FieldType == CardModel.FieldType.RefId &&
 													 fieldFilter.LinkedCardTypeId != Guid.Empty && fieldFilter.LinkedSectionId != Guid.Empty)
 											{
 												var valueId = row.GetGuid(decodeField);
@@ -486,7 +487,6 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
 					if (value != null)
 					{
 						// Поле TableControl содержит пустое значение объекта-ссылки.
-						Guid guid;
 						if (Guid.TryParse(value.ToString(), out guid) && guid == Guid.Empty)
 						{
 							value = null;
@@ -536,7 +536,7 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
 							if (field != null)
 							{
 								// Ссылка на карточку.
-								if (field.FieldType == CardModel.FieldType.Reference)
+								if (field.FieldType == CardModel.FieldType.RefCardId)
 								{
 									var referencedCard = this.getCardData(guid);
 									if (referencedCard != null)
@@ -547,7 +547,7 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
 									}
 								}
 								// Ссылка на строку секции .
-								else if ((field.FieldType == CardModel.FieldType.SectionReference &&
+								else if ((field.FieldType == CardModel.FieldType.RefId &&
 										 field.LinkedCardTypeId != Guid.Empty && field.LinkedSectionId != Guid.Empty) ||
 										 (field.FieldType == CardModel.FieldType.Enum))
 								{

@@ -323,7 +323,8 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 					if (!this.CustomFields(this.Mapping.ObjectTypeId).Contains(sectionField.Name))
 					{
 						// основные поля не нужно загружать динамически, они описаны в маппере
-						if ((sectionField.FieldFlags & SectionFieldFlags.HideFromCard) != SectionFieldFlags.HideFromCard)
+						// (the card definition marks them as system fields).
+						if ((sectionField.FieldFlags & FieldFlags.System) != FieldFlags.System)
 						{
 							this.CustomFields(this.Mapping.ObjectTypeId).Add(sectionField.Name);
 						}

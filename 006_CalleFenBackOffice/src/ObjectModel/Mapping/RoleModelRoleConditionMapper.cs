@@ -323,28 +323,28 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 			var fieldType = sectionField.FieldType;
 			switch (fieldType)
 			{
-				case FieldType.BinaryNumberPair:
+				case FieldType.Bool:
 					return store.GetBoolean("ValueBoolean");
 				case FieldType.Date:
 				case FieldType.DateTime:
-				case FieldType.ShortDate:
+				case FieldType.Time:
 					return store.GetDateTime("ValueDate");
-				case FieldType.LongInteger:
-				case FieldType.LongReference:
+				case FieldType.UniqueId:
+				case FieldType.RefId:
+				case FieldType.RefCardId:
 					return store.GetGuid("ValueId");
-				case FieldType.Integer:
-				case FieldType.Period:
+				case FieldType.Int:
+				case FieldType.Enum:
 					return store.GetInt32("ValueNumber");
 				case FieldType.Decimal:
-				case FieldType.Money:
-					// Decimal and Money are read back as a single-precision number from the same
+				case FieldType.Float:
+					// Decimal and Float are read back as a single-precision number from the same
 					// column as integers, so precision beyond float is lost.
 					return store.GetSingle("ValueNumber");
-				case FieldType.EncryptedString:
+				case FieldType.Unistring:
 				case FieldType.String:
 				case FieldType.Text:
-				case FieldType.ShortString:
-				case FieldType.ShortText:
+				case FieldType.Unitext:
 					return store.GetString("ValueString");
 			}
 			
@@ -506,7 +506,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 			var fieldType = sectionField.FieldType;
 			switch (fieldType)
 			{
-				case FieldType.BinaryNumberPair:
+				case FieldType.Bool:
 					if (value == null)
 					{
 						store.SetValue("ValueBoolean", null);
@@ -514,14 +514,14 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 					else
 					{
 						// Values are round-tripped through ToString and parsed under the invariant
-						// culture, so a string like "12.5" is accepted for Money, while "12,5"
+						// culture, so a string like "12.5" is accepted for Float, while "12,5"
 						// throws.
 						store.SetBoolean("ValueBoolean", Boolean.Parse((value.ToString())));
 					}
 					break;
 				case FieldType.Date:
 				case FieldType.DateTime:
-				case FieldType.ShortDate:
+				case FieldType.Time:
 					if (value == null)
 					{
 						store.SetValue("ValueDate", null);
@@ -535,8 +535,8 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 						store.SetDateTime("ValueDate", DateTime.Parse(Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture));
 					}
 					break;
-				case FieldType.Integer:
-				case FieldType.Period:
+				case FieldType.Int:
+				case FieldType.Enum:
 					if (value == null)
 					{
 						store.SetValue("ValueNumber", null);
@@ -548,7 +548,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 					}
 					break;
 				case FieldType.Decimal:
-				case FieldType.Money:
+				case FieldType.Float:
 					if (value == null)
 					{
 						store.SetValue("ValueNumber", null);
@@ -558,11 +558,10 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 						store.SetSingle("ValueNumber", Single.Parse(value.ToString(), System.Globalization.CultureInfo.InvariantCulture));
 					}
 					break;
-				case FieldType.EncryptedString:
+				case FieldType.Unistring:
 				case FieldType.String:
 				case FieldType.Text:
-				case FieldType.ShortString:
-				case FieldType.ShortText:
+				case FieldType.Unitext:
 					if (value == null)
 					{
 						store.SetValue("ValueString", null);
@@ -572,8 +571,9 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 						store.SetString("ValueString", value.ToString());
 					}
 					break;
-				case FieldType.LongInteger:
-				case FieldType.LongReference:
+				case FieldType.UniqueId:
+				case FieldType.RefId:
+				case FieldType.RefCardId:
 					if (value == null)
 					{
 						store.SetValue("ValueId", null);

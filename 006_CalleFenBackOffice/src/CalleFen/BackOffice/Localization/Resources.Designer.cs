@@ -57,6 +57,15 @@ namespace CalleFen.BackOffice.Localization {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The card kind has no section with the type ID of this mapping..
+        /// </summary>
+        internal static string BaseCardSectionRowMapper_InvalidSectionTypeId {
+            get {
+                return ResourceManager.GetString("BaseCardSectionRowMapper_InvalidSectionTypeId", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to The service {0} is not available..
         /// </summary>
         internal static string Error_ServiceNotAvailable {
