@@ -19,6 +19,21 @@ namespace CalleFen.Platform.ObjectModel
 		/// this assembly reports it, so a caller that requires it reads the object anew.
 		/// </summary>
 		AllVersionCompleted = 32,
+		/// <summary>
+		/// The object lives in another store and is not locked through this context. No store of
+		/// this assembly marks an object so.
+		/// </summary>
+		Remote = 64,
+		/// <summary>
+		/// The object may be written without asking the store for access. No store of this assembly
+		/// marks an object so: a caller that needs to know asks the store's access check.
+		/// </summary>
+		CanWrite = 128,
+		// Other names (006's services): no flag; a new object; an object of the store (attached).
+		Normal = None,
+		Created = Added,
+		New = Added,
+		Persistent = Attached,
 	}
 
 	[Flags]

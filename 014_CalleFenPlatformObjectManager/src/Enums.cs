@@ -48,6 +48,7 @@ namespace CalleFen.Platform.ObjectManager
 		/// <summary>The card exists and is not deleted.</summary>
 		Normal = 0,
 		Existing = Normal,
+		Exists = Normal,
 		Completed = Normal,
 		/// <summary>The card is in the recycle bin.</summary>
 		Deleted = 1,

@@ -18,7 +18,7 @@ namespace CalleFen.Platform.ObjectManager
 	/// Access control of the session's objects: the database's security schema, access checks and
 	/// security descriptors (SecurityGetSchema, SecurityCheckAccess, SecurityGet/SetObjectDescriptorEx).
 	/// </summary>
-	public sealed class AccessManager
+	public sealed partial class AccessManager
 	{
 		private string securitySchema;
 

@@ -7,12 +7,18 @@ namespace CalleFen.Platform.ObjectModel.Search
 	{
 		Or,
 		And,
+		// Other names (006's services).
+		OR = Or,
+		AND = And,
 	}
 
 	public enum CompareOperation
 	{
 		Equals,
 		NotEquals,
+		// Other names (006's services).
+		Equal = Equals,
+		NotEqual = NotEquals,
 		Contains,
 		StartsWith,
 		EndsWith,

@@ -3,6 +3,7 @@ namespace CalleFen.BackOffice.Helpers
 	using System;
 	using System.Collections.Generic;
 
+	using CalleFen.Platform;
 	using CalleFen.Platform.ObjectManager;
 	using CalleFen.Platform.ObjectModel;
 

@@ -168,7 +168,7 @@ namespace CalleFen.BackOffice.ObjectModel
                         Guid cardId;
                         // A reference to a document holds the card id itself. Other references
                         // look in the current document's card.
-                        if (sectionField.FieldType == FieldType.ReferenceToDocument)
+                        if (sectionField.FieldType == FieldType.RefCardId)
                           cardId = id;
                         else
                           cardId = this.context.GetObjectRef(document).Id;
@@ -180,13 +180,13 @@ namespace CalleFen.BackOffice.ObjectModel
                           ? Session.CardManager.GetCardData(cardId)
                           : Session.CardManager.GetCardData(sectionField.LinkedCardTypeId);
 
-                        if (sectionField.FieldType == FieldType.ReferenceToDocument)
+                        if (sectionField.FieldType == FieldType.RefCardId)
                         {
                           property.Value = id;
                           dProperty.Value = !string.IsNullOrEmpty(data.Description) ? data.Description : id.ToString();
                           isChanged = true;
                         }
-                        else if ((sectionField.FieldType == FieldType.ReferenceToSectionRow) && (sectionField.LinkedSectionId != Guid.Empty)
+                        else if ((sectionField.FieldType == FieldType.RefId) && (sectionField.LinkedSectionId != Guid.Empty)
                           && data.Sections.Contains(sectionField.LinkedSectionId))
                         {
                           SectionData sectionData = data.Sections[sectionField.LinkedSectionId];

@@ -10,6 +10,7 @@ namespace CalleFen.BackOffice.WinForms
 	using CalleFen.Platform.ObjectManager;
 	using CalleFen.Platform.ObjectModel;
 	using CalleFen.Platform.ObjectModel.Persistence.ObjectManager;
+	using ObjectState = CalleFen.Platform.ObjectManager.ObjectState;
 
 
 	/// <summary>

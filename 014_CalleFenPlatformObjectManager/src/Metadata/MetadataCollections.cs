@@ -28,7 +28,7 @@ namespace CalleFen.Platform.ObjectManager.Metadata
 	/// <summary>
 	/// A card library: a named set of card types installed together.
 	/// </summary>
-	public sealed class CardLibrary
+	public sealed partial class CardLibrary
 	{
 		private readonly CardManager manager;
 		private Icon icon;

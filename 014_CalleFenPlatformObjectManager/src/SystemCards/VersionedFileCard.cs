@@ -212,9 +212,25 @@ namespace CalleFen.Platform.ObjectManager.SystemCards
 		/// <summary>A new file of the card with the content of a file on disk.</summary>
 		private FileData Upload(string filePath)
 		{
-			FileData file = Session.FileManager.CreateFile(Path.GetFileName(filePath));
-			file.OwnerCardId = Id;
-			file.Upload(filePath);
+			FileOperation operation = CalleFen.Platform.Files.FilesManager.Start(Session, Id, filePath);
+			FileData file = null;
+			try
+			{
+				file = Session.FileManager.CreateFile(Path.GetFileName(filePath));
+				file.OwnerCardId = Id;
+				file.Upload(filePath);
+			}
+			catch
+			{
+				operation.End(false);
+				throw;
+			}
+			// A transfer cancelled while it ran leaves no file behind.
+			if (!operation.End(true))
+			{
+				Session.FileManager.DeleteFile(file.Id);
+				throw new OperationCanceledException();
+			}
 			return file;
 		}
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml;
-using CalleFen.BackOffice.ObjectModel.Roles;
 using CalleFen.BackOffice.ObjectModel.Services;
 using CalleFen.Platform;
 using CalleFen.Platform.ObjectModel;

@@ -16,6 +16,7 @@ using CalleFen.Platform.Data.Metadata;
 using CalleFen.Platform.Data.Metadata.CardModel;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.SystemCards;
+using ObjectState = CalleFen.Platform.ObjectManager.ObjectState;
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.StorageServer;
 using CalleFen.Platform.SystemCards.ObjectModel;
@@ -236,7 +237,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
             string digest = defaultDigest;
 
             // Dictionary cards and cards without a kind keep the default digest.
-            if ((baseCard.CardType.CardFlags & CardFlags.CT_DICT) != CardFlags.CT_DICT &&
+            if ((baseCard.CardType.CardFlags & CardFlags.Dictionary) != CardFlags.Dictionary &&
                 baseCard.SystemInfo != null &&
                 baseCard.SystemInfo.CardKind != null)
             {
@@ -1368,7 +1369,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
                         {
                             SectionField variableField = GetVariableField(processVariable);
 
-                            if (processVariable.Sync == KindsCardProcessVariableSync.ToProcessOnce)
+                            if (processVariable.Sync == KindsCardProcessVariableSync.ToProcessOneTime)
                             {
                                 if (variableField != null)
                                 {
@@ -1382,7 +1383,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
                                         {
                                             object variableValue = null;
 
-                                            if (variableField.FieldType == CalleFen.Platform.Data.Metadata.CardModel.FieldType.Reference)
+                                            if (variableField.FieldType == CalleFen.Platform.Data.Metadata.CardModel.FieldType.RefCardId)
                                             {
                                                 string id1 = variableField.LinkedCardTypeId.ToString("B");
                                                 string id2 = variableField.LinkedSectionId.ToString("B");
@@ -1510,7 +1511,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
             // Display strings are used only for linked dictionary card types. Other values show
             // their raw text, and a failure to load the dictionary falls back silently.
             if (variableField.LinkedCardTypeId != Guid.Empty && Session.CardManager.CardTypes.Contains(variableField.LinkedCardTypeId) &&
-                ((Session.CardManager.CardTypes[variableField.LinkedCardTypeId].Flags & CardFlags.CT_DICT) == CardFlags.CT_DICT))
+                ((Session.CardManager.CardTypes[variableField.LinkedCardTypeId].Flags & CalleFen.Platform.ObjectManager.Metadata.CardTypeFlags.Dictionary) == CalleFen.Platform.ObjectManager.Metadata.CardTypeFlags.Dictionary))
             {
                 try
                 {

@@ -6,7 +6,7 @@ using CalleFen.Platform.Data.Metadata.CardModel;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectModel.Search;
-using CalleFen.Platform.ObjectModel.ServiceImpl;
+using ObjectState = CalleFen.Platform.ObjectModel.ObjectState;
 using CalleFen.Platform.Security.AccessControl;
 using System;
 using System.Collections.Generic;
@@ -296,7 +296,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 					Guid itemRef = Context.GetObjectRef(item).Id;
 					UserSession userSession = ServiceUtil.GetService<UserSession>(Context);
 					//Если объект на сервере, то проверяем права на создание, если на клиенте, то - нет
-					if ((state.Flags & CalleFen.Platform.ObjectModel.States.ObjectState.Attached) == CalleFen.Platform.ObjectModel.States.ObjectState.Attached ||
+					if ((state.Flags & ObjectStateFlags.Attached) == ObjectStateFlags.Attached ||
 						userSession.AccessManager.AccessCheck(SecureObjectType.Card, itemRef, RefBaseUniversal.Items.ID, 2))
 					{
 						BaseUniversalItemCard card = new BaseUniversalItemCard();
@@ -384,7 +384,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 
                 var value = baseRow[field.Name];
 
-                if (field.FieldType == FieldType.LinkToCard)
+                if (field.FieldType == FieldType.RefCardId)
                 {
                     // Empty string means there is no link. Common_ValueUnavailable means a link
                     // exists but could not be resolved.
@@ -406,7 +406,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
                     catch { }
                     return Resources.Common_ValueUnavailable;
                 }
-                if (field.FieldType == FieldType.LinkToRow)
+                if (field.FieldType == FieldType.RefId)
                 {
                     var guid = GetGuid(value);
                     if (guid == System.Guid.Empty)
@@ -462,7 +462,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
                 return GetDisplayStringCore(source);
             }
 
-            return helperService.GetDisplayString(source);
+            return helperService.GetDisplayString(new[] { source });
         }
 
         private string GetDisplayStringCore(object source)
@@ -505,7 +505,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 
 		private bool NeedLock<T>(T obj) where T : ObjectBase
 		{
-			if ((this.StateService.GetObjectState(obj).Flags & CalleFen.Platform.ObjectModel.States.ObjectState.Attached) != 0)
+			if ((this.StateService.GetObjectState(obj).Flags & ObjectStateFlags.Attached) != 0)
 				return false;
 
 			return true;

@@ -10,7 +10,6 @@ using System.Security.Cryptography.X509Certificates;
 
 using CalleFen.BackOffice.DigitalSignature;
 using CalleFen.BackOffice.Helpers;
-using CalleFen.BackOffice.ObjectModel.Interfaces;
 using CalleFen.BackOffice.ObjectModel.Services.Entities;
 using CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting;
 using CalleFen.Platform;
@@ -102,7 +101,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 							// same signers. With no verification the stack is empty and the expiry
 							// is null.
 							var expireDate = expireDateTimeStack.Count <= 0 ? null : expireDateTimeStack.Pop();
-							AddMainFileSignaturePart(document, mainFile, signedCms, signerInfo, expireDate, verifySignatures ? BaseCardSignaturePartStatus.Valid : BaseCardSignaturePartStatus.Undefined, addedSignatures);
+							AddMainFileSignaturePart(document, mainFile, signedCms, signerInfo, expireDate, verifySignatures ? BaseCardSignaturePartStatus.Valid : BaseCardSignaturePartStatus.Unknown, addedSignatures);
 						}
 					}
 					else
@@ -715,7 +714,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 						String documentName = fileNamePkcs9 == null || fileNamePkcs9.DocumentName == null ? null : Path.GetFileName(fileNamePkcs9.DocumentName);
 						if (string.IsNullOrWhiteSpace(documentName) || documentName == "." || documentName == "..")
 							documentName = realFileName;
-						fileName = this.GetTempPath(documentName);
+						fileName = GetTempPath(documentName);
 
 						// Получаем содержимое из инлайн документа и записываем его в файл
 						File.WriteAllBytes(fileName, signedCmsCollected.ContentInfo.Content);

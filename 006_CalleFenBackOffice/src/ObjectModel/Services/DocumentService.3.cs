@@ -7,13 +7,11 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 	using System.Security.Cryptography.Pkcs;
 	using CalleFen.BackOffice.DigitalSignature;
 	using CalleFen.BackOffice.Localization;
-	using CalleFen.BackOffice.ObjectModel.Extensions;
 	using CalleFen.BackOffice.ObjectModel.Services.Entities;
 	using CalleFen.BackOffice.Xml.Schemas;
 	using CalleFen.Platform.ObjectManager;
 	using CalleFen.Platform.ObjectManager.SystemCards;
 	using CalleFen.Platform.ObjectModel;
-	using CalleFen.Platform.SystemCards.Objects;
 	#pragma warning disable CS1591
 
 	internal sealed partial class DocumentService : ContextService, IDocumentService

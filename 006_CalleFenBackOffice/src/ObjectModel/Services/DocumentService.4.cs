@@ -423,7 +423,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				parameters = new string[2] { file.FileName, file.VersionedFileCard.CurrentVersion.VersionString };
 			}
 			else
-				if (type == DocumentVersioningType.NoVersion || level == -1)
+				if (type == DocumentVersioningType.None || level == -1)
 				{
 					resName = "Document_OperationMainFileVersionEdit";
 					parameters = new string[1] { file.FileName };

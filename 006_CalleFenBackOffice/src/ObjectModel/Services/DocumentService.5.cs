@@ -608,7 +608,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
         /// <returns>Перечень основных исполняемых файлов.</returns>
         public IEnumerable<DocumentFile> GetMainFiles(Document document)
         {
-            this.CheckDocument(document);
+            CheckDocument(document);
 
             // The sequence is lazy: it is evaluated when enumerated, so later changes to
             // document.Files show up in it.
@@ -623,7 +623,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
         [Obsolete("Use method with DocumentMainFile parameter.")]
         public VersionedFileCard GetMainFile(Document document)
         {
-            this.CheckDocument(document);
+            CheckDocument(document);
 
             var item = document.Files.FirstOrDefault(file => file.FileType == DocumentFileType.Main);
             // Returns null when the document has no main file.

@@ -20,6 +20,7 @@ using CalleFen.Platform.Data.Metadata;
 using CalleFen.Platform.IO;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.SystemCards;
+using ObjectState = CalleFen.Platform.ObjectManager.ObjectState;
 using CalleFen.Platform.ObjectModel;
 
 // ReSharper disable once CheckNamespace
@@ -922,7 +923,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 
 					if (mainFile != null)
 					{
-						AddMainFileSignaturePart(document, mainFile, signedCms, signerInfo, expireDate, verifySignatures ? BaseCardSignaturePartStatus.Checked : BaseCardSignaturePartStatus.NonChecked, result2);
+						AddMainFileSignaturePart(document, mainFile, signedCms, signerInfo, expireDate, verifySignatures ? BaseCardSignaturePartStatus.Valid : BaseCardSignaturePartStatus.Unknown, result2);
 					}
 
 				} while (signedCms.SignerInfos.Count > 0);

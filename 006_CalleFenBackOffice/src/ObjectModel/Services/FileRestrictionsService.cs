@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using CalleFen.BackOffice.Helpers;
-using CalleFen.BackOffice.Objects;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.SystemCards;
 using CalleFen.Platform.ObjectModel;

@@ -11,15 +11,12 @@ using CalleFen.BackOffice.DigitalSignature;
 using CalleFen.BackOffice.Xml;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.SystemCards;
-using CalleFen.Platform.ObjectModel.CardLib.CardDefs;
-using CalleFen.Platform.ObjectModel.SearchModel;
 using CalleFen.Platform.Security;
 using CalleFen.Workflow.Attributes;
 using CalleFen.Workflow.Enums;
-using CalleFen.Workflow.Interfaces;
 using CalleFen.BackOffice.Xml.Schemas;
 using CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting;
-using KindsCardKind = CalleFen.Platform.CardKinds.KindsCardKind;
+using KindsCardKind = CalleFen.BackOffice.ObjectModel.KindsCardKind;
 using CalleFen.BackOffice.Attributes;
 
 namespace CalleFen.BackOffice.ObjectModel.Services

@@ -4,7 +4,6 @@ using CalleFen.BackOffice.ObjectModel.Services;
 using CalleFen.Platform;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectModel;
-using CalleFen.Platform.CardHost;
 using CalleFen.BackOffice.CardLib.CardDefs;
 using System.Linq;
 using CalleFen.Platform.Data.Metadata;

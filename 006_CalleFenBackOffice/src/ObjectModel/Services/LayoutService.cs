@@ -10,7 +10,6 @@ using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.StorageServer;
 using CalleFen.BackOffice.CardLib.CardDefs;
-using CalleFen.Platform.CardLib.CardDefs;
 
 // ReSharper disable once CheckNamespace
 namespace CalleFen.BackOffice.ObjectModel.Services

@@ -974,14 +974,14 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 			// Logging reads the session's "Logging" property; any strategy other than the two
 			// handled cases leaves result true, so every item is logged. Under LogAll only
 			// SystemEvent items pass, and every item built in this class is a UserEvent.
-			switch ((LogStrategy)Session.Properties["Logging"].Value)
+			switch ((LogStrategyEnum)Session.Properties["Logging"].Value)
 			{
-				case LogStrategy.LogAll:
+				case LogStrategyEnum.LogAll:
 					{
 						result = logMessageCacheItem.EventType == EventType.SystemEvent;
 						break;
 					}
-				case LogStrategy.LogByOperation:
+				case LogStrategyEnum.LogWhereTypeEnable:
 					{
 						// Items whose EventOperation is Guid.Empty (no lifecycle operation and no
 						// built-in operation) pass here only if Guid.Empty is in the enabled set.

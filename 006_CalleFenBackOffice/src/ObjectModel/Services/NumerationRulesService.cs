@@ -361,25 +361,22 @@ namespace CalleFen.BackOffice.ObjectModel.Services
             switch (fieldType)
             {
                 //Выпадающий список, состоящий список организаций.
-                case CalleFen.Platform.Data.Metadata.CardModel.FieldType.Partners:
+                case CalleFen.Platform.Data.Metadata.CardModel.FieldType.RefId:
                 //Выпадающий список, состоящий список пользователей.
-                case CalleFen.Platform.Data.Metadata.CardModel.FieldType.Users:
-                case CalleFen.Platform.Data.Metadata.CardModel.FieldType.ObjectRef:
-                case CalleFen.Platform.Data.Metadata.CardModel.FieldType.Content:
+                case CalleFen.Platform.Data.Metadata.CardModel.FieldType.UserId:
+                case CalleFen.Platform.Data.Metadata.CardModel.FieldType.RefCardId:
+                case CalleFen.Platform.Data.Metadata.CardModel.FieldType.FileId:
                 //Выпадающий список, состоящий список видов документа
-                case CalleFen.Platform.Data.Metadata.CardModel.FieldType.CardDocumentTypes:
-                //Выпадающий список, состоящий список типов организаций.
-                case CalleFen.Platform.Data.Metadata.CardModel.FieldType.PartnerKinds:
+                case CalleFen.Platform.Data.Metadata.CardModel.FieldType.UniqueId:
                     // Reference-like fields are compared as Guids. Values that cannot be parsed
                     // become null before being passed to the computer.
                     return computer.ExecuteOperation(GetGuid(fieldValue), GetGuid(conditionValue), operationName);
                 
-                case CalleFen.Platform.Data.Metadata.CardModel.FieldType.Integer:
-                case CalleFen.Platform.Data.Metadata.CardModel.FieldType.Int64:
+                case CalleFen.Platform.Data.Metadata.CardModel.FieldType.Int:
                     return computer.ExecuteOperation(GetInt(fieldValue), GetInt(conditionValue), operationName);
-                case CalleFen.Platform.Data.Metadata.CardModel.FieldType.Double:
+                case CalleFen.Platform.Data.Metadata.CardModel.FieldType.Float:
                     return computer.ExecuteOperation(GetDouble(fieldValue), GetDouble(conditionValue), operationName);
-                case CalleFen.Platform.Data.Metadata.CardModel.FieldType.Boolean:
+                case CalleFen.Platform.Data.Metadata.CardModel.FieldType.Bool:
                     return computer.ExecuteOperation(GetBoolean(fieldValue), GetBoolean(conditionValue), operationName);
                 case CalleFen.Platform.Data.Metadata.CardModel.FieldType.Date:
                 case CalleFen.Platform.Data.Metadata.CardModel.FieldType.DateTime:

@@ -10,6 +10,8 @@ using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectModel.Search;
 using CalleFen.Platform.Security.AccessControl;
 using CalleFen.Platform.Utils.Maybe;
+using ObjectFlags = CalleFen.Platform.ObjectModel.ObjectStateFlags;
+using ObjectState = CalleFen.Platform.ObjectModel.ObjectState;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -105,7 +107,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				return false;
 
 			// A company may not be placed under a department.
-			if (unit.Type == PartnersCompanyType.Company && parentUnit != null && parentUnit.Type == PartnersCompanyType.Department)
+			if (unit.Type == PartnersCompanyType.Organization && parentUnit != null && parentUnit.Type == PartnersCompanyType.Department)
 				return false;
 
 			// A department always needs a parent unit and cannot sit at the root.
@@ -403,7 +405,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				// A new card is created only when the unit itself is still unsaved (the New flag)
 				// or when the session has UPDATE rights on the unit row. Otherwise the method
 				// falls through to null.
-				if (((int)state.Flags & (int)ObjectFlags.New) == (int)ObjectFlags.New || session.AccessManager.AccessCheck(SecureObjectType.Object, unitId, RefPartners.Companies.ID, (int)RightType.UPDATE))
+				if (((int)state.Flags & (int)ObjectFlags.New) == (int)ObjectFlags.New || session.AccessManager.AccessCheck(SecureObjectType.Object, unitId, RefPartners.Companies.ID, (int)CardDataRights.WriteData))
 				{
 					PartnersDepartmentCard card = new PartnersDepartmentCard();
 					card.SystemInfo.CardKind = cardKind;
@@ -460,7 +462,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 					// A card is created only for an unsaved employee or when the session holds
 					// UPDATE rights on the employee row. Without these, the existing CardEmployee
 					// (possibly null) is returned.
-					if (((int)state.Flags & (int)ObjectFlags.New) == (int)ObjectFlags.New || session.AccessManager.AccessCheck(SecureObjectType.Object, employeeId, RefPartners.Employees.ID, (int)RightType.UPDATE))
+					if (((int)state.Flags & (int)ObjectFlags.New) == (int)ObjectFlags.New || session.AccessManager.AccessCheck(SecureObjectType.Object, employeeId, RefPartners.Employees.ID, (int)CardDataRights.WriteData))
 					{
 						PartnersEmployeeCard card = new PartnersEmployeeCard();
 						card.SystemInfo.CardKind = cardKind;
@@ -724,7 +726,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		{
 			IGridViewField viewField = null;
 
-			if (type == GridViewFieldCollectionType.Department)
+			if (type == GridViewFieldCollectionType.UnitDepartment)
 			{
 				if (owner == null)
 				{
@@ -783,7 +785,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				// collection, so it is also valid for swapping in the live collection.
 				int index = GetViewFields(viewField.Owner, type).IndexOf(viewField);
 
-				if (type == GridViewFieldCollectionType.Department)
+				if (type == GridViewFieldCollectionType.UnitDepartment)
 				{
 					if (viewField.Owner == null)
 						Swap(Partners.AllDepViewFields, index, index + diff);
@@ -836,7 +838,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		/// </summary>
 		public IList<IGridViewField> GetViewFields(ObjectBase owner, GridViewFieldCollectionType type)
 		{
-			if (type == GridViewFieldCollectionType.Department)
+			if (type == GridViewFieldCollectionType.UnitDepartment)
 			{
 				if (owner == null)
 					return Partners.AllDepViewFields.Cast<IGridViewField>().ToList().AsReadOnly();
@@ -863,7 +865,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		/// </summary>
 		public object GetViewFieldsAsObject(ObjectBase owner, GridViewFieldCollectionType type)
 		{
-			if (type == GridViewFieldCollectionType.Department)
+			if (type == GridViewFieldCollectionType.UnitDepartment)
 			{
 				if (owner == null)
 					return Partners.AllDepViewFields;
@@ -890,7 +892,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 			if (viewField == null)
 				throw Error.ArgumentNull("viewField");
 
-			if (type == GridViewFieldCollectionType.Department)
+			if (type == GridViewFieldCollectionType.UnitDepartment)
 			{
 				if (viewField.Owner == null)
 				{
@@ -1193,7 +1195,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		{
 			// Only primary sections and their children are shown. A non-primary section is skipped
 			// together with its whole subtree.
-			if (section.SectionType == SectionType.Primary)
+			if (section.SectionType == SectionType.Struct)
 			{
 				ViewCardFieldsGroup result = new ViewCardFieldsGroup(section.DisplayName.GetLocalization(System.Threading.Thread.CurrentThread.CurrentUICulture), parentGroup);
 
@@ -1236,7 +1238,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				{
 					switch (field.FieldType)
 					{
-						case FieldType.Boolean:
+						case FieldType.Bool:
 							return (bool)value ?
 								Resources.StaffDictionary_YesCaption
 								: Resources.StaffDictionary_NoCaption;
@@ -1250,12 +1252,12 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 							return field.EnumValues[(int)value].DisplayName.GetLocalization(CultureInfo.CurrentUICulture);
 						case FieldType.Decimal:
 							return ((double)value).ToString(CultureInfo.CurrentUICulture);
-						case FieldType.Integer:
+						case FieldType.Int:
 							return ((int)value).ToString(CultureInfo.CurrentUICulture);
 						case FieldType.String:
-						case FieldType.Html:
-						case FieldType.MultilineString:
-						case FieldType.FormattedString:
+						case FieldType.Unistring:
+						case FieldType.Text:
+						case FieldType.Unitext:
 							return value.ToString();
 						default:
 							break;
@@ -1268,7 +1270,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 
 		private void CollectFields(CardSection section, List<ViewCardField> fields)
 		{
-			if (section.SectionType == SectionType.Primary)
+			if (section.SectionType == SectionType.Struct)
 			{
 				fields.AddRange(section.Fields
 					.Where(IsViewField)
@@ -1291,17 +1293,17 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 
 			// Only scalar field types that can be shown as text are columns, and fields carrying
 			// the OlapChecked flag are excluded.
-			return ((field.FieldFlags & FieldFlags.OlapChecked) == 0)
+			return ((field.FieldFlags & FieldFlags.System) == 0)
 				&& ((field.FieldType == FieldType.Date)
-				|| (field.FieldType == FieldType.Integer)
+				|| (field.FieldType == FieldType.Int)
 				|| (field.FieldType == FieldType.Decimal)
 				|| (field.FieldType == FieldType.DateTime)
 				|| (field.FieldType == FieldType.Time)
 				|| (field.FieldType == FieldType.String)
-				|| (field.FieldType == FieldType.Html)
-				|| (field.FieldType == FieldType.MultilineString)
-				|| (field.FieldType == FieldType.FormattedString)
-				|| (field.FieldType == FieldType.Boolean)
+				|| (field.FieldType == FieldType.Unistring)
+				|| (field.FieldType == FieldType.Text)
+				|| (field.FieldType == FieldType.Unitext)
+				|| (field.FieldType == FieldType.Bool)
 				|| (field.FieldType == FieldType.Enum));
 		}
 
@@ -1753,7 +1755,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				// empty Guids count as no value, so they never match.
 				if (fieldValue != null)
 				{
-					candidatesGroup.Conditions.AddNew(field.Name, field.FieldType, ConditionOperation.Equal, fieldValue);
+					candidatesGroup.Conditions.AddNew(field.Name, (CalleFen.Platform.ObjectManager.Metadata.FieldType)field.FieldType, ConditionOperation.Equal, fieldValue);
 					osValues.Add(field, fieldValue);
 				}
 			}
@@ -1765,7 +1767,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				ConditionGroup addConstraints = query.ConditionGroup.ConditionGroups.AddNew();
 				addConstraints.Operation = ConditionGroupOperation.And;
 				// Only units of type Company are compared, and the unit itself is excluded.
-				addConstraints.Conditions.AddNew("Type", CalleFen.Platform.ObjectManager.Metadata.FieldType.Enum, ConditionOperation.Equal, (int)PartnersCompanyType.Company);
+				addConstraints.Conditions.AddNew("Type", CalleFen.Platform.ObjectManager.Metadata.FieldType.Enum, ConditionOperation.Equal, (int)PartnersCompanyType.Organization);
 				addConstraints.Conditions.AddNew("RowID", CalleFen.Platform.ObjectManager.Metadata.FieldType.Guid, ConditionOperation.NotEqual, Context.GetObjectRef(unit).Id);
 
 				IEnumerable<RowData> candidateRowData = session.CardManager.GetCardData(RefPartners.ID).Sections[RefPartners.Companies.ID].FindRows(query.GetXml());

@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using CalleFen.BackOffice.CardLib.CardDefs;
-using CalleFen.BackOffice.ObjectModel.References;
 using CalleFen.Platform;
 using CalleFen.Platform.Data.Metadata;
 using CalleFen.Platform.Data.Metadata.CardModel;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.Metadata;
+using FieldType = CalleFen.Platform.ObjectManager.Metadata.FieldType;
+using ObjectState = CalleFen.Platform.ObjectManager.ObjectState;
+using SectionType = CalleFen.Platform.ObjectManager.Metadata.SectionType;
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.Security.AccessControl;
 using CalleFen.Platform.SystemCards.ObjectModel;
@@ -61,7 +63,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
                     foreach (var field in section.Fields)
                     {
                         if (!field.Alias.Equals(ReferenceListFieldAlias, StringComparison.OrdinalIgnoreCase) ||
-                            field.DataType != FieldType.Cardlink || field.Type.LinkedCardType == null ||
+                            field.DataType != FieldType.RefCardId || field.Type.LinkedCardType == null ||
                             field.Type.LinkedCardType.Id != CardReferenceList.ID)
                         {
                             continue;
@@ -460,7 +462,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
         /// </summary>
         private static bool CanModifyReferenceList(ObjectContext context, ReferenceList referenceList)
         {
-            return context.GetService<UserSession>().AccessManager.AccessCheck(SecureObjectType.Card, context.GetObjectRef(referenceList).Id, Guid.Empty, Platform.Security.AccessControl.Operations.CanWrite);
+            return context.GetService<UserSession>().AccessManager.AccessCheck(SecureObjectType.Card, context.GetObjectRef(referenceList).Id, Guid.Empty, (int)CardDataRights.WriteData);
         }
 
         #endregion

@@ -13,6 +13,10 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 	using CalleFen.Platform.ObjectManager;
 	using CalleFen.Platform.ObjectModel.Persistence;
 
+	// The task tree of the object model (it reads the extension's XML), not the schema classes of the same names.
+	using TaskTreeInfo = CalleFen.BackOffice.ObjectModel.TaskTreeInfo;
+	using TasksTreeInfo = CalleFen.BackOffice.ObjectModel.TasksTreeInfo;
+
 	/// <summary>
 	/// Relays calls to the "BackOfficeExtension" server extension; each method builds named
 	/// parameters whose names must match what the extension expects.

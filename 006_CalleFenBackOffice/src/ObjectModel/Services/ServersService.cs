@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using CalleFen.Platform.ObjectModel;
-using CalleFen.Platform.ObjectModel.TemplateSearch;
 using CalleFen.BackOffice.CardLib.CardDefs;
 using CalleFen.BackOffice.ObjectModel.Services.Entities;
 

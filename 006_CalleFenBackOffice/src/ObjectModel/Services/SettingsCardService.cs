@@ -1,10 +1,8 @@
 using CalleFen.Platform;
-using CalleFen.Platform.CardLib.CardDefs;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.Metadata;
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectModel.Persistence;
-using CalleFen.Platform.ObjectModel.ServiceImpl;
 using System;
 
 namespace CalleFen.BackOffice.ObjectModel.Services

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using CalleFen.Platform.ObjectModel;
-using CalleFen.Platform.ObjectModel.ServiceImpl;
 using CalleFen.Platform;
 using CalleFen.BackOffice.CardLib.CardDefs;
 

@@ -18,6 +18,7 @@ using CalleFen.Platform.Data.Metadata.CardModel;
 using CalleFen.Platform.SystemCards.ObjectModel;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.SearchModel;
+using Report = CalleFen.Platform.ObjectManager.Report;
 using CalleFen.Platform.Security.AccessControl;
 using CalleFen.Platform.SystemCards.ObjectModel.Services;
 using CalleFen.BackOffice.CardLib;
@@ -481,7 +482,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				return false;
 
 			// перемещение компании внутрь подразделения запрещено
-			if (unit.Type == StaffUnitType.Company
+			if (unit.Type == StaffUnitType.Organization
 				&& parentUnit != null
 				&& parentUnit.Type == StaffUnitType.Department)
 				return false;
@@ -989,7 +990,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 			// A reference folder is resolved to its target, so the new folder is added to the real
 			// folder. A reference without a target leaves parentFolder null and the method returns
 			// null.
-			if (parentFolder.FolderType == FolderType.Reference)
+			if (parentFolder.FolderType == FolderType.Delegate)
 			{
 				if (parentFolder.Reference != null)
 					parentFolder = Context.GetObject<FoldersFolder>(parentFolder.Reference.Value);
@@ -3389,7 +3390,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		{
 			// Only primary sections are walked; fields of other sections and their children are
 			// never offered.
-			if (section.SectionType == SectionType.Primary)
+			if (section.SectionType == SectionType.Struct)
 			{
 				var group = new ViewCardFieldsGroup(section.DisplayName.GetLocalization(Thread.CurrentThread.CurrentUICulture), parentGroup);
 
@@ -3594,16 +3595,16 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 							// zero-based and dense.
 							return field.EnumValues[(int)fieldValue].DisplayName.GetLocalization(CultureInfo.CurrentUICulture);
 
-						case FieldType.Number:
+						case FieldType.Float:
 							return ((double)fieldValue).ToString(CultureInfo.CurrentUICulture);
 
 						case FieldType.Int:
 							return ((int)fieldValue).ToString(CultureInfo.CurrentUICulture);
 
 						case FieldType.Text:
-						case FieldType.SingleLineText:
-						case FieldType.MultilineText:
-						case FieldType.Rtf:
+						case FieldType.String:
+						case FieldType.Unitext:
+						case FieldType.Unistring:
 							return fieldValue.ToString();
 					}
 				}
@@ -3619,7 +3620,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		/// <param name="fields">Собранные поля</param>
 		private void CollectFields(CardSection section, List<ViewCardField> fields)
 		{
-			if (section.SectionType == SectionType.Primary)
+			if (section.SectionType == SectionType.Struct)
 			{
 				fields.AddRange(section.Fields
 					.Where(IsViewField)
@@ -3644,10 +3645,10 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				return false;
 
 			// Aliased fields are excluded, and so are types not listed here, such as references.
-			return (field.FieldFlags & FieldFlags.Aliased) == 0 && (field.FieldType == FieldType.DateTime
-				|| field.FieldType == FieldType.Int || field.FieldType == FieldType.Number || field.FieldType == FieldType.Date
-				|| field.FieldType == FieldType.Time || field.FieldType == FieldType.SingleLineText
-				|| field.FieldType == FieldType.Rtf || field.FieldType == FieldType.Text || field.FieldType == FieldType.MultilineText
+			return (field.FieldFlags & FieldFlags.System) == 0 && (field.FieldType == FieldType.DateTime
+				|| field.FieldType == FieldType.Int || field.FieldType == FieldType.Float || field.FieldType == FieldType.Date
+				|| field.FieldType == FieldType.Time || field.FieldType == FieldType.String
+				|| field.FieldType == FieldType.Unistring || field.FieldType == FieldType.Text || field.FieldType == FieldType.Unitext
 				|| field.FieldType == FieldType.Bool || field.FieldType == FieldType.Enum);
 		}
 		#endregion
@@ -4058,8 +4059,8 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 			// A delegate is a reference folder pointing to the template by id, and it takes the
 			// template's default view.
 			foldersFolder.Reference = Context.GetObjectRef(folder).Id;
-			foldersFolder.FolderType = FolderType.Reference;
-			foldersFolder.FolderFlags = FoldersFolderFlags.RegularFolder;
+			foldersFolder.FolderType = FolderType.Delegate;
+			foldersFolder.FolderFlags = FoldersFolderFlags.None;
 			foldersFolder.DefaultView = folder.DefaultView;
 
 			parentFolder.Folders.Add(foldersFolder);

@@ -3,7 +3,6 @@ using CalleFen.BackOffice.ObjectModel.Services.Entities;
 using CalleFen.Platform;
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.SystemCards.ObjectModel;
-using CalleFen.Platform.SystemObjects.ObjectModel;
 using System;
 using System.Collections.Generic;
 using System.IO;

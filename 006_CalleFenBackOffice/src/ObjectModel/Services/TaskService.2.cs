@@ -9,7 +9,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
     using CalleFen.BackOffice.Xml.Schemas;
     using CalleFen.Platform.ObjectModel;
 
-    using Localization = BackOffice.Localization;
+    using Localization = global::CalleFen.BackOffice.Localization;
 
     /// <summary>
     /// Сервис для работы с задачами.
@@ -876,8 +876,8 @@ namespace CalleFen.BackOffice.ObjectModel.Services
             {
                 foreach (TaskCompletionParameterItemSetting parameter in 
                     showInCompletionDialog.HasValue
-                    ? taskSetting.Completion.TaskCompletionParametersSetting.Parameters.Where(x => x.ShowInCompletionDialog == showInCompletionDialog && x.Demand == demandType)
-                    : taskSetting.Completion.TaskCompletionParametersSetting.Parameters.Where(x => x.Demand == demandType))
+                    ? taskSetting.Completion.TaskCompletionParametersSetting.Parameters.Where(x => x.ShowInCompletionDialog == showInCompletionDialog && x.DemandType == demandType)
+                    : taskSetting.Completion.TaskCompletionParametersSetting.Parameters.Where(x => x.DemandType == demandType))
                 {
                     if (!HasCompletionParameterValue(task, parameter.SectionId, parameter.FieldAlias))
                     {

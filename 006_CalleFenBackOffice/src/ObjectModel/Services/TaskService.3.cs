@@ -1,5 +1,4 @@
 using CalleFen.BackOffice.Localization;
-using CalleFen.BackOffice.ObjectModel.Helpers;
 using CalleFen.BackOffice.ObjectModel.Services.Entities;
 using CalleFen.BackOffice.Xml.Schemas;
 using CalleFen.Platform;

@@ -594,7 +594,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 
 				// Enum values are added based on the source data type, not on the mapped
 				// FieldType.
-				if ((SurveyListSurveyQuestionDataType)question.DataType == SurveyListSurveyQuestionDataType.EnumValue)
+				if ((SurveyListSurveyQuestionDataType)question.DataType == SurveyListSurveyQuestionDataType.Enum)
 					PrepareSurveyEnumValues(question, xmlQuestion);
 
 				xmlSurvey.AppendChild(xmlQuestion);

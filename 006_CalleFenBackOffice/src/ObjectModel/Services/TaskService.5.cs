@@ -260,7 +260,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 			// keeps the same shape either way.
 			if (document == null)
 				return linkedDocument;
-			var cardKindSettings = this.SettingsService.GetKindPropertyObject<BackOffice.ObjectModel.Services.Entities.KindSetting.DocumentSetting>(document.SystemInfo.CardKind, CardDocumentExtensionTypeName);
+			var cardKindSettings = this.SettingsService.GetKindPropertyObject<global::CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting.DocumentSetting>(document.SystemInfo.CardKind, CardDocumentExtensionTypeName);
 			// A transformation whose description contains "Outlook" is preferred; the default
 			// transformation is used only when no such one exists or its text is empty.
 			var exportTransform = cardKindSettings.Export.Transformations.FirstOrDefault(item => item.Description != null && item.Description.Contains("Outlook"));
@@ -556,13 +556,13 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 			}
 		}
 
-		private void PrepareCompletionParameters(BackOffice.ObjectModel.Services.Entities.KindSetting.TaskSetting taskSetting, XmlElement settingsRoot)
+		private void PrepareCompletionParameters(global::CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting.TaskSetting taskSetting, XmlElement settingsRoot)
 		{
 			if (taskSetting == null)
 				return;
 			if (taskSetting.Completion == null)
 				return;
-			BackOffice.ObjectModel.Services.Entities.KindSetting.TaskCompletionParametersSetting taskCompletionParam = taskSetting.Completion.TaskCompletionParametersSetting;
+			global::CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting.TaskCompletionParametersSetting taskCompletionParam = taskSetting.Completion.TaskCompletionParametersSetting;
 			if (taskCompletionParam == null)
 				return;
 			// The Completion element is appended before its children, so it appears even when no
@@ -570,7 +570,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 			XmlElement completionElement = settingsRoot.OwnerDocument.CreateElement("Completion");
 			settingsRoot.AppendChild(completionElement);
 
-			foreach (BackOffice.ObjectModel.Services.Entities.KindSetting.TaskCompletionParameterItemSetting setting in taskCompletionParam.Parameters)
+			foreach (global::CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting.TaskCompletionParameterItemSetting setting in taskCompletionParam.Parameters)
 			{
 				this.PrepareCompletionParameter(setting, completionElement);
 			}
@@ -578,7 +578,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 			PrepareButtons(taskCompletionParam, completionElement);
 		}
 
-		private void PrepareButtons(BackOffice.ObjectModel.Services.Entities.KindSetting.TaskCompletionParametersSetting completionParam, XmlElement completionElement)
+		private void PrepareButtons(global::CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting.TaskCompletionParametersSetting completionParam, XmlElement completionElement)
 		{
 			if (completionParam.DisplayFieldId == Guid.Empty)
 				return;
@@ -592,7 +592,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 			if (!this.PrepareFieldEnumValues(completionParam.DisplayFieldId, completionParam.ItemTypeId, buttonsElement))
 				return;
 
-			if (completionParam.DisplayType == BackOffice.ObjectModel.Services.Entities.KindSetting.DisplayType.Buttons)
+			if (completionParam.DisplayType == global::CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting.CompletionParameterDisplayType.Buttons)
 			{
 				buttonsElement.SetAttribute("DisplayButtons", BoolToString(true));
 			}
@@ -609,7 +609,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 			completionElement.AppendChild(buttonsElement);
 		}
 
-		private void PrepareCompletionParameter(BackOffice.ObjectModel.Services.Entities.KindSetting.TaskCompletionParameterItemSetting setting, XmlElement completionElement)
+		private void PrepareCompletionParameter(global::CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting.TaskCompletionParameterItemSetting setting, XmlElement completionElement)
 		{
 			// Errors for a single parameter are swallowed, so one broken setting only drops that
 			// parameter.
@@ -624,19 +624,14 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 						switch (field.FieldType)
 						{
 							case Platform.Data.Metadata.CardModel.FieldType.Int:
-							case Platform.Data.Metadata.CardModel.FieldType.Long:
-							case Platform.Data.Metadata.CardModel.FieldType.Real:
-							case Platform.Data.Metadata.CardModel.FieldType.Double:
+							case Platform.Data.Metadata.CardModel.FieldType.Float:
 							case Platform.Data.Metadata.CardModel.FieldType.Bool:
 							case Platform.Data.Metadata.CardModel.FieldType.Enum:
 							case Platform.Data.Metadata.CardModel.FieldType.String:
 							case Platform.Data.Metadata.CardModel.FieldType.Text:
-							case Platform.Data.Metadata.CardModel.FieldType.Card:
+							case Platform.Data.Metadata.CardModel.FieldType.RefCardId:
 							case Platform.Data.Metadata.CardModel.FieldType.DateTime:
-							case Platform.Data.Metadata.CardModel.FieldType.Reference:
-							case Platform.Data.Metadata.CardModel.FieldType.Table:
-							case Platform.Data.Metadata.CardModel.FieldType.HierarchicalReference:
-							case Platform.Data.Metadata.CardModel.FieldType.DomainReference:
+							case Platform.Data.Metadata.CardModel.FieldType.RefId:
 								{
 									XmlElement parameterElement = completionElement.OwnerDocument.CreateElement("Parameter");
 									parameterElement.SetAttribute("ParameterName", field.DisplayName.GetLocalization(Thread.CurrentThread.CurrentCulture));
@@ -647,7 +642,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 									parameterElement.SetAttribute("ParameterSectionId", GuidToString(section.Id));
 
 									parameterElement.SetAttribute("ParameterType", ((int)field.FieldType).ToString());
-									if (setting.DemandType == BackOffice.ObjectModel.Services.Entities.KindSetting.DemandType.Demand)
+									if (setting.DemandType == global::CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting.CompletionParameterDemand.Required)
 									{
 										parameterElement.SetAttribute("Required", BoolToString(true));
 									}

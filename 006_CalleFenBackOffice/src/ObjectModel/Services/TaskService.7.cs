@@ -58,7 +58,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 					BaseCardService.AddSignaturePart(signature,
 													 Services.DocumentService.MainFileSignaturePartType,
 													 signaturePart,
-													 $"File {((CalleFen.Platform.ObjectManager.FileData) file.CurrentVersion).Name}",
+													 $"File {file.CurrentVersion.Name}",
 													 mainFileId.Value,
 													 file.CurrentVersion.VersionId,
 													 reconcileLogCard,
@@ -70,7 +70,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 						BaseCardService.AddSignaturePart(signature,
 																		 Services.DocumentService.MainFileWithContentSignaturePartType,
 																		 signaturePart2,
-																		 $"File {((CalleFen.Platform.ObjectManager.FileData) file.CurrentVersion).Name}",
+																		 $"File {file.CurrentVersion.Name}",
 																		 mainFileId.Value,
 																		 file.CurrentVersion.VersionId,
 																		 reconcileLogCard,
@@ -501,7 +501,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 
 			// Only cards that link to this card are read, to a depth of one. Of those, only cards
 			// of the task-list type are kept.
-			var links = UserSession.CardManager.GetLinksToCard(cardId, LinkType.ToBeginning, 1);
+			var links = UserSession.CardManager.GetLinksToCard(cardId, CalleFen.Platform.Data.Metadata.CardModel.LinkDirection.ToCard, 1);
 
 			foreach (CardData card in links.Where(card => card.Type.Id == CardTaskList.ID).ToList())
 			{

@@ -4,12 +4,11 @@ using System.Linq;
 using System.Xml; using System.Xml.Linq; using System.Xml.Serialization;
 using CalleFen.BackOffice.Localization;
 using CalleFen.BackOffice.ObjectModel.Services.Entities;
-using CalleFen.BackOffice.ObjectModel.Services.Utils;
 using CalleFen.BackOffice.Xml.Schemas;
+using KindSetting = CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Workflow.Objects;
-using CalleFen.BackOffice.ObjectModel.Tasks;
 
 namespace CalleFen.BackOffice.ObjectModel.Services
 {

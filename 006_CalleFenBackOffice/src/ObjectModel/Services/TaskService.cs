@@ -15,9 +15,10 @@ using CalleFen.Platform.Data.Metadata.CardModel;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.SystemCards;
-using CalleFen.Platform.SystemObjects;
 using StorageServer = CalleFen.Platform.StorageServer;
 using CalleFen.BackOffice.Localization;
+using KindSetting = CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting;
+using ObjectState = CalleFen.Platform.ObjectManager.ObjectState;
 
 namespace CalleFen.BackOffice.ObjectModel.Services
 {

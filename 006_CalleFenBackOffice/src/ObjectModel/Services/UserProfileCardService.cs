@@ -6,8 +6,6 @@ using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectModel.Persistence;
 using CalleFen.Platform.ObjectModel.Search;
 using CalleFen.Platform.SystemCards.ObjectModel;
-using CalleFen.Platform.SystemObjects.ObjectModel;
-using CalleFen.Platform.SystemObjects.ObjectModel.Columns;
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography.X509Certificates;

@@ -7,6 +7,7 @@ using System.Linq;
 using CalleFen.BackOffice.ObjectModel.Services.Entities;
 using CalleFen.Platform;
 using CalleFen.Platform.Cards;
+using Constants = CalleFen.Platform.Cards.Constants;
 using CalleFen.Platform.Files;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.SystemCards;

@@ -18,6 +18,12 @@ namespace CalleFen.Platform.Tracing
 			System.Diagnostics.Trace.TraceError("{0}{1}{2}", message, Environment.NewLine, exception);
 		}
 
+		/// <summary>An error message of a category at a trace level, with the exception that caused it.</summary>
+		public static void TraceError(TraceLevel level, string category, string message, Exception exception)
+		{
+			TraceMessage(level, category, message + Environment.NewLine + exception);
+		}
+
 		public static void TraceMessage(TraceLevel level, string category, string message)
 		{
 			switch (level)

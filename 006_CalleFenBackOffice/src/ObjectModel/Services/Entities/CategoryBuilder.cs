@@ -7,9 +7,8 @@ using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectModel.Search;
 using CalleFen.Platform.Security;
 using CalleFen.Platform.Security.AccessControl;
-using CalleFen.Platform.SystemCards.Cards;
 using CalleFen.Platform.SystemCards.ObjectModel;
-using CalleFen.Workflow.Source.IO;
+using ObjectStatus = CalleFen.Platform.ObjectModel.ObjectStateFlags;
 
 namespace CalleFen.BackOffice.ObjectModel.Services.Entities
 {
@@ -312,7 +311,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities
 			parentFolder.Folders.Add(folder);
 
 			folder.Name = category.Name;
-			folder.FolderType = FolderType.Auto;
+			folder.FolderType = FolderType.Virtual;
 			// No view, or the special row id above, leaves DefaultView empty.
 			if(category.View == null || this.context.GetObjectRef(category.View).Id == this.digestRowId)
 			{

@@ -7,6 +7,7 @@ using CalleFen.Platform.Data.Metadata.CardModel;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.Metadata;
 using CalleFen.Platform.ObjectManager.SearchModel;
+using FieldType = CalleFen.Platform.ObjectManager.Metadata.FieldType;
 using CalleFen.Platform.ObjectModel;
 
 namespace CalleFen.BackOffice.ObjectModel.Services.Entities

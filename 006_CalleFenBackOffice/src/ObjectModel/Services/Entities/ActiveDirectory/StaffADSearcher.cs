@@ -7,7 +7,6 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities.ActiveDirectory
 	using CalleFen.BackOffice.Localization;
 	using CalleFen.Platform.ObjectManager;
 	using CalleFen.Platform.ObjectModel;
-	using CalleFen.Platform.ObjectModel.SearchModel;
 
 	/// <summary>
 	/// Looks up directory entries for staff units, employees and groups; every lookup returns null

@@ -6,6 +6,7 @@ using System.DirectoryServices;
 using System.DirectoryServices.AccountManagement;
 using CalleFen.BackOffice.ObjectModel.Services.Entities.ActiveDirectory.ADSync;
 using CalleFen.Platform.Cards;
+using Constants = CalleFen.Platform.Cards.Constants;
 using CalleFen.Platform.ObjectModel;
 
 namespace CalleFen.BackOffice.ObjectModel.Services.Entities.ActiveDirectory

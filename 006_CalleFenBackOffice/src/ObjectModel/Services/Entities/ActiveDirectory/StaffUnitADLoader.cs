@@ -7,9 +7,7 @@ using System.Threading;
 using System.Security.Principal;
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.SystemCards.ObjectModel;
-using CalleFen.Platform.SystemObjects;
 using CalleFen.BackOffice.ObjectModel.Services.Entities.ActiveDirectory.ADSync;
-using CalleFen.BackOffice.ObjectModel.SystemCards;
 using CalleFen.BackOffice.Localization;
 
 namespace CalleFen.BackOffice.ObjectModel.Services.Entities.ActiveDirectory

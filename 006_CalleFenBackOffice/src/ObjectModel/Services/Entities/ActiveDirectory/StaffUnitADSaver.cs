@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.DirectoryServices;
-using CalleFen.BackOffice.ObjectModel.Services.Entities.ObjectModel;
 using CalleFen.BackOffice.ObjectModel.Services.Entities.ActiveDirectory.ADSync;
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.ObjectManager;

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using CalleFen.Platform;
 using CalleFen.Platform.ObjectModel;
-using CalleFen.Platform.SystemObjects;
 
 namespace CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting
 {
