@@ -938,6 +938,9 @@ namespace CalleFen.Platform.ObjectModel
             // Attaching registers the instance, so the next call for this reference returns it
             // from the state service without touching the store.
             result = this.ObjectStateService.AttachObject(instance, objectRef);
+            // A row loaded by its id gets the collection of its parent object as its parent, as
+            // if it had been loaded through that collection.
+            this.ResolveObjectParent(mapper, instance);
           }
         }
       }
@@ -1524,7 +1527,9 @@ namespace CalleFen.Platform.ObjectModel
         try
         {
           // A failure to add the copy to the collection is only traced. initAction and
-          // AcceptChanges still run, and the copy is returned.
+          // AcceptChanges still run, and the copy is returned. The copy was loaded with the
+          // parent its row has; it joins the new collection here.
+          ObjectHelper.ClearObjectParent(copyObject);
           newParentCollection.AddWithoutTracking(copyObject);
         }
         catch (Exception ex)

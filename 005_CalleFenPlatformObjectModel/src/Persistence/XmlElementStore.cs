@@ -322,7 +322,7 @@ namespace CalleFen.Platform.ObjectModel.Persistence
                 }
             }
 
-            CardSection parentSection = this.section.GetParent<CardSection>(true);
+            CardSection parentSection = this.section.GetParent<CardSection>(false);
 
             if (parentSection != null)
             {
