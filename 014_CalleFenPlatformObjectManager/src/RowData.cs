@@ -51,7 +51,12 @@ namespace CalleFen.Platform.ObjectManager
 			get
 			{
 				if (Section.Type.Fields.Contains(fieldName))
-					return FieldTypes.Parse(GetText(fieldName), Section.Type.Fields[fieldName].Type);
+				{
+					FieldType type = Section.Type.Fields[fieldName].Type;
+					// A variant field's value comes with its own type (the server's _Type_<field>).
+					return type == FieldType.Variant ? FieldTypes.ParseVariant(GetText(fieldName), GetText(VariantTypePrefix + fieldName))
+						: FieldTypes.Parse(GetText(fieldName), type);
+				}
 
 				switch (fieldName.ToUpperInvariant())
 				{
@@ -223,6 +228,9 @@ namespace CalleFen.Platform.ObjectManager
 			operation.Attributes["SectionTypeID"] = ServerXml.GuidText(Section.Id);
 			operation.Attributes["RowID"] = ServerXml.GuidText(Id);
 			operation.Fields[fieldName] = text;
+			// A variant field is written with the type of its value.
+			if (Section.Type.Fields.Contains(fieldName) && Section.Type.Fields[fieldName].Type == FieldType.Variant)
+				operation.Fields[VariantTypePrefix + fieldName] = values[VariantTypePrefix + fieldName] = FieldTypes.GetVariantType(type);
 			Card.Write(operation, () => Session.Server.RowSetData(Session.Id, Section.Id, Id, GetRowXml(operation.Fields)));
 		}
 
@@ -340,6 +348,9 @@ namespace CalleFen.Platform.ObjectManager
 				return new Guid(value.ToString());
 			return Convert.ChangeType(value, type, CultureInfo.InvariantCulture);
 		}
+
+		/// <summary>The attribute that gives the type of a variant field's value.</summary>
+		private const string VariantTypePrefix = "_Type_";
 
 		private string GetText(string fieldName)
 		{

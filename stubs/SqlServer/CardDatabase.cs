@@ -187,6 +187,8 @@ namespace CalleFen.Stubs.SqlServer
 		DateTime,
 		/// <summary>varbinary(max)</summary>
 		VarBinary,
+		/// <summary>sql_variant: a value of one of the other types with its type (see ProcedureFile).</summary>
+		Variant,
 	}
 
 	internal sealed class Column

@@ -9,8 +9,9 @@
 //       <Return Value="0" />                               return status (else 0)
 //       <ResultSet>
 //         <Column Name="RowID" Type="guid" />              guid, int, bigint, tinyint, bit, float,
-//         <Row RowID="{...}" />                            datetime, nvarchar, varbinary (base64);
-//       </ResultSet>                                       a missing attribute is NULL
+//         <Row RowID="{...}" />                            datetime, nvarchar, varbinary (base64),
+//       </ResultSet>                                       sql_variant ("type:value", e.g. "int:100");
+//                                                          a missing attribute is NULL
 //     </Answer>
 //   </Procedure>
 using System;
@@ -40,13 +41,26 @@ namespace CalleFen.Stubs.SqlServer
 		public int ReturnValue;
 	}
 
+	/// <summary>A sql_variant value: its base type and its value in that type.</summary>
+	internal sealed class VariantValue
+	{
+		public readonly ColumnType Type;
+		public readonly object Value;
+
+		public VariantValue(ColumnType type, object value)
+		{
+			Type = type;
+			Value = value;
+		}
+	}
+
 	internal static class ProcedureFile
 	{
 		private static readonly Dictionary<string, ColumnType> Types = new Dictionary<string, ColumnType>(StringComparer.OrdinalIgnoreCase)
 		{
 			{ "guid", ColumnType.Guid }, { "int", ColumnType.Int }, { "bigint", ColumnType.BigInt }, { "tinyint", ColumnType.TinyInt },
 			{ "bit", ColumnType.Bit }, { "float", ColumnType.Float }, { "datetime", ColumnType.DateTime },
-			{ "nvarchar", ColumnType.NVarChar }, { "varbinary", ColumnType.VarBinary },
+			{ "nvarchar", ColumnType.NVarChar }, { "varbinary", ColumnType.VarBinary }, { "sql_variant", ColumnType.Variant },
 		};
 
 		/// <summary>The first answer whose conditions hold; an empty answer when none does.</summary>
@@ -112,6 +126,10 @@ namespace CalleFen.Stubs.SqlServer
 					return DateTime.Parse(text, CultureInfo.InvariantCulture);
 				case ColumnType.VarBinary:
 					return Convert.FromBase64String(text);
+				case ColumnType.Variant:
+					int colon = text.IndexOf(':');
+					ColumnType baseType = Types[text.Substring(0, colon)];
+					return new VariantValue(baseType, Parse(baseType, text.Substring(colon + 1)));
 				default:
 					return text;
 			}

@@ -669,6 +669,10 @@ namespace CalleFen.Stubs.SqlServer
 						Byte(0xA5);
 						UShort(0xFFFF);
 						break;
+					case ColumnType.Variant:
+						Byte(0x62);
+						Write(BitConverter.GetBytes(8016));
+						break;
 					default:
 						Byte(0xE7);
 						UShort(0xFFFF);
@@ -725,11 +729,67 @@ namespace CalleFen.Stubs.SqlServer
 					case ColumnType.VarBinary:
 						Plp((byte[])value);
 						break;
+					case ColumnType.Variant:
+						Variant((VariantValue)value);
+						break;
 					default:
 						Plp(value == null ? null : Encoding.Unicode.GetBytes((string)value));
 						break;
 				}
 			}
+		}
+
+		/// <summary>
+		/// SSVARIANT: the total length, the base type, the length of its properties, the properties
+		/// (nvarchar: collation and maximum length) and the value; a length of 0 for NULL.
+		/// </summary>
+		private void Variant(VariantValue value)
+		{
+			if (value == null || value.Value == null)
+			{
+				Write(BitConverter.GetBytes(0));
+				return;
+			}
+			byte type;
+			byte[] properties = new byte[0];
+			byte[] data;
+			switch (value.Type)
+			{
+				case ColumnType.Int:
+					type = 0x38;
+					data = BitConverter.GetBytes((int)value.Value);
+					break;
+				case ColumnType.BigInt:
+					type = 0x7F;
+					data = BitConverter.GetBytes((long)value.Value);
+					break;
+				case ColumnType.Bit:
+					type = 0x32;
+					data = new[] { (byte)((bool)value.Value ? 1 : 0) };
+					break;
+				case ColumnType.Guid:
+					type = 0x24;
+					data = ((Guid)value.Value).ToByteArray();
+					break;
+				case ColumnType.Float:
+					type = 0x3E;
+					data = BitConverter.GetBytes((double)value.Value);
+					break;
+				case ColumnType.DateTime:
+					type = 0x3D;
+					data = DateTimeBytes((DateTime)value.Value);
+					break;
+				default:
+					type = 0xE7;
+					data = Encoding.Unicode.GetBytes(Convert.ToString(value.Value, CultureInfo.InvariantCulture));
+					properties = Collation.Concat(BitConverter.GetBytes((ushort)8000)).ToArray();
+					break;
+			}
+			Write(BitConverter.GetBytes(2 + properties.Length + data.Length));
+			Byte(type);
+			Byte(properties.Length);
+			Write(properties);
+			Write(data);
 		}
 
 		/// <summary>A partially length-prefixed value in one chunk; NULL for null.</summary>

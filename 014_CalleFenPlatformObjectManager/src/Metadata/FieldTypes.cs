@@ -88,6 +88,67 @@ namespace CalleFen.Platform.ObjectManager.Metadata
 			}
 		}
 
+		/// <summary>The value of a variant field, by the XDR type name the server gives with it (string when none).</summary>
+		public static object ParseVariant(string text, string xdrType)
+		{
+			if (text == null)
+				return null;
+			switch ((xdrType ?? String.Empty).ToLowerInvariant())
+			{
+				case "boolean":
+					return Parse(text, FieldType.Boolean);
+				case "i1":
+				case "ui1":
+				case "i2":
+				case "ui2":
+				case "i4":
+					return Parse(text, FieldType.Integer);
+				case "ui4":
+				case "i8":
+				case "ui8":
+					return Int64.Parse(text, CultureInfo.InvariantCulture);
+				case "r4":
+				case "r8":
+					return Parse(text, FieldType.Float);
+				case "number":
+					return Parse(text, FieldType.Decimal);
+				case "datetime":
+				case "date":
+				case "time":
+					return Parse(text, FieldType.DateTime);
+				case "uuid":
+					return Parse(text, FieldType.Guid);
+				case "bin.base64":
+					return Parse(text, FieldType.Binary);
+				default:
+					return text;
+			}
+		}
+
+		/// <summary>The XDR type name of a variant field's value of the type (the server's names).</summary>
+		public static string GetVariantType(FieldType type)
+		{
+			switch (GetValueType(type).Name)
+			{
+				case "Int32":
+					return "i4";
+				case "Boolean":
+					return "boolean";
+				case "DateTime":
+					return "dateTime";
+				case "Guid":
+					return "uuid";
+				case "Double":
+					return "r8";
+				case "Decimal":
+					return "number";
+				case "Byte[]":
+					return "bin.base64";
+				default:
+					return "string";
+			}
+		}
+
 		/// <summary>The text of a value in a row attribute; null for null.</summary>
 		public static string Format(object value, FieldType type)
 		{
