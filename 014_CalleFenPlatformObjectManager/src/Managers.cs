@@ -241,12 +241,50 @@ namespace CalleFen.Platform.ObjectManager
 
 		public MethodParameterCollection Parameters { get; private set; }
 
-		/// <summary>Runs the method and returns the text it gives.</summary>
+		/// <summary>
+		/// Runs the method and returns the value it gives: the server sends it as a &lt;Parameter Type&gt;
+		/// whose text is the value (nothing for null, which comes back as empty text).
+		/// </summary>
 		public object Execute()
 		{
 			string result;
 			Session.Server.ExtensionExecuteMethod(Session.Id, Parameters.GetMethodCallXml(ExtensionName, Name), false, out result);
-			return result;
+			if (String.IsNullOrEmpty(result))
+				return result;
+			MethodCallParameter value;
+			using (StringReader reader = new StringReader(result))
+				value = (MethodCallParameter)ResultSerializer.Deserialize(reader);
+			return ParseResult(value.Value, value.Type);
+		}
+
+		private static readonly XmlSerializer ResultSerializer = new XmlSerializer(typeof(MethodCallParameter));
+
+		private static object ParseResult(string text, MethodCallParameterType type)
+		{
+			switch (type)
+			{
+				case MethodCallParameterType.@bool:
+					return text == "1" || "true".Equals(text, StringComparison.OrdinalIgnoreCase);
+				case MethodCallParameterType.@byte:
+				case MethodCallParameterType.@short:
+				case MethodCallParameterType.integer:
+					return text == null ? 0 : Int32.Parse(text, CultureInfo.InvariantCulture);
+				case MethodCallParameterType.@long:
+					return text == null ? 0L : Int64.Parse(text, CultureInfo.InvariantCulture);
+				case MethodCallParameterType.single:
+				case MethodCallParameterType.@double:
+					return text == null ? 0.0 : Double.Parse(text, CultureInfo.InvariantCulture);
+				case MethodCallParameterType.@decimal:
+					return text == null ? 0m : Decimal.Parse(text, CultureInfo.InvariantCulture);
+				case MethodCallParameterType.datetime:
+					return text == null ? (object)null : DateTime.Parse(text, CultureInfo.InvariantCulture);
+				case MethodCallParameterType.uniqueidentifier:
+					return text == null ? Guid.Empty : new Guid(text);
+				case MethodCallParameterType.binary:
+					return text == null ? null : Convert.FromBase64String(text);
+				default:
+					return text ?? String.Empty;
+			}
 		}
 
 		/// <summary>Runs a method that gives rows (ExtensionExecuteCursorMethod).</summary>

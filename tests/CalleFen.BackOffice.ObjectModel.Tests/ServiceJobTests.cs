@@ -2,10 +2,14 @@ using System;
 using System.IO;
 using System.Linq;
 using CalleFen.BackOffice.CardLib.CardDefs;
+using CalleFen.BackOffice.Localization;
+using CalleFen.BackOffice.ObjectModel.Services.Entities;
+using CalleFen.BackOffice.Xml.Schemas;
 using CalleFen.BackOffice.ObjectModel.Services;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.Tests;
 using CalleFen.Platform.ObjectModel;
+using CalleFen.Stubs.BackOfficeExtension;
 using Xunit;
 using Xunit.Abstractions;
 
@@ -29,8 +33,11 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		public ServiceJobTests(ITestOutputHelper output)
 		{
 			this.output = output;
+			// What a login gives the session: its employee and the database's log strategy (by
+			// operation); the host runs the BackOffice extension.
 			server.Session.Properties.Set("EmployeeID", Clerk);
-			server.Session.Properties.Set("Logging", 0);
+			server.Session.Properties.Set("Logging", 1);
+			server.Application.Extensions["BackOfficeExtension"] = typeof(BackOfficeExtension).AssemblyQualifiedName;
 			context = ContextFactory.CreateContext(server.Session);
 		}
 
@@ -89,6 +96,37 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			{
 				Directory.Delete(folder, true);
 			}
+		}
+	
+		[Fact]
+		public void CardLogIsWrittenAndSearched()
+		{
+			Document document = context.GetObject<Document>(Contract);
+			ILogService log = context.GetService<ILogService>();
+			LogItemDetailsCollection details = new LogItemDetailsCollection();
+			details.Add(LocalizationManager.GetLibraryId(), "Document_OperationMainFileSyncPropertiesFromFile", "Terms.docx");
+
+			log.AddLogMessage(document, Document.SynchronizationFromFileOperation, details, true);
+
+			string written = Assert.Single(server.Calls("dvsys_log_application_write_message"));
+			Assert.Contains("@ResourceID=" + Contract, written);
+			Assert.Contains("@OperationID=" + Document.SynchronizationFromFileOperation.Id, written);
+			Assert.Contains("Alias=\"Document_OperationMainFileSyncPropertiesFromFile\"", written);
+
+			// A message that waits for the card to be saved is found at once, with the current
+			// employee's name; the server is asked for the card's stored log too.
+			log.AddLogMessage(document, Document.SynchronizationToFileOperation, "properties written to Terms.docx", false);
+			LogMessage message = Assert.Single(log.GetLogMessages(null, null, document));
+			Assert.Equal(new object[] { "Clerk T.", "properties written to Terms.docx", Contract },
+				new object[] { message.EmployeeName, message.EventData, message.ResourceId });
+			Assert.Contains(server.Log(), c => c.Contains("FROM [dbo].[dvsys_log_application]") && c.Contains("@ResourceID=" + Contract));
+			Assert.Single(server.Calls("dvsys_log_application_write_message"));
+
+			// Saving the card writes what waited for it.
+			document.MainInfo.Name = "Supply contract 2";
+			context.AcceptChanges();
+
+			Assert.Contains("@Data=properties written to Terms.docx", server.Calls("dvsys_log_application_write_message")[1]);
 		}
 	}
 }
