@@ -190,7 +190,8 @@ namespace CalleFen.Platform.ObjectManager
 		public CardData CreateCardData(Guid cardTypeId)
 		{
 			CardType type = CardTypes[cardTypeId];
-			Guid cardId = Guid.NewGuid();
+			// The server gives the card its id (a dictionary's is its type's); only an administrator may choose one.
+			Guid cardId = Guid.Empty;
 			Session.Server.CardCreate(Session.Id, cardTypeId, ref cardId);
 			CardData card = AddCard(new CardData(Session, cardId, type));
 			card.SetCreated();

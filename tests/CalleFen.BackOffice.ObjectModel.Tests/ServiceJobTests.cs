@@ -1,12 +1,14 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Text;
 using CalleFen.BackOffice.CardLib.CardDefs;
 using CalleFen.BackOffice.Localization;
 using CalleFen.BackOffice.ObjectModel.Services.Entities;
 using CalleFen.BackOffice.Xml.Schemas;
 using CalleFen.BackOffice.ObjectModel.Services;
 using CalleFen.Platform.ObjectManager;
+using CalleFen.Platform.ObjectManager.SystemCards;
 using CalleFen.Platform.ObjectManager.Tests;
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Stubs.BackOfficeExtension;
@@ -46,7 +48,11 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			foreach (string line in server.Log()) output.WriteLine(line);
 			context.Dispose();
 			server.Dispose();
+			Directory.Delete(folder, true);
 		}
+
+		/// <summary>A folder of its own for a test's files on disk; deleted when the test ends.</summary>
+		private readonly string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
 
 		private static Guid Id(int number)
 		{
@@ -78,24 +84,15 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		{
 			Document document = context.GetObject<Document>(Contract);
 			IFileRestrictionsService restrictions = context.GetService<IFileRestrictionsService>();
-			string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(folder);
-			try
-			{
-				string small = Path.Combine(folder, "Terms.txt");
-				string large = Path.Combine(folder, "Scan.pdf");
-				File.WriteAllBytes(small, new byte[100 * 1024]);
-				File.WriteAllBytes(large, new byte[100 * 1024 + 1]);
-				string reason;
+			string small = Path.Combine(folder, "Terms.txt");
+			string large = Path.Combine(folder, "Scan.pdf");
+			File.WriteAllBytes(small, new byte[100 * 1024]);
+			File.WriteAllBytes(large, new byte[100 * 1024 + 1]);
+			string reason;
 
-				Assert.True(restrictions.CanAttachFile(document, small, out reason));
-				Assert.False(restrictions.CanAttachFile(document, large, out reason));
-				Assert.Equal(String.Format(Resources.FileRestrictionsService_SingleFileExceedMaxSize, "Scan.pdf", 100), reason);
-			}
-			finally
-			{
-				Directory.Delete(folder, true);
-			}
+			Assert.True(restrictions.CanAttachFile(document, small, out reason));
+			Assert.False(restrictions.CanAttachFile(document, large, out reason));
+			Assert.Equal(String.Format(Resources.FileRestrictionsService_SingleFileExceedMaxSize, "Scan.pdf", 100), reason);
 		}
 	
 		[Fact]
@@ -127,6 +124,65 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			context.AcceptChanges();
 
 			Assert.Contains("@Data=properties written to Terms.docx", server.Calls("dvsys_log_application_write_message")[1]);
+		}
+	
+		[Fact]
+		public void VersionedFileIsCheckedOutAndInWithACommentOnItsNewVersion()
+		{
+			IVersionedFileCardService files = context.GetService<IVersionedFileCardService>();
+			string original = Path.Combine(folder, "Terms.txt");
+			File.WriteAllText(original, "Delivery within 20 days.\n");
+			HoldFile(new byte[0], true);
+			VersionedFileCard card = files.CreateCard(original);
+			Assert.Equal(new[] { "1" }, card.Versions.Select(v => v.VersionString));
+			Assert.Equal(Clerk, card.CurrentVersion.AuthorId);
+
+			HoldFile(Encoding.UTF8.GetBytes("Delivery within 20 days.\n"), false);
+			string copy = files.CheckOut(card, false, Path.Combine(folder, "Terms (copy).txt"));
+			Assert.Equal("Delivery within 20 days.\n", File.ReadAllText(copy));
+			Assert.True(card.CheckedOut);
+			Assert.Equal(Clerk, card.CheckoutUser);
+
+			// Edited a minute later (a copy changed within two seconds of its download counts as unchanged).
+			File.WriteAllText(copy, "Delivery within 10 days.\n");
+			File.SetLastWriteTime(copy, DateTime.Now.AddMinutes(1));
+			HoldFile(new byte[0], true);
+			files.CheckIn(card, false, 1, "Shorter delivery", true);
+
+			Assert.Equal(new[] { "1", "2" }, card.Versions.Select(v => v.VersionString));
+			Assert.Equal("2", card.CurrentVersion.VersionString);
+			FileComment comment = Assert.Single(card.CurrentVersion.Comments);
+			Assert.Equal(new object[] { "Shorter delivery", Clerk }, new object[] { comment.Comment, comment.AuthorId });
+			Assert.False(card.CheckedOut);
+			Assert.Contains("@Data=0x" + BitConverter.ToString(Encoding.UTF8.GetBytes("Delivery within 10 days.\n")).Replace("-", ""),
+				server.Calls("dvsys_binary_write_data").Last());
+		}
+
+		/// <summary>
+		/// The stand-in keeps neither files nor file cursors: the file that the server holds, and the
+		/// cursor open on it (for reading its content, or for writing a new content), are written to the
+		/// database's answers before the server is asked for a file.
+		/// </summary>
+		private static void HoldFile(byte[] content, bool writing)
+		{
+			string binary = Id(0xF2).ToString("B");
+			Answer("dvsys_file_exists", "<Output Name='Exists' Value='1' />");
+			Answer("dvsys_file_get_info", "<ResultSet><Column Name='BinaryID' Type='guid' /><Column Name='Name' Type='nvarchar' />" +
+				"<Column Name='Ext' Type='nvarchar' /><Column Name='Size' Type='bigint' /><Column Name='ArchiveState' Type='tinyint' />" +
+				"<Column Name='OfflineState' Type='tinyint' /><Column Name='StorageState' Type='tinyint' /><Column Name='CreationDateTime' Type='datetime' />" +
+				"<Column Name='ChangeDateTime' Type='datetime' /><Row BinaryID='" + binary + "' Name='File' Ext='' Size='" + content.Length +
+				"' ArchiveState='0' OfflineState='0' StorageState='0' CreationDateTime='2026-03-02T09:30:00' ChangeDateTime='2026-03-02T09:30:00' /></ResultSet>");
+			Answer("dvsys_cursor_file_get_info", "<ResultSet><Column Name='Flags' Type='int' /><Column Name='FileID' Type='guid' />" +
+				"<Column Name='BinaryID' Type='guid' /><Column Name='Length' Type='bigint' /><Column Name='Misc' Type='bigint' /><Row Flags='" +
+				(writing ? 2 : 1) + "' FileID='" +
+				Id(0xF1).ToString("B") + "' BinaryID='" + binary + "' Length='" + content.Length + "' Misc='0' /></ResultSet>");
+			Answer("dvsys_binary_read_data", "<ResultSet><Column Name='Data' Type='varbinary' /><Row Data='" + Convert.ToBase64String(content) + "' /></ResultSet>");
+		}
+
+		private static void Answer(string procedure, string answer)
+		{
+			File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "ServicesDB", "procedures", procedure + ".xml"),
+				"<Procedure><Answer>" + answer + "</Answer></Procedure>");
 		}
 	}
 }
