@@ -1,0 +1,224 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
+using CalleFen.BackOffice.CardLib.CardDefs;
+using CalleFen.BackOffice.ObjectModel.Controls;
+using CalleFen.Platform.ObjectModel;
+using Xunit;
+
+namespace CalleFen.BackOffice.ObjectModel.Tests
+{
+	/// <summary>
+	/// The jobs of the BackOffice object model on the context that ContextFactory's registrations build over a
+	/// session of the storage server (BackOfficeServer), against the SQL Server stand-in's BackOffice test database.
+	/// </summary>
+	public sealed class BackOfficeJobTests : IDisposable
+	{
+		private static readonly Guid Contract = new Guid("{B0FF1CE0-0208-4000-8000-000000000001}");
+		private static readonly Guid Head = new Guid("{B0FF1CE0-0511-4000-8000-000000000001}");
+		private static readonly Guid Sales = new Guid("{B0FF1CE0-0511-4000-8000-000000000002}");
+		private static readonly Guid Ivan = new Guid("{B0FF1CE0-0512-4000-8000-000000000001}");
+		private static readonly Guid Anna = new Guid("{B0FF1CE0-0512-4000-8000-000000000002}");
+		private static readonly Guid ReceiversProperty = new Guid("{B0FF1CE0-0562-4000-8000-000000000001}");
+
+		private readonly BackOfficeServer server = new BackOfficeServer();
+
+		private ObjectContext Context => server.Context;
+
+		public void Dispose()
+		{
+			server.Dispose();
+		}
+
+		[Fact]
+		public void DocumentIsReadWithItsSectionsAndItsChangeIsSaved()
+		{
+			Document document = Context.GetObject<Document>(Contract);
+			Assert.Equal("Supply contract", document.MainInfo.Name);
+			Assert.Equal("Smirnova A.", document.MainInfo.Author.DisplayName);
+			var receivers = document.GetSection(CardDocument.ReceiversStaff.ID).Cast<BaseCardSectionRow>();
+			Assert.Equal(new object[] { Ivan, Anna }, receivers.Select(r => r[CardDocument.ReceiversStaff.ReceiverStaff]));
+
+			document.MainInfo.Name = "Supply contract 2";
+			Context.AcceptChanges();
+			string call = Assert.Single(server.Server.Calls("dvsp_row_set_data_" + Braced(CardDocument.MainInfo.ID)));
+			Assert.Contains("@Name=Supply contract 2", call);
+		}
+
+		[Fact]
+		public void StaffUnitHasItsEmployeesAndItsParent()
+		{
+			Staff staff = Context.GetObject<Staff>(RefStaff.ID);
+			StaffUnit head = staff.Units.Single();
+			StaffUnit sales = head.Units.Single();
+			Assert.Equal("Sales", sales.Name);
+			Assert.Equal(new[] { "Petrov I.", "Smirnova A." }, sales.Employees.Select(e => e.DisplayName));
+			Assert.Same(head, sales.ParentUnit);
+			Assert.Same(sales.Employees[1], sales.Manager);
+
+			// An employee loaded by its id knows its unit, and the unit its parent.
+			StaffEmployee ivan = Context.GetObject<StaffEmployee>(Ivan);
+			Assert.Same(sales, ivan.Unit);
+		}
+
+		[Fact]
+		public void KindIsReadWithItsExtendedSettings()
+		{
+			Kinds kinds = Context.GetObject<Kinds>(RefKinds.ID);
+			KindsCardType documentType = kinds.CardTypes.Single();
+			Assert.Equal("Document", documentType.RootKind.Name);
+			KindsCardKind contract = documentType.Kinds.Single();
+			Assert.Equal("Contract", contract.Name);
+			Assert.Same(documentType.RootKind, contract.ParentCardKind);
+			Assert.Same(documentType, contract.KindsCardType);
+
+			KindsCardExtendedSettingGroup group = contract.ExtendedSettings.GetExtendedSetting(kinds.Extensions.Single()).Groups.FindGroup("Main");
+			Assert.Equal(Head, group.Settings.GetSetting("Folder"));
+			Assert.Equal("CT-", group.Settings.GetSetting("Prefix"));
+
+			// The kind a document names is the same object.
+			Assert.Same(contract, Context.GetObject<Document>(Contract).SystemInfo.CardKind);
+		}
+
+		[Fact]
+		public void StateMachineOfAKindHasItsStatesWithLocalizedNames()
+		{
+			StatesDictionary states = Context.GetObject<StatesDictionary>(RefStates.ID);
+			StatesCardKindStateSetting machine = states.CardKindStateSettings.Single();
+			Assert.Equal("Contract", machine.Kind.Name);
+			Assert.Same(machine.States[0], machine.FirstState);
+			StatesStateMachineBranch branch = machine.StateMachineBranches.Single();
+			Assert.Same(machine.States[0], branch.StartState);
+			Assert.Same(machine.States[1], branch.EndState);
+			Assert.Equal("Approve", branch.Operation.DefaultName);
+			// Beside its own operation the machine holds the built-in ones of the card type.
+			Assert.NotNull(machine.FindBuiltInOperation(BaseCard.ReadOperation));
+			Assert.Same(machine.States[1], Context.GetObject<Document>(Contract).SystemInfo.State);
+
+			Assert.Equal(new[] { "Draft", "Approved" }, InCulture("en-US", () => machine.States.Select(s => s.LocalizedName).ToArray()));
+			Assert.Equal(new[] { "Черновик", "Утвержден" }, InCulture("ru-RU", () => machine.States.Select(s => s.LocalizedName).ToArray()));
+		}
+
+		[Fact]
+		public void RoleConditionsAreReadAndValidatedWithTheirDisplayText()
+		{
+			RoleModel model = Context.GetObject<RoleModel>(RefRoleModel.ID);
+			RoleModelRole role = model.CardKindRoleSettings.Single().Roles.Single();
+			Assert.True(role.IsCommon);
+			RoleModelRoleCondition inSales = role.ConditionGroup.Conditions[0];
+			Assert.Equal(Sales, inSales.Value);
+			Assert.Equal("I in department", InCulture("en-US", () => inSales.GetParameterDescription() + " " + inSales.GetOperationDescription()));
+
+			// A common role may not ask for a position: the second condition fails, and says why.
+			List<string> reasons = null;
+			Assert.True(role.Validate(false, out reasons));
+			Assert.False(InCulture("en-US", () => role.Validate(role.IsCommon, out reasons)));
+			Assert.Equal("Role 'Sales staff' is common to all card types, so its condition 'I holds position' may not use card fields, positions or state-dependent values.", Assert.Single(reasons));
+		}
+
+		[Fact]
+		public void NumerationRuleConditionHoldsForAnAuthorInTheDepartment()
+		{
+			NumerationRules rules = Context.GetObject<NumerationRules>(RefNumerationRules.ID);
+			NumerationRulesRuleItemCondition condition = rules.Rules.Single().Items.Single().Conditions.Single();
+			Assert.Equal(CardDocument.MainInfo.ID, condition.SectionId);
+			Guid department = new Guid((string)condition.Value);
+
+			// The predicate as the numeration service applies it to the field's value (the author's id):
+			// Anna works in Sales, which is in the head office; the head office is not in Sales.
+			var computer = new NumerationRuleComputer(Context);
+			Assert.True(computer.ExecuteOperation(Anna, department, condition.Operation));
+			Assert.False(computer.ExecuteOperation(Head, Sales, condition.Operation));
+			Assert.True(computer.ExecuteOperation(Ivan, Sales, "DepartmentEquals"));
+		}
+
+		[Fact]
+		public void LayoutAttributeReadsAndWritesItsFontAndColourXml()
+		{
+			Layouts layouts = Context.GetObject<Layouts>(RefLayouts.ID);
+			LayoutsLayoutAttribute attribute = layouts.CardKindSettings.Single().Properties.Single().LayoutAttributes.Single();
+			Assert.Equal(Color.Red, attribute.FontColor);
+			Assert.Equal(Color.FromArgb(255, 16, 32, 48), attribute.BackgroundColor);
+			Assert.True(attribute.Font.Bold);
+			Assert.Equal(10f, attribute.Font.Size);
+
+			attribute.Font = new Font(FontFamily.GenericSansSerif, 9.5f, FontStyle.Italic | FontStyle.Underline);
+			attribute.FontColor = Color.FromArgb(255, 1, 2, 3);
+			Context.AcceptChanges();
+			string call = Assert.Single(server.Server.Calls("dvsp_row_set_data_" + Braced(RefLayouts.LayoutAttributes.ID)));
+			Assert.Matches("@Font=<\\?xml[^>]*><FontInfo [^>]*Size=\"9.5\"[^>]*Bold=\"false\" Italic=\"true\" Underline=\"true\"", call);
+			Assert.Matches("@FontColor=<\\?xml[^>]*><ColorInfo [^>]*A=\"255\" R=\"1\" G=\"2\" B=\"3\" />", call);
+			Assert.Equal(FontStyle.Italic | FontStyle.Underline, attribute.Font.Style);
+		}
+
+		[Fact]
+		public void ChooseBoxShowsTheChosenEmployee()
+		{
+			var view = new CommunicativeChooseBoxView { Session = server.Server.Session, ObjectContext = Context };
+			view.LoadSettings(new CommunicativeChooseBoxView { ReferenceCardTypeId = RefStaff.ID, ReferenceSectionTypeId = RefStaff.Employees.ID, Value = Ivan }.SaveSettings());
+			Assert.Equal("Petrov I.", view.GetViewData(view.SerializeData(Ivan)));
+			Assert.Equal(Ivan, view.DeserializeData(view.SerializeData(Ivan)));
+			view.UpdateStatus();
+			Assert.Equal("TEST\\petrov", view.AccountName);
+		}
+
+		[Fact]
+		public void TableShowsTheRowsOfALayoutPropertyOfTheCard()
+		{
+			var view = new TableControlView { Session = server.Server.Session, ObjectContext = Context };
+			view.LoadSettings("<TableControlViewSettings><CardId>" + Contract + "</CardId><LayoutPropertyId>" + ReceiversProperty + "</LayoutPropertyId></TableControlViewSettings>");
+			TableControlContent content = TableControlView.DeserializeViewData(view.GetViewData(null));
+			Assert.Equal(new[] { "Petrov I.", "Smirnova A." }, content.Rows.Select(r => r.Values.Single(v => v.FieldAlias == CardDocument.ReceiversStaff.ReceiverStaff).Value));
+		}
+
+		[Fact]
+		public void CommentsAreShownNewestFirstWithTheirAuthors()
+		{
+			var view = new CommentsControlView { Session = server.Server.Session, ObjectContext = Context };
+			view.ViewSettings.CardId = Contract;
+			view.ViewSettings.CommentsSectionId = CardDocument.Comments.ID;
+			view.ViewSettings.AuthorFieldAlias = CardDocument.Comments.CommentAuthor;
+			view.ViewSettings.DateFieldAlias = CardDocument.Comments.CommentDate;
+			view.ViewSettings.CommentFieldAlias = CardDocument.Comments.CommentText;
+			view.LoadSettings(view.SaveSettings());
+
+			CommentsControlContent content = CommentsControlView.DeserializeViewData(view.GetViewData(null));
+			Assert.Equal(new[] { "Smirnova A.: Approved by sales", "Petrov I.: Prices checked" }, content.Comments.Select(c => c.AuthorName + ": " + c.Comment));
+			Assert.Equal(256, content.CommentMaxLength);
+		}
+
+		[Fact]
+		public void HtmlViewTransformsTheCardXml()
+		{
+			var view = new HtmlControlView { Session = server.Server.Session, ObjectContext = Context };
+			view.ViewSettings.CardId = Contract;
+			view.ViewSettings.OwnCardDataXml = true;
+			view.ViewSettings.XslTransform =
+				"<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform'><xsl:output method='html' />" +
+				"<xsl:template match='/'><p><xsl:value-of select=\"//SectionData[@Alias='MainInfo']/Data/row/@Name\" /></p></xsl:template></xsl:stylesheet>";
+			Assert.Equal("<p>Supply contract</p>", view.GetViewData(null));
+		}
+
+		private static T InCulture<T>(string culture, Func<T> action)
+		{
+			CultureInfo current = Thread.CurrentThread.CurrentUICulture;
+			try
+			{
+				Thread.CurrentThread.CurrentUICulture = new CultureInfo(culture);
+				return action();
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentUICulture = current;
+			}
+		}
+
+		private static string Braced(Guid id)
+		{
+			return id.ToString("B").ToUpperInvariant();
+		}
+	}
+}
