@@ -68,4 +68,25 @@ namespace CalleFen.Platform.Extensibility
 
 		void Clear();
 	}
+
+	/// <summary>A navigator extension that adds folder types.</summary>
+	public interface INavFolderExtTypesExtension
+	{
+		void GetTypes(INavFolderTypeCollection types);
+	}
+
+	/// <summary>
+	/// A navigator extension told of objects dragged over the navigator's folders and dropped on one
+	/// (the events of the WPF navigator parts).
+	/// </summary>
+	public interface INavDragDropExtension
+	{
+		void OnDragEnter(System.Windows.DragEventArgs e);
+
+		void OnDragLeave(System.Windows.DragEventArgs e);
+
+		void OnDragOver(System.Windows.DragEventArgs e, Folder dropTarget);
+
+		void OnDrop(System.Windows.DragEventArgs e, Folder dropTarget);
+	}
 }

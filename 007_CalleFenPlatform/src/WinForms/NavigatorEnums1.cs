@@ -47,6 +47,9 @@ namespace CalleFen.Platform.Extensibility {
         Enabled = 0x2,
         Latched = 0x4,
         HideStandard = 0x08,
+        // The names of the defaults of part 008's extensions (a command both hidden and disabled).
+        Invisible = 0x10,
+        Disabled = 0x20,
     }
 
     [Flags]
@@ -69,7 +72,13 @@ namespace CalleFen.Platform.Extensibility {
         CardType = 5,
         SearchResults = 6,
         References = 7,
-        RecycleBin = 8
+        RecycleBin = 8,
+        // A folder whose views cycle, and the other names part 012's view card gives the same types.
+        CyclingView = 9,
+        ViewFolder = Folder,
+        Cards = CardsRoot,
+        CardLibFolder = CardLibrary,
+        CardTypeFolder = CardType,
     };
 
     [Flags]
