@@ -676,5 +676,7331 @@ namespace CalleFen.BackOffice {
                 return ResourceManager.GetString("TableItem_BinaryData", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The state passed does not belong to the card kind..
+        /// </summary>
+        internal static string AccessCheckingService_ErrorWrongStatePassed {
+            get {
+                return ResourceManager.GetString("AccessCheckingService_ErrorWrongStatePassed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The maximum number of running instances of the business process has been reached[rest of string was truncated].
+        /// </summary>
+        internal static string BaseCardService_BusinessProcessExceedeMaxInstancesCount {
+            get {
+                return ResourceManager.GetString("BaseCardService_BusinessProcessExceedeMaxInstancesCount", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to You do not have enough rights to start the business process..
+        /// </summary>
+        internal static string BaseCardService_BusinessProcessNotEnoughRightToStart {
+            get {
+                return ResourceManager.GetString("BaseCardService_BusinessProcessNotEnoughRightToStart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The operation that starts the business process does not exist..
+        /// </summary>
+        internal static string BaseCardService_BusinessProcessOperationNotExists {
+            get {
+                return ResourceManager.GetString("BaseCardService_BusinessProcessOperationNotExists", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to by command.
+        /// </summary>
+        internal static string BaseCardService_BusinessProcessPolicyCommand {
+            get {
+                return ResourceManager.GetString("BaseCardService_BusinessProcessPolicyCommand", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to on a state transition.
+        /// </summary>
+        internal static string BaseCardService_BusinessProcessPolicyStateBranch {
+            get {
+                return ResourceManager.GetString("BaseCardService_BusinessProcessPolicyStateBranch", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to on a state operation.
+        /// </summary>
+        internal static string BaseCardService_BusinessProcessPolicyStateOperation {
+            get {
+                return ResourceManager.GetString("BaseCardService_BusinessProcessPolicyStateOperation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The template of the business process '{0}' does not exist or does not accept the card '{1}'..
+        /// </summary>
+        internal static string BaseCardService_BusinessProcessTemplateInvalid {
+            get {
+                return ResourceManager.GetString("BaseCardService_BusinessProcessTemplateInvalid", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The card subtypes are not configured..
+        /// </summary>
+        internal static string BaseCardService_CardSubtypesNotConfigured {
+            get {
+                return ResourceManager.GetString("BaseCardService_CardSubtypesNotConfigured", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The certificate does not match the signature..
+        /// </summary>
+        internal static string BaseCardService_CertificateNotMatched {
+            get {
+                return ResourceManager.GetString("BaseCardService_CertificateNotMatched", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to &lt;?xml version="1.0" encoding="utf-8"?&gt;[rest of string was truncated].
+        /// </summary>
+        internal static string BaseCardService_DigestXsltTransform {
+            get {
+                return ResourceManager.GetString("BaseCardService_DigestXsltTransform", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No document types are set in the business process '{0}'..
+        /// </summary>
+        internal static string BaseCardService_DocumentTypeNotSet {
+            get {
+                return ResourceManager.GetString("BaseCardService_DocumentTypeNotSet", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The business process '{0}' does not accept this card type..
+        /// </summary>
+        internal static string BaseCardService_DocumentTypeWrongSet {
+            get {
+                return ResourceManager.GetString("BaseCardService_DocumentTypeWrongSet", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The first state of the card kind is not configured..
+        /// </summary>
+        internal static string BaseCardService_FirstStateNotConfigured {
+            get {
+                return ResourceManager.GetString("BaseCardService_FirstStateNotConfigured", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The hash is correct..
+        /// </summary>
+        internal static string BaseCardService_HashCorrect {
+            get {
+                return ResourceManager.GetString("BaseCardService_HashCorrect", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The initial document variable is not set in the business process '{0}'..
+        /// </summary>
+        internal static string BaseCardService_InitialDocumentVariableNotSet {
+            get {
+                return ResourceManager.GetString("BaseCardService_InitialDocumentVariableNotSet", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Signature of the operation '{0}' ({1}).
+        /// </summary>
+        internal static string BaseCardService_OperationSignature {
+            get {
+                return ResourceManager.GetString("BaseCardService_OperationSignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Required properties of the business process '{1}' are empty: {0}.
+        /// </summary>
+        internal static string BaseCardService_RequiredPropertyEmpty {
+            get {
+                return ResourceManager.GetString("BaseCardService_RequiredPropertyEmpty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The signature cannot be validated..
+        /// </summary>
+        internal static string BaseCardService_SignatureCanNotBeValidated {
+            get {
+                return ResourceManager.GetString("BaseCardService_SignatureCanNotBeValidated", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The signature is correct..
+        /// </summary>
+        internal static string BaseCardService_SignatureCorrect {
+            get {
+                return ResourceManager.GetString("BaseCardService_SignatureCorrect", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The signature is not correct..
+        /// </summary>
+        internal static string BaseCardService_SignatureIncorrect {
+            get {
+                return ResourceManager.GetString("BaseCardService_SignatureIncorrect", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The calendar is not valid..
+        /// </summary>
+        internal static string CalendarService_InvalidCalendar {
+            get {
+                return ResourceManager.GetString("CalendarService_InvalidCalendar", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The script language '{0}' is not supported..
+        /// </summary>
+        internal static string CardTypeSetting_InvalidScriptLanguage {
+            get {
+                return ResourceManager.GetString("CardTypeSetting_InvalidScriptLanguage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The category is locked by {0}..
+        /// </summary>
+        internal static string CategoriesService_CategoryLocked {
+            get {
+                return ResourceManager.GetString("CategoriesService_CategoryLocked", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Folder '{0}' created for the category '{1}'..
+        /// </summary>
+        internal static string CategoriesService_FolderCreated {
+            get {
+                return ResourceManager.GetString("CategoriesService_FolderCreated", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Could not create the folder of the category '{0}': {1}.
+        /// </summary>
+        internal static string CategoriesService_FolderCreationError {
+            get {
+                return ResourceManager.GetString("CategoriesService_FolderCreationError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Folder '{0}' deleted..
+        /// </summary>
+        internal static string CategoriesService_FolderDeleted {
+            get {
+                return ResourceManager.GetString("CategoriesService_FolderDeleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Could not delete the folder '{0}': {1}.
+        /// </summary>
+        internal static string CategoriesService_FolderDeletionError {
+            get {
+                return ResourceManager.GetString("CategoriesService_FolderDeletionError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rebuilding of the category folders was canceled..
+        /// </summary>
+        internal static string CategoriesService_RebuildCanceled {
+            get {
+                return ResourceManager.GetString("CategoriesService_RebuildCanceled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rebuilding of the category folders completed..
+        /// </summary>
+        internal static string CategoriesService_RebuildCompleted {
+            get {
+                return ResourceManager.GetString("CategoriesService_RebuildCompleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rebuilding of the category folders started..
+        /// </summary>
+        internal static string CategoriesService_RebuildStarted {
+            get {
+                return ResourceManager.GetString("CategoriesService_RebuildStarted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Category: {0}.
+        /// </summary>
+        internal static string CategoriesService_SavedSearchName {
+            get {
+                return ResourceManager.GetString("CategoriesService_SavedSearchName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Attachments.
+        /// </summary>
+        internal static string DocumentService_AttachmentSignature {
+            get {
+                return ResourceManager.GetString("DocumentService_AttachmentSignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The main file cannot be unlocked: {0}.
+        /// </summary>
+        internal static string DocumentService_CanNotUnlockMainFileReason {
+            get {
+                return ResourceManager.GetString("DocumentService_CanNotUnlockMainFileReason", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The document is not a template..
+        /// </summary>
+        internal static string DocumentService_DocumentIsNotTemplate {
+            get {
+                return ResourceManager.GetString("DocumentService_DocumentIsNotTemplate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The document template was not found..
+        /// </summary>
+        internal static string DocumentService_DocumentTemplateNotFound {
+            get {
+                return ResourceManager.GetString("DocumentService_DocumentTemplateNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The document has no card kind, so it cannot be exported to HTML..
+        /// </summary>
+        internal static string DocumentService_ExportDocumentToHtml_No_CardKind {
+            get {
+                return ResourceManager.GetString("DocumentService_ExportDocumentToHtml_No_CardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card fields.
+        /// </summary>
+        internal static string DocumentService_FieldsSignature {
+            get {
+                return ResourceManager.GetString("DocumentService_FieldsSignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file name contains invalid characters..
+        /// </summary>
+        internal static string DocumentService_FileNameContainsInvalidCharacters {
+            get {
+                return ResourceManager.GetString("DocumentService_FileNameContainsInvalidCharacters", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file name extension cannot be changed..
+        /// </summary>
+        internal static string DocumentService_FileNameExtensionCanNotBeChanged {
+            get {
+                return ResourceManager.GetString("DocumentService_FileNameExtensionCanNotBeChanged", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A file named '{0}' has already been added..
+        /// </summary>
+        internal static string DocumentService_FileWithTheSameNameHasAlreadyBeenAdded {
+            get {
+                return ResourceManager.GetString("DocumentService_FileWithTheSameNameHasAlreadyBeenAdded", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The document has no main file..
+        /// </summary>
+        internal static string DocumentService_MainFileRequired {
+            get {
+                return ResourceManager.GetString("DocumentService_MainFileRequired", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main file '{0}'.
+        /// </summary>
+        internal static string DocumentService_MainFileSignature {
+            get {
+                return ResourceManager.GetString("DocumentService_MainFileSignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The signature file does not contain the signed file..
+        /// </summary>
+        internal static string DocumentService_P7sNotContainsFile {
+            get {
+                return ResourceManager.GetString("DocumentService_P7sNotContainsFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The document template does not suit this card kind..
+        /// </summary>
+        internal static string DocumentService_WrongDocumentTemplate {
+            get {
+                return ResourceManager.GetString("DocumentService_WrongDocumentTemplate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to &lt;Address Id="{0}" Name="{1}"&gt;{2}&lt;/Address&gt;.
+        /// </summary>
+        internal static string EmailFormat {
+            get {
+                return ResourceManager.GetString("EmailFormat", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The service {0} is not available..
+        /// </summary>
+        internal static string Error_ServiceNotAvailable {
+            get {
+                return ResourceManager.GetString("Error_ServiceNotAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Could not stop the execution of the related tasks..
+        /// </summary>
+        internal static string Extension_StopExecutionRelatedTasksError {
+            get {
+                return ResourceManager.GetString("Extension_StopExecutionRelatedTasksError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The total size of the files ({0} KB) exceeds the limit of {1} KB..
+        /// </summary>
+        internal static string FileRestrictionsService_AllFilesExceedMaxSize {
+            get {
+                return ResourceManager.GetString("FileRestrictionsService_AllFilesExceedMaxSize", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Files of type '{0}' cannot be added to '{1}'..
+        /// </summary>
+        internal static string FileRestrictionsService_ForbiddenAddFileType {
+            get {
+                return ResourceManager.GetString("FileRestrictionsService_ForbiddenAddFileType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file '{0}' exceeds the size limit of {1} KB..
+        /// </summary>
+        internal static string FileRestrictionsService_SingleFileExceedMaxSize {
+            get {
+                return ResourceManager.GetString("FileRestrictionsService_SingleFileExceedMaxSize", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kind {0}.
+        /// </summary>
+        internal static string KindService_DefaultCardKindName {
+            get {
+                return ResourceManager.GetString("KindService_DefaultCardKindName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Current folder.
+        /// </summary>
+        internal static string KindService_DefaultCardLocationCurrentFolder {
+            get {
+                return ResourceManager.GetString("KindService_DefaultCardLocationCurrentFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Selected folder.
+        /// </summary>
+        internal static string KindService_DefaultCardLocationCustom {
+            get {
+                return ResourceManager.GetString("KindService_DefaultCardLocationCustom", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Folder of the initial card.
+        /// </summary>
+        internal static string KindService_DefaultCardLocationInitialCardFolder {
+            get {
+                return ResourceManager.GetString("KindService_DefaultCardLocationInitialCardFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Not set.
+        /// </summary>
+        internal static string KindService_DefaultCardLocationNone {
+            get {
+                return ResourceManager.GetString("KindService_DefaultCardLocationNone", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Personal folder.
+        /// </summary>
+        internal static string KindService_DefaultCardLocationPersonalFolder {
+            get {
+                return ResourceManager.GetString("KindService_DefaultCardLocationPersonalFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Layout {0}.
+        /// </summary>
+        internal static string Layout_DefaultLayoutName {
+            get {
+                return ResourceManager.GetString("Layout_DefaultLayoutName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New property.
+        /// </summary>
+        internal static string LayoutsPropertyItem_DefaultPropertyName {
+            get {
+                return ResourceManager.GetString("LayoutsPropertyItem_DefaultPropertyName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New button.
+        /// </summary>
+        internal static string LayoutsPropertyItem_DefaultToolbarItemName {
+            get {
+                return ResourceManager.GetString("LayoutsPropertyItem_DefaultToolbarItemName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Permanent lock.
+        /// </summary>
+        internal static string LockedTaskInfo_PermanentlyLock {
+            get {
+                return ResourceManager.GetString("LockedTaskInfo_PermanentlyLock", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Temporary lock.
+        /// </summary>
+        internal static string LockedTaskInfo_TemporaryLock {
+            get {
+                return ResourceManager.GetString("LockedTaskInfo_TemporaryLock", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card log.
+        /// </summary>
+        internal static string LogService_LogResourceName {
+            get {
+                return ResourceManager.GetString("LogService_LogResourceName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to You do not have enough rights for the operation '{0}'..
+        /// </summary>
+        internal static string MessageNotEnoughRightsOperation {
+            get {
+                return ResourceManager.GetString("MessageNotEnoughRightsOperation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The object is locked by {0}..
+        /// </summary>
+        internal static string ObjectLocked {
+            get {
+                return ResourceManager.GetString("ObjectLocked", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Operation {0}.
+        /// </summary>
+        internal static string Operation_DefaultName {
+            get {
+                return ResourceManager.GetString("Operation_DefaultName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Company address.
+        /// </summary>
+        internal static string PartnersDictionary_CompanyAddressFieldCaption {
+            get {
+                return ResourceManager.GetString("PartnersDictionary_CompanyAddressFieldCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employees of my department.
+        /// </summary>
+        internal static string PerformerSearchWordsManager_DepartmentEmployees {
+            get {
+                return ResourceManager.GetString("PerformerSearchWordsManager_DepartmentEmployees", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to I am deputy for.
+        /// </summary>
+        internal static string PerformerSearchWordsManager_DeputyFor {
+            get {
+                return ResourceManager.GetString("PerformerSearchWordsManager_DeputyFor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Units I manage.
+        /// </summary>
+        internal static string PerformerSearchWordsManager_ManagedUnits {
+            get {
+                return ResourceManager.GetString("PerformerSearchWordsManager_ManagedUnits", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to My manager.
+        /// </summary>
+        internal static string PerformerSearchWordsManager_Manager {
+            get {
+                return ResourceManager.GetString("PerformerSearchWordsManager_Manager", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to My deputies.
+        /// </summary>
+        internal static string PerformerSearchWordsManager_MyDeputies {
+            get {
+                return ResourceManager.GetString("PerformerSearchWordsManager_MyDeputies", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to My subordinates.
+        /// </summary>
+        internal static string PerformerSearchWordsManager_Subordinates {
+            get {
+                return ResourceManager.GetString("PerformerSearchWordsManager_Subordinates", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to All my subordinates.
+        /// </summary>
+        internal static string PerformerSearchWordsManager_SubordinatesAll {
+            get {
+                return ResourceManager.GetString("PerformerSearchWordsManager_SubordinatesAll", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The opposite link of the card '{0}' cannot be deleted..
+        /// </summary>
+        internal static string ReferenceListService_CanNotDeleteOppositeLink {
+            get {
+                return ResourceManager.GetString("ReferenceListService_CanNotDeleteOppositeLink", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card: {0}.
+        /// </summary>
+        internal static string ReferenceListService_ObjectCard {
+            get {
+                return ResourceManager.GetString("ReferenceListService_ObjectCard", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Folder: {0}.
+        /// </summary>
+        internal static string ReferenceListService_ObjectFolder {
+            get {
+                return ResourceManager.GetString("ReferenceListService_ObjectFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Link: {0}.
+        /// </summary>
+        internal static string ReferenceListService_ObjectUrl {
+            get {
+                return ResourceManager.GetString("ReferenceListService_ObjectUrl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unknown card type.
+        /// </summary>
+        internal static string ReferenceListService_UnknownCardType {
+            get {
+                return ResourceManager.GetString("ReferenceListService_UnknownCardType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to a day off.
+        /// </summary>
+        internal static string RoleModelService_ConditionValueDateNotWork {
+            get {
+                return ResourceManager.GetString("RoleModelService_ConditionValueDateNotWork", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to a working day.
+        /// </summary>
+        internal static string RoleModelService_ConditionValueDateWork {
+            get {
+                return ResourceManager.GetString("RoleModelService_ConditionValueDateWork", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to off-hours.
+        /// </summary>
+        internal static string RoleModelService_ConditionValueTimeNotWork {
+            get {
+                return ResourceManager.GetString("RoleModelService_ConditionValueTimeNotWork", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to working hours.
+        /// </summary>
+        internal static string RoleModelService_ConditionValueTimeWork {
+            get {
+                return ResourceManager.GetString("RoleModelService_ConditionValueTimeWork", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0} {1}.
+        /// </summary>
+        internal static string RoleModelService_TemplateDynamicRoleName {
+            get {
+                return ResourceManager.GetString("RoleModelService_TemplateDynamicRoleName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to contains.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationContains {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationContains", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to equals.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationEquals {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationEquals", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to greater than.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationGreater {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationGreater", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to greater than or equal to.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationGreaterOrEquals {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationGreaterOrEquals", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to holds the position.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationHoldsPosition {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationHoldsPosition", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to is in the department.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationInDepartment {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationInDepartment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to is in the group.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationInGroup {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationInGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to is the manager of.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationIsManager {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationIsManager", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to less than.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationLess {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationLess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to less than or equal to.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationLessOrEquals {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationLessOrEquals", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to does not equal.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationNotEquals {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationNotEquals", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to is not in the department.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationNotInDepartment {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationNotInDepartment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to is not in the group.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationNotInGroup {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationNotInGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to is in the same department as.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationSameDepartment {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationSameDepartment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to starts with.
+        /// </summary>
+        internal static string RoleModel_ConditionOperationStartsWith {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionOperationStartsWith", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to whom I deputize.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterDeputized {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterDeputized", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to my deputy.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterDeputy {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterDeputy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to me.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterI {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterI", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to my manager.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterManager {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterManager", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to now.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterNow {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterNow", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to my subordinates.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterSubordinates {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterSubordinates", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to all my subordinates.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterSubordinatesAll {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterSubordinatesAll", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to permanent deputies of my subordinates.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterSubordinatesPermDeputies {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterSubordinatesPermDeputies", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to temporary deputies of my subordinates.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterSubordinatesTempDeputies {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterSubordinatesTempDeputies", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to today.
+        /// </summary>
+        internal static string RoleModel_ConditionParameterToday {
+            get {
+                return ResourceManager.GetString("RoleModel_ConditionParameterToday", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to deputy for signing.
+        /// </summary>
+        internal static string RoleModel_DeputyForSign {
+            get {
+                return ResourceManager.GetString("RoleModel_DeputyForSign", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The role '{0}' has a condition that the common role settings do not allow: {1} {2}..
+        /// </summary>
+        internal static string RoleModel_Err_CommonRoleSettings {
+            get {
+                return ResourceManager.GetString("RoleModel_Err_CommonRoleSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The role '{0}' has a condition without a value: {1} {2}..
+        /// </summary>
+        internal static string RoleModel_Err_ConditionValueNotSet {
+            get {
+                return ResourceManager.GetString("RoleModel_Err_ConditionValueNotSet", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Field.
+        /// </summary>
+        internal static string RoleModel_Field {
+            get {
+                return ResourceManager.GetString("RoleModel_Field", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to first active deputy.
+        /// </summary>
+        internal static string RoleModel_FirstActiveDeputy {
+            get {
+                return ResourceManager.GetString("RoleModel_FirstActiveDeputy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to first active deputy for performing.
+        /// </summary>
+        internal static string RoleModel_FirstActiveDeputyByPerf {
+            get {
+                return ResourceManager.GetString("RoleModel_FirstActiveDeputyByPerf", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to first active deputy for signing.
+        /// </summary>
+        internal static string RoleModel_FirstActiveDeputyBySignature {
+            get {
+                return ResourceManager.GetString("RoleModel_FirstActiveDeputyBySignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to first active deputy of the responsible performer.
+        /// </summary>
+        internal static string RoleModel_FirstActiveDeputyOfTheResponsiblePerformer {
+            get {
+                return ResourceManager.GetString("RoleModel_FirstActiveDeputyOfTheResponsiblePerformer", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to first active permanent deputy.
+        /// </summary>
+        internal static string RoleModel_FirstActivePermanentDeputy {
+            get {
+                return ResourceManager.GetString("RoleModel_FirstActivePermanentDeputy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to first active temporary deputy.
+        /// </summary>
+        internal static string RoleModel_FirstActiveTempDeputy {
+            get {
+                return ResourceManager.GetString("RoleModel_FirstActiveTempDeputy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to I am inactive and my deputy is the first active one.
+        /// </summary>
+        internal static string RoleModel_InactiveMeIsFirstActive {
+            get {
+                return ResourceManager.GetString("RoleModel_InactiveMeIsFirstActive", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to I am the first permanent deputy.
+        /// </summary>
+        internal static string RoleModel_MeIsFirstPermanent {
+            get {
+                return ResourceManager.GetString("RoleModel_MeIsFirstPermanent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Everyone.
+        /// </summary>
+        internal static string RoleModel_Res_RoleEveryone {
+            get {
+                return ResourceManager.GetString("RoleModel_Res_RoleEveryone", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to an administrator.
+        /// </summary>
+        internal static string ServersService_AdministratorRoleGenetiveCase {
+            get {
+                return ResourceManager.GetString("ServersService_AdministratorRoleGenetiveCase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to an administrator.
+        /// </summary>
+        internal static string ServersService_AdministratorRoleInstrumentalCase {
+            get {
+                return ResourceManager.GetString("ServersService_AdministratorRoleInstrumentalCase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The main server already exists..
+        /// </summary>
+        internal static string ServersService_MainServerAlreadyExists {
+            get {
+                return ResourceManager.GetString("ServersService_MainServerAlreadyExists", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New server.
+        /// </summary>
+        internal static string ServersService_NewServerDefaultFullName {
+            get {
+                return ResourceManager.GetString("ServersService_NewServerDefaultFullName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Server.
+        /// </summary>
+        internal static string ServersService_NewServerDefaultShortName {
+            get {
+                return ResourceManager.GetString("ServersService_NewServerDefaultShortName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to a participant.
+        /// </summary>
+        internal static string ServersService_ParticipantRoleGenetiveCase {
+            get {
+                return ResourceManager.GetString("ServersService_ParticipantRoleGenetiveCase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to a participant.
+        /// </summary>
+        internal static string ServersService_ParticipantRoleInstrumentalCase {
+            get {
+                return ResourceManager.GetString("ServersService_ParticipantRoleInstrumentalCase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to a reader.
+        /// </summary>
+        internal static string ServersService_ReaderRoleGenetiveCase {
+            get {
+                return ResourceManager.GetString("ServersService_ReaderRoleGenetiveCase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to a reader.
+        /// </summary>
+        internal static string ServersService_ReaderRoleInstrumentalCase {
+            get {
+                return ResourceManager.GetString("ServersService_ReaderRoleInstrumentalCase", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The server name is empty..
+        /// </summary>
+        internal static string ServersService_ServerNameIsEmpty {
+            get {
+                return ResourceManager.GetString("ServersService_ServerNameIsEmpty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A server with the short name '{0}' already exists..
+        /// </summary>
+        internal static string ServersService_ServerWithShortNameAlreadyExists {
+            get {
+                return ResourceManager.GetString("ServersService_ServerWithShortNameAlreadyExists", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Position.
+        /// </summary>
+        internal static string StaffDictionary_EmployeePositionNameFieldCaption {
+            get {
+                return ResourceManager.GetString("StaffDictionary_EmployeePositionNameFieldCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Position (short).
+        /// </summary>
+        internal static string StaffDictionary_EmployeePositionShortNameFieldCaption {
+            get {
+                return ResourceManager.GetString("StaffDictionary_EmployeePositionShortNameFieldCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Short name.
+        /// </summary>
+        internal static string StaffDictionary_EmployeeShortNameFieldCaption {
+            get {
+                return ResourceManager.GetString("StaffDictionary_EmployeeShortNameFieldCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unit.
+        /// </summary>
+        internal static string StaffDictionary_EmployeeUnitNameFieldCaption {
+            get {
+                return ResourceManager.GetString("StaffDictionary_EmployeeUnitNameFieldCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to No.
+        /// </summary>
+        internal static string StaffDictionary_NoCaption {
+            get {
+                return ResourceManager.GetString("StaffDictionary_NoCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Adding the employee '{0}' to the group '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncAddingEmployeeToGroup {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncAddingEmployeeToGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error adding the employee '{0}' to the group '{1}': {2}.
+        /// </summary>
+        internal static string StaffDictionary_SyncAddingEmployeeToGroupError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncAddingEmployeeToGroupError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot create the personal folder of the employee '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotCreatePersonalFolder {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotCreatePersonalFolder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the employee '{0}' in the directory..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindADEmployee {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindADEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the group '{0}' in the directory..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindADGroup {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindADGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the directory group of the role '{0}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindADGroupForRole {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindADGroupForRole", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the role '{0}' in the directory..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindADRole {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindADRole", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the unit '{0}' in the directory..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindADUnit {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindADUnit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the domain '{0}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindDomain {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindDomain", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the group or role '{0}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindRoleGroupOrRole {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindRoleGroupOrRole", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cannot find the unit of the role '{0}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncCannotFindRoleUnit {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCannotFindRoleUnit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error creating the folder of the employee '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncCreatingEmployeeFolderError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCreatingEmployeeFolderError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error creating the folder of the unit '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncCreatingUnitFolderError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncCreatingUnitFolderError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The domain name cannot be empty..
+        /// </summary>
+        internal static string StaffDictionary_SyncDomainNameCannotBeEmpty {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncDomainNameCannotBeEmpty", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee '{0}' deleted..
+        /// </summary>
+        internal static string StaffDictionary_SyncEmployeeDeleted {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncEmployeeDeleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error deleting the employee '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncEmployeeDeletingError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncEmployeeDeletingError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The domain of the employee '{0}' differs from the domain of the unit..
+        /// </summary>
+        internal static string StaffDictionary_SyncEmployeeDomainDifferFromUnitDomain {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncEmployeeDomainDifferFromUnitDomain", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Synchronization finished..
+        /// </summary>
+        internal static string StaffDictionary_SyncEnd {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncEnd", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Folder '{0}' created for '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncFolderCreated {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncFolderCreated", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Group '{0}' deleted..
+        /// </summary>
+        internal static string StaffDictionary_SyncGroupDeleted {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncGroupDeleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error deleting the group '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncGroupDeletingError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncGroupDeletingError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Synchronizing groups..
+        /// </summary>
+        internal static string StaffDictionary_SyncGroups {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncGroups", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Groups synchronized..
+        /// </summary>
+        internal static string StaffDictionary_SyncGroupsCompleted {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncGroupsCompleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The account of the employee '{0}' is not correct..
+        /// </summary>
+        internal static string StaffDictionary_SyncIncorrectEmployeeAccount {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncIncorrectEmployeeAccount", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The account of the group '{0}' is not correct..
+        /// </summary>
+        internal static string StaffDictionary_SyncIncorrectGroupAccount {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncIncorrectGroupAccount", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Removing the employee '{0}' from the group '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncRemovingEmployeeFromGroup {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncRemovingEmployeeFromGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error removing employees from the group '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncRemovingEmployeesFromGroupError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncRemovingEmployeesFromGroupError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Synchronizing roles..
+        /// </summary>
+        internal static string StaffDictionary_SyncRoles {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncRoles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Roles synchronized..
+        /// </summary>
+        internal static string StaffDictionary_SyncRolesCompleted {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncRolesCompleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Saving the certificate of the employee '{0}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncSaveSertificate {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncSaveSertificate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Synchronization started..
+        /// </summary>
+        internal static string StaffDictionary_SyncStart {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncStart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Existing employee '{0}' transferred..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferredExistingEmployee {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferredExistingEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Moved employee '{0}' transferred to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferredMovedEmployee {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferredMovedEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New employee '{0}' transferred to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferredNewEmployee {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferredNewEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error transferring the employee '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringEmployeeError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringEmployeeError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the existing group '{0}' to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringExistingGroup {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringExistingGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error transferring the existing group '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringExistingGroupError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringExistingGroupError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the existing unit '{0}' to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringExistingUnit {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringExistingUnit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error transferring the existing unit '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringExistingUnitError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringExistingUnitError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the group '{0}' to the directory '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringGroupToAD {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringGroupToAD", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the moved group '{0}' to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringMovedGroup {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringMovedGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the moved unit '{0}' to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringMovedUnit {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringMovedUnit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the new group '{0}' to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringNewGroup {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringNewGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error transferring the group '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringNewOrMovedGroupError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringNewOrMovedGroupError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error transferring the unit '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringNewOrMovedUnitError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringNewOrMovedUnitError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the new unit '{0}' to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringNewUnit {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringNewUnit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the role '{0}' to '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringRole {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringRole", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error transferring the role '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringRoleError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringRoleError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the role '{0}' to the directory '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringRoleToAD {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringRoleToAD", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Synchronization stopped..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringStoped {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringStoped", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transferring the unit '{0}' to the directory '{1}'..
+        /// </summary>
+        internal static string StaffDictionary_SyncTransferringUnitToAD {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncTransferringUnitToAD", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unit '{0}' deleted..
+        /// </summary>
+        internal static string StaffDictionary_SyncUnitDeleted {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncUnitDeleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error deleting the unit '{0}': {1}.
+        /// </summary>
+        internal static string StaffDictionary_SyncUnitDeletingError {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncUnitDeletingError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The unit '{0}' is not synchronized with the directory..
+        /// </summary>
+        internal static string StaffDictionary_SyncUnitNotSynchronizable {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncUnitNotSynchronizable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The parent folder of the unit '{0}' is not specified..
+        /// </summary>
+        internal static string StaffDictionary_SyncUnitParentFolderNotSpecified {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncUnitParentFolderNotSpecified", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Synchronizing units..
+        /// </summary>
+        internal static string StaffDictionary_SyncUnits {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncUnits", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Units synchronized..
+        /// </summary>
+        internal static string StaffDictionary_SyncUnitsCompleted {
+            get {
+                return ResourceManager.GetString("StaffDictionary_SyncUnitsCompleted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unit address.
+        /// </summary>
+        internal static string StaffDictionary_UnitAddressFieldCaption {
+            get {
+                return ResourceManager.GetString("StaffDictionary_UnitAddressFieldCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Additional fields.
+        /// </summary>
+        internal static string StaffDictionary_ViewFieldsDynamicFieldsGroupCaption {
+            get {
+                return ResourceManager.GetString("StaffDictionary_ViewFieldsDynamicFieldsGroupCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Yes.
+        /// </summary>
+        internal static string StaffDictionary_YesCaption {
+            get {
+                return ResourceManager.GetString("StaffDictionary_YesCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to synchronize the group '{0}'..
+        /// </summary>
+        internal static string StaffGroupADSaver_UnableToSyncGroup {
+            get {
+                return ResourceManager.GetString("StaffGroupADSaver_UnableToSyncGroup", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to synchronize the member '{0}' of the group '{1}'..
+        /// </summary>
+        internal static string StaffGroupADSaver_UnableToSyncGroupMember {
+            get {
+                return ResourceManager.GetString("StaffGroupADSaver_UnableToSyncGroupMember", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to synchronize the members of the group '{0}'..
+        /// </summary>
+        internal static string StaffGroupADSaver_UnableToSyncGroupMembers {
+            get {
+                return ResourceManager.GetString("StaffGroupADSaver_UnableToSyncGroupMembers", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to synchronize the member '{0}' of the role '{1}'..
+        /// </summary>
+        internal static string StaffGroupADSaver_UnableToSyncRoleMember {
+            get {
+                return ResourceManager.GetString("StaffGroupADSaver_UnableToSyncRoleMember", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to synchronize the members of the role '{0}'..
+        /// </summary>
+        internal static string StaffGroupADSaver_UnableToSyncRoleMembers {
+            get {
+                return ResourceManager.GetString("StaffGroupADSaver_UnableToSyncRoleMembers", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to synchronize the role '{0}'..
+        /// </summary>
+        internal static string StaffRoleADSaver_UnableToSyncRole {
+            get {
+                return ResourceManager.GetString("StaffRoleADSaver_UnableToSyncRole", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to find the employee of the account '{0}'..
+        /// </summary>
+        internal static string StaffService_Error_UnableToGetSessionEmployee {
+            get {
+                return ResourceManager.GetString("StaffService_Error_UnableToGetSessionEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to act on behalf of another user..
+        /// </summary>
+        internal static string StaffService_Error_UnableToImpersonate {
+            get {
+                return ResourceManager.GetString("StaffService_Error_UnableToImpersonate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Administrator.
+        /// </summary>
+        internal static string StaffService_GroupRoleAdministrator {
+            get {
+                return ResourceManager.GetString("StaffService_GroupRoleAdministrator", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Participant.
+        /// </summary>
+        internal static string StaffService_GroupRoleParticipant {
+            get {
+                return ResourceManager.GetString("StaffService_GroupRoleParticipant", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reader.
+        /// </summary>
+        internal static string StaffService_GroupRoleReader {
+            get {
+                return ResourceManager.GetString("StaffService_GroupRoleReader", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to &lt;p&gt;You have been added to the work group &lt;b&gt;{0}&lt;/b&gt; in the role of {1}.&lt;/p&gt;&lt;p&gt;{2[rest of string was truncated].
+        /// </summary>
+        internal static string StaffService_MailNotificationAddUserToWorkGroupBody {
+            get {
+                return ResourceManager.GetString("StaffService_MailNotificationAddUserToWorkGroupBody", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to You have been added to a work group.
+        /// </summary>
+        internal static string StaffService_MailNotificationAddUserToWorkGroupTheme {
+            get {
+                return ResourceManager.GetString("StaffService_MailNotificationAddUserToWorkGroupTheme", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to &lt;p&gt;You have been removed from the work group &lt;b&gt;{0}&lt;/b&gt;.&lt;/p&gt;&lt;p&gt;{1}&lt;/p&gt;.
+        /// </summary>
+        internal static string StaffService_MailNotificationRemoveUserFromWorkGroupBody {
+            get {
+                return ResourceManager.GetString("StaffService_MailNotificationRemoveUserFromWorkGroupBody", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to You have been removed from a work group.
+        /// </summary>
+        internal static string StaffService_MailNotificationRemoveUserFromWorkGroupTheme {
+            get {
+                return ResourceManager.GetString("StaffService_MailNotificationRemoveUserFromWorkGroupTheme", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to &lt;p&gt;The work group &lt;b&gt;{0}&lt;/b&gt;, in which you were {1}, has been removed.&lt;/p&gt;&lt;p&gt;{2}[rest of string was truncated].
+        /// </summary>
+        internal static string StaffService_MailNotificationRemoveWorkGroupBody {
+            get {
+                return ResourceManager.GetString("StaffService_MailNotificationRemoveWorkGroupBody", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to A work group has been removed.
+        /// </summary>
+        internal static string StaffService_MailNotificationRemoveWorkGroupTheme {
+            get {
+                return ResourceManager.GetString("StaffService_MailNotificationRemoveWorkGroupTheme", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to synchronize the employee '{0}' (account '{1}') of the unit '{2}'..
+        /// </summary>
+        internal static string StaffUnitADSaver_UnableToSyncEmployee {
+            get {
+                return ResourceManager.GetString("StaffUnitADSaver_UnableToSyncEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The employee has no account..
+        /// </summary>
+        internal static string StaffUnitADSaver_UnspecifiedEmployeeAccount {
+            get {
+                return ResourceManager.GetString("StaffUnitADSaver_UnspecifiedEmployeeAccount", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Operation {0}.
+        /// </summary>
+        internal static string StateOperationName_OperationDefaultName {
+            get {
+                return ResourceManager.GetString("StateOperationName_OperationDefaultName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Errors occurred while starting the business processes of the card '{0}'..
+        /// </summary>
+        internal static string StateService_ErrorStartProcesses {
+            get {
+                return ResourceManager.GetString("StateService_ErrorStartProcesses", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to {0}: {1}.
+        /// </summary>
+        internal static string StateService_StartProcessErrorDetail {
+            get {
+                return ResourceManager.GetString("StateService_StartProcessErrorDetail", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to State {0}.
+        /// </summary>
+        internal static string State_DefaultName {
+            get {
+                return ResourceManager.GetString("State_DefaultName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Answer.
+        /// </summary>
+        internal static string SurveyService_AnswerSignature {
+            get {
+                return ResourceManager.GetString("SurveyService_AnswerSignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The reference list '{0}' is locked by {1}..
+        /// </summary>
+        internal static string TaskListService_ReferenceListLockedByUser {
+            get {
+                return ResourceManager.GetString("TaskListService_ReferenceListLockedByUser", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task list is locked..
+        /// </summary>
+        internal static string TaskListService_TaskListLocked {
+            get {
+                return ResourceManager.GetString("TaskListService_TaskListLocked", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task '{0}' is locked by {1}..
+        /// </summary>
+        internal static string TaskListService_TaskLockedByUser {
+            get {
+                return ResourceManager.GetString("TaskListService_TaskLockedByUser", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The saved view of the task tree does not exist..
+        /// </summary>
+        internal static string TaskListService_TaskTreeSavedViewNotExists {
+            get {
+                return ResourceManager.GetString("TaskListService_TaskTreeSavedViewNotExists", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task '{0}' is waiting for acceptance.
+        /// </summary>
+        internal static string TaskService_AcceptanceMailNotificationInfo {
+            get {
+                return ResourceManager.GetString("TaskService_AcceptanceMailNotificationInfo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task '{0}' has been completed and is waiting for your acceptance as controll[rest of string was truncated].
+        /// </summary>
+        internal static string TaskService_AcceptanceMailNotificationInfoBodyForController {
+            get {
+                return ResourceManager.GetString("TaskService_AcceptanceMailNotificationInfoBodyForController", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task '{0}' has been completed and is waiting for your acceptance as responsi[rest of string was truncated].
+        /// </summary>
+        internal static string TaskService_AcceptanceMailNotificationInfoBodyForResponciblePerformer {
+            get {
+                return ResourceManager.GetString("TaskService_AcceptanceMailNotificationInfoBodyForResponciblePerformer", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Author.
+        /// </summary>
+        internal static string TaskService_Author {
+            get {
+                return ResourceManager.GetString("TaskService_Author", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The end date has been changed to {0}..
+        /// </summary>
+        internal static string TaskService_ChangeExecutionDateComment {
+            get {
+                return ResourceManager.GetString("TaskService_ChangeExecutionDateComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Fill in the required fields: .
+        /// </summary>
+        internal static string TaskService_CompleteRequiredFields {
+            get {
+                return ResourceManager.GetString("TaskService_CompleteRequiredFields", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task '{0}' completed.
+        /// </summary>
+        internal static string TaskService_CompletionMailNotificationInfo {
+            get {
+                return ResourceManager.GetString("TaskService_CompletionMailNotificationInfo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task '{0}' has been completed by {1}: {2}.
+        /// </summary>
+        internal static string TaskService_CompletionMailNotificationInfoBody {
+            get {
+                return ResourceManager.GetString("TaskService_CompletionMailNotificationInfoBody", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The results of the task '{0}' have been copied to the parent task '{1}'..
+        /// </summary>
+        internal static string TaskService_CopiedResultsToParentTask {
+            get {
+                return ResourceManager.GetString("TaskService_CopiedResultsToParentTask", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to several employees.
+        /// </summary>
+        internal static string TaskService_DelegateAlternate {
+            get {
+                return ResourceManager.GetString("TaskService_DelegateAlternate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The delegate was not found..
+        /// </summary>
+        internal static string TaskService_DelegateNotFound {
+            get {
+                return ResourceManager.GetString("TaskService_DelegateNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Automatic delegation.
+        /// </summary>
+        internal static string TaskService_DelegateReasonAutomatic {
+            get {
+                return ResourceManager.GetString("TaskService_DelegateReasonAutomatic", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delegation.
+        /// </summary>
+        internal static string TaskService_DelegateReasonDelegation {
+            get {
+                return ResourceManager.GetString("TaskService_DelegateReasonDelegation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The performer is not active.
+        /// </summary>
+        internal static string TaskService_DelegateReasonPerformerNotActive {
+            get {
+                return ResourceManager.GetString("TaskService_DelegateReasonPerformerNotActive", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parallel.
+        /// </summary>
+        internal static string TaskService_ExecutionTypeParallel {
+            get {
+                return ResourceManager.GetString("TaskService_ExecutionTypeParallel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Serial.
+        /// </summary>
+        internal static string TaskService_ExecutionTypeSerial {
+            get {
+                return ResourceManager.GetString("TaskService_ExecutionTypeSerial", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task fields.
+        /// </summary>
+        internal static string TaskService_FieldsSignature {
+            get {
+                return ResourceManager.GetString("TaskService_FieldsSignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to All performers of the task are inactive and have no active deputies..
+        /// </summary>
+        internal static string TaskService_InactivePerformers {
+            get {
+                return ResourceManager.GetString("TaskService_InactivePerformers", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Manual delegation is not allowed for this task..
+        /// </summary>
+        internal static string TaskService_ManualDelegationNotAllowed {
+            get {
+                return ResourceManager.GetString("TaskService_ManualDelegationNotAllowed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Name.
+        /// </summary>
+        internal static string TaskService_Name {
+            get {
+                return ResourceManager.GetString("TaskService_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add a report to complete the task..
+        /// </summary>
+        internal static string TaskService_NeedAddReport {
+            get {
+                return ResourceManager.GetString("TaskService_NeedAddReport", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add a report file to complete the task..
+        /// </summary>
+        internal static string TaskService_NeedAddReportFile {
+            get {
+                return ResourceManager.GetString("TaskService_NeedAddReportFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Performers.
+        /// </summary>
+        internal static string TaskService_Performers {
+            get {
+                return ResourceManager.GetString("TaskService_Performers", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task '{0}' rejected.
+        /// </summary>
+        internal static string TaskService_RejectionMailNotificationInfo {
+            get {
+                return ResourceManager.GetString("TaskService_RejectionMailNotificationInfo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task '{0}' has been rejected by {1}: {2}.
+        /// </summary>
+        internal static string TaskService_RejectionMailNotificationInfoBody {
+            get {
+                return ResourceManager.GetString("TaskService_RejectionMailNotificationInfoBody", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task '{0}' has been rejected by {1}: {2}. Comment: {3}.
+        /// </summary>
+        internal static string TaskService_RejectionMailNotificationInfoBodyWithComment {
+            get {
+                return ResourceManager.GetString("TaskService_RejectionMailNotificationInfoBodyWithComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task accepted.
+        /// </summary>
+        internal static string TaskService_TaskAccept {
+            get {
+                return ResourceManager.GetString("TaskService_TaskAccept", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task completed.
+        /// </summary>
+        internal static string TaskService_TaskComplete {
+            get {
+                return ResourceManager.GetString("TaskService_TaskComplete", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task '{0}' is not completed..
+        /// </summary>
+        internal static string TaskService_TaskIsNotInCompletedState {
+            get {
+                return ResourceManager.GetString("TaskService_TaskIsNotInCompletedState", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task is not a template..
+        /// </summary>
+        internal static string TaskService_TaskIsNotTemplate {
+            get {
+                return ResourceManager.GetString("TaskService_TaskIsNotTemplate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task returned from delegation.
+        /// </summary>
+        internal static string TaskService_TaskReturnFromDelegation {
+            get {
+                return ResourceManager.GetString("TaskService_TaskReturnFromDelegation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task template was not found..
+        /// </summary>
+        internal static string TaskService_TaskTemplateNotFound {
+            get {
+                return ResourceManager.GetString("TaskService_TaskTemplateNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The task template does not suit this card kind..
+        /// </summary>
+        internal static string TaskService_WrongTaskTemplate {
+            get {
+                return ResourceManager.GetString("TaskService_WrongTaskTemplate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task.
+        /// </summary>
+        internal static string TaskTreeNodeInfo_TaskText {
+            get {
+                return ResourceManager.GetString("TaskTreeNodeInfo_TaskText", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to read the hash algorithm settings of the time-stamp service..
+        /// </summary>
+        internal static string TspService_UnableToGetAlgorithmSettings {
+            get {
+                return ResourceManager.GetString("TspService_UnableToGetAlgorithmSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unable to read the address of the time-stamp service..
+        /// </summary>
+        internal static string TspService_UnableToGetServiceAddress {
+            get {
+                return ResourceManager.GetString("TspService_UnableToGetServiceAddress", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file to check in was not found: {0}.
+        /// </summary>
+        internal static string VersioningService_ErrorCheckInFileNotFound {
+            get {
+                return ResourceManager.GetString("VersioningService_ErrorCheckInFileNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file cannot be checked in: it is locked by {0}..
+        /// </summary>
+        internal static string VersioningService_ErrorCheckInLocked {
+            get {
+                return ResourceManager.GetString("VersioningService_ErrorCheckInLocked", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file cannot be checked in: it is not checked out..
+        /// </summary>
+        internal static string VersioningService_ErrorCheckInNotLocked {
+            get {
+                return ResourceManager.GetString("VersioningService_ErrorCheckInNotLocked", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file is already checked out..
+        /// </summary>
+        internal static string VersioningService_ErrorCheckOutCheckedOut {
+            get {
+                return ResourceManager.GetString("VersioningService_ErrorCheckOutCheckedOut", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file cannot be checked out: it is locked..
+        /// </summary>
+        internal static string VersioningService_ErrorCheckOutLocked {
+            get {
+                return ResourceManager.GetString("VersioningService_ErrorCheckOutLocked", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The version to download was not found..
+        /// </summary>
+        internal static string VersioningService_ErrorDownloadVersionNotFound {
+            get {
+                return ResourceManager.GetString("VersioningService_ErrorDownloadVersionNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file path is too long..
+        /// </summary>
+        internal static string VersioningService_ErrorOverflowFileLength {
+            get {
+                return ResourceManager.GetString("VersioningService_ErrorOverflowFileLength", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The check-out cannot be undone..
+        /// </summary>
+        internal static string VersioningService_ErrorUndoCheckOutGeneral {
+            get {
+                return ResourceManager.GetString("VersioningService_ErrorUndoCheckOutGeneral", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The check-out cannot be undone: the file is locked by {0}..
+        /// </summary>
+        internal static string VersioningService_ErrorUndoCheckOutLocked {
+            get {
+                return ResourceManager.GetString("VersioningService_ErrorUndoCheckOutLocked", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file does not exist: {0}.
+        /// </summary>
+        internal static string VersioningService_FileNotExists {
+            get {
+                return ResourceManager.GetString("VersioningService_FileNotExists", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The file operation was canceled..
+        /// </summary>
+        internal static string VersioningService_OperationCanceled {
+            get {
+                return ResourceManager.GetString("VersioningService_OperationCanceled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to unknown user.
+        /// </summary>
+        internal static string VersioningService_UnknownUser {
+            get {
+                return ResourceManager.GetString("VersioningService_UnknownUser", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to &lt;?xml version="1.0" encoding="utf-8"?&gt;[rest of string was truncated].
+        /// </summary>
+        internal static string MailXslt {
+            get {
+                return ResourceManager.GetString("MailXslt", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allowed card types.
+        /// </summary>
+        internal static string Category_AllowedCardTypes {
+            get {
+                return ResourceManager.GetString("Category_AllowedCardTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allowed link types.
+        /// </summary>
+        internal static string Category_AllowedLinkTypes {
+            get {
+                return ResourceManager.GetString("Category_AllowedLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card kinds.
+        /// </summary>
+        internal static string Category_CardKinds {
+            get {
+                return ResourceManager.GetString("Category_CardKinds", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Completion.
+        /// </summary>
+        internal static string Category_Completion {
+            get {
+                return ResourceManager.GetString("Category_Completion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Completion main.
+        /// </summary>
+        internal static string Category_CompletionMain {
+            get {
+                return ResourceManager.GetString("Category_CompletionMain", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Completion parameters.
+        /// </summary>
+        internal static string Category_CompletionParameters {
+            get {
+                return ResourceManager.GetString("Category_CompletionParameters", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default attached files.
+        /// </summary>
+        internal static string Category_DefaultAttachedFiles {
+            get {
+                return ResourceManager.GetString("Category_DefaultAttachedFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default main files.
+        /// </summary>
+        internal static string Category_DefaultMainFiles {
+            get {
+                return ResourceManager.GetString("Category_DefaultMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delegation.
+        /// </summary>
+        internal static string Category_Delegation {
+            get {
+                return ResourceManager.GetString("Category_Delegation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Depending on related tasks completion.
+        /// </summary>
+        internal static string Category_DependingOnRelatedTasksCompletion {
+            get {
+                return ResourceManager.GetString("Category_DependingOnRelatedTasksCompletion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document kind settings.
+        /// </summary>
+        internal static string Category_DocumentKindSettings {
+            get {
+                return ResourceManager.GetString("Category_DocumentKindSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document signature.
+        /// </summary>
+        internal static string Category_DocumentSignature {
+            get {
+                return ResourceManager.GetString("Category_DocumentSignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee settings.
+        /// </summary>
+        internal static string Category_EmployeeSettings {
+            get {
+                return ResourceManager.GetString("Category_EmployeeSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export.
+        /// </summary>
+        internal static string Category_Export {
+            get {
+                return ResourceManager.GetString("Category_Export", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Fields.
+        /// </summary>
+        internal static string Category_Fields {
+            get {
+                return ResourceManager.GetString("Category_Fields", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Group settings.
+        /// </summary>
+        internal static string Category_GroupSettings {
+            get {
+                return ResourceManager.GetString("Category_GroupSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kind settings.
+        /// </summary>
+        internal static string Category_KindSettings {
+            get {
+                return ResourceManager.GetString("Category_KindSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Labels.
+        /// </summary>
+        internal static string Category_Labels {
+            get {
+                return ResourceManager.GetString("Category_Labels", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main document link types.
+        /// </summary>
+        internal static string Category_MainDocumentLinkTypes {
+            get {
+                return ResourceManager.GetString("Category_MainDocumentLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Operation signatures.
+        /// </summary>
+        internal static string Category_OperationSignatures {
+            get {
+                return ResourceManager.GetString("Category_OperationSignatures", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Performing.
+        /// </summary>
+        internal static string Category_Performing {
+            get {
+                return ResourceManager.GetString("Category_Performing", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Properties.
+        /// </summary>
+        internal static string Category_Properties {
+            get {
+                return ResourceManager.GetString("Category_Properties", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to References.
+        /// </summary>
+        internal static string Category_References {
+            get {
+                return ResourceManager.GetString("Category_References", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rejection.
+        /// </summary>
+        internal static string Category_Rejection {
+            get {
+                return ResourceManager.GetString("Category_Rejection", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Role settings.
+        /// </summary>
+        internal static string Category_RoleSettings {
+            get {
+                return ResourceManager.GetString("Category_RoleSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Route kind settings.
+        /// </summary>
+        internal static string Category_RouteKindSettings {
+            get {
+                return ResourceManager.GetString("Category_RouteKindSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Routing.
+        /// </summary>
+        internal static string Category_Routing {
+            get {
+                return ResourceManager.GetString("Category_Routing", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Search word settings.
+        /// </summary>
+        internal static string Category_SearchWordSettings {
+            get {
+                return ResourceManager.GetString("Category_SearchWordSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task copy.
+        /// </summary>
+        internal static string Category_TaskCopy {
+            get {
+                return ResourceManager.GetString("Category_TaskCopy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task group kind.
+        /// </summary>
+        internal static string Category_TaskGroupKind {
+            get {
+                return ResourceManager.GetString("Category_TaskGroupKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task group kind settings.
+        /// </summary>
+        internal static string Category_TaskGroupKindSettings {
+            get {
+                return ResourceManager.GetString("Category_TaskGroupKindSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task kind.
+        /// </summary>
+        internal static string Category_TaskKind {
+            get {
+                return ResourceManager.GetString("Category_TaskKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transformations.
+        /// </summary>
+        internal static string Category_Transformations {
+            get {
+                return ResourceManager.GetString("Category_Transformations", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unique attributes.
+        /// </summary>
+        internal static string Category_UniqueAttributes {
+            get {
+                return ResourceManager.GetString("Category_UniqueAttributes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unit settings.
+        /// </summary>
+        internal static string Category_UnitSettings {
+            get {
+                return ResourceManager.GetString("Category_UnitSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add new item type.
+        /// </summary>
+        internal static string Name_AddNewItemType {
+            get {
+                return ResourceManager.GetString("Name_AddNewItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Base universal item type.
+        /// </summary>
+        internal static string Name_AddNewItemType_BaseUniversalItemType {
+            get {
+                return ResourceManager.GetString("Name_AddNewItemType_BaseUniversalItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Additional files sorting.
+        /// </summary>
+        internal static string Name_AdditionalFilesSorting {
+            get {
+                return ResourceManager.GetString("Name_AdditionalFilesSorting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Additional files view mode.
+        /// </summary>
+        internal static string Name_AdditionalFilesViewMode {
+            get {
+                return ResourceManager.GetString("Name_AdditionalFilesViewMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allow delegate manual.
+        /// </summary>
+        internal static string Name_AllowDelegateManual {
+            get {
+                return ResourceManager.GetString("Name_AllowDelegateManual", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allow delegate to any employee.
+        /// </summary>
+        internal static string Name_AllowDelegateToAnyEmployee {
+            get {
+                return ResourceManager.GetString("Name_AllowDelegateToAnyEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allow delegate to employee from list.
+        /// </summary>
+        internal static string Name_AllowDelegateToEmployeeFromList {
+            get {
+                return ResourceManager.GetString("Name_AllowDelegateToEmployeeFromList", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allowed card types.
+        /// </summary>
+        internal static string Name_AllowedCardTypes {
+            get {
+                return ResourceManager.GetString("Name_AllowedCardTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allowed link types.
+        /// </summary>
+        internal static string Name_AllowedLinkTypes {
+            get {
+                return ResourceManager.GetString("Name_AllowedLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Attachment document link types.
+        /// </summary>
+        internal static string Name_AttachmentDocumentLinkTypes {
+            get {
+                return ResourceManager.GetString("Name_AttachmentDocumentLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Attachment invisible.
+        /// </summary>
+        internal static string Name_AttachmentInvisible {
+            get {
+                return ResourceManager.GetString("Name_AttachmentInvisible", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Change barcode.
+        /// </summary>
+        internal static string Name_BarcodeService_ChangeBarcode {
+            get {
+                return ResourceManager.GetString("Name_BarcodeService_ChangeBarcode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document.
+        /// </summary>
+        internal static string Name_BarcodeService_ChangeBarcode_Document {
+            get {
+                return ResourceManager.GetString("Name_BarcodeService_ChangeBarcode_Document", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New barсode.
+        /// </summary>
+        internal static string Name_BarcodeService_ChangeBarcode_NewBarсode {
+            get {
+                return ResourceManager.GetString("Name_BarcodeService_ChangeBarcode_NewBarсode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Generate barcode.
+        /// </summary>
+        internal static string Name_BarcodeService_GenerateBarcode {
+            get {
+                return ResourceManager.GetString("Name_BarcodeService_GenerateBarcode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Generate barcode by date.
+        /// </summary>
+        internal static string Name_BarcodeService_GenerateBarcodeByDate {
+            get {
+                return ResourceManager.GetString("Name_BarcodeService_GenerateBarcodeByDate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document.
+        /// </summary>
+        internal static string Name_BarcodeService_GenerateBarcode_Document {
+            get {
+                return ResourceManager.GetString("Name_BarcodeService_GenerateBarcode_Document", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document date.
+        /// </summary>
+        internal static string Name_BarcodeService_GenerateBarcode_DocumentDate {
+            get {
+                return ResourceManager.GetString("Name_BarcodeService_GenerateBarcode_DocumentDate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to String.
+        /// </summary>
+        internal static string Name_BarcodeService_GenerateBarcode_String {
+            get {
+                return ResourceManager.GetString("Name_BarcodeService_GenerateBarcode_String", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can copy item type.
+        /// </summary>
+        internal static string Name_CanCopyItemType {
+            get {
+                return ResourceManager.GetString("Name_CanCopyItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Boolean.
+        /// </summary>
+        internal static string Name_CanCopyItemType_Boolean {
+            get {
+                return ResourceManager.GetString("Name_CanCopyItemType_Boolean", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can move item type.
+        /// </summary>
+        internal static string Name_CanMoveItemType {
+            get {
+                return ResourceManager.GetString("Name_CanMoveItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Boolean.
+        /// </summary>
+        internal static string Name_CanMoveItemType_Boolean {
+            get {
+                return ResourceManager.GetString("Name_CanMoveItemType_Boolean", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Moved item type.
+        /// </summary>
+        internal static string Name_CanMoveItemType_MovedItemType {
+            get {
+                return ResourceManager.GetString("Name_CanMoveItemType_MovedItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Target item type.
+        /// </summary>
+        internal static string Name_CanMoveItemType_TargetItemType {
+            get {
+                return ResourceManager.GetString("Name_CanMoveItemType_TargetItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can start business process.
+        /// </summary>
+        internal static string Name_CanStartBusinessProcess {
+            get {
+                return ResourceManager.GetString("Name_CanStartBusinessProcess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Boolean.
+        /// </summary>
+        internal static string Name_CanStartBusinessProcess_Boolean {
+            get {
+                return ResourceManager.GetString("Name_CanStartBusinessProcess_Boolean", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_CanStartBusinessProcess_Card {
+            get {
+                return ResourceManager.GetString("Name_CanStartBusinessProcess_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error message.
+        /// </summary>
+        internal static string Name_CanStartBusinessProcess_ErrorMessage {
+            get {
+                return ResourceManager.GetString("Name_CanStartBusinessProcess_ErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Process settings.
+        /// </summary>
+        internal static string Name_CanStartBusinessProcess_ProcessSettings {
+            get {
+                return ResourceManager.GetString("Name_CanStartBusinessProcess_ProcessSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card kind.
+        /// </summary>
+        internal static string Name_CardKind {
+            get {
+                return ResourceManager.GetString("Name_CardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card kinds.
+        /// </summary>
+        internal static string Name_CardKinds {
+            get {
+                return ResourceManager.GetString("Name_CardKinds", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card type.
+        /// </summary>
+        internal static string Name_CardType {
+            get {
+                return ResourceManager.GetString("Name_CardType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Collection.
+        /// </summary>
+        internal static string Name_Collection {
+            get {
+                return ResourceManager.GetString("Name_Collection", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Complete children at task completion.
+        /// </summary>
+        internal static string Name_CompleteChildrenAtTaskCompletion {
+            get {
+                return ResourceManager.GetString("Name_CompleteChildrenAtTaskCompletion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Complete children task groups.
+        /// </summary>
+        internal static string Name_CompleteChildrenTaskGroups {
+            get {
+                return ResourceManager.GetString("Name_CompleteChildrenTaskGroups", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Completion main.
+        /// </summary>
+        internal static string Name_CompletionMain {
+            get {
+                return ResourceManager.GetString("Name_CompletionMain", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Completion parameters.
+        /// </summary>
+        internal static string Name_CompletionParameters {
+            get {
+                return ResourceManager.GetString("Name_CompletionParameters", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Copy item type.
+        /// </summary>
+        internal static string Name_CopyItemType {
+            get {
+                return ResourceManager.GetString("Name_CopyItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Base universal item type.
+        /// </summary>
+        internal static string Name_CopyItemType_BaseUniversalItemType {
+            get {
+                return ResourceManager.GetString("Name_CopyItemType_BaseUniversalItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Copied item type.
+        /// </summary>
+        internal static string Name_CopyItemType_CopiedItemType {
+            get {
+                return ResourceManager.GetString("Name_CopyItemType_CopiedItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Target item type.
+        /// </summary>
+        internal static string Name_CopyItemType_TargetItemType {
+            get {
+                return ResourceManager.GetString("Name_CopyItemType_TargetItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Copy link.
+        /// </summary>
+        internal static string Name_CopyLink {
+            get {
+                return ResourceManager.GetString("Name_CopyLink", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Creatable.
+        /// </summary>
+        internal static string Name_Creatable {
+            get {
+                return ResourceManager.GetString("Name_Creatable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default.
+        /// </summary>
+        internal static string Name_Default {
+            get {
+                return ResourceManager.GetString("Name_Default", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default attached files.
+        /// </summary>
+        internal static string Name_DefaultAttachedFiles {
+            get {
+                return ResourceManager.GetString("Name_DefaultAttachedFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default main file.
+        /// </summary>
+        internal static string Name_DefaultMainFile {
+            get {
+                return ResourceManager.GetString("Name_DefaultMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default main file is template.
+        /// </summary>
+        internal static string Name_DefaultMainFileIsTemplate {
+            get {
+                return ResourceManager.GetString("Name_DefaultMainFileIsTemplate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default main file name.
+        /// </summary>
+        internal static string Name_DefaultMainFileName {
+            get {
+                return ResourceManager.GetString("Name_DefaultMainFileName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default main files.
+        /// </summary>
+        internal static string Name_DefaultMainFiles {
+            get {
+                return ResourceManager.GetString("Name_DefaultMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default message card kind.
+        /// </summary>
+        internal static string Name_DefaultMessageCardKind {
+            get {
+                return ResourceManager.GetString("Name_DefaultMessageCardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default task card kind.
+        /// </summary>
+        internal static string Name_DefaultTaskCardKind {
+            get {
+                return ResourceManager.GetString("Name_DefaultTaskCardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delegate to deputy.
+        /// </summary>
+        internal static string Name_DelegateToDeputy {
+            get {
+                return ResourceManager.GetString("Name_DelegateToDeputy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Depending on related tasks completion.
+        /// </summary>
+        internal static string Name_DependingOnRelatedTasksCompletion {
+            get {
+                return ResourceManager.GetString("Name_DependingOnRelatedTasksCompletion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Description.
+        /// </summary>
+        internal static string Name_Description {
+            get {
+                return ResourceManager.GetString("Name_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Direction.
+        /// </summary>
+        internal static string Name_Direction {
+            get {
+                return ResourceManager.GetString("Name_Direction", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Display field.
+        /// </summary>
+        internal static string Name_DisplayField {
+            get {
+                return ResourceManager.GetString("Name_DisplayField", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Display field section.
+        /// </summary>
+        internal static string Name_DisplayFieldSection {
+            get {
+                return ResourceManager.GetString("Name_DisplayFieldSection", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Display field type.
+        /// </summary>
+        internal static string Name_DisplayFieldType {
+            get {
+                return ResourceManager.GetString("Name_DisplayFieldType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Display type.
+        /// </summary>
+        internal static string Name_DisplayType {
+            get {
+                return ResourceManager.GetString("Name_DisplayType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document load source.
+        /// </summary>
+        internal static string Name_DocumentLoadSource {
+            get {
+                return ResourceManager.GetString("Name_DocumentLoadSource", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add additional file.
+        /// </summary>
+        internal static string Name_DocumentService_AddAdditionalFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AddAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add additional file by versioned.
+        /// </summary>
+        internal static string Name_DocumentService_AddAdditionalFileByVersioned {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AddAdditionalFileByVersioned", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add additional files.
+        /// </summary>
+        internal static string Name_DocumentService_AddAdditionalFiles {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AddAdditionalFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add main file.
+        /// </summary>
+        internal static string Name_DocumentService_AddMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AddMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add main file comment.
+        /// </summary>
+        internal static string Name_DocumentService_AddMainFileComment {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AddMainFileComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_AddMainFile_Return {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AddMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add main files.
+        /// </summary>
+        internal static string Name_DocumentService_AddMainFiles {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AddMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File paths param.
+        /// </summary>
+        internal static string Name_DocumentService_AddMainFiles_FilePathsParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AddMainFiles_FilePathsParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_AdditionalFile_Return {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AdditionalFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_AdditionalFiles_Return {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AdditionalFiles_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Apply kind settings.
+        /// </summary>
+        internal static string Name_DocumentService_ApplyKindSettings {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_ApplyKindSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File name param.
+        /// </summary>
+        internal static string Name_DocumentService_AttachMainFile_FileNameParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_AttachMainFile_FileNameParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Base card signature param.
+        /// </summary>
+        internal static string Name_DocumentService_BaseCardSignatureParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_BaseCardSignatureParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can attach main file.
+        /// </summary>
+        internal static string Name_DocumentService_CanAttachMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CanAttachMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can cancel lock main file.
+        /// </summary>
+        internal static string Name_DocumentService_CanCancelLockMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CanCancelLockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can edit main file.
+        /// </summary>
+        internal static string Name_DocumentService_CanEditMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CanEditMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can lock main file.
+        /// </summary>
+        internal static string Name_DocumentService_CanLockMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CanLockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Force unlock param.
+        /// </summary>
+        internal static string Name_DocumentService_CanLockMainFile_ForceUnlockParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CanLockMainFile_ForceUnlockParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can remove main file.
+        /// </summary>
+        internal static string Name_DocumentService_CanRemoveMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CanRemoveMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can remove main files.
+        /// </summary>
+        internal static string Name_DocumentService_CanRemoveMainFiles {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CanRemoveMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can unlock main file.
+        /// </summary>
+        internal static string Name_DocumentService_CanUnlockMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CanUnlockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cancel lock main file.
+        /// </summary>
+        internal static string Name_DocumentService_CancelLockMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CancelLockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Check all main files signed.
+        /// </summary>
+        internal static string Name_DocumentService_CheckAllMainFilesSigned {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CheckAllMainFilesSigned", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Check main file signed.
+        /// </summary>
+        internal static string Name_DocumentService_CheckMainFileSigned {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CheckMainFileSigned", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Comment param.
+        /// </summary>
+        internal static string Name_DocumentService_CommentParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CommentParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Create document.
+        /// </summary>
+        internal static string Name_DocumentService_CreateDocument {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CreateDocument", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Create document with kind.
+        /// </summary>
+        internal static string Name_DocumentService_CreateDocumentWithKind {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CreateDocumentWithKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File path param.
+        /// </summary>
+        internal static string Name_DocumentService_CreateDocument_FilePathParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CreateDocument_FilePathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_CreateDocument_Return {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_CreateDocument_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document files.
+        /// </summary>
+        internal static string Name_DocumentService_DocumentFiles {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DocumentFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document param.
+        /// </summary>
+        internal static string Name_DocumentService_DocumentParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DocumentParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download additional file.
+        /// </summary>
+        internal static string Name_DocumentService_DownloadAdditionalFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DownloadAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download additional file by path.
+        /// </summary>
+        internal static string Name_DocumentService_DownloadAdditionalFileByPath {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DownloadAdditionalFileByPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download file.
+        /// </summary>
+        internal static string Name_DocumentService_DownloadFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DownloadFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_DownloadFile_ReturnPath {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DownloadFile_ReturnPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download main file.
+        /// </summary>
+        internal static string Name_DocumentService_DownloadMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DownloadMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download main file by path.
+        /// </summary>
+        internal static string Name_DocumentService_DownloadMainFileByPath {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DownloadMainFileByPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param.
+        /// </summary>
+        internal static string Name_DocumentService_DownloadMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DownloadMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_DownloadMainFile_ReturnPath {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_DownloadMainFile_ReturnPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Edit main file.
+        /// </summary>
+        internal static string Name_DocumentService_EditMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_EditMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param.
+        /// </summary>
+        internal static string Name_DocumentService_EditMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_EditMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export to html.
+        /// </summary>
+        internal static string Name_DocumentService_ExportToHtml {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_ExportToHtml", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export to html file.
+        /// </summary>
+        internal static string Name_DocumentService_ExportToHtmlFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_ExportToHtmlFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_ExportToHtmlFile_Return {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_ExportToHtmlFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_ExportToHtml_Return {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_ExportToHtml_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File param.
+        /// </summary>
+        internal static string Name_DocumentService_FileParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_FileParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Files param.
+        /// </summary>
+        internal static string Name_DocumentService_FilesParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_FilesParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to For version param.
+        /// </summary>
+        internal static string Name_DocumentService_ForVersionParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_ForVersionParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get additional file.
+        /// </summary>
+        internal static string Name_DocumentService_GetAdditionalFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_GetAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get additional files.
+        /// </summary>
+        internal static string Name_DocumentService_GetAdditionalFiles {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_GetAdditionalFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get files.
+        /// </summary>
+        internal static string Name_DocumentService_GetFiles {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_GetFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_GetFiles_Return {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_GetFiles_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get main file.
+        /// </summary>
+        internal static string Name_DocumentService_GetMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_GetMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get main files.
+        /// </summary>
+        internal static string Name_DocumentService_GetMainFiles {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_GetMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Has edited main file.
+        /// </summary>
+        internal static string Name_DocumentService_HasEditedMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_HasEditedMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Has free main file.
+        /// </summary>
+        internal static string Name_DocumentService_HasFreeMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_HasFreeMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Has free main files.
+        /// </summary>
+        internal static string Name_DocumentService_HasFreeMainFiles {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_HasFreeMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Has locked main file.
+        /// </summary>
+        internal static string Name_DocumentService_HasLockedMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_HasLockedMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kind param.
+        /// </summary>
+        internal static string Name_DocumentService_KindParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_KindParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Level param.
+        /// </summary>
+        internal static string Name_DocumentService_LevelParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_LevelParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Lock main file.
+        /// </summary>
+        internal static string Name_DocumentService_LockMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_LockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Lock main file in temp.
+        /// </summary>
+        internal static string Name_DocumentService_LockMainFileInTemp {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_LockMainFileInTemp", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param.
+        /// </summary>
+        internal static string Name_DocumentService_LockMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_LockMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_LockMainFile_ReturnPath {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_LockMainFile_ReturnPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New file name param.
+        /// </summary>
+        internal static string Name_DocumentService_NewFileNameParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_NewFileNameParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Remove additional file.
+        /// </summary>
+        internal static string Name_DocumentService_RemoveAdditionalFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_RemoveAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Remove main file.
+        /// </summary>
+        internal static string Name_DocumentService_RemoveMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_RemoveMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rename additional file.
+        /// </summary>
+        internal static string Name_DocumentService_RenameAdditionalFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_RenameAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rename main file.
+        /// </summary>
+        internal static string Name_DocumentService_RenameMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_RenameMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result.
+        /// </summary>
+        internal static string Name_DocumentService_ReturnBoolean {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_ReturnBoolean", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unlock main file.
+        /// </summary>
+        internal static string Name_DocumentService_UnlockMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_UnlockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unlock main file by path.
+        /// </summary>
+        internal static string Name_DocumentService_UnlockMainFileByPath {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_UnlockMainFileByPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unlock main file by path with comment.
+        /// </summary>
+        internal static string Name_DocumentService_UnlockMainFileByPathWithComment {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_UnlockMainFileByPathWithComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unlock main file with comment.
+        /// </summary>
+        internal static string Name_DocumentService_UnlockMainFileWithComment {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_UnlockMainFileWithComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param.
+        /// </summary>
+        internal static string Name_DocumentService_UnlockMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_UnlockMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Upload main file.
+        /// </summary>
+        internal static string Name_DocumentService_UploadMainFile {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_UploadMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee param.
+        /// </summary>
+        internal static string Name_DocumentService_UploadMainFile_EmployeeParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_UploadMainFile_EmployeeParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param.
+        /// </summary>
+        internal static string Name_DocumentService_UploadMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_UploadMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Versioned file card id param.
+        /// </summary>
+        internal static string Name_DocumentService_VersionedFileCardIdParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_VersionedFileCardIdParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Versioned file card param.
+        /// </summary>
+        internal static string Name_DocumentService_VersionedFileCardParam {
+            get {
+                return ResourceManager.GetString("Name_DocumentService_VersionedFileCardParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document signature.
+        /// </summary>
+        internal static string Name_DocumentSignature {
+            get {
+                return ResourceManager.GetString("Name_DocumentSignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document unique attributes union type.
+        /// </summary>
+        internal static string Name_DocumentUniqueAttributesUnionType {
+            get {
+                return ResourceManager.GetString("Name_DocumentUniqueAttributesUnionType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee.
+        /// </summary>
+        internal static string Name_Employee {
+            get {
+                return ResourceManager.GetString("Name_Employee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee settings.
+        /// </summary>
+        internal static string Name_EmployeeSettings {
+            get {
+                return ResourceManager.GetString("Name_EmployeeSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export.
+        /// </summary>
+        internal static string Name_Export {
+            get {
+                return ResourceManager.GetString("Name_Export", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Field alias.
+        /// </summary>
+        internal static string Name_FieldAlias {
+            get {
+                return ResourceManager.GetString("Name_FieldAlias", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Field id.
+        /// </summary>
+        internal static string Name_FieldId {
+            get {
+                return ResourceManager.GetString("Name_FieldId", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Field name.
+        /// </summary>
+        internal static string Name_FieldName {
+            get {
+                return ResourceManager.GetString("Name_FieldName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Fields.
+        /// </summary>
+        internal static string Name_Fields {
+            get {
+                return ResourceManager.GetString("Name_Fields", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File.
+        /// </summary>
+        internal static string Name_File {
+            get {
+                return ResourceManager.GetString("Name_File", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File name.
+        /// </summary>
+        internal static string Name_FileName {
+            get {
+                return ResourceManager.GetString("Name_FileName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get business processes to start.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToStart {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToStart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Branch.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToStart_Branch {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToStart_Branch", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToStart_Card {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToStart_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Collection kinds card process.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToStart_CollectionKindsCardProcess {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToStart_CollectionKindsCardProcess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Operation.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToStart_Operation {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToStart_Operation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get business processes to stop.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToStop {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToStop", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToStop_Card {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToStop_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Collection kinds card process.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToStop_CollectionKindsCardProcess {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToStop_CollectionKindsCardProcess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get business processes to view.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToView {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToView", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToView_Card {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToView_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Collection kinds card process.
+        /// </summary>
+        internal static string Name_GetBusinessProcessesToView_CollectionKindsCardProcess {
+            get {
+                return ResourceManager.GetString("Name_GetBusinessProcessesToView_CollectionKindsCardProcess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get user roles.
+        /// </summary>
+        internal static string Name_GetUserRoles {
+            get {
+                return ResourceManager.GetString("Name_GetUserRoles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_GetUserRoles_Card {
+            get {
+                return ResourceManager.GetString("Name_GetUserRoles_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee.
+        /// </summary>
+        internal static string Name_GetUserRoles_Employee {
+            get {
+                return ResourceManager.GetString("Name_GetUserRoles_Employee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Role model roles.
+        /// </summary>
+        internal static string Name_GetUserRoles_RoleModelRoles {
+            get {
+                return ResourceManager.GetString("Name_GetUserRoles_RoleModelRoles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Group.
+        /// </summary>
+        internal static string Name_Group {
+            get {
+                return ResourceManager.GetString("Name_Group", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Group settings.
+        /// </summary>
+        internal static string Name_GroupSettings {
+            get {
+                return ResourceManager.GetString("Name_GroupSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Access checking service.
+        /// </summary>
+        internal static string Name_IAccessCheckingService {
+            get {
+                return ResourceManager.GetString("Name_IAccessCheckingService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Barcode service.
+        /// </summary>
+        internal static string Name_IBarcodeService {
+            get {
+                return ResourceManager.GetString("Name_IBarcodeService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Base universal service.
+        /// </summary>
+        internal static string Name_IBaseUniversalService {
+            get {
+                return ResourceManager.GetString("Name_IBaseUniversalService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document service.
+        /// </summary>
+        internal static string Name_IDocumentService {
+            get {
+                return ResourceManager.GetString("Name_IDocumentService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Image.
+        /// </summary>
+        internal static string Name_Image {
+            get {
+                return ResourceManager.GetString("Name_Image", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Inherited.
+        /// </summary>
+        internal static string Name_Inherited {
+            get {
+                return ResourceManager.GetString("Name_Inherited", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Initialize system info.
+        /// </summary>
+        internal static string Name_InitializeSystemInfo {
+            get {
+                return ResourceManager.GetString("Name_InitializeSystemInfo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_InitializeSystemInfo_Card {
+            get {
+                return ResourceManager.GetString("Name_InitializeSystemInfo_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card kind.
+        /// </summary>
+        internal static string Name_InitializeSystemInfo_CardKind {
+            get {
+                return ResourceManager.GetString("Name_InitializeSystemInfo_CardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Is operation allowed.
+        /// </summary>
+        internal static string Name_IsOperationAllowed {
+            get {
+                return ResourceManager.GetString("Name_IsOperationAllowed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Boolean.
+        /// </summary>
+        internal static string Name_IsOperationAllowed_Boolean {
+            get {
+                return ResourceManager.GetString("Name_IsOperationAllowed_Boolean", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_IsOperationAllowed_Card {
+            get {
+                return ResourceManager.GetString("Name_IsOperationAllowed_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Operation.
+        /// </summary>
+        internal static string Name_IsOperationAllowed_Operation {
+            get {
+                return ResourceManager.GetString("Name_IsOperationAllowed_Operation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Item type.
+        /// </summary>
+        internal static string Name_ItemType {
+            get {
+                return ResourceManager.GetString("Name_ItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kind.
+        /// </summary>
+        internal static string Name_Kind {
+            get {
+                return ResourceManager.GetString("Name_Kind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kind settings.
+        /// </summary>
+        internal static string Name_KindSettings {
+            get {
+                return ResourceManager.GetString("Name_KindSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kind type.
+        /// </summary>
+        internal static string Name_KindType {
+            get {
+                return ResourceManager.GetString("Name_KindType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Label.
+        /// </summary>
+        internal static string Name_Label {
+            get {
+                return ResourceManager.GetString("Name_Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Labels.
+        /// </summary>
+        internal static string Name_Labels {
+            get {
+                return ResourceManager.GetString("Name_Labels", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Link type.
+        /// </summary>
+        internal static string Name_LinkType {
+            get {
+                return ResourceManager.GetString("Name_LinkType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Link variable.
+        /// </summary>
+        internal static string Name_LinkVariable {
+            get {
+                return ResourceManager.GetString("Name_LinkVariable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main document link types.
+        /// </summary>
+        internal static string Name_MainDocumentLinkTypes {
+            get {
+                return ResourceManager.GetString("Name_MainDocumentLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main documents invisible.
+        /// </summary>
+        internal static string Name_MainDocumentsInvisible {
+            get {
+                return ResourceManager.GetString("Name_MainDocumentsInvisible", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main files sorting.
+        /// </summary>
+        internal static string Name_MainFilesSorting {
+            get {
+                return ResourceManager.GetString("Name_MainFilesSorting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main files view mode.
+        /// </summary>
+        internal static string Name_MainFilesViewMode {
+            get {
+                return ResourceManager.GetString("Name_MainFilesViewMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Operation signatures.
+        /// </summary>
+        internal static string Name_OperationSignatures {
+            get {
+                return ResourceManager.GetString("Name_OperationSignatures", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Order.
+        /// </summary>
+        internal static string Name_Order {
+            get {
+                return ResourceManager.GetString("Name_Order", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Output file name.
+        /// </summary>
+        internal static string Name_OutputFileName {
+            get {
+                return ResourceManager.GetString("Name_OutputFileName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parameter item setting.
+        /// </summary>
+        internal static string Name_ParameterItemSetting {
+            get {
+                return ResourceManager.GetString("Name_ParameterItemSetting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parent card kind.
+        /// </summary>
+        internal static string Name_ParentCardKind {
+            get {
+                return ResourceManager.GetString("Name_ParentCardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parent card type.
+        /// </summary>
+        internal static string Name_ParentCardType {
+            get {
+                return ResourceManager.GetString("Name_ParentCardType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Performing by any employee.
+        /// </summary>
+        internal static string Name_PerformingByAnyEmployee {
+            get {
+                return ResourceManager.GetString("Name_PerformingByAnyEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Performing by employee from list.
+        /// </summary>
+        internal static string Name_PerformingByEmployeeFromList {
+            get {
+                return ResourceManager.GetString("Name_PerformingByEmployeeFromList", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Performing by favorites.
+        /// </summary>
+        internal static string Name_PerformingByFavorites {
+            get {
+                return ResourceManager.GetString("Name_PerformingByFavorites", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Preview disabled.
+        /// </summary>
+        internal static string Name_PreviewDisabled {
+            get {
+                return ResourceManager.GetString("Name_PreviewDisabled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Properties.
+        /// </summary>
+        internal static string Name_Properties {
+            get {
+                return ResourceManager.GetString("Name_Properties", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Property name.
+        /// </summary>
+        internal static string Name_PropertyName {
+            get {
+                return ResourceManager.GetString("Name_PropertyName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Recall children mode.
+        /// </summary>
+        internal static string Name_RecallChildrenMode {
+            get {
+                return ResourceManager.GetString("Name_RecallChildrenMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Recall children task groups mode.
+        /// </summary>
+        internal static string Name_RecallChildrenTaskGroupsMode {
+            get {
+                return ResourceManager.GetString("Name_RecallChildrenTaskGroupsMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to References.
+        /// </summary>
+        internal static string Name_References {
+            get {
+                return ResourceManager.GetString("Name_References", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report document link types.
+        /// </summary>
+        internal static string Name_ReportDocumentLinkTypes {
+            get {
+                return ResourceManager.GetString("Name_ReportDocumentLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report file required.
+        /// </summary>
+        internal static string Name_ReportFileRequired {
+            get {
+                return ResourceManager.GetString("Name_ReportFileRequired", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report invisible.
+        /// </summary>
+        internal static string Name_ReportInvisible {
+            get {
+                return ResourceManager.GetString("Name_ReportInvisible", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report required.
+        /// </summary>
+        internal static string Name_ReportRequired {
+            get {
+                return ResourceManager.GetString("Name_ReportRequired", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Request comment.
+        /// </summary>
+        internal static string Name_RequestComment {
+            get {
+                return ResourceManager.GetString("Name_RequestComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reset roles cache.
+        /// </summary>
+        internal static string Name_ResetRolesCache {
+            get {
+                return ResourceManager.GetString("Name_ResetRolesCache", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_ResetRolesCache_Card {
+            get {
+                return ResourceManager.GetString("Name_ResetRolesCache_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Role.
+        /// </summary>
+        internal static string Name_Role {
+            get {
+                return ResourceManager.GetString("Name_Role", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Role settings.
+        /// </summary>
+        internal static string Name_RoleSettings {
+            get {
+                return ResourceManager.GetString("Name_RoleSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Root category.
+        /// </summary>
+        internal static string Name_RootCategory {
+            get {
+                return ResourceManager.GetString("Name_RootCategory", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Routing type.
+        /// </summary>
+        internal static string Name_RoutingType {
+            get {
+                return ResourceManager.GetString("Name_RoutingType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Search word.
+        /// </summary>
+        internal static string Name_SearchWord {
+            get {
+                return ResourceManager.GetString("Name_SearchWord", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Search word settings.
+        /// </summary>
+        internal static string Name_SearchWordSettings {
+            get {
+                return ResourceManager.GetString("Name_SearchWordSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Section name.
+        /// </summary>
+        internal static string Name_SectionName {
+            get {
+                return ResourceManager.GetString("Name_SectionName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Section path.
+        /// </summary>
+        internal static string Name_SectionPath {
+            get {
+                return ResourceManager.GetString("Name_SectionPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sign attachments.
+        /// </summary>
+        internal static string Name_SignAttachments {
+            get {
+                return ResourceManager.GetString("Name_SignAttachments", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sign document.
+        /// </summary>
+        internal static string Name_SignDocument {
+            get {
+                return ResourceManager.GetString("Name_SignDocument", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Signature name.
+        /// </summary>
+        internal static string Name_SignatureName {
+            get {
+                return ResourceManager.GetString("Name_SignatureName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Signed operations.
+        /// </summary>
+        internal static string Name_SignedOperations {
+            get {
+                return ResourceManager.GetString("Name_SignedOperations", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task auto completion type.
+        /// </summary>
+        internal static string Name_TaskAutoCompletionType {
+            get {
+                return ResourceManager.GetString("Name_TaskAutoCompletionType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task card kind responsible performer.
+        /// </summary>
+        internal static string Name_TaskCardKindResponsiblePerformer {
+            get {
+                return ResourceManager.GetString("Name_TaskCardKindResponsiblePerformer", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task depending completion type.
+        /// </summary>
+        internal static string Name_TaskDependingCompletionType {
+            get {
+                return ResourceManager.GetString("Name_TaskDependingCompletionType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Tasks link type.
+        /// </summary>
+        internal static string Name_TasksLinkType {
+            get {
+                return ResourceManager.GetString("Name_TasksLinkType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Text.
+        /// </summary>
+        internal static string Name_Text {
+            get {
+                return ResourceManager.GetString("Name_Text", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transformations.
+        /// </summary>
+        internal static string Name_Transformations {
+            get {
+                return ResourceManager.GetString("Name_Transformations", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unique attributes.
+        /// </summary>
+        internal static string Name_UniqueAttributes {
+            get {
+                return ResourceManager.GetString("Name_UniqueAttributes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unit.
+        /// </summary>
+        internal static string Name_Unit {
+            get {
+                return ResourceManager.GetString("Name_Unit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unit settings.
+        /// </summary>
+        internal static string Name_UnitSettings {
+            get {
+                return ResourceManager.GetString("Name_UnitSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Update business process active instances properties.
+        /// </summary>
+        internal static string Name_UpdateBusinessProcessActiveInstancesProperties {
+            get {
+                return ResourceManager.GetString("Name_UpdateBusinessProcessActiveInstancesProperties", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_UpdateBusinessProcessActiveInstancesProperties_Card {
+            get {
+                return ResourceManager.GetString("Name_UpdateBusinessProcessActiveInstancesProperties_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Update business process active instances variables.
+        /// </summary>
+        internal static string Name_UpdateBusinessProcessActiveInstancesVariables {
+            get {
+                return ResourceManager.GetString("Name_UpdateBusinessProcessActiveInstancesVariables", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card.
+        /// </summary>
+        internal static string Name_UpdateBusinessProcessActiveInstancesVariables_Card {
+            get {
+                return ResourceManager.GetString("Name_UpdateBusinessProcessActiveInstancesVariables_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Url link type.
+        /// </summary>
+        internal static string Name_UrlLinkType {
+            get {
+                return ResourceManager.GetString("Name_UrlLinkType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Versioning type.
+        /// </summary>
+        internal static string Name_VersioningType {
+            get {
+                return ResourceManager.GetString("Name_VersioningType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Warning about changing signed objects.
+        /// </summary>
+        internal static string Name_WarningAboutChangingSignedObjects {
+            get {
+                return ResourceManager.GetString("Name_WarningAboutChangingSignedObjects", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to With children.
+        /// </summary>
+        internal static string Name_WithChildren {
+            get {
+                return ResourceManager.GetString("Name_WithChildren", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add new item type..
+        /// </summary>
+        internal static string Description_AddNewItemType {
+            get {
+                return ResourceManager.GetString("Description_AddNewItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Base universal item type..
+        /// </summary>
+        internal static string Description_AddNewItemType_BaseUniversalItemType {
+            get {
+                return ResourceManager.GetString("Description_AddNewItemType_BaseUniversalItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Additional files sorting..
+        /// </summary>
+        internal static string Description_AdditionalFilesSorting {
+            get {
+                return ResourceManager.GetString("Description_AdditionalFilesSorting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Additional files view mode..
+        /// </summary>
+        internal static string Description_AdditionalFilesViewMode {
+            get {
+                return ResourceManager.GetString("Description_AdditionalFilesViewMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allow delegate manual..
+        /// </summary>
+        internal static string Description_AllowDelegateManual {
+            get {
+                return ResourceManager.GetString("Description_AllowDelegateManual", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allow delegate to any employee..
+        /// </summary>
+        internal static string Description_AllowDelegateToAnyEmployee {
+            get {
+                return ResourceManager.GetString("Description_AllowDelegateToAnyEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allow delegate to employee from list..
+        /// </summary>
+        internal static string Description_AllowDelegateToEmployeeFromList {
+            get {
+                return ResourceManager.GetString("Description_AllowDelegateToEmployeeFromList", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allowed card types..
+        /// </summary>
+        internal static string Description_AllowedCardTypes {
+            get {
+                return ResourceManager.GetString("Description_AllowedCardTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Allowed link types..
+        /// </summary>
+        internal static string Description_AllowedLinkTypes {
+            get {
+                return ResourceManager.GetString("Description_AllowedLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Attachment document link types..
+        /// </summary>
+        internal static string Description_AttachmentDocumentLinkTypes {
+            get {
+                return ResourceManager.GetString("Description_AttachmentDocumentLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Attachment invisible..
+        /// </summary>
+        internal static string Description_AttachmentInvisible {
+            get {
+                return ResourceManager.GetString("Description_AttachmentInvisible", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Change barcode..
+        /// </summary>
+        internal static string Description_BarcodeService_ChangeBarcode {
+            get {
+                return ResourceManager.GetString("Description_BarcodeService_ChangeBarcode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document..
+        /// </summary>
+        internal static string Description_BarcodeService_ChangeBarcode_Document {
+            get {
+                return ResourceManager.GetString("Description_BarcodeService_ChangeBarcode_Document", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New barсode..
+        /// </summary>
+        internal static string Description_BarcodeService_ChangeBarcode_NewBarсode {
+            get {
+                return ResourceManager.GetString("Description_BarcodeService_ChangeBarcode_NewBarсode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Generate barcode..
+        /// </summary>
+        internal static string Description_BarcodeService_GenerateBarcode {
+            get {
+                return ResourceManager.GetString("Description_BarcodeService_GenerateBarcode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Generate barcode by date..
+        /// </summary>
+        internal static string Description_BarcodeService_GenerateBarcodeByDate {
+            get {
+                return ResourceManager.GetString("Description_BarcodeService_GenerateBarcodeByDate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document..
+        /// </summary>
+        internal static string Description_BarcodeService_GenerateBarcode_Document {
+            get {
+                return ResourceManager.GetString("Description_BarcodeService_GenerateBarcode_Document", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document date..
+        /// </summary>
+        internal static string Description_BarcodeService_GenerateBarcode_DocumentDate {
+            get {
+                return ResourceManager.GetString("Description_BarcodeService_GenerateBarcode_DocumentDate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to String..
+        /// </summary>
+        internal static string Description_BarcodeService_GenerateBarcode_String {
+            get {
+                return ResourceManager.GetString("Description_BarcodeService_GenerateBarcode_String", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can copy item type..
+        /// </summary>
+        internal static string Description_CanCopyItemType {
+            get {
+                return ResourceManager.GetString("Description_CanCopyItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Boolean..
+        /// </summary>
+        internal static string Description_CanCopyItemType_Boolean {
+            get {
+                return ResourceManager.GetString("Description_CanCopyItemType_Boolean", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can move item type..
+        /// </summary>
+        internal static string Description_CanMoveItemType {
+            get {
+                return ResourceManager.GetString("Description_CanMoveItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Boolean..
+        /// </summary>
+        internal static string Description_CanMoveItemType_Boolean {
+            get {
+                return ResourceManager.GetString("Description_CanMoveItemType_Boolean", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Moved item type..
+        /// </summary>
+        internal static string Description_CanMoveItemType_MovedItemType {
+            get {
+                return ResourceManager.GetString("Description_CanMoveItemType_MovedItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Target item type..
+        /// </summary>
+        internal static string Description_CanMoveItemType_TargetItemType {
+            get {
+                return ResourceManager.GetString("Description_CanMoveItemType_TargetItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can start business process..
+        /// </summary>
+        internal static string Description_CanStartBusinessProcess {
+            get {
+                return ResourceManager.GetString("Description_CanStartBusinessProcess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Boolean..
+        /// </summary>
+        internal static string Description_CanStartBusinessProcess_Boolean {
+            get {
+                return ResourceManager.GetString("Description_CanStartBusinessProcess_Boolean", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_CanStartBusinessProcess_Card {
+            get {
+                return ResourceManager.GetString("Description_CanStartBusinessProcess_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Error message..
+        /// </summary>
+        internal static string Description_CanStartBusinessProcess_ErrorMessage {
+            get {
+                return ResourceManager.GetString("Description_CanStartBusinessProcess_ErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Process settings..
+        /// </summary>
+        internal static string Description_CanStartBusinessProcess_ProcessSettings {
+            get {
+                return ResourceManager.GetString("Description_CanStartBusinessProcess_ProcessSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card kind..
+        /// </summary>
+        internal static string Description_CardKind {
+            get {
+                return ResourceManager.GetString("Description_CardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card kinds..
+        /// </summary>
+        internal static string Description_CardKinds {
+            get {
+                return ResourceManager.GetString("Description_CardKinds", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card type..
+        /// </summary>
+        internal static string Description_CardType {
+            get {
+                return ResourceManager.GetString("Description_CardType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Collection..
+        /// </summary>
+        internal static string Description_Collection {
+            get {
+                return ResourceManager.GetString("Description_Collection", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Complete children at task completion..
+        /// </summary>
+        internal static string Description_CompleteChildrenAtTaskCompletion {
+            get {
+                return ResourceManager.GetString("Description_CompleteChildrenAtTaskCompletion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Complete children task groups..
+        /// </summary>
+        internal static string Description_CompleteChildrenTaskGroups {
+            get {
+                return ResourceManager.GetString("Description_CompleteChildrenTaskGroups", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Completion main..
+        /// </summary>
+        internal static string Description_CompletionMain {
+            get {
+                return ResourceManager.GetString("Description_CompletionMain", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Completion parameters..
+        /// </summary>
+        internal static string Description_CompletionParameters {
+            get {
+                return ResourceManager.GetString("Description_CompletionParameters", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Copy item type..
+        /// </summary>
+        internal static string Description_CopyItemType {
+            get {
+                return ResourceManager.GetString("Description_CopyItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Base universal item type..
+        /// </summary>
+        internal static string Description_CopyItemType_BaseUniversalItemType {
+            get {
+                return ResourceManager.GetString("Description_CopyItemType_BaseUniversalItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Copied item type..
+        /// </summary>
+        internal static string Description_CopyItemType_CopiedItemType {
+            get {
+                return ResourceManager.GetString("Description_CopyItemType_CopiedItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Target item type..
+        /// </summary>
+        internal static string Description_CopyItemType_TargetItemType {
+            get {
+                return ResourceManager.GetString("Description_CopyItemType_TargetItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Copy link..
+        /// </summary>
+        internal static string Description_CopyLink {
+            get {
+                return ResourceManager.GetString("Description_CopyLink", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Creatable..
+        /// </summary>
+        internal static string Description_Creatable {
+            get {
+                return ResourceManager.GetString("Description_Creatable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default..
+        /// </summary>
+        internal static string Description_Default {
+            get {
+                return ResourceManager.GetString("Description_Default", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default attached files..
+        /// </summary>
+        internal static string Description_DefaultAttachedFiles {
+            get {
+                return ResourceManager.GetString("Description_DefaultAttachedFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default main file..
+        /// </summary>
+        internal static string Description_DefaultMainFile {
+            get {
+                return ResourceManager.GetString("Description_DefaultMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default main file is template..
+        /// </summary>
+        internal static string Description_DefaultMainFileIsTemplate {
+            get {
+                return ResourceManager.GetString("Description_DefaultMainFileIsTemplate", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default main file name..
+        /// </summary>
+        internal static string Description_DefaultMainFileName {
+            get {
+                return ResourceManager.GetString("Description_DefaultMainFileName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default main files..
+        /// </summary>
+        internal static string Description_DefaultMainFiles {
+            get {
+                return ResourceManager.GetString("Description_DefaultMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default message card kind..
+        /// </summary>
+        internal static string Description_DefaultMessageCardKind {
+            get {
+                return ResourceManager.GetString("Description_DefaultMessageCardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Default task card kind..
+        /// </summary>
+        internal static string Description_DefaultTaskCardKind {
+            get {
+                return ResourceManager.GetString("Description_DefaultTaskCardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Delegate to deputy..
+        /// </summary>
+        internal static string Description_DelegateToDeputy {
+            get {
+                return ResourceManager.GetString("Description_DelegateToDeputy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Depending on related tasks completion..
+        /// </summary>
+        internal static string Description_DependingOnRelatedTasksCompletion {
+            get {
+                return ResourceManager.GetString("Description_DependingOnRelatedTasksCompletion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Description..
+        /// </summary>
+        internal static string Description_Description {
+            get {
+                return ResourceManager.GetString("Description_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Direction..
+        /// </summary>
+        internal static string Description_Direction {
+            get {
+                return ResourceManager.GetString("Description_Direction", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Display field..
+        /// </summary>
+        internal static string Description_DisplayField {
+            get {
+                return ResourceManager.GetString("Description_DisplayField", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Display field section..
+        /// </summary>
+        internal static string Description_DisplayFieldSection {
+            get {
+                return ResourceManager.GetString("Description_DisplayFieldSection", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Display field type..
+        /// </summary>
+        internal static string Description_DisplayFieldType {
+            get {
+                return ResourceManager.GetString("Description_DisplayFieldType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Display type..
+        /// </summary>
+        internal static string Description_DisplayType {
+            get {
+                return ResourceManager.GetString("Description_DisplayType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document load source..
+        /// </summary>
+        internal static string Description_DocumentLoadSource {
+            get {
+                return ResourceManager.GetString("Description_DocumentLoadSource", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add additional file..
+        /// </summary>
+        internal static string Description_DocumentService_AddAdditionalFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AddAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add additional file by versioned..
+        /// </summary>
+        internal static string Description_DocumentService_AddAdditionalFileByVersioned {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AddAdditionalFileByVersioned", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add additional files..
+        /// </summary>
+        internal static string Description_DocumentService_AddAdditionalFiles {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AddAdditionalFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add main file..
+        /// </summary>
+        internal static string Description_DocumentService_AddMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AddMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add main file comment..
+        /// </summary>
+        internal static string Description_DocumentService_AddMainFileComment {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AddMainFileComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_AddMainFileComment_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AddMainFileComment_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_AddMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AddMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Add main files..
+        /// </summary>
+        internal static string Description_DocumentService_AddMainFiles {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AddMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File paths param..
+        /// </summary>
+        internal static string Description_DocumentService_AddMainFiles_FilePathsParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AddMainFiles_FilePathsParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_AdditionalFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AdditionalFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_AdditionalFiles_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AdditionalFiles_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Apply kind settings..
+        /// </summary>
+        internal static string Description_DocumentService_ApplyKindSettings {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_ApplyKindSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File name param..
+        /// </summary>
+        internal static string Description_DocumentService_AttachMainFile_FileNameParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_AttachMainFile_FileNameParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Base card signature param..
+        /// </summary>
+        internal static string Description_DocumentService_BaseCardSignatureParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_BaseCardSignatureParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can attach main file..
+        /// </summary>
+        internal static string Description_DocumentService_CanAttachMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanAttachMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CanAttachMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanAttachMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can cancel lock main file..
+        /// </summary>
+        internal static string Description_DocumentService_CanCancelLockMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanCancelLockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CanCancelLockMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanCancelLockMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can edit main file..
+        /// </summary>
+        internal static string Description_DocumentService_CanEditMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanEditMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CanEditMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanEditMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can lock main file..
+        /// </summary>
+        internal static string Description_DocumentService_CanLockMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanLockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Force unlock param..
+        /// </summary>
+        internal static string Description_DocumentService_CanLockMainFile_ForceUnlockParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanLockMainFile_ForceUnlockParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CanLockMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanLockMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can remove main file..
+        /// </summary>
+        internal static string Description_DocumentService_CanRemoveMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanRemoveMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CanRemoveMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanRemoveMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can remove main files..
+        /// </summary>
+        internal static string Description_DocumentService_CanRemoveMainFiles {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanRemoveMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CanRemoveMainFiles_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanRemoveMainFiles_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Can unlock main file..
+        /// </summary>
+        internal static string Description_DocumentService_CanUnlockMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanUnlockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CanUnlockMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CanUnlockMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Cancel lock main file..
+        /// </summary>
+        internal static string Description_DocumentService_CancelLockMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CancelLockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Check all main files signed..
+        /// </summary>
+        internal static string Description_DocumentService_CheckAllMainFilesSigned {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CheckAllMainFilesSigned", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CheckAllMainFilesSigned_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CheckAllMainFilesSigned_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Check main file signed..
+        /// </summary>
+        internal static string Description_DocumentService_CheckMainFileSigned {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CheckMainFileSigned", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CheckMainFileSigned_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CheckMainFileSigned_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Comment param..
+        /// </summary>
+        internal static string Description_DocumentService_CommentParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CommentParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Create document..
+        /// </summary>
+        internal static string Description_DocumentService_CreateDocument {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CreateDocument", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Create document with kind..
+        /// </summary>
+        internal static string Description_DocumentService_CreateDocumentWithKind {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CreateDocumentWithKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File path param..
+        /// </summary>
+        internal static string Description_DocumentService_CreateDocument_FilePathParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CreateDocument_FilePathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_CreateDocument_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_CreateDocument_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document files..
+        /// </summary>
+        internal static string Description_DocumentService_DocumentFiles {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DocumentFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document param..
+        /// </summary>
+        internal static string Description_DocumentService_DocumentParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DocumentParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download additional file..
+        /// </summary>
+        internal static string Description_DocumentService_DownloadAdditionalFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DownloadAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download additional file by path..
+        /// </summary>
+        internal static string Description_DocumentService_DownloadAdditionalFileByPath {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DownloadAdditionalFileByPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download file..
+        /// </summary>
+        internal static string Description_DocumentService_DownloadFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DownloadFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_DownloadFile_ReturnPath {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DownloadFile_ReturnPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download main file..
+        /// </summary>
+        internal static string Description_DocumentService_DownloadMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DownloadMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Download main file by path..
+        /// </summary>
+        internal static string Description_DocumentService_DownloadMainFileByPath {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DownloadMainFileByPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param..
+        /// </summary>
+        internal static string Description_DocumentService_DownloadMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DownloadMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_DownloadMainFile_ReturnPath {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_DownloadMainFile_ReturnPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Edit main file..
+        /// </summary>
+        internal static string Description_DocumentService_EditMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_EditMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param..
+        /// </summary>
+        internal static string Description_DocumentService_EditMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_EditMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export to html..
+        /// </summary>
+        internal static string Description_DocumentService_ExportToHtml {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_ExportToHtml", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export to html file..
+        /// </summary>
+        internal static string Description_DocumentService_ExportToHtmlFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_ExportToHtmlFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_ExportToHtmlFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_ExportToHtmlFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_ExportToHtml_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_ExportToHtml_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File param..
+        /// </summary>
+        internal static string Description_DocumentService_FileParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_FileParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Files param..
+        /// </summary>
+        internal static string Description_DocumentService_FilesParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_FilesParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to For version param..
+        /// </summary>
+        internal static string Description_DocumentService_ForVersionParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_ForVersionParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get additional file..
+        /// </summary>
+        internal static string Description_DocumentService_GetAdditionalFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_GetAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get additional files..
+        /// </summary>
+        internal static string Description_DocumentService_GetAdditionalFiles {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_GetAdditionalFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get files..
+        /// </summary>
+        internal static string Description_DocumentService_GetFiles {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_GetFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_GetFiles_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_GetFiles_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get main file..
+        /// </summary>
+        internal static string Description_DocumentService_GetMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_GetMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get main files..
+        /// </summary>
+        internal static string Description_DocumentService_GetMainFiles {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_GetMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Has edited main file..
+        /// </summary>
+        internal static string Description_DocumentService_HasEditedMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_HasEditedMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_HasEditedMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_HasEditedMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Has free main file..
+        /// </summary>
+        internal static string Description_DocumentService_HasFreeMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_HasFreeMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_HasFreeMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_HasFreeMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Has free main files..
+        /// </summary>
+        internal static string Description_DocumentService_HasFreeMainFiles {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_HasFreeMainFiles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_HasFreeMainFiles_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_HasFreeMainFiles_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Has locked main file..
+        /// </summary>
+        internal static string Description_DocumentService_HasLockedMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_HasLockedMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_HasLockedMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_HasLockedMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kind param..
+        /// </summary>
+        internal static string Description_DocumentService_KindParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_KindParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Level param..
+        /// </summary>
+        internal static string Description_DocumentService_LevelParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_LevelParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Lock main file..
+        /// </summary>
+        internal static string Description_DocumentService_LockMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_LockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Lock main file in temp..
+        /// </summary>
+        internal static string Description_DocumentService_LockMainFileInTemp {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_LockMainFileInTemp", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param..
+        /// </summary>
+        internal static string Description_DocumentService_LockMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_LockMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_LockMainFile_ReturnPath {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_LockMainFile_ReturnPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to New file name param..
+        /// </summary>
+        internal static string Description_DocumentService_NewFileNameParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_NewFileNameParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Remove additional file..
+        /// </summary>
+        internal static string Description_DocumentService_RemoveAdditionalFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_RemoveAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Remove main file..
+        /// </summary>
+        internal static string Description_DocumentService_RemoveMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_RemoveMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rename additional file..
+        /// </summary>
+        internal static string Description_DocumentService_RenameAdditionalFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_RenameAdditionalFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Rename main file..
+        /// </summary>
+        internal static string Description_DocumentService_RenameMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_RenameMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unlock main file..
+        /// </summary>
+        internal static string Description_DocumentService_UnlockMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_UnlockMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unlock main file by path..
+        /// </summary>
+        internal static string Description_DocumentService_UnlockMainFileByPath {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_UnlockMainFileByPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unlock main file by path with comment..
+        /// </summary>
+        internal static string Description_DocumentService_UnlockMainFileByPathWithComment {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_UnlockMainFileByPathWithComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unlock main file with comment..
+        /// </summary>
+        internal static string Description_DocumentService_UnlockMainFileWithComment {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_UnlockMainFileWithComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param..
+        /// </summary>
+        internal static string Description_DocumentService_UnlockMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_UnlockMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Result..
+        /// </summary>
+        internal static string Description_DocumentService_UnlockMainFile_Return {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_UnlockMainFile_Return", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Upload main file..
+        /// </summary>
+        internal static string Description_DocumentService_UploadMainFile {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_UploadMainFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee param..
+        /// </summary>
+        internal static string Description_DocumentService_UploadMainFile_EmployeeParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_UploadMainFile_EmployeeParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Path param..
+        /// </summary>
+        internal static string Description_DocumentService_UploadMainFile_PathParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_UploadMainFile_PathParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Versioned file card id param..
+        /// </summary>
+        internal static string Description_DocumentService_VersionedFileCardIdParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_VersionedFileCardIdParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Versioned file card param..
+        /// </summary>
+        internal static string Description_DocumentService_VersionedFileCardParam {
+            get {
+                return ResourceManager.GetString("Description_DocumentService_VersionedFileCardParam", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document signature..
+        /// </summary>
+        internal static string Description_DocumentSignature {
+            get {
+                return ResourceManager.GetString("Description_DocumentSignature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document unique attributes union type..
+        /// </summary>
+        internal static string Description_DocumentUniqueAttributesUnionType {
+            get {
+                return ResourceManager.GetString("Description_DocumentUniqueAttributesUnionType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee..
+        /// </summary>
+        internal static string Description_Employee {
+            get {
+                return ResourceManager.GetString("Description_Employee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee settings..
+        /// </summary>
+        internal static string Description_EmployeeSettings {
+            get {
+                return ResourceManager.GetString("Description_EmployeeSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Export..
+        /// </summary>
+        internal static string Description_Export {
+            get {
+                return ResourceManager.GetString("Description_Export", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Field alias..
+        /// </summary>
+        internal static string Description_FieldAlias {
+            get {
+                return ResourceManager.GetString("Description_FieldAlias", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Field id..
+        /// </summary>
+        internal static string Description_FieldId {
+            get {
+                return ResourceManager.GetString("Description_FieldId", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Field name..
+        /// </summary>
+        internal static string Description_FieldName {
+            get {
+                return ResourceManager.GetString("Description_FieldName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Fields..
+        /// </summary>
+        internal static string Description_Fields {
+            get {
+                return ResourceManager.GetString("Description_Fields", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File..
+        /// </summary>
+        internal static string Description_File {
+            get {
+                return ResourceManager.GetString("Description_File", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File name..
+        /// </summary>
+        internal static string Description_FileName {
+            get {
+                return ResourceManager.GetString("Description_FileName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get business processes to start..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToStart {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToStart", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Branch..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToStart_Branch {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToStart_Branch", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToStart_Card {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToStart_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Collection kinds card process..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToStart_CollectionKindsCardProcess {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToStart_CollectionKindsCardProcess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Operation..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToStart_Operation {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToStart_Operation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get business processes to stop..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToStop {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToStop", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToStop_Card {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToStop_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Collection kinds card process..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToStop_CollectionKindsCardProcess {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToStop_CollectionKindsCardProcess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get business processes to view..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToView {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToView", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToView_Card {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToView_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Collection kinds card process..
+        /// </summary>
+        internal static string Description_GetBusinessProcessesToView_CollectionKindsCardProcess {
+            get {
+                return ResourceManager.GetString("Description_GetBusinessProcessesToView_CollectionKindsCardProcess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Get user roles..
+        /// </summary>
+        internal static string Description_GetUserRoles {
+            get {
+                return ResourceManager.GetString("Description_GetUserRoles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_GetUserRoles_Card {
+            get {
+                return ResourceManager.GetString("Description_GetUserRoles_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Employee..
+        /// </summary>
+        internal static string Description_GetUserRoles_Employee {
+            get {
+                return ResourceManager.GetString("Description_GetUserRoles_Employee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Role model roles..
+        /// </summary>
+        internal static string Description_GetUserRoles_RoleModelRoles {
+            get {
+                return ResourceManager.GetString("Description_GetUserRoles_RoleModelRoles", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Group..
+        /// </summary>
+        internal static string Description_Group {
+            get {
+                return ResourceManager.GetString("Description_Group", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Group settings..
+        /// </summary>
+        internal static string Description_GroupSettings {
+            get {
+                return ResourceManager.GetString("Description_GroupSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Access checking service..
+        /// </summary>
+        internal static string Description_IAccessCheckingService {
+            get {
+                return ResourceManager.GetString("Description_IAccessCheckingService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Barcode service..
+        /// </summary>
+        internal static string Description_IBarcodeService {
+            get {
+                return ResourceManager.GetString("Description_IBarcodeService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Base universal service..
+        /// </summary>
+        internal static string Description_IBaseUniversalService {
+            get {
+                return ResourceManager.GetString("Description_IBaseUniversalService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Document service..
+        /// </summary>
+        internal static string Description_IDocumentService {
+            get {
+                return ResourceManager.GetString("Description_IDocumentService", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Image..
+        /// </summary>
+        internal static string Description_Image {
+            get {
+                return ResourceManager.GetString("Description_Image", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Inherited..
+        /// </summary>
+        internal static string Description_Inherited {
+            get {
+                return ResourceManager.GetString("Description_Inherited", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Initialize system info..
+        /// </summary>
+        internal static string Description_InitializeSystemInfo {
+            get {
+                return ResourceManager.GetString("Description_InitializeSystemInfo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_InitializeSystemInfo_Card {
+            get {
+                return ResourceManager.GetString("Description_InitializeSystemInfo_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card kind..
+        /// </summary>
+        internal static string Description_InitializeSystemInfo_CardKind {
+            get {
+                return ResourceManager.GetString("Description_InitializeSystemInfo_CardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Is operation allowed..
+        /// </summary>
+        internal static string Description_IsOperationAllowed {
+            get {
+                return ResourceManager.GetString("Description_IsOperationAllowed", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Boolean..
+        /// </summary>
+        internal static string Description_IsOperationAllowed_Boolean {
+            get {
+                return ResourceManager.GetString("Description_IsOperationAllowed_Boolean", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_IsOperationAllowed_Card {
+            get {
+                return ResourceManager.GetString("Description_IsOperationAllowed_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Operation..
+        /// </summary>
+        internal static string Description_IsOperationAllowed_Operation {
+            get {
+                return ResourceManager.GetString("Description_IsOperationAllowed_Operation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Item type..
+        /// </summary>
+        internal static string Description_ItemType {
+            get {
+                return ResourceManager.GetString("Description_ItemType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kind..
+        /// </summary>
+        internal static string Description_Kind {
+            get {
+                return ResourceManager.GetString("Description_Kind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kind settings..
+        /// </summary>
+        internal static string Description_KindSettings {
+            get {
+                return ResourceManager.GetString("Description_KindSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kind type..
+        /// </summary>
+        internal static string Description_KindType {
+            get {
+                return ResourceManager.GetString("Description_KindType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Label..
+        /// </summary>
+        internal static string Description_Label {
+            get {
+                return ResourceManager.GetString("Description_Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Labels..
+        /// </summary>
+        internal static string Description_Labels {
+            get {
+                return ResourceManager.GetString("Description_Labels", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Link type..
+        /// </summary>
+        internal static string Description_LinkType {
+            get {
+                return ResourceManager.GetString("Description_LinkType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Link variable..
+        /// </summary>
+        internal static string Description_LinkVariable {
+            get {
+                return ResourceManager.GetString("Description_LinkVariable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main document link types..
+        /// </summary>
+        internal static string Description_MainDocumentLinkTypes {
+            get {
+                return ResourceManager.GetString("Description_MainDocumentLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main documents invisible..
+        /// </summary>
+        internal static string Description_MainDocumentsInvisible {
+            get {
+                return ResourceManager.GetString("Description_MainDocumentsInvisible", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main files sorting..
+        /// </summary>
+        internal static string Description_MainFilesSorting {
+            get {
+                return ResourceManager.GetString("Description_MainFilesSorting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Main files view mode..
+        /// </summary>
+        internal static string Description_MainFilesViewMode {
+            get {
+                return ResourceManager.GetString("Description_MainFilesViewMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Operation signatures..
+        /// </summary>
+        internal static string Description_OperationSignatures {
+            get {
+                return ResourceManager.GetString("Description_OperationSignatures", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Order..
+        /// </summary>
+        internal static string Description_Order {
+            get {
+                return ResourceManager.GetString("Description_Order", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Output file name..
+        /// </summary>
+        internal static string Description_OutputFileName {
+            get {
+                return ResourceManager.GetString("Description_OutputFileName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parameter item setting..
+        /// </summary>
+        internal static string Description_ParameterItemSetting {
+            get {
+                return ResourceManager.GetString("Description_ParameterItemSetting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parent card kind..
+        /// </summary>
+        internal static string Description_ParentCardKind {
+            get {
+                return ResourceManager.GetString("Description_ParentCardKind", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Parent card type..
+        /// </summary>
+        internal static string Description_ParentCardType {
+            get {
+                return ResourceManager.GetString("Description_ParentCardType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Performing by any employee..
+        /// </summary>
+        internal static string Description_PerformingByAnyEmployee {
+            get {
+                return ResourceManager.GetString("Description_PerformingByAnyEmployee", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Performing by employee from list..
+        /// </summary>
+        internal static string Description_PerformingByEmployeeFromList {
+            get {
+                return ResourceManager.GetString("Description_PerformingByEmployeeFromList", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Performing by favorites..
+        /// </summary>
+        internal static string Description_PerformingByFavorites {
+            get {
+                return ResourceManager.GetString("Description_PerformingByFavorites", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Preview disabled..
+        /// </summary>
+        internal static string Description_PreviewDisabled {
+            get {
+                return ResourceManager.GetString("Description_PreviewDisabled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Properties..
+        /// </summary>
+        internal static string Description_Properties {
+            get {
+                return ResourceManager.GetString("Description_Properties", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Property name..
+        /// </summary>
+        internal static string Description_PropertyName {
+            get {
+                return ResourceManager.GetString("Description_PropertyName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Recall children mode..
+        /// </summary>
+        internal static string Description_RecallChildrenMode {
+            get {
+                return ResourceManager.GetString("Description_RecallChildrenMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Recall children task groups mode..
+        /// </summary>
+        internal static string Description_RecallChildrenTaskGroupsMode {
+            get {
+                return ResourceManager.GetString("Description_RecallChildrenTaskGroupsMode", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to References..
+        /// </summary>
+        internal static string Description_References {
+            get {
+                return ResourceManager.GetString("Description_References", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report document link types..
+        /// </summary>
+        internal static string Description_ReportDocumentLinkTypes {
+            get {
+                return ResourceManager.GetString("Description_ReportDocumentLinkTypes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report file required..
+        /// </summary>
+        internal static string Description_ReportFileRequired {
+            get {
+                return ResourceManager.GetString("Description_ReportFileRequired", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report invisible..
+        /// </summary>
+        internal static string Description_ReportInvisible {
+            get {
+                return ResourceManager.GetString("Description_ReportInvisible", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Report required..
+        /// </summary>
+        internal static string Description_ReportRequired {
+            get {
+                return ResourceManager.GetString("Description_ReportRequired", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Request comment..
+        /// </summary>
+        internal static string Description_RequestComment {
+            get {
+                return ResourceManager.GetString("Description_RequestComment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reset roles cache..
+        /// </summary>
+        internal static string Description_ResetRolesCache {
+            get {
+                return ResourceManager.GetString("Description_ResetRolesCache", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_ResetRolesCache_Card {
+            get {
+                return ResourceManager.GetString("Description_ResetRolesCache_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Role..
+        /// </summary>
+        internal static string Description_Role {
+            get {
+                return ResourceManager.GetString("Description_Role", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Role settings..
+        /// </summary>
+        internal static string Description_RoleSettings {
+            get {
+                return ResourceManager.GetString("Description_RoleSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Root category..
+        /// </summary>
+        internal static string Description_RootCategory {
+            get {
+                return ResourceManager.GetString("Description_RootCategory", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Routing type..
+        /// </summary>
+        internal static string Description_RoutingType {
+            get {
+                return ResourceManager.GetString("Description_RoutingType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Search word..
+        /// </summary>
+        internal static string Description_SearchWord {
+            get {
+                return ResourceManager.GetString("Description_SearchWord", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Search word settings..
+        /// </summary>
+        internal static string Description_SearchWordSettings {
+            get {
+                return ResourceManager.GetString("Description_SearchWordSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Section name..
+        /// </summary>
+        internal static string Description_SectionName {
+            get {
+                return ResourceManager.GetString("Description_SectionName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Section path..
+        /// </summary>
+        internal static string Description_SectionPath {
+            get {
+                return ResourceManager.GetString("Description_SectionPath", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sign attachments..
+        /// </summary>
+        internal static string Description_SignAttachments {
+            get {
+                return ResourceManager.GetString("Description_SignAttachments", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sign document..
+        /// </summary>
+        internal static string Description_SignDocument {
+            get {
+                return ResourceManager.GetString("Description_SignDocument", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Signature name..
+        /// </summary>
+        internal static string Description_SignatureName {
+            get {
+                return ResourceManager.GetString("Description_SignatureName", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Signed operations..
+        /// </summary>
+        internal static string Description_SignedOperations {
+            get {
+                return ResourceManager.GetString("Description_SignedOperations", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task auto completion type..
+        /// </summary>
+        internal static string Description_TaskAutoCompletionType {
+            get {
+                return ResourceManager.GetString("Description_TaskAutoCompletionType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task card kind responsible performer..
+        /// </summary>
+        internal static string Description_TaskCardKindResponsiblePerformer {
+            get {
+                return ResourceManager.GetString("Description_TaskCardKindResponsiblePerformer", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Task depending completion type..
+        /// </summary>
+        internal static string Description_TaskDependingCompletionType {
+            get {
+                return ResourceManager.GetString("Description_TaskDependingCompletionType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Tasks link type..
+        /// </summary>
+        internal static string Description_TasksLinkType {
+            get {
+                return ResourceManager.GetString("Description_TasksLinkType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Text..
+        /// </summary>
+        internal static string Description_Text {
+            get {
+                return ResourceManager.GetString("Description_Text", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Transformations..
+        /// </summary>
+        internal static string Description_Transformations {
+            get {
+                return ResourceManager.GetString("Description_Transformations", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unique attributes..
+        /// </summary>
+        internal static string Description_UniqueAttributes {
+            get {
+                return ResourceManager.GetString("Description_UniqueAttributes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unit..
+        /// </summary>
+        internal static string Description_Unit {
+            get {
+                return ResourceManager.GetString("Description_Unit", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Unit settings..
+        /// </summary>
+        internal static string Description_UnitSettings {
+            get {
+                return ResourceManager.GetString("Description_UnitSettings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Update business process active instances properties..
+        /// </summary>
+        internal static string Description_UpdateBusinessProcessActiveInstancesProperties {
+            get {
+                return ResourceManager.GetString("Description_UpdateBusinessProcessActiveInstancesProperties", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_UpdateBusinessProcessActiveInstancesProperties_Card {
+            get {
+                return ResourceManager.GetString("Description_UpdateBusinessProcessActiveInstancesProperties_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Update business process active instances variables..
+        /// </summary>
+        internal static string Description_UpdateBusinessProcessActiveInstancesVariables {
+            get {
+                return ResourceManager.GetString("Description_UpdateBusinessProcessActiveInstancesVariables", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Card..
+        /// </summary>
+        internal static string Description_UpdateBusinessProcessActiveInstancesVariables_Card {
+            get {
+                return ResourceManager.GetString("Description_UpdateBusinessProcessActiveInstancesVariables_Card", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Url link type..
+        /// </summary>
+        internal static string Description_UrlLinkType {
+            get {
+                return ResourceManager.GetString("Description_UrlLinkType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Versioning type..
+        /// </summary>
+        internal static string Description_VersioningType {
+            get {
+                return ResourceManager.GetString("Description_VersioningType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Warning about changing signed objects..
+        /// </summary>
+        internal static string Description_WarningAboutChangingSignedObjects {
+            get {
+                return ResourceManager.GetString("Description_WarningAboutChangingSignedObjects", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to With children..
+        /// </summary>
+        internal static string Description_WithChildren {
+            get {
+                return ResourceManager.GetString("Description_WithChildren", resourceCulture);
+            }
+        }
     }
 }
