@@ -1,10 +1,11 @@
 /*
  * Stand-in for the Windows system libraries that part 002 (CalleFen.Platform) calls: authz.dll,
  * advapi32.dll, cabinet.dll and kernel32.dll, and for the crypt32.dll and kernel32.dll functions of
- * part 006 (CalleFen.BackOffice.ObjectModel). This header holds the Windows types, constants and
+ * part 006 (CalleFen.BackOffice.ObjectModel), and for the user32.dll function of part 007
+ * (CalleFen.Platform.WinForms). This header holds the Windows types, constants and
  * security-descriptor helpers that the stand-in's files share. Mono maps the DLL names to this
  * library through the dllmap entries of CalleFen.Platform.dll.config (and of
- * CalleFen.BackOffice.ObjectModel.dll.config for 006).
+ * CalleFen.BackOffice.ObjectModel.dll.config for 006, CalleFen.Platform.WinForms.dll.config for 007).
  *
  * Win32 error codes go to errno: Mono's SetLastError=true reads errno after the call, so
  * Marshal.GetLastWin32Error() returns them.

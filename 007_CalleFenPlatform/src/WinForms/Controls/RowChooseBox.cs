@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
 using CalleFen.Platform.ObjectManager;
+using CalleFen.Platform.ObjectManager.Metadata;
 using CalleFen.Platform.ObjectManager.SearchModel;
 using CalleFen.Platform.WinForms.DataSource;
 
