@@ -6,6 +6,8 @@ using System.Security;
 using System.Security.Permissions;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.WinForms.DataSource.Design;
+using ReportParameter = CalleFen.Platform.ObjectManager.MethodParameter;
+using ReportParameterCollection = CalleFen.Platform.ObjectManager.MethodParameterCollection;
 
 namespace CalleFen.Platform.WinForms.DataSource
 {
