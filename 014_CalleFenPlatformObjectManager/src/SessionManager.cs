@@ -15,7 +15,7 @@ namespace CalleFen.Platform.ObjectManager
 	/// client's configuration file, and the connection string names the database (BaseName) and
 	/// the session settings (Compression, MinCompressSize, FileBlockSize, LocaleID).
 	/// </summary>
-	public sealed class SessionManager
+	public sealed partial class SessionManager
 	{
 		private static readonly XmlSerializer SettingsSerializer = new XmlSerializer(typeof(Settings));
 
