@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.ConfigModel;
 using CalleFen.Platform.ObjectManager.Metadata;
+using CardSection = CalleFen.Platform.ObjectManager.Metadata.Section;
 using CalleFen.Platform.ObjectManager.SearchModel;
 using CalleFen.Platform.ObjectManager.SystemCards;
 

@@ -285,6 +285,8 @@ namespace CalleFen.Platform.WinForms.Controls
 				{
 					// Uses the field, which the CardData check above has just filled.
 					cardData.SaveXml(ms);
+					// The XML is read back from the start of what was written.
+					ms.Position = 0;
 					if (compiledTransform != null)
 					{
 						using (XmlReader xr = XmlReader.Create(ms))

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using CalleFen.Platform.WinForms.DataSource.Design;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.Metadata;
+using CardSection = CalleFen.Platform.ObjectManager.Metadata.Section;
 
 namespace CalleFen.Platform.WinForms.DataSource
 {

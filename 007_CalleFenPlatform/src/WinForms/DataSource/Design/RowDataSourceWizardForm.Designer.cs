@@ -6,6 +6,7 @@ using System.Drawing;
 
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.Metadata;
+using CardSection = CalleFen.Platform.ObjectManager.Metadata.Section;
 using CalleFen.Platform.WinForms.Controls;
 using System.Collections.Generic;
 

@@ -1,0 +1,65 @@
+using System;
+using System.ComponentModel;
+using System.Linq;
+using CalleFen.Platform.WinForms.DataSource;
+using Xunit;
+
+namespace CalleFen.Platform.WinForms.Tests
+{
+	/// <summary>
+	/// The data sources as a form binds them: their lists of bindable items and the lists' sorting.
+	/// </summary>
+	public class DataSourceTests
+	{
+		private static readonly Guid NoteType = new Guid("{A0070000-0000-4000-8000-000000000001}");
+		private static readonly Guid ItemsSection = new Guid("{A0070000-0000-4000-8000-000000000020}");
+
+		/// <summary>The values of one property of the list's items, in the list's order.</summary>
+		private static object[] Values(IListSource source, string property)
+		{
+			IBindingList list = (IBindingList)source.GetList();
+			PropertyDescriptor descriptor = ((ITypedList)list).GetItemProperties(null)[property];
+			return list.Cast<object>().Select(item => descriptor.GetValue(item)).ToArray();
+		}
+
+		private static void Sort(IListSource source, string property, ListSortDirection direction)
+		{
+			IBindingList list = (IBindingList)source.GetList();
+			list.ApplySort(((ITypedList)list).GetItemProperties(null)[property], direction);
+		}
+
+		[Fact]
+		public void DataSourcesListCardsRowsAndViewRowsAsBindableItemsAndSortThem()
+		{
+			using (ServerSession server = new ServerSession())
+			{
+				SessionSource session = new SessionSource { Session = server.Session };
+
+				CardDataSource cards = new CardDataSource { SessionSource = session, CardTypeId = NoteType };
+				Assert.Equal(new object[] { "Delivery note", "Invoice 7" }, Values(cards, "Description"));
+				Sort(cards, "Description", ListSortDirection.Descending);
+				Assert.Equal(new object[] { "Invoice 7", "Delivery note" }, Values(cards, "Description"));
+
+#if ROW_DATA_SOURCE // the row data source waits for members of part 014 (see the project file)
+				RowDataSource rows = new RowDataSource { SessionSource = session, CardTypeId = CardTests.CategoryType, SectionTypeId = ItemsSection, FromDictionary = true };
+				Assert.Equal(new object[] { "Hardware", "Software" }, Values(rows, "Name"));
+				Sort(rows, "Name", ListSortDirection.Descending);
+				Assert.Equal(new object[] { "Software", "Hardware" }, Values(rows, "Name"));
+#endif
+
+				InfoRowDataSource viewRows = new InfoRowDataSource
+				{
+					SessionSource = session,
+					ViewSourceType = ViewSourceType.CardType,
+					ItemId = NoteType,
+					ViewQuery = "<ViewRequest Version='2'><Columns><Column Name='Subject' Alias='Subject' Type='unistring' /></Columns>" +
+						"<Elements><Element SectionTypeID='{A0070000-0000-4000-8000-000000000010}'><SectionFields>" +
+						"<SectionField Name='Subject' Alias='Subject' SectionAlias='Main' /></SectionFields></Element></Elements></ViewRequest>",
+				};
+				Assert.Equal(new object[] { "Bolts for March", "Payment due in April" }, Values(viewRows, "Subject"));
+				Sort(viewRows, "Subject", ListSortDirection.Descending);
+				Assert.Equal(new object[] { "Payment due in April", "Bolts for March" }, Values(viewRows, "Subject"));
+			}
+		}
+	}
+}
