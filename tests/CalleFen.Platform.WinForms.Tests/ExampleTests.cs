@@ -37,6 +37,8 @@ namespace CalleFen.Platform.WinForms.Tests
 				Assert.Equal(new[] { "Hardware", "Software" }, Texts(root.Nodes));
 				root.Nodes[0].Expand();
 				Assert.Equal(new[] { "Nuts", "Bolts" }, Texts(root.Nodes[0].Nodes));
+				root.Nodes[1].Expand();
+				Assert.Empty(root.Nodes[1].Nodes);
 
 				card.Wizard.Controls.OfType<Button>().Single(button => button.Text == "Next >").PerformClick();
 				Assert.Equal("Choose a category", card.Wizard.SelectedPage.Text);

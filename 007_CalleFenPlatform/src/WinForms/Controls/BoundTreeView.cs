@@ -884,7 +884,7 @@ namespace CalleFen.Platform.WinForms.Controls
 		private void OnBeforeTreeNodeExpand(object sender, TreeViewCancelEventArgs e)
 		{
 			BindableTreeNode node = (BindableTreeNode)e.Node;
-			// A null child list makes the wrapper constructor throw.
+			// Only nodes whose item has children are expandable (CreateTreeNode), so the list is set.
 			IHierarchyList list = node.BindingParent.GetChildren(node.Data);
 			TreeViewHierarchyList hierarchyList = new TreeViewHierarchyList(node, list);
 			hierarchyList.ListChanged += OnHierarchyListChanged;
@@ -1013,7 +1013,9 @@ namespace CalleFen.Platform.WinForms.Controls
 			BindableTreeNode node = new BindableTreeNode(OnBeforeTreeNodeExpand, parent);
 			node.Text = GetValue(item, parent);
 			node.Data = item;
-			node.EnsureExpandable();
+			// Only an item with children can be expanded: a leaf's list of children is null.
+			if (parent.HasChildren(item))
+				node.EnsureExpandable();
 			// As for the root, the event fires before the node is inserted into its parent's
 			// collection.
 			OnTreeNodeAdded(this, new TreeViewEventArgs(node));
