@@ -137,15 +137,21 @@ namespace CalleFen.Platform.ObjectManager
 			LockStatusEnum status;
 			string owner;
 			Session.Server.LockGetInfo(Session.Id, resourceId, out status, out owner);
-			return ToLockStatus(status);
+			return ToLockStatus(status, resourceId);
 		}
 
-		private static LockStatus ToLockStatus(LockStatusEnum status)
+		/// <summary>
+		/// The resources this session has checked out (LockSet with checkOut): the server tells only
+		/// whose lock it is, and the BackOffice services see their own check-out as CheckedOut.
+		/// </summary>
+		private readonly HashSet<Guid> checkedOut = new HashSet<Guid>();
+
+		private LockStatus ToLockStatus(LockStatusEnum status, Guid resourceId)
 		{
 			switch (status)
 			{
 				case LockStatusEnum.LockedByYou:
-					return LockStatus.OwnerLocked;
+					return checkedOut.Contains(resourceId) ? LockStatus.CheckedOut : LockStatus.OwnerLocked;
 				case LockStatusEnum.LockedByOtherUser:
 					return LockStatus.Locked;
 				default:
@@ -168,17 +174,20 @@ namespace CalleFen.Platform.ObjectManager
 			LockStatusEnum status;
 			string owner;
 			Session.Server.LockGetInfo(Session.Id, resourceId, out status, out owner);
-			return new LockableObject(resourceId, ToLockStatus(status), owner ?? String.Empty);
+			return new LockableObject(resourceId, ToLockStatus(status, resourceId), owner ?? String.Empty);
 		}
 
 		internal void PlaceLock(Guid resourceId, ResourceTypeEnum resourceType, Guid sectionId, Guid cardId, bool checkOut)
 		{
 			Session.Server.LockSet(Session.Id, resourceId, resourceType, sectionId, cardId, checkOut);
+			if (checkOut)
+				checkedOut.Add(resourceId);
 		}
 
 		internal void RemoveLock(Guid resourceId)
 		{
 			Session.Server.LockClear(Session.Id, resourceId, false);
+			checkedOut.Remove(resourceId);
 		}
 	}
 

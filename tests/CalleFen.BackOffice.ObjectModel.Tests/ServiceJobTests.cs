@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Xml.Linq;
 using CalleFen.BackOffice.CardLib.CardDefs;
 using CalleFen.BackOffice.Localization;
 using CalleFen.BackOffice.ObjectModel.Services.Entities;
@@ -12,8 +14,13 @@ using CalleFen.Platform.ObjectManager.SystemCards;
 using CalleFen.Platform.ObjectManager.Tests;
 using CalleFen.Platform.ObjectModel;
 using CalleFen.Stubs.BackOfficeExtension;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.CustomProperties;
+using DocumentFormat.OpenXml.Packaging;
+using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 using Xunit.Abstractions;
+using Wordprocessing = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace CalleFen.BackOffice.ObjectModel.Tests
 {
@@ -48,6 +55,10 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			foreach (string line in server.Log()) output.WriteLine(line);
 			context.Dispose();
 			server.Dispose();
+			// What a test answered is the state of its own database only.
+			foreach (string procedure in answered)
+				File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "ServicesDB", "procedures", procedure + ".xml"));
+			answered.Clear();
 			Directory.Delete(folder, true);
 		}
 
@@ -158,19 +169,108 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 				server.Calls("dvsys_binary_write_data").Last());
 		}
 
+		[Fact]
+		public void DocumentOfAKindGetsAMainFileCheckedOutAndInCommentedAndZipped()
+		{
+			IDocumentService documents = context.GetService<IDocumentService>();
+			NewCardsAre(CardDocument.ID);
+			KindsCardKind contract = context.GetObject<KindsCardKind>(Id(0x53));
+			Document document = documents.CreateDocument(null, contract, DocumentVersioningType.Auto);
+			Assert.Equal(new object[] { "Contract", "Clerk T." }, new object[] { document.SystemInfo.CardKind.Name, document.MainInfo.Author.DisplayName });
+
+			string terms = Path.Combine(folder, "Terms.txt");
+			File.WriteAllText(terms, "Delivery within 20 days.\n");
+			HoldFile(new byte[0], true, "Terms.txt");
+			DocumentFile main = documents.AddMainFile(document, terms);
+			context.AcceptChanges();
+			Assert.Equal(new object[] { DocumentFileType.Main, "Terms.txt" }, new object[] { main.FileType, main.FileName });
+
+			HoldFile(Encoding.UTF8.GetBytes("Delivery within 20 days.\n"), false, "Terms.txt");
+			string copy = documents.LockMainFile(document, main);
+			Answer("dvsys_lock_get_status", "<Output Name='LockStatus' Value='1' /><Output Name='OwnerName' Value='TEST\\clerk' />");
+			File.WriteAllText(copy, "Delivery within 10 days.\n");
+			File.SetLastWriteTime(copy, DateTime.Now.AddMinutes(1));
+			HoldFile(new byte[0], true, "Terms.txt");
+			Assert.True(documents.UnlockMainFile(document, main));
+			Assert.True(documents.AddMainFileComment(document, main, "Shorter delivery"));
+
+			Assert.Equal("2", main.VersionedFileCard.CurrentVersion.VersionString);
+			Assert.Equal("Shorter delivery", main.VersionedFileCard.Comments.Single().Comment);
+
+			string zip = Path.Combine(folder, "Contract.zip");
+			documents.ExportToZip(zip, new Dictionary<string, Stream> { { "Terms.txt", new MemoryStream(Encoding.UTF8.GetBytes("Delivery within 10 days.\n")) } });
+			using (ZipFile archive = new ZipFile(zip))
+			using (StreamReader entry = new StreamReader(archive.GetInputStream(archive.GetEntry("Terms.txt"))))
+				Assert.Equal("Delivery within 10 days.\n", entry.ReadToEnd());
+		}
+
+		[Fact]
+		public void DocumentsNameIsWrittenIntoTheCustomPropertiesOfItsOpenXmlMainFile()
+		{
+			IDocumentService documents = context.GetService<IDocumentService>();
+			Document document = context.GetObject<Document>(Contract);
+			string terms = Path.Combine(folder, "Terms.docx");
+			using (WordprocessingDocument word = WordprocessingDocument.Create(terms, WordprocessingDocumentType.Document))
+				word.AddMainDocumentPart().Document = new Wordprocessing.Document(new Wordprocessing.Body(new Wordprocessing.Paragraph(
+					new Wordprocessing.Run(new Wordprocessing.Text("Delivery within 20 days.")))));
+			HoldFile(new byte[0], true, "Terms.docx");
+			DocumentFile main = documents.AddMainFile(document, terms);
+			context.AcceptChanges();
+
+			// Opened for editing (a lock of the session), the file gets the document's properties and is saved as the next version.
+			HoldFile(File.ReadAllBytes(terms), false, "Terms.docx");
+			documents.EditMainFile(document, main);
+			Answer("dvsys_lock_get_status", "<Output Name='LockStatus' Value='1' /><Output Name='OwnerName' Value='TEST\\clerk' />");
+			HoldFile(new byte[0], true, "Terms.docx");
+			documents.SyncPropertiesToFile(document, main, new IDocumentPropertySetting[] { new PropertySetting("Title", CardDocument.MainInfo.ID, "Name") });
+
+			// The new version that was checked in is the file with the document's name in its properties.
+			string written = server.Calls("dvsys_binary_write_data").Last();
+			string hex = written.Substring(written.IndexOf("@Data=0x") + 8).Split(',')[0];
+			byte[] content = Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(i * 2, 2), 16)).ToArray();
+			using (WordprocessingDocument word = WordprocessingDocument.Open(new MemoryStream(content), false))
+			{
+				Assert.Equal("Delivery within 20 days.", word.MainDocumentPart.Document.Body.InnerText);
+				Assert.Equal("Supply contract", word.CustomFilePropertiesPart.Properties.Elements<CustomDocumentProperty>().Single(p => p.Name == "@Title").InnerText);
+			}
+			Assert.Equal("2", main.VersionedFileCard.CurrentVersion.VersionString);
+		}
+
+		/// <summary>A property of the document's file that takes a field of the card (the kind's settings hold them).</summary>
+		private sealed class PropertySetting : IDocumentPropertySetting
+		{
+			public PropertySetting(string name, Guid section, string field)
+			{
+				PropertyName = name;
+				Direction = DocumentPropertyDirection.Forward;
+				Sections = new Stack<Guid>(new[] { section });
+				FieldAlias = field;
+			}
+
+			public string PropertyName { get; set; }
+			public DocumentPropertyDirection Direction { get; set; }
+			public bool Collection { get; set; }
+			public Stack<Guid> Sections { get; private set; }
+			public string SectionName { get; set; }
+			public string FieldAlias { get; set; }
+			public string FieldName { get; set; }
+		}
+
 		/// <summary>
 		/// The stand-in keeps neither files nor file cursors: the file that the server holds, and the
 		/// cursor open on it (for reading its content, or for writing a new content), are written to the
 		/// database's answers before the server is asked for a file.
 		/// </summary>
-		private static void HoldFile(byte[] content, bool writing)
+		private static readonly HashSet<string> answered = new HashSet<string>();
+
+		private static void HoldFile(byte[] content, bool writing, string name = "File")
 		{
 			string binary = Id(0xF2).ToString("B");
 			Answer("dvsys_file_exists", "<Output Name='Exists' Value='1' />");
 			Answer("dvsys_file_get_info", "<ResultSet><Column Name='BinaryID' Type='guid' /><Column Name='Name' Type='nvarchar' />" +
 				"<Column Name='Ext' Type='nvarchar' /><Column Name='Size' Type='bigint' /><Column Name='ArchiveState' Type='tinyint' />" +
 				"<Column Name='OfflineState' Type='tinyint' /><Column Name='StorageState' Type='tinyint' /><Column Name='CreationDateTime' Type='datetime' />" +
-				"<Column Name='ChangeDateTime' Type='datetime' /><Row BinaryID='" + binary + "' Name='File' Ext='' Size='" + content.Length +
+				"<Column Name='ChangeDateTime' Type='datetime' /><Row BinaryID='" + binary + "' Name='" + name + "' Ext='" + Path.GetExtension(name) + "' Size='" + content.Length +
 				"' ArchiveState='0' OfflineState='0' StorageState='0' CreationDateTime='2026-03-02T09:30:00' ChangeDateTime='2026-03-02T09:30:00' /></ResultSet>");
 			Answer("dvsys_cursor_file_get_info", "<ResultSet><Column Name='Flags' Type='int' /><Column Name='FileID' Type='guid' />" +
 				"<Column Name='BinaryID' Type='guid' /><Column Name='Length' Type='bigint' /><Column Name='Misc' Type='bigint' /><Row Flags='" +
@@ -179,8 +279,23 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			Answer("dvsys_binary_read_data", "<ResultSet><Column Name='Data' Type='varbinary' /><Row Data='" + Convert.ToBase64String(content) + "' /></ResultSet>");
 		}
 
+		/// <summary>
+		/// The stand-in keeps no cards: the type of the cards a test makes (the server gives them their
+		/// ids) is the last answer, without conditions, of dvsys_card_get_type.
+		/// </summary>
+		private static void NewCardsAre(Guid cardTypeId)
+		{
+			string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "ServicesDB", "procedures", "dvsys_card_get_type.xml");
+			XDocument answers = XDocument.Load(file);
+			answers.Root.Elements("Answer").Where(a => !a.Elements("When").Any()).Remove();
+			answers.Root.Add(XElement.Parse("<Answer><Output Name='CardTypeID' Value='" + cardTypeId.ToString("B") +
+				"' /><Output Name='SDID' Value='{D1A0C1E0-0000-4000-8000-0000000000E1}' /></Answer>"));
+			answers.Save(file);
+		}
+
 		private static void Answer(string procedure, string answer)
 		{
+			answered.Add(procedure);
 			File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "ServicesDB", "procedures", procedure + ".xml"),
 				"<Procedure><Answer>" + answer + "</Answer></Procedure>");
 		}
