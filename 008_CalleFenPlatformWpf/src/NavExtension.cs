@@ -330,9 +330,12 @@ namespace CalleFen.Platform.Wpf
 
 		// INavPickerExtension
 
+		// The native host passes and takes SIDs as their string forms (an array of BSTRs in the
+		// VARIANT); the managed hooks work on SecurityIdentifier objects.
 		Object CalleFen.Platform.Interop.NativeMethods.INavPickerExtension.PickAccounts(int accountTypes)
 		{
-			return PickAccounts((NavPickerAccountTypes)accountTypes);
+			SecurityIdentifier[] sids = PickAccounts((NavPickerAccountTypes)accountTypes);
+			return sids != null ? SidsToStrings(sids) : null;
 		}
 
 		void CalleFen.Platform.Interop.NativeMethods.INavPickerExtension.LookupSids(Object accountSids, out Object accountNames, out Object commonNames, out Object accountTypes)
@@ -340,12 +343,13 @@ namespace CalleFen.Platform.Wpf
 			// The output arrays are created here with the input's length and passed to the
 			// override, which writes into them by position. Element i of each output belongs to
 			// SID i. Slots left unfilled keep null or the enum's zero value.
-			int len = ((SecurityIdentifier[])accountSids).Length;
+			SecurityIdentifier[] sids = StringsToSids((String[])accountSids);
+			int len = sids.Length;
 
 			accountNames = new String[len];
 			commonNames = new String[len];
 			accountTypes = new NavPickerAccountTypes[len];
-			LookupSids((SecurityIdentifier[])accountSids,
+			LookupSids(sids,
 				(String[])accountNames,
 				(String[])commonNames,
 				(NavPickerAccountTypes[])accountTypes);
@@ -357,13 +361,14 @@ namespace CalleFen.Platform.Wpf
 			// keyed by the position of each account name.
 			int len = ((String[])accountNames).Length;
 
-			accountSids = new SecurityIdentifier[len];
+			SecurityIdentifier[] sids = new SecurityIdentifier[len];
 			commonNames = new String[len];
 			accountTypes = new NavPickerAccountTypes[len];
 			LookupAccounts((String[])accountNames,
-				(SecurityIdentifier[])accountSids,
+				sids,
 				(String[])commonNames,
 				(NavPickerAccountTypes[])accountTypes);
+			accountSids = SidsToStrings(sids);
 		}
 
 		// INavPickerExtension2

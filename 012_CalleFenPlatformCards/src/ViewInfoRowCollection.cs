@@ -16,8 +16,9 @@ namespace CalleFen.Platform.Cards
 
 	/// <summary>
 	/// The rows of one view read from the server, as the grid shows them: every row of the source
-	/// collection wrapped once in a <see cref="ViewInfoRow"/>, cut to the current page on the client
-	/// when paging is on. Changing the page or the paging only needs a refresh of the grid's view.
+	/// collection wrapped in a <see cref="ViewInfoRow"/>, cut to the current page on the client
+	/// when paging is on. Changing the page or the paging only needs a refresh of the grid's view;
+	/// so does a row the source read again (<see cref="InfoRowCollection.UpdateRow"/>).
 	/// </summary>
 	public class ViewInfoRowCollection : IEnumerable<ViewInfoRow>
 	{
@@ -28,7 +29,7 @@ namespace CalleFen.Platform.Cards
 		private readonly bool hidePreview;
 		private readonly int pageSize;
 		private InfoRowCollection sourceCollection;
-		private List<ViewInfoRow> rows;
+		private Dictionary<InfoRow, ViewInfoRow> wrappers = new Dictionary<InfoRow, ViewInfoRow>();
 		private bool pagingEnabled;
 		private int pageCurrent;
 
@@ -75,11 +76,7 @@ namespace CalleFen.Platform.Cards
 					throw new ArgumentNullException("value");
 
 				this.sourceCollection = value;
-				this.rows = new List<ViewInfoRow>(value.Count);
-				foreach (InfoRow row in value)
-				{
-					this.rows.Add(new ViewInfoRow(row, this));
-				}
+				this.wrappers = new Dictionary<InfoRow, ViewInfoRow>();
 			}
 		}
 
@@ -192,7 +189,7 @@ namespace CalleFen.Platform.Cards
 		{
 			int first, count;
 			GetPageBounds(out first, out count);
-			return this.rows.GetRange(first, count).GetEnumerator();
+			return GetRows().GetRange(first, count).GetEnumerator();
 		}
 
 		IEnumerator IEnumerable.GetEnumerator()
@@ -204,17 +201,40 @@ namespace CalleFen.Platform.Cards
 
 		#region Private methods
 
+		/// <summary>
+		/// The source's rows as they stand now, each row kept in the wrapper it had before (a row
+		/// that UpdateRow put in place or took out gets or loses its wrapper here).
+		/// </summary>
+		private List<ViewInfoRow> GetRows()
+		{
+			var rows = new List<ViewInfoRow>(this.sourceCollection.Count);
+			var current = new Dictionary<InfoRow, ViewInfoRow>(this.sourceCollection.Count);
+			foreach (InfoRow row in this.sourceCollection)
+			{
+				ViewInfoRow wrapper;
+				if (!this.wrappers.TryGetValue(row, out wrapper))
+				{
+					wrapper = new ViewInfoRow(row, this);
+				}
+				current[row] = wrapper;
+				rows.Add(wrapper);
+			}
+			this.wrappers = current;
+			return rows;
+		}
+
 		private void GetPageBounds(out int first, out int count)
 		{
+			int total = this.sourceCollection.Count;
 			if (!this.pagingEnabled || this.pageSize <= 0)
 			{
 				first = 0;
-				count = this.rows.Count;
+				count = total;
 				return;
 			}
 
-			first = Math.Min(Math.Max(this.pageCurrent, 0) * this.pageSize, this.rows.Count);
-			count = Math.Min(this.pageSize, this.rows.Count - first);
+			first = Math.Min(Math.Max(this.pageCurrent, 0) * this.pageSize, total);
+			count = Math.Min(this.pageSize, total - first);
 		}
 
 		#endregion
