@@ -44,7 +44,8 @@ namespace CalleFen.Platform.ObjectManager
 
 		/// <summary>
 		/// The value of a field in the field's type, null for null; also the row's own values RowID,
-		/// InstanceID, ParentRowID, ParentTreeRowID (Guid, null when empty) and SysRowTimestamp (long).
+		/// InstanceID, ParentRowID, ParentTreeRowID (GUID text as the row XML has it, null when empty)
+		/// and SysRowTimestamp (long).
 		/// </summary>
 		public object this[string fieldName]
 		{
@@ -56,13 +57,13 @@ namespace CalleFen.Platform.ObjectManager
 				switch (fieldName.ToUpperInvariant())
 				{
 					case "ROWID":
-						return Id;
+						return ServerXml.GuidText(Id);
 					case "INSTANCEID":
-						return Card.Id;
+						return ServerXml.GuidText(Card.Id);
 					case "PARENTROWID":
-						return ParentRowId == Guid.Empty ? null : (object)ParentRowId;
+						return ParentRowId == Guid.Empty ? null : ServerXml.GuidText(ParentRowId);
 					case "PARENTTREEROWID":
-						return ParentTreeRowId == Guid.Empty ? null : (object)ParentTreeRowId;
+						return ParentTreeRowId == Guid.Empty ? null : ServerXml.GuidText(ParentTreeRowId);
 					case "SYSROWTIMESTAMP":
 						string timestamp = GetText(fieldName);
 						return timestamp == null ? null : (object)Int64.Parse(timestamp, CultureInfo.InvariantCulture);

@@ -13,7 +13,7 @@ namespace CalleFen.Platform.ObjectManager
 	/// The rows of one section of a card. For a subsection these are the rows under every row of its
 	/// parent section (<see cref="RowData.ChildSections"/> gives those of one parent row).
 	/// </summary>
-	public sealed class SectionData
+	public sealed partial class SectionData
 	{
 		private readonly List<RowData> rows = new List<RowData>();
 		private RowFieldCollection fields;
@@ -141,7 +141,7 @@ namespace CalleFen.Platform.ObjectManager
 		/// <summary>
 		/// The rows a section query (its XML) finds in this section of the card (SearchRows).
 		/// </summary>
-		public ReadOnlyCollection<RowData> FindRows(string sectionQueryXml)
+		public RowDataCollection FindRows(string sectionQueryXml)
 		{
 			string xml;
 			bool compressed;
@@ -154,7 +154,7 @@ namespace CalleFen.Platform.ObjectManager
 				if (row != null)
 					found.Add(row);
 			}
-			return found.AsReadOnly();
+			return new RowDataCollection(this, () => found, null);
 		}
 
 		/// <summary>Reads the section's rows again (CursorOpenSectionData).</summary>

@@ -35,6 +35,7 @@ namespace CalleFen.Platform.ObjectManager.Tests
 		/// <summary>The session settings a licensed login gives back (the settings the server keeps).</summary>
 		public const string Settings =
 			"<Settings><Setting Name='AccountName' Value='TEST\\clerk' Type='string' ReadOnly='1' />" +
+			"<Setting Name='LocaleID' Value='1033' Type='int' ReadOnly='0' />" +
 			"<Setting Name='FileBlockSize' Value='128' Type='int' ReadOnly='0' /></Settings>";
 
 		private readonly TdsServer server;

@@ -5,8 +5,13 @@ using System.Reflection;
 using System.Windows.Forms;
 using CalleFen.Platform.CardHost;
 using CalleFen.Platform.ObjectManager;
+using CalleFen.Platform.ObjectManager.Tests;
 using CalleFen.Stubs.Navigator;
 using Xunit;
+
+// Mono's WinForms drives every window through one display connection: the test classes show their
+// forms one after the other.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace CalleFen.Platform.WinForms.Tests
 {
@@ -73,7 +78,7 @@ namespace CalleFen.Platform.WinForms.Tests
 		[Fact]
 		public void CardControlLoadsActivatesShowsAMessageThroughItsFrameAndCloses()
 		{
-			using (ServerSession server = new ServerSession())
+			using (ServerSession server = new ServerSession("WinFormsDB"))
 			{
 				Navigator navigator = new Navigator(server.Session);
 				CardWindow window = navigator.ShowCard(CategoryType);
@@ -107,7 +112,7 @@ namespace CalleFen.Platform.WinForms.Tests
 		[Fact]
 		public void CardThatAnswersNoActionToClosingStaysOpen()
 		{
-			using (ServerSession server = new ServerSession())
+			using (ServerSession server = new ServerSession("WinFormsDB"))
 			{
 				CardWindow window = new Navigator(server.Session).ShowCard(CategoryType);
 				CategoryCard card = (CategoryCard)window.CardUI;

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using CalleFen.Examples.WinForms;
+using CalleFen.Platform.ObjectManager.Tests;
 using CalleFen.Platform.WinForms.Controls;
 using Xunit;
 
@@ -15,7 +16,7 @@ namespace CalleFen.Platform.WinForms.Tests
 		[Fact]
 		public void CardChooseBoxSearchesTheDescriptionsOfCardsForTheTypedText()
 		{
-			using (ServerSession server = new ServerSession())
+			using (ServerSession server = new ServerSession("WinFormsDB"))
 			{
 				NoteCard card = (NoteCard)Program.ShowNote(server.Session, Program.DefaultNoteId).CardUI;
 				TextBox text = card.Document.Controls.Cast<Control>().SelectMany(panel => panel.Controls.OfType<TextBox>()).Single();

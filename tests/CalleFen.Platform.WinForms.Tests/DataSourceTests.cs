@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
+using CalleFen.Platform.ObjectManager.Tests;
 using CalleFen.Platform.WinForms.DataSource;
 using Xunit;
 
@@ -31,7 +32,7 @@ namespace CalleFen.Platform.WinForms.Tests
 		[Fact]
 		public void DataSourcesListCardsRowsAndViewRowsAsBindableItemsAndSortThem()
 		{
-			using (ServerSession server = new ServerSession())
+			using (ServerSession server = new ServerSession("WinFormsDB"))
 			{
 				SessionSource session = new SessionSource { Session = server.Session };
 
@@ -40,12 +41,10 @@ namespace CalleFen.Platform.WinForms.Tests
 				Sort(cards, "Description", ListSortDirection.Descending);
 				Assert.Equal(new object[] { "Invoice 7", "Delivery note" }, Values(cards, "Description"));
 
-#if ROW_DATA_SOURCE // the row data source waits for members of part 014 (see the project file)
 				RowDataSource rows = new RowDataSource { SessionSource = session, CardTypeId = CardTests.CategoryType, SectionTypeId = ItemsSection, FromDictionary = true };
 				Assert.Equal(new object[] { "Hardware", "Software" }, Values(rows, "Name"));
 				Sort(rows, "Name", ListSortDirection.Descending);
 				Assert.Equal(new object[] { "Software", "Hardware" }, Values(rows, "Name"));
-#endif
 
 				InfoRowDataSource viewRows = new InfoRowDataSource
 				{

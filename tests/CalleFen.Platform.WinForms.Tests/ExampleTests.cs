@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using CalleFen.Examples.WinForms;
+using CalleFen.Platform.ObjectManager.Tests;
 using CalleFen.Stubs.Navigator;
 using Xunit;
 
@@ -21,7 +22,7 @@ namespace CalleFen.Platform.WinForms.Tests
 		[Fact]
 		public void NoteShowsItsDocumentTheCategoryTreeAndTheWizard()
 		{
-			using (ServerSession server = new ServerSession())
+			using (ServerSession server = new ServerSession("WinFormsDB"))
 			{
 				CardWindow window = Program.ShowNote(server.Session, Program.DefaultNoteId);
 				NoteCard card = Assert.IsType<NoteCard>(window.CardUI);

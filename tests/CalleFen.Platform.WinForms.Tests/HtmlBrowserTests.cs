@@ -5,6 +5,7 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Windows.Forms;
 using CalleFen.Platform.CardHost;
+using CalleFen.Platform.ObjectManager.Tests;
 using CalleFen.Platform.WinForms.Controls;
 using CalleFen.Stubs.Navigator;
 using Xunit;
@@ -67,7 +68,7 @@ namespace CalleFen.Platform.WinForms.Tests
 		[Fact]
 		public void HtmlBrowserTransformsTheXmlOfTheCardTheActiveCardNames()
 		{
-			using (ServerSession server = new ServerSession())
+			using (ServerSession server = new ServerSession("WinFormsDB"))
 			using (CategoryCard note = new CategoryCard())
 			using (Form form = new Form())
 			{

@@ -10,7 +10,7 @@ namespace CalleFen.Platform.ObjectManager.Metadata
 	/// <summary>
 	/// A section of a card type, as its card definition describes it.
 	/// </summary>
-	public sealed class Section
+	public sealed partial class Section
 	{
 		private FieldCollection fields;
 		private SectionCollection sections;

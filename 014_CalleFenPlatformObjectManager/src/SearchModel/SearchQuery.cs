@@ -9,7 +9,7 @@ using Schema = CalleFen.Platform.Xml.Schemas;
 namespace CalleFen.Platform.ObjectManager.SearchModel
 {
 	/// <summary>
-	/// A search of cards: queries by card type, each with queries of its sections. <see cref="GetXml"/>
+	/// A search of cards: queries by card type, each with queries of its sections. <see cref="GetXml()"/>
 	/// gives the &lt;Search&gt; document of the search schema, which the server (SearchCards) and
 	/// part 010's SearchQuery read.
 	/// </summary>
@@ -41,6 +41,15 @@ namespace CalleFen.Platform.ObjectManager.SearchModel
 
 		public string GetXml()
 		{
+			return GetXml(null, false);
+		}
+
+		/// <summary>
+		/// The search's XML, written with the settings given (null: indented UTF-16 text), without the
+		/// XML declaration when <paramref name="omitXmlDeclaration"/> is true.
+		/// </summary>
+		public string GetXml(XmlWriterSettings settings, bool omitXmlDeclaration)
+		{
 			Schema.Search schema = new Schema.Search
 			{
 				AllCards = AllCards,
@@ -66,7 +75,7 @@ namespace CalleFen.Platform.ObjectManager.SearchModel
 			}
 			if (AttributiveSearch.CardTypeQueries.Count > 0)
 				schema.AttributiveSearch = new Schema.SearchAttributiveSearch { CardTypeQuery = AttributiveSearch.CardTypeQueries.Select(q => q.ToSchema()).ToArray() };
-			return SectionQuery.Write(Serializer, schema, null, false);
+			return SectionQuery.Write(Serializer, schema, settings, omitXmlDeclaration);
 		}
 	}
 
