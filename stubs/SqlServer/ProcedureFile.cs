@@ -1,6 +1,7 @@
 // Part of the SQL Server stand-in (see Program.cs): the answers of a database's read procedures, kept
 // in procedures/<procedure name>.xml of its folder. The stand-in interprets no T-SQL: it gives the first
-// answer of the file whose <When> conditions all hold for the call's parameters.
+// answer of the file whose <When> conditions all hold for the call's parameters. A SQL batch is a call of
+// SQLBatch (procedures/SQLBatch.xml) whose one parameter, Text, is the batch's whole text.
 //
 //   <Procedure>
 //     <Answer>

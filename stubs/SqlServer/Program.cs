@@ -1,7 +1,7 @@
 // Stand-in for Microsoft SQL Server, the host behind SearchUtil (part 013) and the storage server (part
 // 011). It is no database engine: a small TDS listener on 127.0.0.1 that accepts a SQL login, answers the
-// read procedures that their jobs call from the files of its data folder (CardDatabase.cs,
-// ProcedureFile.cs), answers anything else with an empty result, NULL output values and return code 0,
+// read procedures (and the batches, by their whole text) that their jobs call from the files of its data
+// folder (CardDatabase.cs, ProcedureFile.cs), answers anything else with an empty result, NULL output values and return code 0,
 // and writes every login, batch and procedure call it receives, with its parameters, to its log.
 //
 //   mono SqlServerStandIn.exe <port> <data folder> [log file]

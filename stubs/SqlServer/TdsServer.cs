@@ -2,8 +2,9 @@
 // specification. It speaks TDS 7.4 without encryption: PRELOGIN is answered with ENCRYPT_NOT_SUP, so
 // the client must connect with Encrypt=false (SqlClient's default). LOGIN7 takes a SQL login (any user
 // and password) to a database of the data folder; Windows authentication is refused, as an untrusted
-// domain would be. SQL batches and RPC requests are logged and answered from CardDatabase; an RPC's output
-// parameters come back as RETURNVALUE tokens in the types the client declared.
+// domain would be. SQL batches and RPC requests are logged and answered from CardDatabase (a batch as a
+// call of SQLBatch with its text as the parameter Text); an RPC's output parameters come back as
+// RETURNVALUE tokens in the types the client declared.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -277,11 +278,25 @@ namespace CalleFen.Stubs.SqlServer
 
 		#region Requests
 
+		/// <summary>
+		/// Logs a batch and answers it as a call of SQLBatch whose one parameter, Text, is the batch's text
+		/// (procedures/SQLBatch.xml: the text compared whole, without its leading and trailing blanks).
+		/// </summary>
 		private byte[] Batch(byte[] message)
 		{
 			int start = BitConverter.ToInt32(message, 0); // ALL_HEADERS
-			server.Log(session + " BATCH " + Encoding.Unicode.GetString(message, start, message.Length - start));
-			return new TokenWriter().Done(0xFD, 0, 0).ToArray();
+			string text = Encoding.Unicode.GetString(message, start, message.Length - start);
+			server.Log(session + " BATCH " + text);
+			TokenWriter tokens = new TokenWriter();
+			ProcedureAnswer answer = database != null ? database.Answer("SQLBatch", new[] { new RpcParameter { Name = "Text", Value = text.Trim() } }) : null;
+			foreach (ResultSet result in answer != null ? answer.ResultSets : new List<ResultSet>())
+			{
+				tokens.ColMetadata(result.Columns);
+				foreach (object[] row in result.Rows)
+					tokens.Row(result.Columns, row);
+				tokens.Done(0xFD, DoneCount | DoneMore, result.Rows.Count);
+			}
+			return tokens.Done(0xFD, 0, 0).ToArray();
 		}
 
 		private byte[] Rpc(byte[] message)

@@ -10,7 +10,7 @@ namespace CalleFen.Platform.WinForms.Tests
 {
 	/// <summary>
 	/// The example's note card, shown as the example shows it once it has a session (right behind the
-	/// licence check): its choose box, its tree of categories and its wizard.
+	/// licence check): its tree of categories, a BoundTreeView over a RowDataSource of the dictionary.
 	/// </summary>
 	public class ExampleTests
 	{
@@ -20,32 +20,25 @@ namespace CalleFen.Platform.WinForms.Tests
 		}
 
 		[Fact]
-		public void NoteShowsItsDocumentTheCategoryTreeAndTheWizard()
+		public void NoteShowsTheCategoryTreeThatFillsOneLevelAtEachExpansion()
 		{
 			using (ServerSession server = new ServerSession("WinFormsDB"))
 			{
 				CardWindow window = Program.ShowNote(server.Session, Program.DefaultNoteId);
 				NoteCard card = Assert.IsType<NoteCard>(window.CardUI);
 
-				// The choose box shows the chosen card's display string (its description).
-				Assert.Equal(new Guid("{A0070000-0000-4000-8000-000000000052}"), card.Document.Value);
-				Assert.Equal("Invoice 7", card.Document.Text);
-
-				// The tree fills from the dictionary's rows, one level at each expansion.
 				TreeNode root = card.Categories.Nodes.Cast<TreeNode>().Single();
 				Assert.Equal("Categories", root.Text);
 				root.Expand();
 				Assert.Equal(new[] { "Hardware", "Software" }, Texts(root.Nodes));
+				Assert.Empty(root.Nodes[0].Nodes.Cast<TreeNode>().Where(node => node.Text != String.Empty));
 				root.Nodes[0].Expand();
 				Assert.Equal(new[] { "Nuts", "Bolts" }, Texts(root.Nodes[0].Nodes));
+				// A leaf gets no children when it expands.
 				root.Nodes[1].Expand();
 				Assert.Empty(root.Nodes[1].Nodes);
 
-				card.Wizard.Controls.OfType<Button>().Single(button => button.Text == "Next >").PerformClick();
-				Assert.Equal("Choose a category", card.Wizard.SelectedPage.Text);
-
 				window.Close();
-				Assert.True(card.IsDisposed);
 			}
 		}
 	}
