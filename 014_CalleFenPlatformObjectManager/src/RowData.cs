@@ -91,7 +91,7 @@ namespace CalleFen.Platform.ObjectManager
 			get
 			{
 				return new RowDataCollection(Section, () => Section.GetAllRows().Where(r => r.ParentTreeRowId == Id),
-					id => Section.CreateRow(id, ParentRowId, Id));
+					id => Section.CreateRow(Id, ParentRowId, id));
 			}
 		}
 

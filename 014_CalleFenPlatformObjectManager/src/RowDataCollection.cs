@@ -159,7 +159,7 @@ namespace CalleFen.Platform.ObjectManager
 			get
 			{
 				return new RowDataCollection(Section, () => Section.RowsOf(ParentRow.Id).Where(r => r.ParentTreeRowId == Guid.Empty),
-					id => Section.CreateRow(id, ParentRow.Id, Guid.Empty));
+					id => Section.CreateRow(Guid.Empty, ParentRow.Id, id));
 			}
 		}
 

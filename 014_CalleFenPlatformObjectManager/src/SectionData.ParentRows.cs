@@ -15,7 +15,7 @@ namespace CalleFen.Platform.ObjectManager
 			if (allLevels)
 				return new RowDataCollection(this, () => RowsOf(parentRowId), null);
 			return new RowDataCollection(this, () => RowsOf(parentRowId).Where(r => r.ParentTreeRowId == Guid.Empty),
-				id => CreateRow(id, parentRowId, Guid.Empty));
+				id => CreateRow(Guid.Empty, parentRowId, id));
 		}
 	}
 }

@@ -46,7 +46,7 @@ namespace CalleFen.Platform.ObjectManager
 			get
 			{
 				return new RowDataCollection(this, () => rows.Where(r => r.ParentTreeRowId == Guid.Empty),
-					id => CreateRow(id, Guid.Empty, Guid.Empty));
+					id => CreateRow(Guid.Empty, Guid.Empty, id));
 			}
 		}
 
@@ -98,11 +98,11 @@ namespace CalleFen.Platform.ObjectManager
 		/// <summary>Adds a row (RowCreate); a struct section that holds its row already refuses it.</summary>
 		public RowData CreateRow(Guid rowId)
 		{
-			return CreateRow(rowId, Guid.Empty, Guid.Empty);
+			return CreateRow(Guid.Empty, Guid.Empty, rowId);
 		}
 
 		/// <summary>Adds a row under a row of the parent section and/or a row of a tree (RowCreate).</summary>
-		public RowData CreateRow(Guid rowId, Guid parentRowId, Guid parentTreeRowId)
+		public RowData CreateRow(Guid parentTreeRowId, Guid parentRowId, Guid rowId)
 		{
 			if (rowId == Guid.Empty)
 				rowId = Guid.NewGuid();
