@@ -13,7 +13,7 @@ namespace CalleFen.Platform.ObjectManager
 	/// The rows of one section of a card. For a subsection these are the rows under every row of its
 	/// parent section (<see cref="RowData.ChildSections"/> gives those of one parent row).
 	/// </summary>
-	public sealed class SectionData
+	public sealed partial class SectionData
 	{
 		private readonly List<RowData> rows = new List<RowData>();
 		private RowFieldCollection fields;
@@ -46,7 +46,7 @@ namespace CalleFen.Platform.ObjectManager
 			get
 			{
 				return new RowDataCollection(this, () => rows.Where(r => r.ParentTreeRowId == Guid.Empty),
-					id => CreateRow(id, Guid.Empty, Guid.Empty));
+					id => CreateRow(Guid.Empty, Guid.Empty, id));
 			}
 		}
 
@@ -62,10 +62,10 @@ namespace CalleFen.Platform.ObjectManager
 			get { return fields ?? (fields = new RowFieldCollection(Type.Fields.Select(f => new RowField(f)))); }
 		}
 
-		/// <summary>Every row of the section, those of a tree at every level.</summary>
-		public ReadOnlyCollection<RowData> GetAllRows()
+		/// <summary>Every row of the section, those of a tree at every level (by index or by row id).</summary>
+		public RowDataCollection GetAllRows()
 		{
-			return rows.AsReadOnly();
+			return new RowDataCollection(this, () => rows, null);
 		}
 
 		public RowData GetRow(Guid rowId)
@@ -98,11 +98,11 @@ namespace CalleFen.Platform.ObjectManager
 		/// <summary>Adds a row (RowCreate); a struct section that holds its row already refuses it.</summary>
 		public RowData CreateRow(Guid rowId)
 		{
-			return CreateRow(rowId, Guid.Empty, Guid.Empty);
+			return CreateRow(Guid.Empty, Guid.Empty, rowId);
 		}
 
 		/// <summary>Adds a row under a row of the parent section and/or a row of a tree (RowCreate).</summary>
-		public RowData CreateRow(Guid rowId, Guid parentRowId, Guid parentTreeRowId)
+		public RowData CreateRow(Guid parentTreeRowId, Guid parentRowId, Guid rowId)
 		{
 			if (rowId == Guid.Empty)
 				rowId = Guid.NewGuid();
@@ -141,7 +141,7 @@ namespace CalleFen.Platform.ObjectManager
 		/// <summary>
 		/// The rows a section query (its XML) finds in this section of the card (SearchRows).
 		/// </summary>
-		public ReadOnlyCollection<RowData> FindRows(string sectionQueryXml)
+		public RowDataCollection FindRows(string sectionQueryXml)
 		{
 			string xml;
 			bool compressed;
@@ -154,7 +154,7 @@ namespace CalleFen.Platform.ObjectManager
 				if (row != null)
 					found.Add(row);
 			}
-			return found.AsReadOnly();
+			return new RowDataCollection(this, () => found, null);
 		}
 
 		/// <summary>Reads the section's rows again (CursorOpenSectionData).</summary>
