@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using System.Runtime.InteropServices;
 
+using CalleFen.Platform.StorageServer;
+
 namespace CalleFen.Platform.ObjectManager
 {
 	/// <summary>
@@ -12,10 +14,14 @@ namespace CalleFen.Platform.ObjectManager
 	/// </summary>
 	public static class ComFactory
 	{
-		/// <summary>The session whose pointer the host gives.</summary>
+		/// <summary>
+		/// The session whose pointer the host gives, for the caller to keep and dispose: it calls the
+		/// server through the server's <see cref="LocalProxy"/>, so its logout leaves the host's session open.
+		/// </summary>
 		public static UserSession GetUserSession(IntPtr session)
 		{
-			return FromIntPtr<UserSession>(session);
+			UserSession host = FromIntPtr<UserSession>(session);
+			return new Helpers.UserSessionImpl(InProcessApplication.CreateSessionProxy(host.Server, null, host.Id), host.Id, host.Properties);
 		}
 
 		/// <summary>The session the host gives as an object: the session itself or its pointer.</summary>

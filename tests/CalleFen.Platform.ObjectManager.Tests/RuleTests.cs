@@ -55,6 +55,17 @@ namespace CalleFen.Platform.ObjectManager.Tests
 		}
 
 		[Fact]
+		public void ASessionTakenFromItsPointerLeavesTheHostsSessionOpen()
+		{
+			// the host's own session, over the server itself: its logout would end the session
+			Helpers.UserSessionImpl host = new Helpers.UserSessionImpl(server.Application.CreateStorageServer(), server.Session.Id, server.Session.Properties);
+			UserSession borrowed = ComFactory.GetUserSession(host.ToIntPtr());
+			Assert.Equal(host.Id, borrowed.Id);
+			borrowed.Dispose();
+			Assert.NotNull(server.Application.AppState[server.Session.Id.ToString()]);
+		}
+
+		[Fact]
 		public void StoreErrorsHaveTheirCodes()
 		{
 			CardData card = server.Session.CardManager.GetCardData(JobTests.OrderA);
