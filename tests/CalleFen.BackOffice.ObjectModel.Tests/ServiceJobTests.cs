@@ -236,6 +236,64 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			Assert.Equal("2", main.VersionedFileCard.CurrentVersion.VersionString);
 		}
 
+		[Fact]
+		public void PartnerCompanyIsAddedWithAnEmployee()
+		{
+			IPartnersService partners = context.GetService<IPartnersService>();
+			PartnersCompany company = partners.AddNewUnit(null);
+			company.Name = "Northwind";
+			company.Type = PartnersCompanyType.Organization;
+			PartnersEmployee employee = partners.AddNewEmployee(company);
+			employee.FirstName = "Anna";
+			employee.LastName = "Smirnova";
+			context.AcceptChanges();
+
+			Guid companyId = context.GetObjectRef(company).Id;
+			Assert.Same(employee, partners.Get(context.GetObjectRef(employee).Id));
+			Assert.Same(company, employee.Unit);
+			string companyRow = Assert.Single(server.Calls("dvsp_row_create_" + RefPartners.Companies.ID.ToString("B").ToUpper()));
+			string employeeRow = Assert.Single(server.Calls("dvsp_row_create_" + RefPartners.Employees.ID.ToString("B").ToUpper()));
+			Assert.Contains("@InstanceID=" + RefPartners.ID, companyRow);
+			Assert.Contains("@RowID=" + companyId, companyRow);
+			Assert.Contains("@ParentRowID=" + companyId, employeeRow);
+			Assert.Contains("@Name=Northwind", Assert.Single(server.Calls("dvsp_row_set_data_" + RefPartners.Companies.ID.ToString("B").ToUpper())));
+			Assert.Contains("@FirstName=Anna, @LastName=Smirnova", Assert.Single(server.Calls("dvsp_row_set_data_" + RefPartners.Employees.ID.ToString("B").ToUpper())));
+		}
+
+		[Fact]
+		public void EmployeeAndUnitAreFound()
+		{
+			IStaffService staff = context.GetService<IStaffService>();
+			// The stand-in runs no T-SQL: what the search's temporary table holds is the answer of its last batch.
+			const string found = "SELECT DISTINCT [InstanceID] AS [RowID] FROM [dbo].[#dvsys_search]";
+			Answer("SQLBatch", "<When Parameter='Text' Value='" + found + "' /><ResultSet><Column Name='RowID' Type='guid' /><Row RowID='" + Clerk.ToString("B") + "' /></ResultSet>");
+			StaffEmployee clerk = staff.FindEmpoyeeByAccountName("TEST\\clerk");
+			Assert.Equal("Clerk T.", clerk.DisplayString);
+			Assert.Contains(server.Log(), c => c.Contains("FROM [dbo].[dvtable_" + RefStaff.Employees.ID.ToString("B").ToUpper() + "]") && c.Contains("[AccountName]") && c.Contains("@p0=TEST\\clerk"));
+
+			Answer("SQLBatch", "<When Parameter='Text' Value='" + found + "' /><ResultSet><Column Name='RowID' Type='guid' /><Row RowID='" + Id(0x12).ToString("B") + "' /></ResultSet>");
+			StaffUnit sales = staff.FindUnitByActiveDirectoryId("5a1e5000");
+			Assert.Equal("Sales", sales.Name);
+			Assert.Contains(server.Log(), c => c.Contains("FROM [dbo].[dvtable_" + RefStaff.Units.ID.ToString("B").ToUpper() + "]") && c.Contains("[ADsID]") && c.Contains("=5a1e5000"));
+		}
+
+		[Fact]
+		public void EmployeeIsLoadedFromTheDirectory()
+		{
+			using (DirectoryServer directory = new DirectoryServer())
+			{
+				IStaffService staff = context.GetService<IStaffService>();
+				StaffEmployee clerk = context.GetObject<StaffEmployee>(Clerk);
+				clerk.Unit.ADsPath = directory.EntryPath("ou=Sales,dc=test,dc=local");
+
+				List<string> loaded = staff.LoadEmployeeFromAD(clerk, "TEST\\clerk");
+
+				Assert.Contains("Email", loaded);
+				Assert.Equal(new object[] { "Tom", "Clerk", "Contracts desk", "tom.clerk@test.local", "+1 555 0100", "+1 555 0199" },
+					new object[] { clerk.FirstName, clerk.LastName, clerk.Comments, clerk.Email, clerk.Phone, clerk.MobilePhone });
+			}
+		}
+
 		/// <summary>A property of the document's file that takes a field of the card (the kind's settings hold them).</summary>
 		private sealed class PropertySetting : IDocumentPropertySetting
 		{
