@@ -294,6 +294,21 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			}
 		}
 
+		[Fact]
+		public void RoleModelAllowsAnOperationToARoleLinkedToItAndADenialWins()
+		{
+			IRoleModelService roleModel = context.GetService<IRoleModelService>();
+			KindsCardKind order = context.GetObject<KindsCardKind>(Id(0x54));
+			StatesState draft = context.GetObject<StatesState>(Id(0x61));
+			StatesOperation edit = context.GetObject<StatesOperation>(Id(0x62));
+			RoleModelRole author = context.GetObject<RoleModelRole>(Id(0x81));
+			RoleModelRole reader = context.GetObject<RoleModelRole>(Id(0x82));
+
+			Assert.Equal(RoleModelOperationStatus.Allowed, roleModel.GetOperationStatus(order, new[] { author }, draft, edit));
+			Assert.Equal(RoleModelOperationStatus.Denied, roleModel.GetOperationStatus(order, new[] { author, reader }, draft, edit));
+			Assert.Equal(RoleModelOperationStatus.NotAllowed, roleModel.GetOperationStatus(order, new RoleModelRole[0], draft, edit));
+		}
+
 		/// <summary>A property of the document's file that takes a field of the card (the kind's settings hold them).</summary>
 		private sealed class PropertySetting : IDocumentPropertySetting
 		{
