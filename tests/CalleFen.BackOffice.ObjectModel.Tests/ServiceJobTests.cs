@@ -309,6 +309,22 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			Assert.Equal(RoleModelOperationStatus.NotAllowed, roleModel.GetOperationStatus(order, new RoleModelRole[0], draft, edit));
 		}
 
+		[Fact]
+		public void KindGetsAScriptWhoseCodeIsStored()
+		{
+			const string code = "public class OrderScript { public int Run() { return 42; } }";
+			KindsCardKind order = context.GetObject<KindsCardKind>(Id(0x54));
+			ScriptingScript script = context.GetService<IScriptingService>().CreateScript(order, code, ScriptingLanguage.Csharp);
+			context.AcceptChanges();
+
+			Assert.Same(script, order.Script);
+			Assert.Equal(code, script.Code.Code);
+			string codeRow = Assert.Single(server.Calls("dvsp_row_set_data_" + RefScripting.ScriptCodes.ID.ToString("B").ToUpper()));
+			Assert.Contains("@Code=" + code, codeRow);
+			Assert.Contains("@Code=" + context.GetObjectRef(script.Code).Id, Assert.Single(server.Calls("dvsp_row_set_data_" + RefScripting.Scripts.ID.ToString("B").ToUpper())));
+			Assert.Contains("@Script=" + context.GetObjectRef(script).Id, Assert.Single(server.Calls("dvsp_row_set_data_" + RefKinds.CardKinds.ID.ToString("B").ToUpper())));
+		}
+
 		/// <summary>A property of the document's file that takes a field of the card (the kind's settings hold them).</summary>
 		private sealed class PropertySetting : IDocumentPropertySetting
 		{
