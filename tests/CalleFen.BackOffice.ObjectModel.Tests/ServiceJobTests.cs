@@ -59,6 +59,11 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			foreach (string procedure in answered)
 				File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "ServicesDB", "procedures", procedure + ".xml"));
 			answered.Clear();
+			foreach (KeyValuePair<string, string> file in held)
+				if (file.Value == null)
+					File.Delete(Procedure(file.Key));
+				else
+					File.WriteAllText(Procedure(file.Key), file.Value);
 			Directory.Delete(folder, true);
 		}
 
@@ -325,6 +330,55 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			Assert.Contains("@Script=" + context.GetObjectRef(script).Id, Assert.Single(server.Calls("dvsp_row_set_data_" + RefKinds.CardKinds.ID.ToString("B").ToUpper())));
 		}
 
+		[Fact]
+		public void TaskIsDelegatedAndCompletedAndItsAuthorGetsTheMail()
+		{
+			ITaskService tasks = context.GetService<ITaskService>();
+			IStateService states = context.GetService<IStateService>();
+			StaffEmployee clerk = context.GetObject<StaffEmployee>(Clerk);
+			StaffEmployee petrov = context.GetObject<StaffEmployee>(Id(0x14));
+			NewCardsAre(CardTask.ID);
+			Task task = tasks.CreateTask(context.GetObject<KindsCardKind>(Id(0x56)));
+			Stored(task);
+			Assert.Equal("Initialization", task.SystemInfo.State.DefaultName);
+
+			task.MainInfo.Name = "Check the contract";
+			task.MainInfo.Author = clerk;
+			task.Preset.AllowDelegateManual = true;
+			task.Preset.AllowDelegateToAnyEmployee = true;
+			context.AcceptChanges();
+			Assert.Contains("@Name=Check the contract", Assert.Single(server.Calls("dvsp_row_set_data_" + CardTask.MainInfo.ID.ToString("B").ToUpper())));
+
+			task.CurrentPerformers.Add(new TaskCurrentPerformer { Employee = clerk });
+			Allow(task, Task.DelegateOperation);
+			Assert.True(tasks.Delegate(task, new[] { petrov }, null, false, false, null));
+			Assert.Equal(new[] { petrov }, task.CurrentPerformers.Select(p => p.Employee));
+			Assert.Equal(new[] { petrov }, task.Delegates.Single().DelegatedTo.Select(d => d.Employee));
+			Assert.Equal(clerk, task.Delegates.Single().Performer);
+
+			BuiltInState done = tasks.CompleteTask(task, "Checked", petrov);
+			states.ChangeState(task, states.FindStateByBuiltIn(done, task));
+			Assert.Equal(new object[] { Task.CompletedState, "Completed", petrov, 100 },
+				new object[] { done, task.SystemInfo.State.DefaultName, task.MainInfo.CompletedUser, task.MainInfo.PercentCompleted });
+			Assert.Contains("@CompletedUser=" + Id(0x14), server.Calls("dvsp_row_set_data_" + CardTask.MainInfo.ID.ToString("B").ToUpper()).Last());
+
+			MailNotificationInfo mail = tasks.GetTaskCompletionMailNotificationInfo(task, "http://127.0.0.1/tasks/check");
+			Assert.Equal("clerk@test.local", mail.Email);
+			Assert.Contains("Check the contract", mail.Theme);
+			Assert.Contains("http://127.0.0.1/tasks/check", mail.Body);
+		}
+
+		/// <summary>
+		/// The operations the user may run on a card in its state come from the server's role model
+		/// (BackOfficeExtension.GetAccessInfo, not in this tree): the test gives that answer.
+		/// </summary>
+		private void Allow(BaseCard card, BuiltInOperation operation)
+		{
+			AccessInfo access = new AccessInfo();
+			access.Operations.Add(new AccessInfoOperation { OperationId = context.GetObjectRef(context.GetService<IStateService>().FindOperationByBuiltIn(operation, card)).Id, Result = AccessInfoOperationResult.Allowed });
+			context.GetService<IAccessCheckingService>().StoreAccessInfo(card, access);
+		}
+
 		/// <summary>A property of the document's file that takes a field of the card (the kind's settings hold them).</summary>
 		private sealed class PropertySetting : IDocumentPropertySetting
 		{
@@ -351,6 +405,55 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		/// database's answers before the server is asked for a file.
 		/// </summary>
 		private static readonly HashSet<string> answered = new HashSet<string>();
+
+		/// <summary>
+		/// The rows that a task the test made holds on the server once saved (the stand-in keeps no
+		/// rows): its main info, presets and system info (with its state), put before the database's
+		/// answers of their sections, places and values, which are given back on Dispose.
+		/// </summary>
+		private void Stored(Task task)
+		{
+			Guid cardId = context.GetObjectRef(task).Id;
+			Stored(CardTask.MainInfo.ID, cardId, context.GetObjectRef(task.MainInfo).Id);
+			Stored(CardTask.Presets.ID, cardId, context.GetObjectRef(task.Preset).Id);
+			Stored(CardTask.System.ID, cardId, context.GetObjectRef(task.SystemInfo).Id,
+				new XAttribute("State", context.GetObjectRef(task.SystemInfo.State).Id.ToString("B")), new XAttribute("Kind", context.GetObjectRef(task.SystemInfo.CardKind).Id.ToString("B")));
+			foreach (KeyValuePair<string, XElement> file in changed)
+				file.Value.Save(Procedure(file.Key));
+		}
+
+		private void Stored(Guid sectionId, Guid cardId, Guid rowId, params XAttribute[] cells)
+		{
+			string section = sectionId.ToString("B").ToUpper();
+			XElement rows = Held("dvsp_section_get_rows_data_" + section);
+			XElement set = new XElement("ResultSet", rows.Elements("Answer").Last().Element("ResultSet").Elements("Column"),
+				new XElement("Row", new XAttribute("RowID", rowId.ToString("B")), new XAttribute("SysRowTimestamp", 1), new XAttribute("InstanceID", cardId.ToString("B")), cells));
+			rows.AddFirst(new XElement("Answer", new XElement("When", new XAttribute("Parameter", "InstanceID"), new XAttribute("Value", cardId.ToString("B"))), set));
+			Held("dvsp_row_get_data_" + section).AddFirst(new XElement("Answer", new XElement("When", new XAttribute("Parameter", "RowID"), new XAttribute("Value", rowId.ToString("B"))), new XElement(set)));
+			Held("dvsp_row_get_info_" + section).AddFirst(XElement.Parse("<Answer><When Parameter='RowID' Value='" + rowId.ToString("B") + "' /><Output Name='InstanceID' Value='" + cardId.ToString("B") +
+				"' /><Output Name='ParentRowID' Value='" + Guid.Empty.ToString("B") + "' /><Output Name='ParentTreeRowID' Value='" + Guid.Empty.ToString("B") + "' /><Output Name='Timestamp' Value='1' /></Answer>"));
+		}
+
+		/// <summary>The answers of a procedure, kept as they were before the test changed them.</summary>
+		private XElement Held(string procedure)
+		{
+			XElement answers;
+			if (!changed.TryGetValue(procedure, out answers))
+			{
+				string file = Procedure(procedure);
+				held[procedure] = File.Exists(file) ? File.ReadAllText(file) : null;
+				changed[procedure] = answers = File.Exists(file) ? XElement.Load(file) : new XElement("Procedure");
+			}
+			return answers;
+		}
+
+		private readonly Dictionary<string, string> held = new Dictionary<string, string>();
+		private readonly Dictionary<string, XElement> changed = new Dictionary<string, XElement>();
+
+		private static string Procedure(string procedure)
+		{
+			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "ServicesDB", "procedures", procedure + ".xml");
+		}
 
 		private static void HoldFile(byte[] content, bool writing, string name = "File")
 		{
