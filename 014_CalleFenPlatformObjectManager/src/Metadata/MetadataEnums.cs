@@ -74,5 +74,13 @@ namespace CalleFen.Platform.ObjectManager.Metadata
 		NonSearchable = 0x08,
 		FolderCard = 0x100,
 		NonDeletable = 0x2000,
+		/// <summary>
+		/// Kinds of card types that the settings pages (part 004) leave out of their lists or pick
+		/// out; bits above the definition's, which no card definition sets.
+		/// </summary>
+		Default = 0x00010000,
+		Document = 0x00020000,
+		Group = 0x00040000,
+		System = 0x00080000,
 	}
 }
