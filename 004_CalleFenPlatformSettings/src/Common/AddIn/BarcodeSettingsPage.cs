@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using CalleFen.Platform.Cards.Constants;
+using CalleFen.Platform.Cards.Extensibility;
 using CalleFen.Platform.Cards.Extensibility.UI;
 using CalleFen.Platform.CardHost;
 using CalleFen.Platform.WinForms;

@@ -6,7 +6,6 @@ using CalleFen.Platform.Cards.Session;
 using CalleFen.Platform.Cards.Session.ObjectModel;
 using CalleFen.Platform.WinForms;
 using CalleFen.Platform.WinForms.Controls;
-using CardDocument = CalleFen.Platform.Cards.Session.ObjectModel.CardDocument;
 using CalleFen.Platform.WinForms.ObjectModel;
 
 namespace CalleFen.Platform.Settings.Common.AddIn

@@ -10,7 +10,6 @@ using CalleFen.Platform.WinForms;
 using CalleFen.Platform.WinForms.Controls;
 using CalleFen.Platform.WinForms.ObjectModel;
 using CalleFen.Platform.Cards.ObjectModel.SettingsCard;
-using CardDocument = CalleFen.Platform.Cards.Session.ObjectModel.CardDocument;
 
 namespace CalleFen.Platform.Settings.Common.AddIn
 {
@@ -32,10 +31,10 @@ namespace CalleFen.Platform.Settings.Common.AddIn
             parentCollection = fileSizeRestrictions;
             // Both choosers read the staff directory: the department from its units section, the
             // exclusive group from its alternate hierarchy section.
-            cbDepartment.CardTypeId = Constants.RefStaff.ID;
-            cbDepartment.SectionTypeId = Constants.RefStaff.Units.ID;
-            cbGroup.CardTypeId = Constants.RefStaff.ID;
-            cbGroup.SectionTypeId = Constants.RefStaff.AlternateHierarchy.ID;
+            cbDepartment.CardTypeId = Cards.Constants.RefStaff.ID;
+            cbDepartment.SectionTypeId = Cards.Constants.RefStaff.Units.ID;
+            cbGroup.CardTypeId = Cards.Constants.RefStaff.ID;
+            cbGroup.SectionTypeId = Cards.Constants.RefStaff.AlternateHierarchy.ID;
 
             RefreshControls();
         }

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using CalleFen.Platform.CardHost;
+using ConvertHelper = CalleFen.Platform.Interop.ConvertHelper;
 using CalleFen.Platform.ObjectManager.Metadata;
 
 namespace CalleFen.Platform.Settings.Navigator.AddIn

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using CalleFen.Platform.Cards.Extensibility;
 using CalleFen.Platform.Cards.Extensibility.UI;
 using CalleFen.Platform.CardHost;
+using ConvertHelper = CalleFen.Platform.Interop.ConvertHelper;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.Metadata;
 
