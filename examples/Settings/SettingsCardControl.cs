@@ -70,9 +70,9 @@ namespace CalleFen.Examples.Settings
 			base.OnCardActivated(e);
 			if (Extensions != null)
 				return;
-			// The changes are kept until OK or Apply saves them in one batch.
-			if (!ReadOnly)
-				CardData.BeginUpdate();
+			// The changes are kept until OK or Apply saves them in one batch; read-only, until the window
+			// drops them on closing.
+			CardData.BeginUpdate();
 			Extensions = LoadExtensions();
 			foreach (Extension extension in Extensions)
 				Tree.Nodes.Add(CreateTreeNode(extension.Node));

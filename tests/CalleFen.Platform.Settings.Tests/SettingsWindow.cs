@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -78,33 +79,49 @@ namespace CalleFen.Platform.Settings.Tests
 			return Server.Calls("dvsp_row_create_" + SettingsSection).Concat(Server.Calls("dvsp_row_set_data_" + SettingsSection)).ToArray();
 		}
 
+		/// <summary>Every item of a property grid (its categories and properties, at every level).</summary>
+		public static IEnumerable<GridItem> GridItems(PropertyGrid grid)
+		{
+			GridItem root = grid.SelectedGridItem;
+			while (root.Parent != null)
+				root = root.Parent;
+			Stack<GridItem> items = new Stack<GridItem>(new[] { root });
+			while (items.Count > 0)
+			{
+				GridItem item = items.Pop();
+				yield return item;
+				foreach (GridItem child in item.GridItems)
+					items.Push(child);
+			}
+		}
+
 		public static T Find<T>(Control parent, string name) where T : Control
 		{
 			return (T)parent.Controls.Find(name, true).Single();
 		}
 
 		/// <summary>
-		/// Runs <paramref name="show"/>, which opens a modal window, and hands that window to
+		/// Runs <paramref name="show"/>, which opens modal windows, and hands each to
 		/// <paramref name="handle"/> once it is up (from a timer of the modal window's message loop).
 		/// </summary>
 		public static void WithModal(Action show, Action<Form> handle)
 		{
-			Form[] before = Application.OpenForms.Cast<Form>().ToArray();
+			List<Form> seen = Application.OpenForms.Cast<Form>().ToList();
 			Exception failure = null;
 			Timer timer = new Timer { Interval = 50 };
 			timer.Tick += (sender, e) =>
 			{
-				Form modal = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && !before.Contains(f));
+				Form modal = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && !seen.Contains(f));
 				if (modal == null)
 					return;
-				timer.Stop();
+				seen.Add(modal);
 				try
 				{
 					handle(modal);
 				}
 				catch (Exception ex)
 				{
-					failure = ex;
+					failure = failure ?? ex;
 					modal.Close();
 				}
 			};
@@ -118,7 +135,7 @@ namespace CalleFen.Platform.Settings.Tests
 				timer.Dispose();
 			}
 			if (failure != null)
-				throw new Exception("Handling the modal window failed.", failure);
+				throw new Exception("Handling a modal window failed.", failure);
 		}
 
 		/// <summary>The caption and text of a message box (Mono's keeps its text in a field).</summary>
