@@ -146,5 +146,47 @@ namespace CalleFen.Platform.Settings.Tests
 				Assert.Contains(settings.SettingWrites(), w => w.Contains("@RowID=" + SettingsWindow.Id(0x408)) && w.EndsWith("@Value=1"));
 			}
 		}
+	
+		[Fact]
+		public void BarcodePrintRuleRemovedIsDeletedWithItsGroupAndOneCancelledIsNotKept()
+		{
+			using (SettingsWindow settings = new SettingsWindow())
+			{
+				Control page = settings.Open("Common settings", "Barcode");
+				ListView rules = SettingsWindow.Find<ListView>(page, "lvBarcodePrint");
+				ToolStripItem[] buttons = SettingsWindow.Find<ToolStrip>(page, "toolStripBarcodePrint").Items.Cast<ToolStripItem>().ToArray();
+				SettingsWindow.WithModal(buttons[0].PerformClick, dialog => SettingsWindow.Find<Button>(dialog, "cmdCancel").PerformClick());
+				Assert.Equal(1, rules.Items.Count);
+
+				rules.Items[0].Selected = true;
+				string question = null;
+				SettingsWindow.WithModal(buttons[2].PerformClick, box => question = SettingsWindow.Answer(box, "Yes"));
+				Assert.Equal("Common settings: Remove the rules selected?", question);
+				Assert.Empty(rules.Items);
+
+				settings.Card.ApplyButton.PerformClick();
+				string[] deleted = settings.Server.Calls("dvsp_row_delete_" + SettingsWindow.GroupsSection);
+				Assert.Contains(deleted, c => c.Contains("@RowID=" + SettingsWindow.Id(0x204)));
+				string cancelled = Assert.Single(settings.Server.Calls("dvsp_row_create_" + SettingsWindow.GroupsSection), c => c.Contains("@ParentTreeRowID=" + SettingsWindow.Id(0x203)));
+				Assert.Equal(2, deleted.Length);
+				Assert.Empty(settings.SettingWrites().Where(w => w.Contains("BarcodePrintSettingName")));
+			}
+		}
+
+		[Fact]
+		public void CancelledAdvancedDialogReadsTheScannerSettingsBack()
+		{
+			using (SettingsWindow settings = new SettingsWindow())
+			{
+				ScannerSettings scanner = (ScannerSettings)((IPropertyObjectHolder)settings.Node("Common settings", "Scanner")).PropertyObject;
+				LinkLabel advanced = settings.Card.TaskPanel.Controls.OfType<LinkLabel>().Single();
+				SettingsWindow.WithModal(() => ((TaskAction)advanced.Tag).PerformClick(), dialog =>
+				{
+					scanner.UseTwain = true;
+					dialog.CancelButton.PerformClick();
+				});
+				Assert.False(scanner.UseTwain);
+			}
+		}
 	}
 }

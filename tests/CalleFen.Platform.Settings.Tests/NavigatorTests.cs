@@ -36,6 +36,8 @@ namespace CalleFen.Platform.Settings.Tests
 				// The property pages of the other nodes.
 				PropertyGrid cards = ((ExtensionPropertyPage)settings.Open("Navigator", "Cards")).PropertyGrid;
 				Assert.True(((CardsSettings)cards.SelectedObject).OpenReadOnlyByDefault);
+				// A default of another type than its property's is not taken.
+				Assert.Null(((CardsSettings)cards.SelectedObject).PreCacheCardTypes);
 				Assert.IsType<FoldersSettings>(((ExtensionPropertyPage)settings.Open("Navigator", "Folders")).PropertyGrid.SelectedObject);
 				Assert.IsType<FeedbackSettings>(((ExtensionPropertyPage)settings.Open("Navigator", "Feedback")).PropertyGrid.SelectedObject);
 				PropertyGrid additional = ((ExtensionPropertyPage)settings.Open("Navigator", "Additional")).PropertyGrid;

@@ -70,7 +70,7 @@ namespace CalleFen.Platform.Cards.Extensibility
 			{
 				ExtensionNode next = nodes.Pop();
 				if (next.CreatedPage != null)
-					next.CreatedPage.ApplyPageChanges();
+					next.CreatedPage.Apply();
 				if (next.ChildrenCreated)
 					foreach (ExtensionNode child in next.Nodes)
 						nodes.Push(child);

@@ -20,17 +20,12 @@ namespace CalleFen.Platform.Cards.Extensibility.UI
 		/// <summary>Applies the page's changes (as the window's OK and Apply do).</summary>
 		public void Apply()
 		{
-			ApplyPageChanges();
+			ApplyChanges();
 		}
 
 		internal void InitializePage(ExtensionNode extensionNode)
 		{
 			Initialize(extensionNode);
-		}
-
-		internal void ApplyPageChanges()
-		{
-			ApplyChanges();
 		}
 
 		/// <summary>Binds the page to its node; a page builds its controls here.</summary>
