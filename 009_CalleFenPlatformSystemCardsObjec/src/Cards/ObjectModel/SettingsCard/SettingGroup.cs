@@ -84,12 +84,6 @@ namespace CalleFen.Platform.Cards.ObjectModel.SettingsCard
 			get { return Row.ChildSections[Ids.Settings.ID].Rows; }
 		}
 
-		/// <summary>The names of the group's settings.</summary>
-		public IEnumerable<string> SettingNames
-		{
-			get { return Settings.Select(r => r.GetString("Name")); }
-		}
-
 		/// <summary>
 		/// The value of a setting as its type reads it (int, bool, Guid, double or string); null when
 		/// the group has no such setting or its value is null.
