@@ -229,9 +229,6 @@ namespace CalleFen.Platform.ObjectManager
 			operation.Attributes["SectionTypeID"] = ServerXml.GuidText(Section.Id);
 			operation.Attributes["RowID"] = ServerXml.GuidText(Id);
 			operation.Fields[fieldName] = text;
-			// A variant field is written with the type of its value.
-			if (Section.Type.Fields.Contains(fieldName) && Section.Type.Fields[fieldName].Type == FieldType.Variant)
-				operation.Fields[VariantTypePrefix + fieldName] = values[VariantTypePrefix + fieldName] = FieldTypes.GetVariantType(type);
 			Card.Write(operation, () => Session.Server.RowSetData(Session.Id, Section.Id, Id, GetRowXml(operation.Fields)));
 		}
 

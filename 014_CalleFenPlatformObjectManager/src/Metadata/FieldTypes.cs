@@ -125,30 +125,6 @@ namespace CalleFen.Platform.ObjectManager.Metadata
 			}
 		}
 
-		/// <summary>The XDR type name of a variant field's value of the type (the server's names).</summary>
-		public static string GetVariantType(FieldType type)
-		{
-			switch (GetValueType(type).Name)
-			{
-				case "Int32":
-					return "i4";
-				case "Boolean":
-					return "boolean";
-				case "DateTime":
-					return "dateTime";
-				case "Guid":
-					return "uuid";
-				case "Double":
-					return "r8";
-				case "Decimal":
-					return "number";
-				case "Byte[]":
-					return "bin.base64";
-				default:
-					return "string";
-			}
-		}
-
 		/// <summary>The text of a value in a row attribute; null for null.</summary>
 		public static string Format(object value, FieldType type)
 		{

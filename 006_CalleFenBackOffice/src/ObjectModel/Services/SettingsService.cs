@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
@@ -7,6 +8,7 @@ using CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting;
 using CalleFen.Platform.Cards.ObjectModel;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectModel;
+using SettingsCard = CalleFen.Platform.Cards.ObjectModel.SettingsCard;
 
 namespace CalleFen.BackOffice.ObjectModel.Services
 {
@@ -16,13 +18,13 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 	/// </summary>
 	internal sealed class SettingsService : ContextService, ISettingsService
 	{
-		private SettingsCard settings;
+		private ReadOnlyCollection<SettingsCard.ExtensionInfo> settings;
 
 		/// <summary>
 		/// Loaded on first use and cached; stays null and is retried next time while no user
 		/// session is available.
 		/// </summary>
-		private SettingsCard Settings
+		private ReadOnlyCollection<SettingsCard.ExtensionInfo> Settings
 		{
 			get
 			{
@@ -30,7 +32,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				{
 					var session = Context.GetService<UserSession>();
 					if (session != null)
-						settings = new SettingsCard(session.CardManager.GetDictionaryData(CalleFen.Platform.Cards.Constants.SettingsCard.ID));
+						settings = SettingsCard.ExtensionInfo.FromSettingsCard(session.CardManager.GetDictionaryData(CalleFen.Platform.Cards.Constants.SettingsCard.ID));
 				}
 				return settings;
 			}
@@ -118,7 +120,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		/// </summary>
 		T ISettingsService.GetPropertyObject<T>(string extensionTypeName, string groupName)
 		{
-			var extension = Settings.Extensions.FirstOrDefault(e => e.TypeName.ToUpperInvariant() == extensionTypeName.ToUpperInvariant());
+			var extension = Settings.FirstOrDefault(e => e.TypeName.ToUpperInvariant() == extensionTypeName.ToUpperInvariant());
 			if (extension != null)
 			{
 				var group = extension.SettingGroups.FirstOrDefault(g => g.Name == groupName);
