@@ -1,19 +1,8 @@
 using System;
-using System.Collections.Generic;
-using System.Collections.Specialized;
-using System.Data.SqlClient;
-using System.IO;
-using System.Linq;
-using System.Net;
-using System.Reflection;
-using System.Runtime.Serialization;
 using System.Security.Principal;
-using System.Text.RegularExpressions;
-using CalleFen.Platform.ObjectManager;
-using CalleFen.Platform.Security.AccessControl;
 using CalleFen.Platform.StorageServer;
 using CalleFen.Platform.StorageServer.Database;
-using CalleFen.Stubs.SqlServer;
+using CalleFen.Platform.StorageServer.Tests;
 
 namespace CalleFen.Platform.ObjectManager.Tests
 {
@@ -26,11 +15,8 @@ namespace CalleFen.Platform.ObjectManager.Tests
 	/// </summary>
 	internal sealed class ServerSession : IDisposable
 	{
-		/// <summary>The database of the stand-in's data folder (ClientDB, or the system cards' SystemDB).</summary>
-		public readonly string BaseName;
-
 		/// <summary>The session's user: the SID that the test database's descriptors grant.</summary>
-		public static readonly SecurityIdentifier UserSid = new SecurityIdentifier("S-1-5-21-100-200-300-1001");
+		public static readonly SecurityIdentifier UserSid = ServerFixture.UserSid;
 
 		/// <summary>The session settings a licensed login gives back (the settings the server keeps).</summary>
 		public const string Settings =
@@ -38,10 +24,7 @@ namespace CalleFen.Platform.ObjectManager.Tests
 			"<Setting Name='LocaleID' Value='1033' Type='int' ReadOnly='0' />" +
 			"<Setting Name='FileBlockSize' Value='128' Type='int' ReadOnly='0' /></Settings>";
 
-		private readonly TdsServer server;
-		public readonly string LogFile = Path.GetTempFileName();
-		public readonly string ConnectionString;
-		public readonly InProcessApplication Application;
+		private readonly ServerFixture fixture;
 		public readonly UserSession Session;
 
 		public ServerSession()
@@ -51,89 +34,49 @@ namespace CalleFen.Platform.ObjectManager.Tests
 
 		public ServerSession(string baseName)
 		{
-			BaseName = baseName;
-			server = new TdsServer(IPAddress.Loopback, 0, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data"), LogFile);
-			server.Start();
-			ConnectionString = new SqlConnectionStringBuilder
-			{
-				DataSource = "127.0.0.1," + server.Port,
-				InitialCatalog = BaseName,
-				UserID = "sa",
-				Password = "secret",
-				Encrypt = false,
-			}.ToString();
+			fixture = new ServerFixture(baseName);
 
-			NameValueCollection databases = new NameValueCollection();
-			databases[BaseName] = ConnectionString;
-			NameValueCollection settings = new NameValueCollection();
-			settings["DefaultBaseName"] = BaseName;
-			settings["StorePageInDatabase"] = "true";
-			Application = new InProcessApplication(settings, databases, null);
+			DatabaseParameters database = fixture.OpenDatabase();
+			SessionParameters session = fixture.CreateSession(database, UserRoles.User);
+			Application.AppState["Database_" + BaseName] = database;
+			Application.AppState[session.SessionID.ToString()] = session;
 
-			Guid sessionId = StartSession();
 			SessionManager manager = SessionManager.CreateInstance();
 			manager.Connect("ConnectAddress=127.0.0.1;BaseName=" + BaseName, Application);
-			Session = manager.CreateSession(sessionId, Settings);
+			Session = manager.CreateSession(session.SessionID, Settings);
+		}
+
+		/// <summary>The database of the stand-in's data folder (ClientDB, or the system cards' SystemDB).</summary>
+		public string BaseName
+		{
+			get { return fixture.BaseName; }
+		}
+
+		public string ConnectionString
+		{
+			get { return fixture.ConnectionString; }
+		}
+
+		public InProcessApplication Application
+		{
+			get { return fixture.Application; }
 		}
 
 		public void Dispose()
 		{
-			server.Dispose();
-			File.Delete(LogFile);
+			fixture.Dispose();
 		}
 
 		/// <summary>The calls the stand-in has logged so far; a batch may take several lines.</summary>
 		public string[] Log()
 		{
-			List<string> entries = new List<string>();
-			foreach (string line in File.ReadAllLines(LogFile))
-			{
-				if (Regex.IsMatch(line, @"^\d{4}-\d\d-\d\d \d\d:\d\d:\d\d\.\d{3} ") || entries.Count == 0)
-					entries.Add(line);
-				else
-					entries[entries.Count - 1] += "\n" + line;
-			}
-			return entries.ToArray();
+			return fixture.Log();
 		}
 
 		/// <summary>The logged calls of a procedure.</summary>
 		public string[] Calls(string procedure)
 		{
-			return Log().Where(l => l.Contains(" RPC " + procedure + " ") || l.EndsWith(" RPC " + procedure)).ToArray();
-		}
-
-		/// <summary>
-		/// The database parameters as ApplicationHelper makes them, with no personal licences, and the
-		/// temporary session of a null SessionSettings: its user's security context is made from the
-		/// user's SID (the constructor would take the caller's Windows token, which Mono's
-		/// WindowsIdentity does not have, and the roles from the user's groups, which Mono cannot map;
-		/// the test gives the role User). Both go into the host's state as ApplicationHelper puts them.
-		/// </summary>
-		private Guid StartSession()
-		{
-			DatabaseParameters database = (DatabaseParameters)Activator.CreateInstance(typeof(DatabaseParameters), BindingFlags.NonPublic | BindingFlags.Instance, null,
-				new object[] { Application, BaseName, ConnectionString, true, 10000, 0 }, null);
-			SecurityContext context = database.SecurityManager.CreateSecurityContext(UserSid);
-			UserInfo user = (UserInfo)Activator.CreateInstance(typeof(UserInfo), BindingFlags.NonPublic | BindingFlags.Instance, null,
-				new object[] { new WindowsPrincipal(WindowsIdentity.GetCurrent()), context }, null);
-			Set(user, "userRoles", UserRoles.User);
-
-			SessionParameters session = (SessionParameters)FormatterServices.GetUninitializedObject(typeof(SessionParameters));
-			Set(session, "application", (IApplication)Application);
-			Set(session, "baseParams", database);
-			Set(session, "m_sessionID", Guid.NewGuid());
-			Set(session, "m_temporary", true);
-			Set(session, "m_user", user);
-			typeof(SessionParameters).GetMethod("SetDefaultSettings", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(session, null);
-
-			Application.AppState["Database_" + BaseName] = database;
-			Application.AppState[session.SessionID.ToString()] = session;
-			return session.SessionID;
-		}
-
-		private static void Set(object target, string field, object value)
-		{
-			target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(target, value);
+			return fixture.Calls(procedure);
 		}
 	}
 }

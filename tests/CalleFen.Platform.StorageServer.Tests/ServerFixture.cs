@@ -12,20 +12,19 @@ using System.Text.RegularExpressions;
 using CalleFen.Platform.Security.AccessControl;
 using CalleFen.Platform.StorageServer;
 using CalleFen.Platform.StorageServer.Database;
-using CalleFen.Platform.StorageServer.Helpers;
 using CalleFen.Stubs.SqlServer;
 
 namespace CalleFen.Platform.StorageServer.Tests
 {
 	/// <summary>
-	/// The SQL Server stand-in on a free port with the test database StorageDB (Data/StorageDB), and the
-	/// server's state for it as the code makes it behind the licence check: the database parameters (which
-	/// take the licence's personal-licence count, 0 here) and a temporary session, the one a null
-	/// SessionSettings gives.
+	/// The SQL Server stand-in on a free port with a test database of Data (StorageDB unless one is named),
+	/// the storage server's host for it, and the server's state for it as the code makes it behind the
+	/// licence check: the database parameters (which take the licence's personal-licence count, 0 here)
+	/// and a temporary session, the one a null SessionSettings gives. The client's tests link this file.
 	/// </summary>
 	internal sealed class ServerFixture : IDisposable
 	{
-		public const string BaseName = "StorageDB";
+		public readonly string BaseName;
 
 		/// <summary>
 		/// The test classes run one after the other: the first encryption of a connection string makes
@@ -42,7 +41,13 @@ namespace CalleFen.Platform.StorageServer.Tests
 		public readonly InProcessApplication Application;
 
 		public ServerFixture()
+			: this("StorageDB")
 		{
+		}
+
+		public ServerFixture(string baseName)
+		{
+			BaseName = baseName;
 			server = new TdsServer(IPAddress.Loopback, 0, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data"), LogFile);
 			server.Start();
 			ConnectionString = new SqlConnectionStringBuilder
@@ -55,7 +60,7 @@ namespace CalleFen.Platform.StorageServer.Tests
 			}.ToString();
 
 			NameValueCollection databases = new NameValueCollection();
-			databases[BaseName] = EncryptHelper.Encrypt(ConnectionString);
+			databases[BaseName] = ConnectionString;
 			NameValueCollection settings = new NameValueCollection();
 			settings["DefaultBaseName"] = BaseName;
 			settings["StorePageInDatabase"] = "true";
@@ -95,17 +100,25 @@ namespace CalleFen.Platform.StorageServer.Tests
 		/// </summary>
 		public DatabaseParameters OpenDatabase()
 		{
-			return new DatabaseParameters(Application, BaseName, ConnectionString, true, 10000, 0);
+			return (DatabaseParameters)Activator.CreateInstance(typeof(DatabaseParameters), BindingFlags.NonPublic | BindingFlags.Instance, null,
+				new object[] { Application, BaseName, ConnectionString, true, 10000, 0 }, null);
+		}
+
+		/// <summary>The temporary session of <see cref="CreateSession"/>, with its request started.</summary>
+		public SessionRequest StartSession(DatabaseParameters database, UserRoles roles)
+		{
+			return (SessionRequest)typeof(SessionParameters).GetMethod("StartRequest", BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(CreateSession(database, roles), null);
 		}
 
 		/// <summary>
-		/// The temporary session that SessionParameters' constructor makes for null settings, with its
-		/// request started. Its user's security context is made from the user's SID: the constructor would
-		/// make it from the Windows token of the caller, which Mono's WindowsIdentity does not have, and
-		/// would take the roles from the names of the user's groups, which Mono cannot map; the test gives
-		/// the roles. Everything else is the constructor's own code (SetDefaultSettings).
+		/// The temporary session that SessionParameters' constructor makes for null settings. Its user's
+		/// security context is made from the user's SID: the constructor would make it from the Windows
+		/// token of the caller, which Mono's WindowsIdentity does not have, and would take the roles from
+		/// the names of the user's groups, which Mono cannot map; the test gives the roles. Everything else
+		/// is the constructor's own code (SetDefaultSettings).
 		/// </summary>
-		public SessionRequest StartSession(DatabaseParameters database, UserRoles roles)
+		public SessionParameters CreateSession(DatabaseParameters database, UserRoles roles)
 		{
 			SecurityContext context = database.SecurityManager.CreateSecurityContext(UserSid);
 			UserInfo user = (UserInfo)Activator.CreateInstance(typeof(UserInfo), BindingFlags.NonPublic | BindingFlags.Instance, null,
@@ -119,7 +132,7 @@ namespace CalleFen.Platform.StorageServer.Tests
 			Set(session, "m_temporary", true);
 			Set(session, "m_user", user);
 			typeof(SessionParameters).GetMethod("SetDefaultSettings", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(session, null);
-			return session.StartRequest();
+			return session;
 		}
 
 		private static void Set(object target, string field, object value)
