@@ -2,18 +2,25 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using CalleFen.BackOffice.CardLib.CardDefs;
 using CalleFen.BackOffice.ObjectModel.Controls;
+using CalleFen.BackOffice.ObjectModel.Services.Entities;
+using CalleFen.Platform.IO;
+using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectModel;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Packaging;
 using Xunit;
+using Wordprocessing = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace CalleFen.BackOffice.ObjectModel.Tests
 {
 	/// <summary>
-	/// The jobs of the BackOffice object model on the context that ContextFactory's registrations build over a
-	/// session of the storage server (BackOfficeServer), against the SQL Server stand-in's BackOffice test database.
+	/// The jobs of the BackOffice object model on the context that ContextFactory builds over a session of the
+	/// storage server (BackOfficeServer), against the SQL Server stand-in's BackOffice test database.
 	/// </summary>
 	public sealed class BackOfficeJobTests : IDisposable
 	{
@@ -172,6 +179,58 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			view.LoadSettings("<TableControlViewSettings><CardId>" + Contract + "</CardId><LayoutPropertyId>" + ReceiversProperty + "</LayoutPropertyId></TableControlViewSettings>");
 			TableControlContent content = TableControlView.DeserializeViewData(view.GetViewData(null));
 			Assert.Equal(new[] { "Petrov I.", "Smirnova A." }, content.Rows.Select(r => r.Values.Single(v => v.FieldAlias == CardDocument.ReceiversStaff.ReceiverStaff).Value));
+		}
+
+		[Fact]
+		public void FilesViewShowsTheMainAndAdditionalFilesWithTheirCheckOut()
+		{
+			var view = new FilesControlView { Session = server.Server.Session, ObjectContext = Context };
+			view.ViewSettings.CardId = Contract;
+			view.LoadSettings(view.SaveSettings());
+
+			var content = (FileControlContent)view.DeserializeData(view.GetViewData(null));
+			FileControlItem main = Assert.Single(content.MainFiles);
+			FileControlItem prices = Assert.Single(content.AdditionalFiles);
+			Assert.Equal(new object[] { "Contract.docx", 20480L, LockStatus.Locked, "TEST\\petrov", "Petrov I.", new DateTime(2026, 3, 6, 10, 15, 0) },
+				new object[] { main.FileName, main.LongFileSize, main.LockStatus, main.LockOwner, main.CheckOutUserName, main.CheckOutDate });
+			Assert.Equal(new object[] { "Prices.xlsx", 512L, LockStatus.NotLocked, null },
+				new object[] { prices.FileName, prices.LongFileSize, prices.LockStatus, prices.CheckOutUserName });
+		}
+
+		[Fact]
+		public void DocumentFieldsAreReadFromAndWrittenToTheCustomPropertiesOfItsFile()
+		{
+			string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".docx");
+			try
+			{
+				using (WordprocessingDocument word = WordprocessingDocument.Create(file, WordprocessingDocumentType.Document))
+					word.AddMainDocumentPart().Document = new Wordprocessing.Document(new Wordprocessing.Body());
+				var written = new DocumentPropertyCollection();
+				written.Add("@Title", "Framework contract");
+				written.Save(file);
+				Document document = Context.GetObject<Document>(Contract);
+				var settings = new IDocumentPropertySetting[]
+				{
+					new PropertySetting("Title", DocumentPropertyDirection.Backward, CardDocument.MainInfo.ID, CardDocument.MainInfo.Name),
+					new PropertySetting("Author", DocumentPropertyDirection.Forward, CardDocument.MainInfo.ID, CardDocument.MainInfo.Author)
+				};
+				var synchronizer = new DocumentPropertySyncronizer(Context);
+
+				var properties = new DocumentPropertyCollection();
+				properties.Load(file, false);
+				Assert.True(synchronizer.Load(properties, document, settings));
+				Assert.Equal("Framework contract", document.MainInfo.Name);
+
+				Assert.True(synchronizer.Save(document, properties, settings));
+				properties.Save(file);
+				var read = new DocumentPropertyCollection();
+				read.Load(file, false);
+				Assert.Equal(new object[] { "Framework contract", Anna.ToString("B"), "Smirnova A." }, new[] { "@Title", "@Author", "#Author" }.Select(name => read[name].Value));
+			}
+			finally
+			{
+				File.Delete(file);
+			}
 		}
 
 		[Fact]

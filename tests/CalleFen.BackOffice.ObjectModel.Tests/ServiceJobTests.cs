@@ -227,7 +227,7 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			documents.EditMainFile(document, main);
 			Answer("dvsys_lock_get_status", "<Output Name='LockStatus' Value='1' /><Output Name='OwnerName' Value='TEST\\clerk' />");
 			HoldFile(new byte[0], true, "Terms.docx");
-			documents.SyncPropertiesToFile(document, main, new IDocumentPropertySetting[] { new PropertySetting("Title", CardDocument.MainInfo.ID, "Name") });
+			documents.SyncPropertiesToFile(document, main, new IDocumentPropertySetting[] { new PropertySetting("Title", DocumentPropertyDirection.Forward, CardDocument.MainInfo.ID, "Name") });
 
 			// The new version that was checked in is the file with the document's name in its properties.
 			string written = server.Calls("dvsys_binary_write_data").Last();
@@ -377,26 +377,6 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			AccessInfo access = new AccessInfo();
 			access.Operations.Add(new AccessInfoOperation { OperationId = context.GetObjectRef(context.GetService<IStateService>().FindOperationByBuiltIn(operation, card)).Id, Result = AccessInfoOperationResult.Allowed });
 			context.GetService<IAccessCheckingService>().StoreAccessInfo(card, access);
-		}
-
-		/// <summary>A property of the document's file that takes a field of the card (the kind's settings hold them).</summary>
-		private sealed class PropertySetting : IDocumentPropertySetting
-		{
-			public PropertySetting(string name, Guid section, string field)
-			{
-				PropertyName = name;
-				Direction = DocumentPropertyDirection.Forward;
-				Sections = new Stack<Guid>(new[] { section });
-				FieldAlias = field;
-			}
-
-			public string PropertyName { get; set; }
-			public DocumentPropertyDirection Direction { get; set; }
-			public bool Collection { get; set; }
-			public Stack<Guid> Sections { get; private set; }
-			public string SectionName { get; set; }
-			public string FieldAlias { get; set; }
-			public string FieldName { get; set; }
 		}
 
 		/// <summary>
