@@ -5,8 +5,9 @@
 // services (CAdES-X Long Type 1 signing and checking) and the complex signature service (CAdES-A, signature
 // type, information and expiry), TspClient for the TSP service and OcspClient for the OCSP service. The
 // cryptography is BouncyCastle's over the framework's RSA keys (CadesSignature.cs); the time-stamps come from
-// the time-stamping authority whose address the caller gives (for CAdES-A: TsaAddress), the OCSP answers from
-// the responder that the signer's certificate names.
+// the time-stamping authority whose address the caller gives (for CAdES-A: the CryptSettings setting
+// TspServiceAddress of the context that 006 adds the service to), the OCSP answers from the responder that the
+// signer's certificate names.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,6 +18,7 @@ using CalleFen.BackOffice.DigitalSignature;
 using CalleFen.BackOffice.DigitalSignature.ComplexSignature;
 using CalleFen.BackOffice.ObjectModel;
 using CalleFen.BackOffice.ObjectModel.Services;
+using CalleFen.Platform.ObjectModel;
 using Org.BouncyCastle.Asn1;
 using Org.BouncyCastle.Asn1.Cms;
 using Org.BouncyCastle.Cms;
@@ -26,12 +28,19 @@ using Attribute = Org.BouncyCastle.Asn1.Cms.Attribute;
 
 namespace CalleFen.Stubs.CryptoPro
 {
-	public sealed class CadesServices : ICustomSignatureServices, IComplexSignatureService
+	public sealed class CadesServices : ContextService, ICustomSignatureServices, IComplexSignatureService
 	{
 		/// <summary>
-		/// The time-stamping authority of the archive time-stamp that EnhanceSignature adds.
+		/// The time-stamping authority of the time-stamps that EnhanceSignature adds.
 		/// </summary>
-		public string TsaAddress { get; set; }
+		private string TsaAddress
+		{
+			get
+			{
+				return Context.GetService<ISettingsCardService>().GetSetting<string>(
+					"CalleFen.BackOffice.Cards.Settings.AddIn.BackOfficeExtension", "CryptSettings", "TspServiceAddress");
+			}
+		}
 
 		public bool IsInWorkingState(out string reason)
 		{

@@ -1,23 +1,17 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
 using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Xml.Linq;
 using CalleFen.BackOffice.DigitalSignature;
-using CalleFen.BackOffice.DigitalSignature.CadesASignature;
-using CalleFen.BackOffice.DigitalSignature.CadesBesSignature;
-using CalleFen.BackOffice.DigitalSignature.CadesTSignature;
-using CalleFen.BackOffice.DigitalSignature.CadesXLongType1Signature;
 using CalleFen.BackOffice.DigitalSignature.ComplexSignature;
-using CalleFen.BackOffice.DigitalSignature.HashSignature;
 using CalleFen.BackOffice.Helpers;
 using CalleFen.BackOffice.ObjectModel.Services;
 using CalleFen.BackOffice.ObjectModel.Services.Entities;
-using CalleFen.Platform.Security.CryptUtil;
-using CalleFen.Stubs.CryptoPro;
+using CalleFen.Platform.ObjectManager.Tests;
+using CalleFen.Platform.ObjectModel;
 using CalleFen.Stubs.Ocsp;
 using CalleFen.Stubs.Tsa;
 using Org.BouncyCastle.Asn1;
@@ -34,9 +28,10 @@ using X509Certificate2 = System.Security.Cryptography.X509Certificates.X509Certi
 namespace CalleFen.BackOffice.ObjectModel.Tests
 {
 	/// <summary>
-	/// The TSA and OCSP stand-ins, the services of the CryptoPro stand-in as 006 loads them from the assembly that the
-	/// settings name, and a self-signed signer certificate that names the OCSP stand-in and that this user trusts
-	/// while the tests run.
+	/// The TSA and OCSP stand-ins, a self-signed signer certificate that names the OCSP stand-in and that this user
+	/// trusts while the tests run, and the object context that ContextFactory builds over a session of the storage
+	/// server behind the licence check on the signatures' test database (Data/SignaturesDB): its crypt settings name
+	/// the CryptoPro stand-in's assembly for the TSP, OCSP and signature services, and the TSA stand-in's address.
 	/// </summary>
 	public sealed class SignatureFixture : IDisposable
 	{
@@ -51,18 +46,18 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 				root.Add(new X509Certificate2(Certificate.RawData));
 			}
 
-			Assert.True(AssemblyHelper.TryGetInstance("CryptoProStandIn", out ITspService tsp));
-			Assert.True(AssemblyHelper.TryGetInstance("CryptoProStandIn", out ICustomSignatureServices custom));
-			Assert.True(AssemblyHelper.TryGetInstance("CryptoProStandIn", out IComplexSignatureService complex));
-			// The settings CryptSettings/TspServiceAddress, CryptProviderType (PROV_RSA_AES) and CryptEncryptionAlgId
-			// (CALG_SHA_256), as 006's TspService reads them.
-			((TspClient)tsp).ServiceAddress = Tsa.Url;
-			((TspClient)tsp).AlgorithmInfo = CryptProviderFactory.CreateProvider(24, null).GetSupportedAlgorithms(CryptAlgorithmType.Hash).Single(algorithm => algorithm.AlgID == 0x800C);
-			((CadesServices)complex).TsaAddress = Tsa.Url;
-			Tsp = tsp;
-			Custom = custom;
-			Complex = complex;
+			// The setting TspServiceAddress: the TSA stand-in has only now taken its port.
+			string settings = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "SignaturesDB", "procedures", "dvsp_section_get_rows_data_{42BFBCAD-0407-4452-B60D-D1195CE035A1}.xml");
+			XDocument rows = XDocument.Load(settings);
+			rows.Descendants("Row").Single(row => (string)row.Attribute("Name") == "TspServiceAddress").SetAttributeValue("Value", "nvarchar:" + Tsa.Url);
+			rows.Save(settings);
+			Server = new ServerSession("SignaturesDB");
+			Context = ContextFactory.CreateContext(Server.Session);
 		}
+
+		internal ServerSession Server { get; }
+
+		public ObjectContext Context { get; }
 
 		public TimeStampAuthority Tsa { get; }
 
@@ -70,14 +65,10 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 
 		public X509Certificate2 Certificate { get; }
 
-		public ITspService Tsp { get; }
-
-		public ICustomSignatureServices Custom { get; }
-
-		public IComplexSignatureService Complex { get; }
-
 		public void Dispose()
 		{
+			Context.Dispose();
+			Server.Dispose();
 			using (var root = new X509Store(StoreName.Root, StoreLocation.CurrentUser))
 			{
 				root.Open(OpenFlags.ReadWrite);
@@ -113,6 +104,11 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		}
 	}
 
+	/// <summary>
+	/// The signatures' jobs as the program runs them: signed through the BaseCardService's ComputeSignature, checked
+	/// and described through the DigitalSignatureService with the raw data that SignatureHelper gives, on the
+	/// fixture's context.
+	/// </summary>
 	public sealed class DigitalSignatureTests : IClassFixture<SignatureFixture>
 	{
 		private static readonly byte[] Content = Encoding.UTF8.GetBytes("Договор поставки № 17");
@@ -125,13 +121,14 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			this.fixture = fixture;
 		}
 
+		private IDigitalSignatureService Signatures => fixture.Context.GetService<IDigitalSignatureService>();
+
 		[Fact]
 		public void CadesBesSignatureOverAStreamVerifies()
 		{
-			byte[] signature = new CadesBesSigner().Sign(new CadesBesSignatureData { Certificate = fixture.Certificate, Content = new MemoryStream(Content), Detached = true });
+			byte[] signature = Sign(DigitalSignatureKind.CadesBesSignature);
 
-			var data = Assert.IsType<CadesBesDataToVerify>(Qualify(Parse(signature, Content)));
-			VerificationResult result = new CadesBesVerifier().Verify(data);
+			VerificationResult result = Signatures.Verify(RawData(signature, Content));
 
 			Assert.True(result.IsSignatureValid, result.Message);
 			Assert.False(result.IsCertificateExpired);
@@ -141,9 +138,9 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		[Fact]
 		public void VerificationFailsOnAChangedStream()
 		{
-			byte[] signature = new CadesBesSigner().Sign(new CadesBesSignatureData { Certificate = fixture.Certificate, Content = new MemoryStream(Content), Detached = true });
+			byte[] signature = Sign(DigitalSignatureKind.CadesBesSignature);
 
-			VerificationResult result = new CadesBesVerifier().Verify(Qualify(Parse(signature, ChangedContent)));
+			VerificationResult result = Signatures.Verify(RawData(signature, ChangedContent));
 
 			Assert.False(result.IsSignatureValid);
 			Assert.False(string.IsNullOrEmpty(result.Message));
@@ -153,56 +150,40 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		public void CadesTCarriesATimeStampOfTheTsa()
 		{
 			DateTime before = DateTime.UtcNow.AddSeconds(-1);
-			byte[] signature = new CadesTSigner().Sign(new CadesTSignatureData { Certificate = fixture.Certificate, Content = new MemoryStream(Content), TspService = fixture.Tsp, Detached = true });
+			byte[] signature = Sign(DigitalSignatureKind.CadesTSignature);
 
-			var data = Assert.IsType<CadesTDataToVerify>(Qualify(Parse(signature, Content)));
-			VerificationResult result = new CadesTVerifier().Verify(data);
+			VerificationResult result = Signatures.Verify(RawData(signature, Content));
 
 			Assert.True(result.IsSignatureValid, result.Message);
-			byte[] timestamp = data.SignerInfo.UnsignedAttributes.Cast<CryptographicAttributeObject>()
-				.Single(attribute => attribute.Oid.Value == ObjectIdentifiers.TimeStampTokenOid).Values[0].RawData;
-			DateTime stamped = fixture.Tsp.GetTimestampDateTime(timestamp);
+			byte[] timestamp = SignatureHelper.GetTimestampRawData(Signer(signature));
+			DateTime stamped = fixture.Context.GetService<ITspService>().GetTimestampDateTime(timestamp);
 			Assert.InRange(stamped, before, DateTime.UtcNow.AddSeconds(1));
 		}
 
 		[Fact]
 		public void XLongType1AndArchiveSignaturesCarryTheOcspAnswer()
 		{
-			byte[] signature = new CadesXLongType1Signer().Sign(new CadesXLongType1SignatureData
-			{
-				Certificate = fixture.Certificate,
-				Attributes = new Dictionary<string, byte[]>(),
-				Content = new MemoryStream(Content),
-				TsaAddress = fixture.Tsa.Url,
-				CustomSignatureServices = fixture.Custom,
-				Detached = true
-			});
+			byte[] signature = Sign(DigitalSignatureKind.CadesXLongType1Signature);
 
-			var longType1 = Assert.IsType<CadesXLongType1DataToVerify>(Qualify(Parse(signature, Content)));
-			VerificationResult result = new CadesXLongType1Verifier().Verify(longType1);
+			VerificationResult result = Signatures.Verify(RawData(signature, Content));
 			Assert.True(result.IsSignatureValid, result.Message);
 			// The expiry is that of the TSA's certificate, which outlives the signer's.
 			Assert.True(result.ExpireDate > fixture.Certificate.NotAfter);
 
-			byte[] archived = fixture.Complex.EnhanceSignature(new SignatureActionRequest { SignatureData = signature, SignedData = Content }).UpdatedSignature;
+			byte[] archived = fixture.Context.GetService<IComplexSignatureService>().EnhanceSignature(new SignatureActionRequest { SignatureData = signature, SignedData = Content }).UpdatedSignature;
 
-			var archive = Assert.IsType<CadesADataToVerify>(Qualify(Parse(archived, Content)));
-			Assert.True(new CadesAVerifier().Verify(archive).IsSignatureValid);
-			Assert.False(new CadesAVerifier().Verify(Qualify(Parse(archived, ChangedContent))).IsSignatureValid);
-			SignatureInfo info = new CadesAInfoProvider().GetInfo(Parse(archived, Content));
-			Assert.Equal(SignatureType.Cades_A, info.Type);
+			Assert.True(Signatures.Verify(RawData(archived, Content)).IsSignatureValid);
+			Assert.False(Signatures.Verify(RawData(archived, ChangedContent)).IsSignatureValid);
+			Assert.Equal(SignatureType.Cades_A, Signatures.GetSignatureInfo(RawData(archived, Content)).Type);
 		}
 
 		[Fact]
 		public void HashSignatureVerifiesItsContent()
 		{
-			byte[] signature = new HashSigner().Sign(new HashSignatureData { Content = new MemoryStream(Content) });
+			byte[] signature = fixture.Context.GetService<IBaseCardService>().ComputeSignature(new MemoryStream(Content), null, DigitalSignatureKind.HashSignature, false);
 
-			var data = Assert.IsType<HashSignatureDataToVerify>(Qualify(new SignatureParseResult { IsHash = true, Signature = signature, Content = new MemoryStream(Content) }));
-
-			Assert.True(new HashSignatureVerifier().Verify(data).IsSignatureValid);
-			data.SignedData = new MemoryStream(ChangedContent);
-			Assert.False(new HashSignatureVerifier().Verify(data).IsSignatureValid);
+			Assert.True(Signatures.Verify(SignatureHelper.GetSignatureRawData(fixture.Context, signature, new MemoryStream(Content), null, true, true)).IsSignatureValid);
+			Assert.False(Signatures.Verify(SignatureHelper.GetSignatureRawData(fixture.Context, signature, new MemoryStream(ChangedContent), null, true, true)).IsSignatureValid);
 		}
 
 		[Fact]
@@ -222,16 +203,15 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		[Fact]
 		public void SignatureInfoOfASignedFile()
 		{
-			Guid fileId = Guid.NewGuid();
+			Guid versionId = Guid.NewGuid();
 			// The attributes that the document service signs a file with.
 			var attributes = new Pkcs9AttributeObject[]
 			{
-				new Pkcs9DocumentName("Договор.docx"), new Pkcs9DocumentFile(fileId), new Pkcs9DocumentVersion(Guid.NewGuid()), new Pkcs9Employee(Guid.NewGuid())
+				new Pkcs9DocumentName("Договор.docx"), new Pkcs9DocumentFile(Guid.NewGuid()), new Pkcs9DocumentVersion(versionId), new Pkcs9Employee(Guid.NewGuid())
 			};
-			byte[] signature = new CadesBesSigner().Sign(new CadesBesSignatureData { Certificate = fixture.Certificate, Content = new MemoryStream(Content), SignedAttributes = attributes, Detached = true });
+			byte[] signature = Sign(DigitalSignatureKind.CadesBesSignature, attributes);
 
-			SignatureParseResult parsed = Parse(signature, Content);
-			SignatureInfo info = new CadesBesInfoProvider().GetInfo(parsed);
+			SignatureInfo info = Signatures.GetSignatureInfo(RawData(signature, Content));
 
 			Assert.Equal(SignatureType.Cades_BES, info.Type);
 			Assert.Equal(fixture.Certificate.NotAfter, info.ExpireDate);
@@ -239,44 +219,26 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			Assert.Equal("Romashka", info.Certificate.OrganizationName);
 			Assert.Equal("Office", info.Certificate.OrganizationUnit);
 			Assert.Empty(info.Timestamps);
-			var file = new Pkcs9DocumentFile();
-			file.CopyFrom(parsed.SignerInfo.SignedAttributes.Cast<CryptographicAttributeObject>().Single(attribute => attribute.Oid.Value == file.Oid.Value).Values[0]);
-			Assert.Equal(fileId, file.FileId);
+			// The version of the file, as the document service reads it to check the signature.
+			Assert.Equal(versionId, SignatureHelper.GetSignerAttribute<Pkcs9DocumentVersion>(Signer(signature).SignedAttributes).VersionId);
 		}
 
-		// What DigitalSignatureService does to parse a detached signature and to pick its type (the service waits for
-		// the settings card service); the TSP service works, so the time-stamp pattern is the non-custom one.
-		private SignatureParseResult Parse(byte[] signature, byte[] content)
+		/// <summary>A detached signature of the content, of the kind, with the certificate's OCSP answer checked first.</summary>
+		private byte[] Sign(DigitalSignatureKind kind, Pkcs9AttributeObject[] attributes = null)
 		{
-			var stream = new MemoryStream(content);
-			var data = new SignatureDataAccessor(stream);
-			var signedCms = new SignedCms(new ContentInfo(data.DataBytes), true);
+			return fixture.Context.GetService<IBaseCardService>().ComputeSignature(new MemoryStream(Content), fixture.Certificate, attributes, true, kind, false);
+		}
+
+		private SignatureRawData RawData(byte[] signature, byte[] content)
+		{
+			return SignatureHelper.GetSignatureRawData(fixture.Context, signature, new MemoryStream(content), fixture.Certificate, true, false);
+		}
+
+		private static SignerInfo Signer(byte[] signature)
+		{
+			var signedCms = new SignedCms(new ContentInfo(Content), true);
 			signedCms.Decode(signature);
-			return new SignatureParseResult
-			{
-				Certificate = fixture.Certificate,
-				Content = stream,
-				Signature = signature,
-				Detached = true,
-				SignatureData = data,
-				SignedCms = signedCms,
-				SignerInfo = SignerInfoWithDateTime.GetLastSignerInfo(signedCms),
-				TspService = fixture.Tsp,
-				CustomSignatureServices = fixture.Custom,
-				ComplexSignatureService = fixture.Complex
-			};
-		}
-
-		private static IDataToVerify Qualify(SignatureParseResult parsed)
-		{
-			var qualifier = new SignatureTypeQualifier
-			{
-				RegisteredSignaturePatterns = new ISignaturePattern[]
-				{
-					new HashSignaturePattern(), new CadesBesSignaturePattern(), new CadesTSignaturePattern(), new CadesXLongType1Pattern(), new CadesAPattern()
-				}
-			};
-			return qualifier.Qualify(parsed);
+			return SignerInfoWithDateTime.GetLastSignerInfo(signedCms);
 		}
 	}
 }
