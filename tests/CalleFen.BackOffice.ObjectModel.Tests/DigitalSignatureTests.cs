@@ -211,7 +211,13 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			};
 			byte[] signature = Sign(DigitalSignatureKind.CadesBesSignature, attributes);
 
-			SignatureInfo info = Signatures.GetSignatureInfo(RawData(signature, Content));
+			// Read on a context whose settings name no signature service, so 006's own info providers build it.
+			SignatureInfo info;
+			using (var office = new BackOfficeServer())
+			{
+				info = office.Context.GetService<IDigitalSignatureService>().GetSignatureInfo(
+					SignatureHelper.GetSignatureRawData(office.Context, signature, new MemoryStream(Content), fixture.Certificate, true, false));
+			}
 
 			Assert.Equal(SignatureType.Cades_BES, info.Type);
 			Assert.Equal(fixture.Certificate.NotAfter, info.ExpireDate);
