@@ -1,5 +1,4 @@
 using System;
-using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Xml;
@@ -36,32 +35,15 @@ namespace CalleFen.Platform.ObjectManager.Tests
 		[Fact]
 		public void ConnectingIsRefusedByTheLicence()
 		{
-			string config = Path.GetTempFileName();
-			try
-			{
-				File.WriteAllText(config,
-					"<?xml version='1.0' encoding='utf-8'?><configuration><configSections>" +
-					"<sectionGroup name='CalleFen.StorageServer'>" +
-					"<section name='appSettings' type='System.Configuration.NameValueSectionHandler' />" +
-					"<section name='databases' type='System.Configuration.NameValueSectionHandler' />" +
-					"</sectionGroup></configSections><CalleFen.StorageServer>" +
-					"<databases><add key='ClientDB' value='" + server.ConnectionString + "' /></databases>" +
-					"</CalleFen.StorageServer></configuration>");
-				InProcessApplication host = InProcessApplication.FromConfiguration(ConfigurationManager.OpenMappedExeConfiguration(
-					new ExeConfigurationFileMap { ExeConfigFilename = config }, ConfigurationUserLevel.None));
+			InProcessApplication host = server.HostFromConfiguration(server.ConnectionString);
 
-				int logged = server.Log().Length;
-				SessionManager manager = SessionManager.CreateInstance();
-				manager.Connect("ConnectAddress=127.0.0.1;BaseName=ClientDB;Compression=False;LocaleID=1049", host);
-				StorageServerException error = Assert.Throws<StorageServerException>(() => manager.CreateSession());
+			int logged = server.Log().Length;
+			SessionManager manager = SessionManager.CreateInstance();
+			manager.Connect("ConnectAddress=127.0.0.1;BaseName=ClientDB;Compression=False;LocaleID=1049", host);
+			StorageServerException error = Assert.Throws<StorageServerException>(() => manager.CreateSession());
 
-				Assert.Equal(2048, error.ErrorCode); // InvalidLicense
-				Assert.Equal(logged, server.Log().Length);
-			}
-			finally
-			{
-				File.Delete(config);
-			}
+			Assert.Equal(2048, error.ErrorCode); // InvalidLicense
+			Assert.Equal(logged, server.Log().Length);
 		}
 
 		[Fact]

@@ -67,6 +67,12 @@ namespace CalleFen.Platform.ObjectManager.Tests
 			fixture.Dispose();
 		}
 
+		/// <summary>The host as a program builds it from its configuration file (<see cref="ServerFixture.HostFromConfiguration"/>).</summary>
+		public InProcessApplication HostFromConfiguration(string databaseValue)
+		{
+			return fixture.HostFromConfiguration(databaseValue);
+		}
+
 		/// <summary>The calls the stand-in has logged so far; a batch may take several lines.</summary>
 		public string[] Log()
 		{

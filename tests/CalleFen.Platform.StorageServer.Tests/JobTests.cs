@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Configuration;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -45,38 +44,19 @@ namespace CalleFen.Platform.StorageServer.Tests
 		[Fact]
 		public void LoginThroughTheHostIsRefusedByTheLicence()
 		{
-			string config = Path.GetTempFileName();
-			try
-			{
-				File.WriteAllText(config,
-					"<?xml version='1.0' encoding='utf-8'?><configuration><configSections>" +
-					"<sectionGroup name='CalleFen.StorageServer'>" +
-					"<section name='appSettings' type='System.Configuration.NameValueSectionHandler' />" +
-					"<section name='databases' type='System.Configuration.NameValueSectionHandler' />" +
-					"</sectionGroup></configSections><CalleFen.StorageServer>" +
-					"<appSettings><add key='DefaultBaseName' value='StorageDB' /></appSettings>" +
-					"<databases><add key='StorageDB' value='" + EncryptHelper.Encrypt(fixture.ConnectionString) + "' /></databases>" +
-					"</CalleFen.StorageServer></configuration>");
-				Configuration configuration = ConfigurationManager.OpenMappedExeConfiguration(
-					new ExeConfigurationFileMap { ExeConfigFilename = config }, ConfigurationUserLevel.None);
-				InProcessApplication host = InProcessApplication.FromConfiguration(configuration);
-				Assert.Equal(fixture.ConnectionString, EncryptHelper.Decrypt(host.Databases["StorageDB"]));
+			InProcessApplication host = fixture.HostFromConfiguration(EncryptHelper.Encrypt(fixture.ConnectionString));
+			Assert.Equal(fixture.ConnectionString, EncryptHelper.Decrypt(host.Databases["StorageDB"]));
 
-				IStorageServer server = host.CreateStorageServer();
-				Guid sessionID;
-				string userSettings;
-				StorageServerException error = Assert.Throws<StorageServerException>(
-					() => server.SessionLogin("StorageDB",
-						"<Settings><Setting Name='ComputerName' Value='TEST' Type='string' /><Setting Name='LocaleID' Value='1033' Type='int' /></Settings>",
-						out sessionID, out userSettings));
+			IStorageServer server = host.CreateStorageServer();
+			Guid sessionID;
+			string userSettings;
+			StorageServerException error = Assert.Throws<StorageServerException>(
+				() => server.SessionLogin("StorageDB",
+					"<Settings><Setting Name='ComputerName' Value='TEST' Type='string' /><Setting Name='LocaleID' Value='1033' Type='int' /></Settings>",
+					out sessionID, out userSettings));
 
-				Assert.Equal((int)ErrorCodeEnum.InvalidLicense, error.ErrorCode);
-				Assert.Empty(fixture.Log());
-			}
-			finally
-			{
-				File.Delete(config);
-			}
+			Assert.Equal((int)ErrorCodeEnum.InvalidLicense, error.ErrorCode);
+			Assert.Empty(fixture.Log());
 		}
 
 		[Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Configuration;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
@@ -71,6 +72,33 @@ namespace CalleFen.Platform.StorageServer.Tests
 		{
 			server.Dispose();
 			File.Delete(LogFile);
+		}
+
+		/// <summary>
+		/// The host as a program builds it from its configuration file: the section group
+		/// CalleFen.StorageServer naming this database, with the value given for its connection string.
+		/// </summary>
+		public InProcessApplication HostFromConfiguration(string databaseValue)
+		{
+			string config = Path.GetTempFileName();
+			try
+			{
+				File.WriteAllText(config,
+					"<?xml version='1.0' encoding='utf-8'?><configuration><configSections>" +
+					"<sectionGroup name='CalleFen.StorageServer'>" +
+					"<section name='appSettings' type='System.Configuration.NameValueSectionHandler' />" +
+					"<section name='databases' type='System.Configuration.NameValueSectionHandler' />" +
+					"</sectionGroup></configSections><CalleFen.StorageServer>" +
+					"<appSettings><add key='DefaultBaseName' value='" + BaseName + "' /></appSettings>" +
+					"<databases><add key='" + BaseName + "' value='" + databaseValue + "' /></databases>" +
+					"</CalleFen.StorageServer></configuration>");
+				return InProcessApplication.FromConfiguration(ConfigurationManager.OpenMappedExeConfiguration(
+					new ExeConfigurationFileMap { ExeConfigFilename = config }, ConfigurationUserLevel.None));
+			}
+			finally
+			{
+				File.Delete(config);
+			}
 		}
 
 		/// <summary>The calls the stand-in has logged so far; a batch may take several lines.</summary>
