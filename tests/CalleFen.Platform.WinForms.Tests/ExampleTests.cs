@@ -37,6 +37,10 @@ namespace CalleFen.Platform.WinForms.Tests
 				// A leaf gets no children when it expands.
 				root.Nodes[1].Expand();
 				Assert.Empty(root.Nodes[1].Nodes);
+				// A format set after the tree is built re-reads every node below the root.
+				card.Categories.FormatString = "- {Name}";
+				Assert.Equal("Categories", root.Text);
+				Assert.Equal(new[] { "- Nuts", "- Bolts" }, Texts(root.Nodes[0].Nodes));
 
 				window.Close();
 			}

@@ -1056,13 +1056,13 @@ namespace CalleFen.Platform.WinForms.Controls
 			foreach (TreeNode node in nodes)
 			{
 				BindableTreeNode bindableNode = node as BindableTreeNode;
-				// The root is skipped because its text comes from RootNodeText.
+				// The root's own text is skipped because it comes from RootNodeText; its children are not.
 				if (bindableNode != null && !(bindableNode is RootTreeNode))
 				{
 					IHierarchyList parentList = bindableNode.BindingParent;
 					bindableNode.Text = GetValue(bindableNode.Data, parentList);
-					UpdateDisplayValues(bindableNode.Nodes);
 				}
+				UpdateDisplayValues(node.Nodes);
 			}
 		}
 
