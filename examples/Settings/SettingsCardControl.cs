@@ -36,7 +36,7 @@ namespace CalleFen.Examples.Settings
 			ApplyButton = new Button { Text = "Apply" };
 			ApplyButton.Click += (sender, e) => ApplyChanges();
 			Button ok = new Button { Text = "OK" };
-			ok.Click += (sender, e) => { ApplyChanges(); Close(); };
+			ok.Click += (sender, e) => { if (ApplyChanges()) Close(); };
 			Button cancel = new Button { Text = "Cancel" };
 			cancel.Click += (sender, e) => Close();
 			buttons.Controls.AddRange(new Control[] { cancel, ApplyButton, ok });
@@ -139,15 +139,23 @@ namespace CalleFen.Examples.Settings
 			}
 		}
 
-		/// <summary>Applies every page opened and saves the card (OK, Apply); read-only, nothing.</summary>
-		public void ApplyChanges()
+		/// <summary>
+		/// Applies every page opened and saves the card (OK, Apply); read-only, nothing. A page that
+		/// refuses its values is shown and nothing is saved (false).
+		/// </summary>
+		public bool ApplyChanges()
 		{
 			if (ReadOnly)
-				return;
-			foreach (Extension extension in Extensions)
-				extension.ApplyChanges();
+				return true;
+			ExtensionNode refusing = Extensions.Select(x => x.ApplyChanges()).FirstOrDefault(n => n != null);
+			if (refusing != null)
+			{
+				SelectNode(refusing);
+				return false;
+			}
 			CardData.EndUpdate();
 			CardData.BeginUpdate();
+			return true;
 		}
 
 		protected override void OnCardClosing(CardClosingEventArgs e)

@@ -54,6 +54,24 @@ namespace CalleFen.Platform.Settings.Tests
 			}
 		}
 
+		[Fact]
+		public void OkSavesNothingAndShowsThePageThatRefusesItsValues()
+		{
+			using (SettingsWindow settings = new SettingsWindow())
+			{
+				SettingsWindow.Find<TextBox>(settings.Open("Common settings", "Barcode"), "txtServerName").Text = "SERVER";
+				SettingsWindow.Find<ComboBox>(settings.Open("Common settings", "Scanner"), "cmbImageFormat").SelectedIndex = 0;
+				int logged = settings.Server.Log().Length;
+				Button ok = settings.Card.ApplyButton.Parent.Controls.OfType<Button>().Single(b => b.Text == "OK");
+				List<string> messages = new List<string>();
+				SettingsWindow.WithModal(ok.PerformClick, box => messages.Add(SettingsWindow.Answer(box, "OK")));
+				Assert.Empty(settings.Server.Log().Skip(logged));
+				Assert.EndsWith("5 символов", Assert.Single(messages));
+				Assert.False(settings.Window.IsDisposed);
+				Assert.Equal("Barcode", settings.Card.Tree.SelectedNode.Text);
+			}
+		}
+
 		private const string Reason = "The server name may hold only the letters A to Z, digits, spaces and the signs - + / . % $ *.";
 
 		[Fact]

@@ -57,24 +57,26 @@ namespace CalleFen.Platform.Cards.Extensibility
 		}
 
 		/// <summary>
-		/// Applies the changes of every page of the tree made so far; a read-only extension applies
-		/// none.
+		/// Applies the changes of every page of the tree made so far and gives the node whose page
+		/// refuses its values, the pages after it left unapplied (null when none refuses); a read-only
+		/// extension applies none.
 		/// </summary>
-		public void ApplyChanges()
+		public ExtensionNode ApplyChanges()
 		{
 			if (ReadOnly || node == null)
-				return;
+				return null;
 			Stack<ExtensionNode> nodes = new Stack<ExtensionNode>();
 			nodes.Push(node);
 			while (nodes.Count > 0)
 			{
 				ExtensionNode next = nodes.Pop();
-				if (next.CreatedPage != null)
-					next.CreatedPage.Apply();
+				if (next.CreatedPage != null && !next.CreatedPage.Apply())
+					return next;
 				if (next.ChildrenCreated)
 					foreach (ExtensionNode child in next.Nodes)
 						nodes.Push(child);
 			}
+			return null;
 		}
 
 		/// <summary>Tells the extension that the window closes (<see cref="Close"/>).</summary>

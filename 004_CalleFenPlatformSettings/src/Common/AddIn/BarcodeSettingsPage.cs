@@ -352,12 +352,10 @@ namespace CalleFen.Platform.Settings.Common.AddIn
         }
 
 
-        protected override void ApplyChanges()
+        protected override bool ApplyChanges()
         {
             base.ApplyChanges();
-            // The bool result is ignored here, so a rejected server name leaves earlier values
-            // unsaved without stopping the apply.
-            this.UpdateControls();
+            return this.UpdateControls();
         }
 
         #endregion

@@ -45,11 +45,12 @@ namespace CalleFen.Platform.Settings.Common.AddIn
             RefreshControls();
         }
 
-        protected override void ApplyChanges()
+        protected override bool ApplyChanges()
         {
             base.ApplyChanges();
             // The base changes are applied first, then the settings are written.
             UpdateControls();
+            return true;
         }
 
         #endregion

@@ -181,11 +181,11 @@ namespace CalleFen.Platform.Settings.Common.AddIn
 		/// <summary>
 		/// Действия при сохранении изменений.
 		/// </summary>
-		protected override void ApplyChanges()
+		protected override bool ApplyChanges()
 		{
 			base.ApplyChanges();
 			// Saving from the host goes through the same path as the Apply button.
-			UpdateControls();
+			return UpdateControls();
 		}
 
 		/// <summary>

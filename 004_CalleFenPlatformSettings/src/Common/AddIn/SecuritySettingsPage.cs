@@ -68,12 +68,13 @@ namespace CalleFen.Platform.Settings.Common.AddIn
 			rbDisable.Checked = true;
 		}
 
-		protected override void ApplyChanges()
+		protected override bool ApplyChanges()
 		{
 			base.ApplyChanges();
 			// The value is already in settings through the radio-button handlers. This page does
 			// not set CloseMessageRequired, so saving here alone triggers no restart message.
 			settings.Serialize();
+			return true;
 		}
 
 		private void RbDisableOnCheckedChanged(object sender, EventArgs e)

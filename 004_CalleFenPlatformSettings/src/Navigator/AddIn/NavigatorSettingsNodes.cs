@@ -59,11 +59,12 @@ namespace CalleFen.Platform.Settings.Navigator.AddIn
 	/// <summary>The property page of a navigator's settings: saving them asks for the application's restart.</summary>
 	internal sealed class NavigatorSettingsPage : ExtensionPropertyPage
 	{
-		protected override void ApplyChanges()
+		protected override bool ApplyChanges()
 		{
 			base.ApplyChanges();
 			if (!ReadOnly)
 				((NavigatorExtension)ExtensionNode.Extension).CloseMessageRequired = true;
+			return true;
 		}
 	}
 

@@ -78,7 +78,7 @@ namespace CalleFen.Platform.Settings.Navigator.AddIn
 		/// <summary>
 		/// Сохраняет изменения в параметрах.
 		/// </summary>
-		protected override void ApplyChanges()
+		protected override bool ApplyChanges()
 		{
 			base.ApplyChanges();
 
@@ -102,6 +102,7 @@ namespace CalleFen.Platform.Settings.Navigator.AddIn
 			settings.SearchableCardTypes = searchableCardTypes.ToString();
 
 			settings.Serialize();
+			return true;
 		}
 
 		private void rbtnAllCardTypes_CheckedChanged(object sender, EventArgs e)

@@ -17,10 +17,10 @@ namespace CalleFen.Platform.Cards.Extensibility.UI
 			get { return ExtensionNode != null && ExtensionNode.Extension.ReadOnly; }
 		}
 
-		/// <summary>Applies the page's changes (as the window's OK and Apply do).</summary>
-		public void Apply()
+		/// <summary>Applies the page's changes (as the window's OK and Apply do); false when the page refuses its values.</summary>
+		public bool Apply()
 		{
-			ApplyChanges();
+			return ApplyChanges();
 		}
 
 		internal void InitializePage(ExtensionNode extensionNode)
@@ -36,9 +36,10 @@ namespace CalleFen.Platform.Cards.Extensibility.UI
 			ExtensionNode = extensionNode;
 		}
 
-		/// <summary>Writes the page's values into its settings.</summary>
-		protected virtual void ApplyChanges()
+		/// <summary>Writes the page's values into its settings; false when the page refuses them.</summary>
+		protected virtual bool ApplyChanges()
 		{
+			return true;
 		}
 
 		protected override object GetService(Type service)

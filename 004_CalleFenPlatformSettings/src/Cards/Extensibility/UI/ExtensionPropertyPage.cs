@@ -22,11 +22,12 @@ namespace CalleFen.Platform.Cards.Extensibility.UI
 			Controls.Add(PropertyGrid);
 		}
 
-		protected override void ApplyChanges()
+		protected override bool ApplyChanges()
 		{
 			base.ApplyChanges();
 			if (!ReadOnly)
 				PropertyObjectHolder.PropertyObject.Serialize();
+			return true;
 		}
 
 		private IPropertyObjectHolder PropertyObjectHolder
