@@ -350,7 +350,7 @@ BEGIN
 	}}
 				writer.Write(@"
 ");
-			foreach (CardSection it in GetAllChildSections(section)) {
+			foreach (CardSection it in GetAllCardSections(card)) {
 				 subSection = it;
 				writer.Write(@"
 ");
@@ -443,7 +443,7 @@ BEGIN
 
     -- drop tables
 ");
-			foreach (CardSection it in GetAllChildSections(section)) {
+			foreach (CardSection it in GetAllCardSections(card)) {
 				 subSection = it;
 				writer.Write(@"
     IF (OBJECT_ID('");
