@@ -234,8 +234,14 @@ namespace CalleFen.Platform.StorageServer
 	/// </summary>
 	public enum ViewSourceEnum
 	{
-		CardsStore = 0,
-		Search = 1,
+		Folder = 0,
+		CardType = 1,
+		/// <summary>Search results: CardsStore and Search name the same source in two versions of the code.</summary>
+		CardsStore = 2,
+		Search = 2,
+		DeletedCards = 3,
+		SearchFolder = 4,
+		Card = 8,
 	}
 
 	/// <summary>

@@ -37,8 +37,18 @@ namespace CalleFen.Platform.ObjectManager
 				throw new ArgumentNullException("request");
 			CursorInfoEx cursor;
 			Session.Server.ViewReadData(Session.Id, request.GetXml(), request.SearchXml, request.GetParameters().GetMethodCallXml(null, null), out cursor);
-			// The cursor stays open on the server: the first page is the page asked for.
-			return new InfoRowCollection(Session, ServerXml.Decompress(cursor.FirstPage ?? String.Empty, cursor.UsingCompression), cursor.ID) { CurrentPage = (int)cursor.CurrentPage, CursorOpen = cursor.ID != Guid.Empty };
+			// Every page is read, the current one (the page the server gives first) in its place; the
+			// cursor stays open on the server for the selection of a later read.
+			string rows = String.Empty;
+			for (uint page = 0; page < Math.Max(cursor.PageCount, 1); page++)
+			{
+				string data = cursor.FirstPage ?? String.Empty;
+				bool compressed = cursor.UsingCompression;
+				if (page != cursor.CurrentPage && page < cursor.PageCount)
+					Session.Server.CursorReadPage(Session.Id, cursor.ID, page, out data, out compressed);
+				rows += ServerXml.Decompress(data, compressed);
+			}
+			return new InfoRowCollection(Session, rows, cursor.ID) { CurrentPage = (int)cursor.CurrentPage, CursorOpen = cursor.ID != Guid.Empty };
 		}
 
 		/// <summary>The view of a folder's cards.</summary>

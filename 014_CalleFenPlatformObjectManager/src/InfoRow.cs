@@ -34,7 +34,9 @@ namespace CalleFen.Platform.ObjectManager
 			List<string> fields = new List<string>();
 			foreach (XmlElement attribute in document.GetElementsByTagName("AttributeType", "urn:schemas-microsoft-com:xml-data").Cast<XmlElement>())
 			{
-				fields.Add(attribute.GetAttribute("name"));
+				// A view read page by page has the schema on each page of a keyset cursor.
+				if (!types.ContainsKey(attribute.GetAttribute("name")))
+					fields.Add(attribute.GetAttribute("name"));
 				types[attribute.GetAttribute("name")] = attribute.GetAttribute("type", DataTypes);
 			}
 
@@ -74,7 +76,7 @@ namespace CalleFen.Platform.ObjectManager
 		/// <summary>The server cursor the rows were read from; Guid.Empty when it held one page.</summary>
 		public Guid CursorID { get; private set; }
 
-		/// <summary>The page of the cursor these rows are (0 when all pages are read).</summary>
+		/// <summary>The page of the cursor the server made current (a view's: that of its first selected row).</summary>
 		public int CurrentPage { get; internal set; }
 
 		public IEnumerator<InfoRow> GetEnumerator()

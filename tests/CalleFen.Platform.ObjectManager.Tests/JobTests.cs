@@ -24,6 +24,7 @@ namespace CalleFen.Platform.ObjectManager.Tests
 		internal static readonly Guid OrderB = new Guid("{D1A0C1E0-0000-4000-8000-000000000052}");
 		internal static readonly Guid Line2 = new Guid("{D1A0C1E0-0000-4000-8000-000000000062}");
 		internal static readonly Guid TermsFile = new Guid("{D1A0C1E0-0000-4000-8000-000000000081}");
+		internal static readonly Guid OrdersView = new Guid("{D1A0C1E0-0000-4000-8000-0000000000B1}");
 
 		private readonly ServerSession server = new ServerSession();
 
@@ -118,6 +119,34 @@ namespace CalleFen.Platform.ObjectManager.Tests
 			DataSearch.Condition number = cardTypeQuery.SectionQueries.Single().ConditionGroup.Conditions.Single();
 			Assert.Equal(DataSearch.ConditionOperation.GreaterEqual, number.Operation);
 			Assert.Equal(new[] { "40" }, number.Value);
+		}
+
+		[Fact]
+		public void FolderAndSearchViewsAreReadFromTheirSourcesWithEveryPage()
+		{
+			Guid folderId = Guid.NewGuid();
+			ViewReadRequest folder = server.Session.CardManager.GetViewRequestFromFolder(folderId);
+			folder.ViewId = OrdersView;
+			folder.CursorType = CursorType.Static;
+			server.Session.CardManager.ReadViewData(folder);
+			Assert.Contains("@Type=0, @SourceID=" + folderId, Assert.Single(server.Calls("[dvsp_view_" + OrdersView.ToString("B") + "_standart_simple]")));
+			Assert.Empty(server.Calls("dvsys_search_store_results"));
+
+			SearchQuery search = server.Session.CreateSearchQuery();
+			search.AttributiveSearch.CardTypeQueries.AddNew(OrderType).SectionQueries.AddNew(MainInfo)
+				.ConditionGroup.Conditions.AddNew("Number", FieldType.Integer, ConditionOperation.GreaterEqual, 40);
+			ViewReadRequest found = server.Session.CardManager.GetViewRequestFromSearch(search.GetXml());
+			found.ViewId = OrdersView;
+			found.PageSize = 1;
+			InfoRowCollection rows = server.Session.CardManager.ReadViewData(found);
+			Assert.Equal(new[] { "_InstanceID", "Description" }, rows.Fields);
+			Assert.Equal(new[] { "Order 42", "Order 43" }, rows.Select(r => r.GetString("Description")));
+			// the search's results are stored first, and the view reads them
+			string[] log = server.Log();
+			int stored = Array.FindIndex(log, l => l.Contains(" RPC dvsys_search_store_results ") && !l.Contains("@Clear"));
+			int read = Array.FindIndex(log, l => l.Contains(" RPC dvsp_view_" + OrdersView.ToString("B") + "_keyset_prepare_simple "));
+			Assert.InRange(stored, 0, read);
+			Assert.Contains("@Type=2, @SourceID=" + log[stored].Split('=').Last() + ",", log[read]);
 		}
 
 		[Fact]
