@@ -1,9 +1,21 @@
 // Stand-in for the BackOffice extension of the storage server ("BackOfficeExtension", the server side of
-// the BackOffice library, which the first commit lacks): the card log methods that 006's log service
-// calls through its server-extension proxy and the operations whose logging the database switched off. A host names it in its extensions
+// the BackOffice library, which the first commit lacks): each member that part 006 calls through its
+// server-extension proxy and the extension manager, and the employee of a session (IUserInfoExtension).
+// A host names it in its extensions
 // (BackOfficeExtension = CalleFen.Stubs.BackOfficeExtension.BackOfficeExtension, BackOfficeExtensionStandIn).
-// Log items are written to the storage server's application log (LogWriteEx); the log of a card is read
-// from that log's table with a parameterized query.
+// Every member works over the storage server: its methods, the procedures with which it reads a card
+// section's rows, or parameterized queries on its tables; it keeps no state of its own.
+// - Card log: items are written to the storage server's application log (LogWriteEx); the log of a card is
+//   read from that log's table with a parameterized query.
+// - Employee: the employee of the staff card whose account name is the session's user; locked while the
+//   employee's lock period (LockedFrom to LockedTo) lasts.
+// - Role model (BackOfficeExtension.Roles.cs): the extension's condition engine (staff hierarchy, groups,
+//   calendar, custom triggers) is not rebuilt, and no role condition is evaluated. The roles of the card
+//   kind's role model (the roles of the kind whose settings it uses, and the common roles) that have no
+//   conditions are everyone's, the others nobody's; the executed roles are those roles. Each operation that
+//   the kind's links name in the card's state gets the status that the links give those roles, a denial
+//   winning (as 006's RoleModelService.GetOperationStatus computes it). It keeps no roles cache.
+// - Tasks and search (BackOfficeExtension.Tasks.cs, BackOfficeExtension.Search.cs): see there.
 namespace CalleFen.Stubs.BackOfficeExtension
 {
 	using System;
@@ -15,13 +27,17 @@ namespace CalleFen.Stubs.BackOfficeExtension
 	using CalleFen.Platform.StorageServer.Database;
 	using CalleFen.Platform.StorageServer.Extensibility;
 
-	public sealed class BackOfficeExtension : StorageServerExtension
+	public sealed partial class BackOfficeExtension : StorageServerExtension, IUserInfoExtension
 	{
 		private const string CardLogQuery =
 			"SELECT tLog.[ID], tLog.[EmployeeID], tLog.[UserID], tUsers.[AccountName], tLog.[Date], tLog.[Type], tLog.[OperationID], " +
 			"tLog.[TypeID], tLog.[ResourceName], tLog.[ResourceID], tLog.[ParentID], tLog.[Data] " +
 			"FROM [dbo].[dvsys_log_application] tLog LEFT JOIN [dbo].[dvsys_users] tUsers ON tUsers.[UserID] = tLog.[UserID] " +
 			"WHERE tLog.[ResourceID] = @ResourceID";
+
+		// The staff card (the product's CardDefs.RefStaff) and its section of employees.
+		private static readonly Guid Staff = new Guid("6710B92A-E148-4363-8A6F-1AA0EB18936C");
+		private static readonly Guid StaffEmployees = new Guid("DBC8AE9D-C1D2-4D5E-978B-339D22B32482");
 
 		/// <summary>Writes the log items (a &lt;LogItems&gt; document) to the application log.</summary>
 		[ExtensionMethod]
@@ -74,6 +90,38 @@ namespace CalleFen.Stubs.BackOfficeExtension
 			return Read(CardLogQuery + " ORDER BY tLog.[ID] DESC", resourceId, null, null);
 		}
 
+		/// <summary>
+		/// The employee of the session's user: the staff employee whose account name is the session's
+		/// account, locked while its lock period lasts; an empty id when the staff has no such employee.
+		/// The server asks while it opens the session, so the staff is read on the request's connection.
+		/// </summary>
+		public EmployeeInfo GetEmployeeInfo()
+		{
+			string account = SessionRequest.Current.Session.UserAccount;
+			XElement employee = Rows(Staff, StaffEmployees).FirstOrDefault(e => String.Equals((string)e.Attribute("AccountName"), account, StringComparison.OrdinalIgnoreCase));
+			if (employee == null)
+				return new EmployeeInfo(Guid.Empty, EmployeeStatus.Active);
+			DateTime? from = (DateTime?)employee.Attribute("LockedFrom"), to = (DateTime?)employee.Attribute("LockedTo");
+			return new EmployeeInfo(Id(employee), from <= DateTime.Now && !(to < DateTime.Now) ? EmployeeStatus.Locked : EmployeeStatus.Active);
+		}
+
+		/// <summary>
+		/// The rows of a card's section (all of them, with their fields as attributes), read with the
+		/// procedure with which the server reads a section's rows.
+		/// </summary>
+		private static XElement[] Rows(Guid instanceId, Guid sectionId)
+		{
+			using (DatabaseCommand command = SessionRequest.Current.Connection.PrepareProcedure("dvsp_section_get_rows_data", sectionId))
+			{
+				command.SetParameter("UserID", SessionRequest.Current.Session.UserID);
+				command.SetParameter("InstanceID", instanceId);
+				command.SetParameter("ParentID", Guid.Empty);
+				command.SetParameter("ReadType", (int)ReadTypeEnum.ReadAll);
+				command.SetParameter("Timestamp", DbType.Int64, ParameterDirection.InputOutput, 0, 0L);
+				return XElement.Parse(command.ExecuteXml(false)).Elements("row").ToArray();
+			}
+		}
+
 		/// <summary>The rows of the query as one page of a cursor (with their schema, as the server's own row cursors).</summary>
 		private static CursorInfo Read(string query, Guid resourceId, DateTime? dateFrom, DateTime? dateTo)
 		{
@@ -88,6 +136,11 @@ namespace CalleFen.Stubs.BackOfficeExtension
 				string rows = command.ExecuteXml(true);
 				return new CursorInfo { FirstPage = rows, PageCount = 1, RowCount = (uint)XDocument.Parse(rows).Root.Elements().Count(e => e.Name.LocalName == "row") };
 			}
+		}
+
+		private static Guid Id(XElement row)
+		{
+			return GuidAttribute(row, "RowID");
 		}
 
 		private static Guid GuidAttribute(XElement element, string name)

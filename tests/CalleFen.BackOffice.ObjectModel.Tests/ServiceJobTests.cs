@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Xml.Linq;
 using CalleFen.BackOffice.CardLib.CardDefs;
@@ -13,6 +14,7 @@ using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.SystemCards;
 using CalleFen.Platform.ObjectManager.Tests;
 using CalleFen.Platform.ObjectModel;
+using CalleFen.Platform.StorageServer;
 using CalleFen.Stubs.BackOfficeExtension;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.CustomProperties;
@@ -42,11 +44,17 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		public ServiceJobTests(ITestOutputHelper output)
 		{
 			this.output = output;
-			// What a login gives the session: its employee and the database's log strategy (by
-			// operation); the host runs the BackOffice extension.
-			server.Session.Properties.Set("EmployeeID", Clerk);
+			// The host runs the BackOffice extension. What a login gives the session: the database's log
+			// strategy (by operation) and its employee, whom the server asks the extension for (as a session
+			// that is not temporary does) by the session's account, the user's (Mono's has no Windows token).
 			server.Session.Properties.Set("Logging", 1);
 			server.Application.Extensions["BackOfficeExtension"] = typeof(BackOfficeExtension).AssemblyQualifiedName;
+			SessionParameters session = (SessionParameters)server.Application.AppState[server.Session.Id.ToString()];
+			typeof(UserInfo).GetField("userName", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(session.User, "TEST\\clerk");
+			typeof(SessionParameters).GetField("m_userAccount", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(session, "TEST\\clerk");
+			typeof(SessionParameters).GetMethod("LoadEmployeeId", BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(session, null);
+			SessionRequest.Current.Dispose();
+			server.Session.Properties.Set("EmployeeID", session.EmployeeID);
 			context = ContextFactory.CreateContext(server.Session);
 		}
 
@@ -123,6 +131,7 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 
 			string written = Assert.Single(server.Calls("dvsys_log_application_write_message"));
 			Assert.Contains("@ResourceID=" + Contract, written);
+			Assert.Contains("@EmployeeID=" + Clerk, written);
 			Assert.Contains("@OperationID=" + Document.SynchronizationFromFileOperation.Id, written);
 			Assert.Contains("Alias=\"Document_OperationMainFileSyncPropertiesFromFile\"", written);
 
@@ -179,9 +188,9 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		{
 			IDocumentService documents = context.GetService<IDocumentService>();
 			NewCardsAre(CardDocument.ID);
-			KindsCardKind contract = context.GetObject<KindsCardKind>(Id(0x53));
-			Document document = documents.CreateDocument(null, contract, DocumentVersioningType.Auto);
-			Assert.Equal(new object[] { "Contract", "Clerk T." }, new object[] { document.SystemInfo.CardKind.Name, document.MainInfo.Author.DisplayName });
+			KindsCardKind order = context.GetObject<KindsCardKind>(Id(0x54));
+			Document document = documents.CreateDocument(null, order, DocumentVersioningType.Auto);
+			Assert.Equal(new object[] { "Order", "Draft", "Clerk T." }, new object[] { document.SystemInfo.CardKind.Name, document.SystemInfo.State.DefaultName, document.MainInfo.Author.DisplayName });
 
 			string terms = Path.Combine(folder, "Terms.txt");
 			File.WriteAllText(terms, "Delivery within 20 days.\n");
@@ -350,7 +359,8 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			Assert.Contains("@Name=Check the contract", Assert.Single(server.Calls("dvsp_row_set_data_" + CardTask.MainInfo.ID.ToString("B").ToUpper())));
 
 			task.CurrentPerformers.Add(new TaskCurrentPerformer { Employee = clerk });
-			Allow(task, Task.DelegateOperation);
+			// The role model gives everyone its roles without conditions (the Controller's denial is nobody's).
+			Assert.Equal(new[] { "Performer" }, context.GetService<IAccessCheckingService>().GetUserRoles(task).Select(r => r.Name));
 			Assert.True(tasks.Delegate(task, new[] { petrov }, null, false, false, null));
 			Assert.Equal(new[] { petrov }, task.CurrentPerformers.Select(p => p.Employee));
 			Assert.Equal(new[] { petrov }, task.Delegates.Single().DelegatedTo.Select(d => d.Employee));
@@ -366,17 +376,6 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			Assert.Equal("clerk@test.local", mail.Email);
 			Assert.Contains("Check the contract", mail.Theme);
 			Assert.Contains("http://127.0.0.1/tasks/check", mail.Body);
-		}
-
-		/// <summary>
-		/// The operations the user may run on a card in its state come from the server's role model
-		/// (BackOfficeExtension.GetAccessInfo, not in this tree): the test gives that answer.
-		/// </summary>
-		private void Allow(BaseCard card, BuiltInOperation operation)
-		{
-			AccessInfo access = new AccessInfo();
-			access.Operations.Add(new AccessInfoOperation { OperationId = context.GetObjectRef(context.GetService<IStateService>().FindOperationByBuiltIn(operation, card)).Id, Result = AccessInfoOperationResult.Allowed });
-			context.GetService<IAccessCheckingService>().StoreAccessInfo(card, access);
 		}
 
 		/// <summary>
