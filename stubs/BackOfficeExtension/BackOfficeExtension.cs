@@ -3,19 +3,20 @@
 // server-extension proxy and the extension manager, and the employee of a session (IUserInfoExtension).
 // A host names it in its extensions
 // (BackOfficeExtension = CalleFen.Stubs.BackOfficeExtension.BackOfficeExtension, BackOfficeExtensionStandIn).
-// Every member works over the storage server: its methods, the procedures with which it reads a card
-// section's rows, or parameterized queries on its tables; it keeps no state of its own.
+// Every member works over the storage server: its methods, the procedure with which it reads a card
+// section's rows, or parameterized queries on its tables; the stand-in keeps no state of its own.
 // - Card log: items are written to the storage server's application log (LogWriteEx); the log of a card is
 //   read from that log's table with a parameterized query.
 // - Employee: the employee of the staff card whose account name is the session's user; locked while the
-//   employee's lock period (LockedFrom to LockedTo) lasts.
+//   employee's lock period (LockedFrom, up to LockedTo if given) lasts.
 // - Role model (BackOfficeExtension.Roles.cs): the extension's condition engine (staff hierarchy, groups,
-//   calendar, custom triggers) is not rebuilt, and no role condition is evaluated. The roles of the card
-//   kind's role model (the roles of the kind whose settings it uses, and the common roles) that have no
+//   calendar, custom triggers) is not rebuilt and no role condition is evaluated. The roles of the card
+//   kind's role model (those of the kind whose settings it uses, and the common roles) that have no
 //   conditions are everyone's, the others nobody's; the executed roles are those roles. Each operation that
 //   the kind's links name in the card's state gets the status that the links give those roles, a denial
-//   winning (as 006's RoleModelService.GetOperationStatus computes it). It keeps no roles cache.
-// - Tasks and search (BackOfficeExtension.Tasks.cs, BackOfficeExtension.Search.cs): see there.
+//   winning (as 006's RoleModelService.GetOperationStatus computes it). There is no roles cache to reset.
+// - Task tree and the stop of related tasks (BackOfficeExtension.Tasks.cs); performers' search words and
+//   the search by unique attributes (BackOfficeExtension.Search.cs).
 namespace CalleFen.Stubs.BackOfficeExtension
 {
 	using System;

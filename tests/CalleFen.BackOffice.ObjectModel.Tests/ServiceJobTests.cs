@@ -45,15 +45,15 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		{
 			this.output = output;
 			// The host runs the BackOffice extension. What a login gives the session: the database's log
-			// strategy (by operation) and its employee, whom the server asks the extension for (as a session
-			// that is not temporary does) by the session's account, the user's (Mono's has no Windows token).
+			// strategy (by operation) and its employee, whom the server asks the extension for (as for a session
+			// that is not temporary) by the session's account, the user's (which Mono, with no Windows token, lacks).
 			server.Session.Properties.Set("Logging", 1);
 			server.Application.Extensions["BackOfficeExtension"] = typeof(BackOfficeExtension).AssemblyQualifiedName;
 			SessionParameters session = (SessionParameters)server.Application.AppState[server.Session.Id.ToString()];
 			typeof(UserInfo).GetField("userName", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(session.User, "TEST\\clerk");
 			typeof(SessionParameters).GetField("m_userAccount", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(session, "TEST\\clerk");
 			typeof(SessionParameters).GetMethod("LoadEmployeeId", BindingFlags.NonPublic | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(session, null);
-			SessionRequest.Current.Dispose();
+			SessionRequest.Current.Dispose(); // the request the lookup leaves current
 			server.Session.Properties.Set("EmployeeID", session.EmployeeID);
 			context = ContextFactory.CreateContext(server.Session);
 		}
