@@ -66,7 +66,7 @@ namespace CalleFen.Platform.ObjectManager
 		/// <summary>The view of search results kept under that id.</summary>
 		public ViewReadRequest GetViewRequestFromSearchResults(Guid resultsId)
 		{
-			return new ViewReadRequest(ViewSource.SearchResults, resultsId, null);
+			return new ViewReadRequest(ViewSource.SearchFolder, resultsId, null);
 		}
 
 		/// <summary>The view of the results of a search.</summary>

@@ -25,6 +25,7 @@ namespace CalleFen.Platform.ObjectManager.Tests
 		internal static readonly Guid Line2 = new Guid("{D1A0C1E0-0000-4000-8000-000000000062}");
 		internal static readonly Guid TermsFile = new Guid("{D1A0C1E0-0000-4000-8000-000000000081}");
 		internal static readonly Guid OrdersView = new Guid("{D1A0C1E0-0000-4000-8000-0000000000B1}");
+		internal static readonly Guid CyclingViewCopy = new Guid("{D1A0C1E0-0000-4000-8000-0000000000C1}");
 
 		private readonly ServerSession server = new ServerSession();
 
@@ -147,6 +148,33 @@ namespace CalleFen.Platform.ObjectManager.Tests
 			int read = Array.FindIndex(log, l => l.Contains(" RPC dvsp_view_" + OrdersView.ToString("B") + "_keyset_prepare_simple "));
 			Assert.InRange(stored, 0, read);
 			Assert.Contains("@Type=2, @SourceID=" + log[stored].Split('=').Last() + ",", log[read]);
+		}
+
+		[Fact]
+		public void CyclingViewCopyReadsTheResultsKeptUnderItsIdWithoutASearch()
+		{
+			ViewReadRequest copy = server.Session.CardManager.GetViewRequestFromSearchResults(CyclingViewCopy);
+			copy.ViewId = OrdersView;
+			copy.CursorType = CursorType.Static;
+			Assert.Equal(new[] { "Order 43" }, server.Session.CardManager.ReadViewData(copy).Select(r => r.GetString("Description")));
+			Assert.Empty(server.Calls("dvsys_search_store_results"));
+		}
+
+		[Fact]
+		public void StepReadWithASelectionGetsItsSelectedRowsAndTheirPage()
+		{
+			ViewReadRequest folder = server.Session.CardManager.GetViewRequestFromFolder(Guid.NewGuid());
+			folder.ViewId = OrdersView;
+			folder.CursorType = CursorType.Step;
+			InfoRowCollection before = server.Session.CardManager.ReadViewData(folder);
+			folder.SelectionCursorId = before.CursorID;
+			folder.SelectionItemIds = new[] { 2 };
+			InfoRowCollection after = server.Session.CardManager.ReadViewData(folder);
+
+			Assert.Equal(new[] { "Order 43" }, after.Where(r => r.GetBoolean("_Selected") == true).Select(r => r.GetString("Description")));
+			Assert.Equal(0, after.CurrentPage); // a step read in keyset mode has pages of 40 rows
+			Assert.Contains("@NewCursorID=" + after.CursorID + ", @OldCursorID=" + before.CursorID,
+				Assert.Single(server.Calls("[dvsp_view_" + OrdersView.ToString("B") + "_fetch_selection]")));
 		}
 
 		[Fact]

@@ -29,9 +29,9 @@ namespace CalleFen.Platform.StorageServer.View
 		/// </summary>
 		public IViewRequest Create(ViewReadRequestCursorType cursorType)
 		{
-			// An explicit KeySet request always gets a keyset cursor; Auto follows the configured
-			// mode; any other value falls back to static.
-			if ((useKeySetCursor && cursorType == ViewReadRequestCursorType.Auto)
+			// An explicit KeySet request always gets a keyset cursor; Auto and FORWARD follow the
+			// configured mode, as ViewParameters reads them; Static gets a static cursor.
+			if ((useKeySetCursor && (cursorType == ViewReadRequestCursorType.Auto || cursorType == ViewReadRequestCursorType.FORWARD))
 			    || cursorType == ViewReadRequestCursorType.KeySet)
 				return new ViewKeySetRequest();
 			return new ViewStaticRequest();
