@@ -50,8 +50,7 @@ namespace CalleFen.Stubs.BackOfficeExtension
 		[ExtensionMethod]
 		public string GetExecutedRolesEx(Guid cardId, Guid employeeId)
 		{
-			Guid system = SessionRequest.Current.Base.CardDefs.GetCard(CardType(cardId)).Sections.First(s => s.Name == "System").Id;
-			return AccessInfo(GuidAttribute(Rows(cardId, system).Single(), "Kind"), Guid.Empty, false);
+			return AccessInfo(GuidAttribute(SystemRow(cardId), "Kind"), Guid.Empty, false);
 		}
 
 		/// <summary>Nothing to drop: the stand-in keeps no roles cache.</summary>
@@ -91,6 +90,13 @@ namespace CalleFen.Stubs.BackOfficeExtension
 				if ((bool?)kind.Attribute("UseOwnSettings") == true)
 					return Id(kind);
 			return kindId;
+		}
+
+		/// <summary>The row of a card's system section (its kind and state).</summary>
+		private static XElement SystemRow(Guid cardId)
+		{
+			Guid system = SessionRequest.Current.Base.CardDefs.GetCard(CardType(cardId)).Sections.First(s => s.Name == "System").Id;
+			return Rows(cardId, system).Single();
 		}
 
 		/// <summary>A card's type, as the server finds it (dvsys_card_get_type).</summary>

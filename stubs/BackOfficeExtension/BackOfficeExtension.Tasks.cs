@@ -52,10 +52,11 @@ namespace CalleFen.Stubs.BackOfficeExtension
 			StorageServer server = new StorageServer(Application);
 			Guid session = SessionRequest.Current.Session.SessionID;
 			XElement locked = new XElement("LockedTasks"), stopped = new XElement("CompletedTasks");
+			XElement[] states = Rows(StatesCard, StatesStates);
 			foreach (Guid task in Related(taskId))
 			{
 				XElement main = Rows(task, TaskMainInfo).Single();
-				if ((bool?)main.Attribute("ExecutionStopped") == true)
+				if ((bool?)main.Attribute("ExecutionStopped") == true || Completed(task, states))
 					continue;
 				LockStatusEnum status;
 				string owner;
@@ -70,6 +71,14 @@ namespace CalleFen.Stubs.BackOfficeExtension
 				stopped.Add(new XElement("CompletedTaskInfo", new XElement("TaskId", task)));
 			}
 			return new XElement("TaskStopExecutionInfo", locked, stopped).ToString();
+		}
+
+		/// <summary>Whether a task no longer runs: its state is built on one that 006 counts as completed (completed or acceptance).</summary>
+		private static bool Completed(Guid task, XElement[] states)
+		{
+			Guid state = GuidAttribute(Rows(task, TaskSystem).Single(), "State");
+			Guid[] completed = { CalleFen.BackOffice.ObjectModel.Task.CompletedState.Id, CalleFen.BackOffice.ObjectModel.Task.AcceptanceState.Id };
+			return states.Any(s => Id(s) == state && completed.Contains(GuidAttribute(s, "BuiltInState")));
 		}
 
 		/// <summary>The tasks below a task, through the task groups of its child task lists too.</summary>

@@ -16,7 +16,8 @@
 //   the kind's links name in the card's state gets the status that the links give those roles, a denial
 //   winning (as 006's RoleModelService.GetOperationStatus computes it). There is no roles cache to reset.
 // - Task tree and the stop of related tasks (BackOfficeExtension.Tasks.cs); performers' search words and
-//   the search by unique attributes (BackOfficeExtension.Search.cs).
+//   the search by unique attributes (BackOfficeExtension.Search.cs); the card views of 006's card view
+//   service and the card links of its card-links control (BackOfficeExtension.Views.cs).
 namespace CalleFen.Stubs.BackOfficeExtension
 {
 	using System;

@@ -8,6 +8,7 @@ using System.Threading;
 using CalleFen.BackOffice.CardLib.CardDefs;
 using CalleFen.BackOffice.ObjectModel.Controls;
 using CalleFen.BackOffice.ObjectModel.Services.Entities;
+using CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting;
 using CalleFen.Platform.IO;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectModel;
@@ -211,8 +212,8 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 				Document document = Context.GetObject<Document>(Contract);
 				var settings = new IDocumentPropertySetting[]
 				{
-					new PropertySetting("Title", DocumentPropertyDirection.Backward, CardDocument.MainInfo.ID, CardDocument.MainInfo.Name),
-					new PropertySetting("Author", DocumentPropertyDirection.Forward, CardDocument.MainInfo.ID, CardDocument.MainInfo.Author)
+					new DocumentPropertySetting(new KindsCardExtendedSettingGroup()) { PropertyName = "Title", Direction = DocumentPropertyDirection.Backward, Sections = new Stack<Guid>(new[] { CardDocument.MainInfo.ID }), FieldAlias = CardDocument.MainInfo.Name },
+					new DocumentPropertySetting(new KindsCardExtendedSettingGroup()) { PropertyName = "Author", Direction = DocumentPropertyDirection.Forward, Sections = new Stack<Guid>(new[] { CardDocument.MainInfo.ID }), FieldAlias = CardDocument.MainInfo.Author }
 				};
 				var synchronizer = new DocumentPropertySyncronizer(Context);
 

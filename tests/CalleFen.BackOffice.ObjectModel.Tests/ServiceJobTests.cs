@@ -7,9 +7,11 @@ using System.Text;
 using System.Xml.Linq;
 using CalleFen.BackOffice.CardLib.CardDefs;
 using CalleFen.BackOffice.Localization;
+using CalleFen.BackOffice.ObjectModel.Controls;
 using CalleFen.BackOffice.ObjectModel.Services.Entities;
 using CalleFen.BackOffice.Xml.Schemas;
 using CalleFen.BackOffice.ObjectModel.Services;
+using CalleFen.Platform.IO;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.SystemCards;
 using CalleFen.Platform.ObjectManager.Tests;
@@ -17,11 +19,11 @@ using CalleFen.Platform.ObjectModel;
 using CalleFen.Platform.StorageServer;
 using CalleFen.Stubs.BackOfficeExtension;
 using DocumentFormat.OpenXml;
-using DocumentFormat.OpenXml.CustomProperties;
 using DocumentFormat.OpenXml.Packaging;
 using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 using Xunit.Abstractions;
+using ObjectInfo = CalleFen.BackOffice.ObjectModel.Services.Entities.ObjectInfo;
 using Wordprocessing = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace CalleFen.BackOffice.ObjectModel.Tests
@@ -219,7 +221,7 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		}
 
 		[Fact]
-		public void DocumentsNameIsWrittenIntoTheCustomPropertiesOfItsOpenXmlMainFile()
+		public void DocumentsNameIsTakenFromTheCustomPropertiesOfItsEditedMainFileAsItsKindSays()
 		{
 			IDocumentService documents = context.GetService<IDocumentService>();
 			Document document = context.GetObject<Document>(Contract);
@@ -231,23 +233,18 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			DocumentFile main = documents.AddMainFile(document, terms);
 			context.AcceptChanges();
 
-			// Opened for editing (a lock of the session), the file gets the document's properties and is saved as the next version.
+			// Taken for editing (checked out), the file gets a title; when the card's next change is accepted, the
+			// document settings of its kind (Order: the property Title is the main info's name) take it into the card.
 			HoldFile(File.ReadAllBytes(terms), false, "Terms.docx");
-			documents.EditMainFile(document, main);
+			string copy = documents.LockMainFile(document, main);
 			Answer("dvsys_lock_get_status", "<Output Name='LockStatus' Value='1' /><Output Name='OwnerName' Value='TEST\\clerk' />");
-			HoldFile(new byte[0], true, "Terms.docx");
-			documents.SyncPropertiesToFile(document, main, new IDocumentPropertySetting[] { new PropertySetting("Title", DocumentPropertyDirection.Forward, CardDocument.MainInfo.ID, "Name") });
+			DocumentPropertyCollection properties = new DocumentPropertyCollection();
+			properties.Add("@Title", "Framework contract");
+			properties.Save(copy);
+			document.MainInfo.DeliveryDate = new DateTime(2026, 3, 20);
+			context.AcceptChanges();
 
-			// The new version that was checked in is the file with the document's name in its properties.
-			string written = server.Calls("dvsys_binary_write_data").Last();
-			string hex = written.Substring(written.IndexOf("@Data=0x") + 8).Split(',')[0];
-			byte[] content = Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(i * 2, 2), 16)).ToArray();
-			using (WordprocessingDocument word = WordprocessingDocument.Open(new MemoryStream(content), false))
-			{
-				Assert.Equal("Delivery within 20 days.", word.MainDocumentPart.Document.Body.InnerText);
-				Assert.Equal("Supply contract", word.CustomFilePropertiesPart.Properties.Elements<CustomDocumentProperty>().Single(p => p.Name == "@Title").InnerText);
-			}
-			Assert.Equal("2", main.VersionedFileCard.CurrentVersion.VersionString);
+			Assert.Equal("Framework contract", document.MainInfo.Name);
 		}
 
 		[Fact]
@@ -376,6 +373,40 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			Assert.Equal("clerk@test.local", mail.Email);
 			Assert.Contains("Check the contract", mail.Theme);
 			Assert.Contains("http://127.0.0.1/tasks/check", mail.Body);
+
+			// Its child task has completed too: stopping the related tasks leaves it as it is.
+			Guid list = Id(0xA0), child = Id(0xA1);
+			Stored(CardTask.MainInfo.ID, context.GetObjectRef(task).Id, context.GetObjectRef(task.MainInfo).Id, new XAttribute("ChildTaskList", list.ToString("B")));
+			Stored(CardTaskList.Tasks.ID, list, Id(0xA2), new XAttribute("Task", child.ToString("B")));
+			Stored(CardTask.MainInfo.ID, child, Id(0xA3), new XAttribute("Name", "Check the prices"));
+			Stored(CardTask.System.ID, child, Id(0xA4), new XAttribute("State", Id(0x6A).ToString("B")));
+			int written = server.Calls("dvsp_row_set_data_" + CardTask.MainInfo.ID.ToString("B").ToUpper()).Length;
+			Assert.Empty(tasks.StopExecutionRelatedTask(task, false).CompletedTasks);
+			Assert.Equal(written, server.Calls("dvsp_row_set_data_" + CardTask.MainInfo.ID.ToString("B").ToUpper()).Length);
+		}
+
+		[Fact]
+		public void CardViewGivesItsControlsViewDataTheKindsAccessInfoAndTheCardsChangeDate()
+		{
+			ICardViewService views = context.GetService<ICardViewService>();
+			CardViewRequest request = new CardViewRequest { CardId = Contract };
+			request.ControlViewRequests.Add(new ControlViewRequest("Author", typeof(CommunicativeChooseBoxView).FullName,
+				new CommunicativeChooseBoxView { ReferenceCardTypeId = RefStaff.ID, ReferenceSectionTypeId = RefStaff.Employees.ID }.SaveSettings(), Clerk.ToString("B")));
+			request.BuiltInControlViewRequests.Add(new ControlViewRequest("Links", typeof(CardLinksControlView).FullName,
+				"<CardLinksControlViewSettings><CardId>" + Contract + "</CardId></CardLinksControlViewSettings>", null));
+
+			CardViewResponse view = views.GetCardView(request);
+			Assert.Equal(Contract, view.CardId);
+			Assert.Equal("Clerk T.", view.ControlViewResponses.Single(r => r.Name == "Author").ViewData);
+			Assert.NotNull(CardLinksControlView.DeserializeViewData(view.BuiltInControlViewResponses.Single(r => r.Name == "Links").ViewData));
+
+			// The Order kind's roles without conditions, and the operations its links give them in the card's state (Draft).
+			XElement access = XElement.Parse(views.GetCardSystemView(new CardSystemViewRequest { CardId = Contract, KindId = Id(0x54) }).AccessInfo);
+			Assert.Equal(new[] { Id(0x81), Id(0x82) }, access.Element("Roles").Elements().Select(r => (Guid)r.Attribute("ID")).OrderBy(r => r));
+			Assert.Equal("2", access.Element("Operations").Elements().Single(o => (Guid)o.Attribute("ID") == Id(0x62)).Attribute("Result").Value);
+
+			ObjectInfo contract = views.GetObjectsView(new ObjectsViewRequest { ObjectsInfo = new List<ObjectInfo> { new ObjectInfo { Id = Contract } } }).ObjectsInfo.Single();
+			Assert.Equal(new object[] { Contract, new DateTime(2026, 3, 5, 16, 0, 0) }, new object[] { contract.Id, contract.ChangeDate });
 		}
 
 		/// <summary>
@@ -397,8 +428,6 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			Stored(CardTask.Presets.ID, cardId, context.GetObjectRef(task.Preset).Id);
 			Stored(CardTask.System.ID, cardId, context.GetObjectRef(task.SystemInfo).Id,
 				new XAttribute("State", context.GetObjectRef(task.SystemInfo.State).Id.ToString("B")), new XAttribute("Kind", context.GetObjectRef(task.SystemInfo.CardKind).Id.ToString("B")));
-			foreach (KeyValuePair<string, XElement> file in changed)
-				file.Value.Save(Procedure(file.Key));
 		}
 
 		private void Stored(Guid sectionId, Guid cardId, Guid rowId, params XAttribute[] cells)
@@ -411,6 +440,8 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			Held("dvsp_row_get_data_" + section).AddFirst(new XElement("Answer", new XElement("When", new XAttribute("Parameter", "RowID"), new XAttribute("Value", rowId.ToString("B"))), new XElement(set)));
 			Held("dvsp_row_get_info_" + section).AddFirst(XElement.Parse("<Answer><When Parameter='RowID' Value='" + rowId.ToString("B") + "' /><Output Name='InstanceID' Value='" + cardId.ToString("B") +
 				"' /><Output Name='ParentRowID' Value='" + Guid.Empty.ToString("B") + "' /><Output Name='ParentTreeRowID' Value='" + Guid.Empty.ToString("B") + "' /><Output Name='Timestamp' Value='1' /></Answer>"));
+			foreach (KeyValuePair<string, XElement> file in changed)
+				file.Value.Save(Procedure(file.Key));
 		}
 
 		/// <summary>The answers of a procedure, kept as they were before the test changed them.</summary>
