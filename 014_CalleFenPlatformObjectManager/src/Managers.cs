@@ -376,7 +376,7 @@ namespace CalleFen.Platform.ObjectManager
 				case ParameterValueType.Double:
 					return MethodCallParameterType.@double;
 				case ParameterValueType.Data:
-					return MethodCallParameterType.binary;
+					return MethodCallParameterType.text;
 				default:
 					return MethodCallParameterType.@string;
 			}

@@ -31,7 +31,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities
             ExtensionMethod extMethod = this.Session.ExtensionManager.GetExtensionMethod(ExtensionName, GetCardViewMethod);
             // Serialize throws ArgumentNullException when the request is null, before any server
             // call.
-            extMethod.Parameters.AddNew(RequestParameter, ParameterValueType.String, CardViewRequest.Serialize(cardViewRequest));
+            extMethod.Parameters.AddNew(RequestParameter, ParameterValueType.Data, CardViewRequest.Serialize(cardViewRequest));
             // The result is cast to string, so any other type from the server throws
             // InvalidCastException.
             return CardViewResponse.Deserialize((string)extMethod.Execute());
@@ -40,14 +40,14 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities
         public CardSystemViewResponse GetCardSystemView(CardSystemViewRequest cardSystemViewRequest)
         {
             ExtensionMethod extMethod = this.Session.ExtensionManager.GetExtensionMethod(ExtensionName, GetCardSystemViewMethod);
-            extMethod.Parameters.AddNew(RequestParameter, ParameterValueType.String, CardSystemViewRequest.Serialize(cardSystemViewRequest));
+            extMethod.Parameters.AddNew(RequestParameter, ParameterValueType.Data, CardSystemViewRequest.Serialize(cardSystemViewRequest));
             return CardSystemViewResponse.Deserialize((string)extMethod.Execute());
         }
 
         public ObjectsViewResponse GetObjectsView(ObjectsViewRequest objectsViewRequest)
         {
             ExtensionMethod extMethod = this.Session.ExtensionManager.GetExtensionMethod(ExtensionName, GetObjectsViewMethod);
-            extMethod.Parameters.AddNew(RequestParameter, ParameterValueType.String, ObjectsViewRequest.Serialize(objectsViewRequest));
+            extMethod.Parameters.AddNew(RequestParameter, ParameterValueType.Data, ObjectsViewRequest.Serialize(objectsViewRequest));
             return ObjectsViewResponse.Deserialize((string)extMethod.Execute());
         }
     }
