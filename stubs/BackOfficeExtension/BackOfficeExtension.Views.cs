@@ -125,6 +125,7 @@ namespace CalleFen.Stubs.BackOfficeExtension
 				settings.Set("LocaleID", session.LocaleID);
 				settings.Set("IsAdmin", session.User.IsAdmin);
 				settings.Set("Logging", (int)session.LogStrategy);
+				settings.Set("ConnectAddress", String.Empty);
 				settings.Set("BaseName", session.Base.Name);
 				return settings;
 			}

@@ -394,10 +394,14 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 				new CommunicativeChooseBoxView { ReferenceCardTypeId = RefStaff.ID, ReferenceSectionTypeId = RefStaff.Employees.ID }.SaveSettings(), Clerk.ToString("B")));
 			request.BuiltInControlViewRequests.Add(new ControlViewRequest("Links", typeof(CardLinksControlView).FullName,
 				"<CardLinksControlViewSettings><CardId>" + Contract + "</CardId></CardLinksControlViewSettings>", null));
+			FilesControlView files = new FilesControlView { Session = server.Session, ObjectContext = context };
+			files.ViewSettings.CardId = Contract;
+			request.ControlViewRequests.Add(new ControlViewRequest("Files", typeof(FilesControlView).FullName, files.SaveSettings(), null));
 
 			CardViewResponse view = views.GetCardView(request);
 			Assert.Equal(Contract, view.CardId);
 			Assert.Equal("Clerk T.", view.ControlViewResponses.Single(r => r.Name == "Author").ViewData);
+			Assert.Equal(files.GetViewData(null), view.ControlViewResponses.Single(r => r.Name == "Files").ViewData);
 			Assert.NotNull(CardLinksControlView.DeserializeViewData(view.BuiltInControlViewResponses.Single(r => r.Name == "Links").ViewData));
 
 			// The Order kind's roles without conditions, and the operations its links give them in the card's state (Draft).

@@ -25,6 +25,7 @@ namespace CalleFen.Platform.ObjectManager.Tests
 		internal static readonly Guid Line2 = new Guid("{D1A0C1E0-0000-4000-8000-000000000062}");
 		internal static readonly Guid TermsFile = new Guid("{D1A0C1E0-0000-4000-8000-000000000081}");
 		internal static readonly Guid OrdersView = new Guid("{D1A0C1E0-0000-4000-8000-0000000000B1}");
+		internal static readonly Guid OrderLinesView = new Guid("{D1A0C1E0-0000-4000-8000-0000000000B2}");
 		internal static readonly Guid CyclingViewCopy = new Guid("{D1A0C1E0-0000-4000-8000-0000000000C1}");
 
 		private readonly ServerSession server = new ServerSession();
@@ -164,17 +165,18 @@ namespace CalleFen.Platform.ObjectManager.Tests
 		public void StepReadWithASelectionGetsItsSelectedRowsAndTheirPage()
 		{
 			ViewReadRequest folder = server.Session.CardManager.GetViewRequestFromFolder(Guid.NewGuid());
-			folder.ViewId = OrdersView;
+			folder.ViewId = OrderLinesView;
 			folder.CursorType = CursorType.Step;
+			folder.PageSize = 10;
 			InfoRowCollection before = server.Session.CardManager.ReadViewData(folder);
 			folder.SelectionCursorId = before.CursorID;
-			folder.SelectionItemIds = new[] { 2 };
+			folder.SelectionItemIds = new[] { 11 };
 			InfoRowCollection after = server.Session.CardManager.ReadViewData(folder);
 
+			Assert.Equal(1, after.CurrentPage); // key 11 in pages of 10
 			Assert.Equal(new[] { "Order 43" }, after.Where(r => r.GetBoolean("_Selected") == true).Select(r => r.GetString("Description")));
-			Assert.Equal(0, after.CurrentPage); // a step read in keyset mode has pages of 40 rows
 			Assert.Contains("@NewCursorID=" + after.CursorID + ", @OldCursorID=" + before.CursorID,
-				Assert.Single(server.Calls("[dvsp_view_" + OrdersView.ToString("B") + "_fetch_selection]")));
+				Assert.Single(server.Calls("[dvsp_view_" + OrderLinesView.ToString("B") + "_fetch_selection]")));
 		}
 
 		[Fact]

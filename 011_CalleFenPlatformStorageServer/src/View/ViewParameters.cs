@@ -102,9 +102,8 @@ namespace CalleFen.Platform.StorageServer.View
                 keysetRowLimit = GetLimit(keysetRowLimit, viewRequest.RowLimit);
             }
 
-            // Forward cursors ignore the requested page size; defaults are 40 rows in keyset mode
-            // and 64 otherwise.
-            if (viewRequest.PageSizeSpecified && cursorType != ViewReadRequestCursorType.FORWARD)
+            // The requested page size, else 40 rows in keyset mode and 64 otherwise.
+            if (viewRequest.PageSizeSpecified)
                 this.PageSize = viewRequest.PageSize;
             else
                 this.PageSize = useKeyset ? 40 : 64;
