@@ -90,7 +90,7 @@ namespace CalleFen.Platform.Tools.CardManager.Extensibility
             #endregion
 
             CommandBitmap commandBitmap = commandTable.GetCommandBitmap(commandButton.Icon);
-            if (commandBitmap != null)
+            if (commandBitmap != null && commandBitmap.ImageList != null)
 			{
 				// Icon IDs are 1-based within a strip, so ID 1 maps to image index 0. An ID of 0
 				// or beyond the strip's length throws.
