@@ -87,7 +87,7 @@ namespace CalleFen.Platform.Settings.Common.AddIn
             }
             catch (Exception ex)
             {
-                cardControl.CardFrame.ShowMessage(Resources.Name_CommonExtension, 
+                CardControl.CardFrame.ShowMessage(Resources.Name_CommonExtension, 
                                                   Resources.UnableToSave,
                                                   ex.Message, MessageType.Error);
             }
