@@ -14,7 +14,7 @@ namespace CalleFen.Platform.Settings.Common.Design
 	{
 		private CardTypeEditorListBox listBox;
 
-		protected CardTypeEditor()
+		public CardTypeEditor()
 		{
 		}
 
