@@ -11,11 +11,11 @@ namespace CalleFen.Platform.Settings.Common
         #region Поля
         #region Приватные поля
         /// <summary>
-        /// These fields are not initialised, so the formats start at the enum's zero member, which
-        /// need not be the member named in DefaultValue.
+        /// These fields are initialised to the members named in DefaultValue, since the enum's zero
+        /// member need not be that member.
         /// </summary>
-        private ScannerImageFormat format;
-        private JPEGQuality quality;
+        private ScannerImageFormat format = ScannerImageFormat.Tiff;
+        private JPEGQuality quality = JPEGQuality.Default;
         private bool hideScannerInterface;
         #endregion
 
