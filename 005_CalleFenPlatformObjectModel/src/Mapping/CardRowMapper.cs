@@ -86,7 +86,7 @@ namespace CalleFen.Platform.ObjectModel.Mapping
 		protected internal override PropertyStore GetParentPropertyStore(ObjectBase objectInstance)
 		{
 			// Non-matching instances give null rather than an invalid cast.
-			return (objectInstance != null && objectInstance.GetType().IsAssignableFrom(typeof(T))) ? this.GetParentStore((T)(object)objectInstance) : null;
+			return (objectInstance != null && typeof(T).IsAssignableFrom(objectInstance.GetType())) ? this.GetParentStore((T)(object)objectInstance) : null;
 		}
 
 		#endregion
