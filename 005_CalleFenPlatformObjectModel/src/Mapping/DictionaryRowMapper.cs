@@ -115,9 +115,9 @@ namespace CalleFen.Platform.ObjectModel.Mapping
 
 			// The first lookup passes true (marked in the code as the new-object case). If that
 			// finds nothing, a second lookup passes false.
-			PropertyStore ownerStore = propertyStore.GetParentObject(true);  //добавление нового объекта
+			PropertyStore ownerStore = propertyStore == null ? null : propertyStore.GetParentObject(true);  //добавление нового объекта
 
-			if (ownerStore == null)
+			if (ownerStore == null && propertyStore != null)
 			{
 				ownerStore = propertyStore.GetParentObject(false);
 			}
@@ -131,9 +131,9 @@ namespace CalleFen.Platform.ObjectModel.Mapping
 		/// <param name="objectInstance">Объект-дочерний относительно словарной секции.</param>
 		protected internal override PropertyStore GetParentPropertyStore(ObjectBase objectInstance)
 		{
-			// The check is whether the instance type is assignable from T. Any other instance
+			// The check is whether T is assignable from the instance type. Any other instance
 			// gives null.
-			if (objectInstance == null || objectInstance.GetType().IsAssignableFrom(typeof(T)) == false)
+			if (objectInstance == null || typeof(T).IsAssignableFrom(objectInstance.GetType()) == false)
 				return null;
 
 			T dictObjectInstance = (T) objectInstance;
