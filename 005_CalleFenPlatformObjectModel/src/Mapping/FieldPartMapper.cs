@@ -50,9 +50,8 @@ namespace CalleFen.Platform.ObjectModel.Mapping
 		{
 			if (SystemFields.Contains(fieldMap.FieldName))
 			{
-				// The result of this call is not thrown, so execution continues to the write
-				// below.
-				OMError.PropertyIsSystem(fieldMap.FieldName, fieldMap.ObjectProperty.OwnerType);
+				// A system field may not be written, so the save is rejected here.
+				throw OMError.PropertyIsSystem(fieldMap.FieldName, fieldMap.ObjectProperty.OwnerType);
 			}
 			if (fieldMap.ObjectProperty.ReadOnly)
 			{
