@@ -542,9 +542,12 @@ namespace CalleFen.Platform.ObjectModel
 
 			if (propertyValue is int && propertyType.IsEnum)
 			{
-				// Maps a stored int to the matching enum member by its position in GetEnumValues.
+				// Maps a stored int to the matching enum member by its position in GetEnumValues,
+				// or converts it directly when no declared member matches.
 				int index = propertyType.GetEnumValues().Cast<int>().ToList().IndexOf((int)propertyValue);
-				propertyValue = propertyType.GetEnumValues().GetValue(index);
+				propertyValue = index >= 0
+									? propertyType.GetEnumValues().GetValue(index)
+									: Enum.ToObject(propertyType, (int)propertyValue);
 				return true;
 			}
 
