@@ -125,7 +125,8 @@ namespace CalleFen.Platform.ObjectModel
 
         private static bool ByteArrayEquals(byte[] a1, byte[] a2)
         {
-            // Both arrays must be non-null; different lengths compare unequal without scanning.
+            // A null array equals only another null; different lengths compare unequal without scanning.
+            if (a1 == null || a2 == null) return a1 == a2;
             if (a1.Length != a2.Length) return false;
             for (int i = 0; i < a1.Length; i++) if (a1[i] != a2[i]) return false;
             return true;
