@@ -134,9 +134,13 @@ namespace CalleFen.Platform.ObjectModel
 		/// <exception cref="T:System.NotSupportedException">The <see cref="T:System.Collections.Generic.IList`1" /> is read-only.</exception>
 		public void Insert(int index, T item)
 		{
-			// Writes straight to the list, skipping the parent assignment, tracking, count update
-			// and change notification.
-			Items.Insert(index, item);
+			// The item is inserted into the list before base.AddItem parents, tracks, counts and
+			// announces it, so OnCollectionChanged can find the item's index.
+			if (CheckIfCanAdd(item))
+			{
+				Items.Insert(index, item);
+				base.AddItem(item);
+			}
 		}
 
 		/// <summary>
@@ -349,12 +353,11 @@ namespace CalleFen.Platform.ObjectModel
 		}
 
 		/// <summary>
-		/// This IList path changes the list without tracking, parenting, a count update or a
-		/// notification.
+		/// Inserts through Insert(int, T), which parents, tracks, counts and announces the item.
 		/// </summary>
 		void IList.Insert(int index, object value)
 		{
-			((IList)Items).Insert(index, value);
+			Insert(index, (T)value);
 		}
 
 		bool IList.IsFixedSize
