@@ -1903,25 +1903,35 @@ namespace CalleFen.Platform.ObjectModel
         throw;
       }
 
-      // Security is saved after the commit, outside the transaction. Failures here are ignored and
-      // do not undo the committed data.
-      try
+      // Security is saved after the commit, outside the transaction. Failures here do not undo
+      // the committed data; the first one is rethrown after the states are reset.
+      Exception securityError = null;
+      foreach (ObjectState objectState in objectStates)
       {
-        foreach (ObjectState objectState in objectStates)
+        if (objectState.IsFlagSet(ObjectStateFlags.Modified | ObjectStateFlags.Added))
         {
-          if (objectState.IsFlagSet(ObjectStateFlags.Modified | ObjectStateFlags.Added))
+          try
           {
             this.GetObjectMapper(objectState.Instance.GetType()).SaveSecurity(objectState.Instance);
           }
+          catch (Exception ex)
+          {
+            if (securityError == null)
+            {
+              securityError = ex;
+            }
+          }
         }
-      }
-      catch
-      {
       }
 
       // Reached only after a successful commit, because the catch above rethrows. After a failure
       // the states keep their flags and can be accepted again or rolled back.
       this.ObjectStateService.ResetObjectStates(objectStates);
+
+      if (securityError != null)
+      {
+        throw securityError;
+      }
     }
     /// <summary>
     /// Checks if only security chnages were made to the object instance
