@@ -413,7 +413,7 @@ namespace CalleFen.Platform.ObjectModel
 						id
 					};
 
-					return ((IObjectInfoService) this).GetDisplayString(ids, forced: false);
+					return GetDisplayString(ids, forced: false);
 				}
 
 				return ((IObjectInfoService) this).GetDisplayString(id, forced: false);
@@ -451,7 +451,7 @@ namespace CalleFen.Platform.ObjectModel
 						id
 					};
 
-					return ((IObjectInfoService) this).GetDisplayString(ids, forced: false);
+					return GetDisplayString(ids, forced: false);
 				}
 
 				return ((IObjectInfoService) this).GetDisplayString(id, forced: false);
