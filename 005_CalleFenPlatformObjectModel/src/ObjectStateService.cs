@@ -71,6 +71,7 @@ namespace CalleFen.Platform.ObjectModel
 				throw OMError.ObjectNotAttached(objectInstance);
 
 			RemoveObjectState(objectState);
+			ObjectHelper.SetObjectState(objectInstance, null);
 		}
 
 		/// <summary>
