@@ -135,8 +135,11 @@ namespace CalleFen.Platform.ObjectModel.Persistence
                         return Convert.ToString((int)value, CultureInfo.InvariantCulture);
                 }
             }
-            // Other values use their own ToString, which may depend on the current culture.
-            return value.ToString();
+            // Byte arrays are written as UTF-16 text, the form GetTypeSafeValue reads back.
+            if (value is byte[])
+                return Encoding.Unicode.GetString((byte[])value);
+            // Other values are formatted with the invariant culture.
+            return Convert.ToString(value, CultureInfo.InvariantCulture);
         }
 
         private static void FindSection(List<CardSection> result, CardNamedObjectCollection<CardSection> sections,
