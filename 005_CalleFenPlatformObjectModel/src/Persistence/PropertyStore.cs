@@ -35,7 +35,7 @@ namespace CalleFen.Platform.ObjectModel.Persistence
 			if (obj == null || Convert.IsDBNull(obj))
 				return null;
 
-			return Convert.ToString(obj);
+			return Convert.ToString(obj, CultureInfo.InvariantCulture);
 		}
 
 		public void SetString(string name, string value)
