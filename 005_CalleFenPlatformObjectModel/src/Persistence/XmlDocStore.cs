@@ -47,7 +47,7 @@ namespace CalleFen.Platform.ObjectModel.Persistence
         }
 
         /// <summary>
-        /// Reads an attribute of the XML document itself. A missing or empty attribute gives null,
+        /// Reads an attribute of the XML document's root element. A missing or empty attribute gives null,
         /// and values come back as raw strings without any type conversion.
         /// </summary>
         public override object GetValue(string name)
@@ -57,7 +57,7 @@ namespace CalleFen.Platform.ObjectModel.Persistence
                 throw new ArgumentNullException("name");
             }
 
-            XmlAttribute attr = this.document.Attributes[name];
+            XmlAttribute attr = this.document.DocumentElement.Attributes[name];
 
             if (attr == null || string.IsNullOrEmpty(attr.Value))
             {
@@ -80,7 +80,7 @@ namespace CalleFen.Platform.ObjectModel.Persistence
                 throw new ArgumentNullException("name");
             }
 
-            XmlAttribute attr = this.document.Attributes[name];
+            XmlAttribute attr = this.document.DocumentElement.Attributes[name];
 
             if (attr != null)
             {
@@ -297,7 +297,10 @@ namespace CalleFen.Platform.ObjectModel.Persistence
                         {
                             foreach (XmlNode childNode in node.ChildNodes)
                             {
-                                children.Add(new XmlElementStore((XmlElement)childNode, section));
+                                if (childNode.NodeType == XmlNodeType.Element)
+                                {
+                                    children.Add(new XmlElementStore((XmlElement)childNode, section));
+                                }
                             }
                         }
                         else
@@ -337,7 +340,7 @@ namespace CalleFen.Platform.ObjectModel.Persistence
 						{
 							foreach (XmlNode childNode in node.ChildNodes)
 							{
-								if (childNode.Attributes.Count > 0)
+								if (childNode.NodeType == XmlNodeType.Element && childNode.Attributes.Count > 0)
 								{
 									childObjects.Add(new XmlElementStore((XmlElement)childNode, section));
 								}
@@ -374,7 +377,7 @@ namespace CalleFen.Platform.ObjectModel.Persistence
         {
             foreach (XmlNode childNode in childNodes)
             {
-                if (childNode.Attributes.Count > 0)
+                if (childNode.NodeType == XmlNodeType.Element && childNode.Attributes.Count > 0)
                 {
                     childObjects.Add(new XmlElementStore((XmlElement)childNode, section));
                 }
