@@ -126,9 +126,10 @@ namespace CalleFen.Platform.ObjectModel.Persistence
 			}
 			catch
 			{
-				// A failure is not rethrown: the stores are cancelled and the transaction ends
-				// inactive.
+				// On failure the stores are cancelled, the transaction ends inactive and the error
+				// is rethrown.
 				this.RollbackTransaction();
+				throw;
 			}
 		}
 		public void CommitTransaction()
@@ -136,21 +137,12 @@ namespace CalleFen.Platform.ObjectModel.Persistence
 			if (!transactionActive)
 				throw OMError.TransactionNotActive();
 
-			try
-			{
-				foreach (XmlDocStore store in rootObjects.Values)
-					store.Commit();
-			}
-			catch
-			{
-				this.RollbackTransaction();
-			}
-			finally
-			{
-				// Runs after a rollback too, so the store always leaves this method with no active
-				// transaction.
-				transactionActive = false;
-			}
+			// A failure leaves the transaction active, so that the caller's RollbackTransaction
+			// cancels the stores and ends it.
+			foreach (XmlDocStore store in rootObjects.Values)
+				store.Commit();
+
+			transactionActive = false;
 		}
 		public void RollbackTransaction()
 		{
