@@ -91,7 +91,7 @@ namespace CalleFen.Platform.ObjectModel
         {
             // Only one context per thread can be created this way; it must be disposed or replaced
             // first.
-            if (current != null)
+            if (current != null && current.ObjectContext != null)
             {
                 throw OMError.ContextAlreadyInitialized();
             }
