@@ -11,8 +11,7 @@ namespace CalleFen.BackOffice.DigitalSignature.CadesSignatureBase
 	internal abstract class CadesVerifierBase : ISignatureVerifier
 	{
 		/// <summary>
-		/// This flag is never reset, so once it is set it carries into later calls on the same
-		/// instance.
+		/// This flag is reset at the start of each Verify call, so it reflects only that call.
 		/// </summary>
 		public bool CertificateIsExpired
 		{
@@ -26,6 +25,7 @@ namespace CalleFen.BackOffice.DigitalSignature.CadesSignatureBase
 			{
 				throw new ArgumentNullException(nameof(dataToVerify));
 			}
+			CertificateIsExpired = false;
 			try
 			{
 				var flag = VerifyData(dataToVerify);
