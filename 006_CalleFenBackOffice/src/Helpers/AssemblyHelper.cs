@@ -76,7 +76,7 @@ namespace CalleFen.BackOffice.Helpers
                 {
                     foreach (var type in types)
                     {
-                        if (typeof(T).IsAssignableFrom(type))
+                        if (typeof(T).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface)
                         {
                             instance = Activator.CreateInstance(type) as T;
                             if (instance != null)
