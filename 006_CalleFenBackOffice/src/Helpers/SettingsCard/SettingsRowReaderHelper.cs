@@ -58,7 +58,7 @@ namespace CalleFen.BackOffice.Helpers.SettingsCard
 		{
 			if (string.IsNullOrWhiteSpace(setting))
 			{
-				setting = GetSettingValue<string>(settingName, null);
+				setting = GetSettingValue<string>(settingName, null, throwExceptionIfNotFound);
 				if (string.IsNullOrWhiteSpace(setting))
 				{
 					setting = defaultValue;
@@ -96,7 +96,7 @@ namespace CalleFen.BackOffice.Helpers.SettingsCard
 
 			Guid guid;
 			// Guid settings stored as text are parsed before the type test.
-			if (typeof (T) == typeof (Guid) && Guid.TryParse(innerResult.ToString(), out guid))
+			if (typeof (T) == typeof (Guid) && Guid.TryParse(Convert.ToString(innerResult), out guid))
 			{
 				innerResult = guid;
 			}
