@@ -323,10 +323,9 @@ namespace CalleFen.BackOffice.Interop
 				Marshal.WriteByte(blob.pbData, i, octets[i]);
 
 			byte[] encodedData = new byte[0];
-			// The block is sized as a pointer plus octets.Length bytes. That is at least
-			// sizeof(CRYPTOAPI_BLOB) on 32-bit and 64-bit alike, because the blob's uint is padded
-			// to pointer size.
-			IntPtr pBlob = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(IntPtr)) + octets.Length);
+			// The block is sized as sizeof(CRYPTOAPI_BLOB), which covers the padding of the blob's
+			// uint to pointer size on 32-bit and 64-bit alike.
+			IntPtr pBlob = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(CRYPTOAPI_BLOB)));
 			Marshal.StructureToPtr(blob, pBlob, true);
 
 			// X509_OCTET_STRING is a predefined struct-type identifier, so it is passed as a small
