@@ -547,12 +547,15 @@ namespace CalleFen.BackOffice.ObjectModel
 			var propertyKey = GetPropertyKey(sectionId, ownerType);
 			// Without registering, the key must already exist, or the indexer throws
 			// KeyNotFoundException.
-			if (needAddToRegistered && !registeredProperties.ContainsKey(propertyKey))
+			lock (registeredProperties)
 			{
-				AddPropertyToRegisteredProperties(propertyKey,
-				ObjectProperty.Register(propertyKey, typeof(ObjectCollection<BaseCardSectionRow>), ownerType));
+				if (needAddToRegistered && !registeredProperties.ContainsKey(propertyKey))
+				{
+					AddPropertyToRegisteredProperties(propertyKey,
+					ObjectProperty.Register(propertyKey, typeof(ObjectCollection<BaseCardSectionRow>), ownerType));
+				}
+				return registeredProperties[propertyKey];
 			}
-			return registeredProperties[propertyKey];
 		}
 
 		internal static void SetCustomProperty(Guid sectionId, ObjectProperty objectProperty)
@@ -560,9 +563,12 @@ namespace CalleFen.BackOffice.ObjectModel
 			// The first registration for a key wins; later ones for the same section and owner are
 			// ignored.
 			var propertyKey = GetPropertyKey(sectionId, objectProperty.OwnerType);
-			if (!registeredProperties.ContainsKey(propertyKey))
+			lock (registeredProperties)
 			{
-				AddPropertyToRegisteredProperties(propertyKey, objectProperty);
+				if (!registeredProperties.ContainsKey(propertyKey))
+				{
+					AddPropertyToRegisteredProperties(propertyKey, objectProperty);
+				}
 			}
 		}
 		#endregion
