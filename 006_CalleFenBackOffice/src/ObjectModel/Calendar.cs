@@ -37,10 +37,11 @@ namespace CalleFen.BackOffice.ObjectModel
 			}
 			set
 			{
-				// The setter passes a single CalendarMainInfo to a property registered as a
-				// collection of CalendarMainInfo; the getter then casts the stored value to that
-				// collection.
-				this.SetValue(Calendar.MainInfoProperty, value);
+				// The setter replaces the single CalendarMainInfo row held in the collection
+				// registered for this property, which the getter then reads.
+				ObjectCollection<CalendarMainInfo> mainInfoRows = (ObjectCollection<CalendarMainInfo>)this.GetValue(Calendar.MainInfoProperty);
+				mainInfoRows.Clear();
+				mainInfoRows.Add(value);
 			}
 		}
 
