@@ -42,7 +42,7 @@ namespace CalleFen.BackOffice.ObjectModel.Common
 			{
 				Guid guid1 = this.ObjectContext.GetObjectRef((object)leftOperandValue as Platform.ObjectModel.ObjectBase).Id;
 				Guid guid2 = this.ObjectContext.GetObjectRef((object)rightOperandValue as Platform.ObjectModel.ObjectBase).Id;
-				value = guid1 == guid2;
+				value = (guid1 == guid2) && (guid1 != Guid.Empty);
 			}
 
 			return new RuleOperand<bool>(value);
