@@ -403,17 +403,20 @@ namespace CalleFen.BackOffice.ObjectModel.Common
 		private readonly IRuleOperation<TSource, TResult> operation;
 
 		/// <summary>
-		/// For a unary node the right slot is passed as null. The null checks run after the chained
-		/// constructor has already stored the operands.
+		/// For a unary node the right slot is left null. The null checks run before the operands
+		/// are stored.
 		/// </summary>
 		public RuleOperand(IRuleOperand<TSource> operand, IRuleOperation<TSource, TResult> operation)
-			: this(operand, null, operation)
 		{
 			if (operand == null)
 				throw new ArgumentNullException("operand");
 
 			if (operation == null)
 				throw new ArgumentNullException("operation");
+
+			this.operands = new IRuleOperand<TSource>[2];
+			this.operands[0] = operand;
+			this.operation = operation;
 		}
 
 		public RuleOperand(IRuleOperand<TSource> leftOperand, IRuleOperand<TSource> rightOperand, IRuleOperation<TSource, TResult> operation)
