@@ -261,7 +261,7 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
 			}
 
 			// читаем связанную карточку
-			var linkedCardId = cardData.Sections[this.ViewSettings.SectionIdWithLinkedCard].FirstRow.GetGuid(this.ViewSettings.LinkedCardFieldAlias).GetValueOrDefault();
+			var linkedCardId = (cardData.Sections[this.ViewSettings.SectionIdWithLinkedCard].FirstRow?.GetGuid(this.ViewSettings.LinkedCardFieldAlias)).GetValueOrDefault();
 
 			// An empty link means there is no card to show, not a fallback to the configured card.
 			if (linkedCardId == Guid.Empty)
