@@ -539,11 +539,15 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
 								if (field.FieldType == CardModel.FieldType.RefCardId)
 								{
 									var referencedCard = this.getCardData(guid);
-									if (referencedCard != null)
+									if (referencedCard != null && referencedCard.Sections.Contains(fieldLink.LinkSection))
 									{
-										// This throws when the referenced card lacks LinkSection
-										// or that section has no rows.
-										value = referencedCard.Sections[fieldLink.LinkSection].FirstRow.DisplayString;
+										// The display string is read only when the section has a
+										// first row.
+										var firstRow = referencedCard.Sections[fieldLink.LinkSection].FirstRow;
+										if (firstRow != null)
+										{
+											value = firstRow.DisplayString;
+										}
 									}
 								}
 								// Ссылка на строку секции .
@@ -576,7 +580,7 @@ namespace CalleFen.BackOffice.ObjectModel.Controls
 										var card = this.getCardData(guid);
 										if (card != null)
 										{
-											if (card.Sections.Contains(fieldLink.LinkSection))
+											if (card.Sections.Contains(fieldLink.LinkSection) && card.Sections[fieldLink.LinkSection].FirstRow != null)
 											{
 												value = card.Sections[fieldLink.LinkSection].FirstRow.DisplayString;
 											}
