@@ -89,7 +89,7 @@ namespace CalleFen.BackOffice.ObjectModel
               object value = ConvertValue(docProperty.Value);
               // This != compares object references, so a boxed value equal to the stored one is
               // still reassigned and counted as a change.
-              if (baseCardRow[fieldSetting.FieldAlias] != value)
+              if (baseCardRow != null && baseCardRow[fieldSetting.FieldAlias] != value)
               {
                 baseCardRow[fieldSetting.FieldAlias] = value;
                 isChanged = true;
