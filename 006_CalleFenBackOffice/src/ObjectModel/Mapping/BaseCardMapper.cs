@@ -105,25 +105,28 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
         {
             base.LoadObjectData(objectRef, parameters, data);
 
-            // Keeps the previous System section id so a card type whose System section differs
-            // from the one the mapping was built for triggers a rebuild.
-            Guid? temp = systemSectionId;
-            systemSectionId = GetSectionId(objectRef.Id, "System", PersistentStore, ObjectContext);
-            numbersSectionId = GetSectionId(objectRef.Id, "Numbers", PersistentStore, ObjectContext);
-            processesSectionId = GetSectionId(objectRef.Id, "Processes", PersistentStore, ObjectContext);
-
-            Guid currentId = PersistentStore.GetObjectType(objectRef.Id);
-            // True when a System section appears for the first time or changes id. A section that
-            // disappears (value to null) does not count.
-            bool compare = (!temp.HasValue && systemSectionId.HasValue) || (temp.HasValue && systemSectionId.HasValue && temp.Value != systemSectionId.Value);
-            // The mapping is rebuilt when it does not exist, when it was built for a different
-            // card type, or when the System section changed; the check repeats under the lock.
-            if ((mapping == null || mapping.ObjectTypeId != currentId) || compare)
+            lock (this)
             {
-                lock (this)
+                // Keeps the previous System section id so a card type whose System section differs
+                // from the one the mapping was built for triggers a rebuild.
+                Guid? temp = systemSectionId;
+                systemSectionId = GetSectionId(objectRef.Id, "System", PersistentStore, ObjectContext);
+                numbersSectionId = GetSectionId(objectRef.Id, "Numbers", PersistentStore, ObjectContext);
+                processesSectionId = GetSectionId(objectRef.Id, "Processes", PersistentStore, ObjectContext);
+
+                Guid currentId = PersistentStore.GetObjectType(objectRef.Id);
+                // True when a System section appears for the first time or changes id. A section that
+                // disappears (value to null) does not count.
+                bool compare = (!temp.HasValue && systemSectionId.HasValue) || (temp.HasValue && systemSectionId.HasValue && temp.Value != systemSectionId.Value);
+                // The mapping is rebuilt when it does not exist, when it was built for a different
+                // card type, or when the System section changed; the check repeats under the lock.
+                if ((mapping == null || mapping.ObjectTypeId != currentId) || compare)
                 {
-                    if (mapping == null || mapping.ObjectTypeId != currentId || compare)
-                        mapping = CreateMapping(currentId);
+                    lock (this)
+                    {
+                        if (mapping == null || mapping.ObjectTypeId != currentId || compare)
+                            mapping = CreateMapping(currentId);
+                    }
                 }
             }
         }
