@@ -186,7 +186,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 			this.Mapping.ObjectTypeId = this.BuildSectionKey(objectInstance);
 			this.BuildMapping(objectInstance);
 
-			if (withCustomFields)
+			if (withCustomFields && this.Mapping.ObjectTypeId != Guid.Empty)
 			{
 				this.BuildCustomFields(objectInstance.GetParent<BaseCard>());
 			}
