@@ -411,12 +411,15 @@ namespace CalleFen.BackOffice.ObjectModel
 		}
 
 		/// <summary>
-		/// IsManager must have no value, and every other operation must have one. For example,
+		/// IsManager must have no value, ValueIsNull and ValueIsNotNull need none, and every other
+		/// operation must have one. For example,
 		/// IsManager with Value null passes, and Equals with Value null fails.
 		/// </summary>
 		private bool CheckManagerCondition()
 		{
 			return ((Operation == RoleModelRoleConditionOperation.IsManager) && (Value == null)) ||
+				(Operation == RoleModelRoleConditionOperation.ValueIsNull) ||
+				(Operation == RoleModelRoleConditionOperation.ValueIsNotNull) ||
 				((Operation != RoleModelRoleConditionOperation.IsManager) && (Value != null));
 		}
 
