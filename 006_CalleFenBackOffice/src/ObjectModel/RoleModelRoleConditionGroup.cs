@@ -95,7 +95,17 @@ namespace CalleFen.BackOffice.ObjectModel
 
 			// Items of any other type are silently skipped. An empty sequence still adds an empty
 			// child group.
+			List<object> items = new List<object>();
 			foreach (object obj in rules)
+			{
+				if (obj is RoleModelRoleCondition && (items.Contains(obj) || !this.Conditions.Contains(obj as RoleModelRoleCondition)))
+					throw new Exception(Resources.ConditionGroup_ErrorExtractConditions);
+				if (obj is RoleModelRoleConditionGroup && (items.Contains(obj) || !this.ConditionGroups.Contains(obj as RoleModelRoleConditionGroup)))
+					throw new Exception(Resources.ConditionGroup_ErrorExtractConditionGroups);
+				items.Add(obj);
+			}
+
+			foreach (object obj in items)
 			{
 				if (obj is RoleModelRoleCondition)
 				{
@@ -106,9 +116,8 @@ namespace CalleFen.BackOffice.ObjectModel
 					ProcessConditionGroup(newConditionGroup, obj as RoleModelRoleConditionGroup);
 				}
 			}
-			// The new group is attached only after every item has been moved. If an item is not a
-			// direct child, an exception is thrown partway through, leaving the earlier items
-			// moved into a group that was never attached.
+			// The new group is attached only after every item has been moved. Every item is checked
+			// to be a direct child before any item is moved, so nothing is moved if one is not.
 			ConditionGroups.Add(newConditionGroup);
 
 			return newConditionGroup;
