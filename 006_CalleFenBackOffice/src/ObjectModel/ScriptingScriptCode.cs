@@ -300,6 +300,7 @@ namespace CalleFen.BackOffice.ObjectModel
         {
             // Discarding cached and edited text makes the next read come from the store again.
             this.ResetReadData();
+            this.fileToDelete = null;
             this.UnadviseEvents();
         }
 
