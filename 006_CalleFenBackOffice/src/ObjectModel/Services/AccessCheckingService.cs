@@ -64,14 +64,16 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 			// check state
 			if (card.SystemInfo.State == null)
 			{
-				// A card with no state but whose kind defines states falls through to the
-				// access-info lookup below.
+				// A card with no state but whose kind defines states has no access info to
+				// consult, so the operation is treated as denied.
 				var cardKindStateSetting = Context.GetService<IStateService>().GetPreferredCardKindSetting(
 					card.SystemInfo.CardKind);
 				if (cardKindStateSetting == null || cardKindStateSetting.States.Count == 0)
 				{
 					return true;
 				}
+
+				return false;
 			}
 
 			// get access info
