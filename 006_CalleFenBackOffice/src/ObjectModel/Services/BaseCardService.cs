@@ -1491,7 +1491,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
         private void InitBusinessProcessCollectionVariable(BaseCard baseCard, SectionField variableField, Variable variable)
         {
             // The collection is rebuilt from every row of the section, with identity equal to the
-            // row index. A row whose field is null throws on ToString.
+            // row index. A row whose field is null gives a null value.
             IList parentSection = baseCard.GetSection(variableField.GetParent<CardSection>().Id);
             variable.Values.Clear();
 
@@ -1500,7 +1500,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
                 BaseCardSectionRow row = parentSection[i] as BaseCardSectionRow;
                 VariableValue variableValue = variable.Values.AddNew();
                 variableValue.Identity = i;
-                variableValue.Value = row[variableField.Name].ToString();
+                variableValue.Value = row[variableField.Name]?.ToString();
             }
         }
 
@@ -1878,8 +1878,8 @@ namespace CalleFen.BackOffice.ObjectModel.Services
         }
 
         /// <summary>
-        /// Parts are copied by reference to the same stored crypto object, so removing one copy
-        /// deletes the data shared by both.
+        /// Each part's crypto data is stored again as a new object, so removing one copy leaves
+        /// the other intact.
         /// </summary>
         public void CopySignatures(IEnumerable<BaseCardSignature> sourceSignatures, SignatureList destinationSignatureList)
         {
@@ -1908,7 +1908,9 @@ namespace CalleFen.BackOffice.ObjectModel.Services
                         Description = sourceSignaturePart.Description,
                         Type = sourceSignaturePart.Type,
                         Object = sourceSignaturePart.Object,
-                        Signature = sourceSignaturePart.Signature,
+                        Signature = Session.AccessManager.StoreSignature(Guid.NewGuid(), Context.GetObjectRef(destinationSignatureList).Id,
+                            GetSignaturePartData(sourceSignaturePart), sourceSignature.Certificate,
+                            Context.GetObjectRef(sourceSignature.Signer).Id, sourceSignaturePart.Description),
                         File = sourceSignaturePart.File,
                         FileVersion = sourceSignaturePart.FileVersion,
                         SignatureType = sourceSignaturePart.SignatureType,
