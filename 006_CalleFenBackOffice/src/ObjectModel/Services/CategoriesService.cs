@@ -77,7 +77,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 			}
 
 			// Folder and saved search names are derived from the category name, so they are
-			// refreshed after it; child searches are not renamed here.
+			// refreshed after it; descendant searches are renamed as well.
 			category.Name = name;
 
 			if (category.Folder != null)
@@ -85,10 +85,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				category.Folder.Name = category.Name;
 			}
 
-			if (category.Search != null)
-			{
-				category.Search.Name = CategoryBuilder.GetSavedSearchName(category);
-			}
+			this.RenameSearch(category);
 		}
 
 		/// <summary>
