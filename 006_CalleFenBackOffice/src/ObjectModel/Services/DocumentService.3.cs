@@ -273,7 +273,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 							// checked in as the next version.
 							LockMainFile(document, docFile);
 							UnlockMainFile(document, docFile, path);
-							signatureList.AddRange(AddSignatures(document, signedCms));
+							signatureList.AddRange(AddSignatures(document, docFile, signedCms, verifySignatures));
 						}
 						else
 						{
