@@ -588,9 +588,9 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				{
 					using (new AutoUpdater(document, file, this))
 					{
-						// Check-in uses the level and comment passed in, not args.Level, so a
-						// handler that changes Level affects only the log message written next.
-						VersionedFileCardService.CheckIn(file.VersionedFileCard, false, level, comment, forVersion);
+						// Check-in uses args.Level and the comment passed in, so a handler that
+						// changes Level affects both check-in and the log message written next.
+						VersionedFileCardService.CheckIn(file.VersionedFileCard, false, args.Level, comment, forVersion);
 						result = true;
 						WriteUnlockLogMessage(document, file, args.Level);
 					}
@@ -696,9 +696,9 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				{
 					using (new AutoUpdater(document, file, this))
 					{
-						// Check-in uses the level and comment passed in, not args.Level, so a
-						// handler that changes Level affects only the log message written next.
-						VersionedFileCardService.CheckIn(file.VersionedFileCard, false, level, comment, forVersion, path);
+						// Check-in uses args.Level and the comment passed in, so a handler that
+						// changes Level affects both check-in and the log message written next.
+						VersionedFileCardService.CheckIn(file.VersionedFileCard, false, args.Level, comment, forVersion, path);
 						result = true;
 						WriteUnlockLogMessage(document, file, args.Level);
 					}
