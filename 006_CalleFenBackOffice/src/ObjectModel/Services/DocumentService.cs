@@ -538,9 +538,9 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				{
 					foreach (var syncronizer in this.propertySyncronizers.Values)
 					{
-						// The short-circuit means that once one synchronizer reports a change, the
-						// rest are not called.
-						result = result || syncronizer.Load(properties, document, propertySettings);
+						// Every synchronizer is called; the result is true if any of them changed
+						// the card.
+						result = syncronizer.Load(properties, document, propertySettings) || result;
 					}
 				}
 
