@@ -54,8 +54,8 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities.ActiveDirectory
 			TransferGroups(staffGroups);
 
 			// Cleanup runs after all transfers because it relies on the states they recorded; a
-			// cancelled run leaves groups unmarked, and they will be deleted.
-			if (settings.DeleteItems)
+			// cancelled run leaves groups unmarked, so cleanup is skipped then.
+			if (settings.DeleteItems && !Canceling())
 			{
 				CleanUpGroups(staffGroups);
 			}
@@ -243,6 +243,10 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities.ActiveDirectory
 
 				if (staffGroup != null)
 				{
+					if (CheckState(staffGroup, GroupState.Transferred)
+						|| staffGroup.ADsNotSynchronize)
+						return null;
+
 					// A group found by account name elsewhere in the tree is moved under the AD
 					// parent it now belongs to.
 					if (staffGroup.ParentGroup == null || staffGroup.ParentGroup != parentGroup)
