@@ -764,10 +764,10 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities.ActiveDirectory
 						StaffEmployee employee = TransferEmployee(user, staffUnit);
 						if (employee != null)
 							CreateEmployeeFolder(employee);
-						// A null entry is kept for a failed transfer; the manager lookup then
-						// calls LoadManager with a null employee, and that call's exception is
-						// caught by the surrounding handler.
-						employees.Add(user, employee);
+						// A failed transfer adds no entry, so the manager lookup skips that
+						// user and goes on with the rest of the unit.
+						if (employee != null)
+							employees.Add(user, employee);
 					}
 				}
 				SetEmployeesManagers(adUnit, employees);
