@@ -115,7 +115,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities.ActiveDirectory
 
             // Cleanup starts again from the top-level staff units. Directory entries that were not
             // marked during this run are deleted together with their whole subtree.
-            if (this.settings.DeleteItems)
+            if (this.settings.DeleteItems && !this.Canceling())
             {
                 foreach (var staffUnit in staffUnits)
                 {
@@ -595,24 +595,40 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities.ActiveDirectory
             return sb.ToString();
         }
 
+        internal static string EscapeRdnValue(string value)
+        {
+            var sb = new StringBuilder();
+            for (int i = 0; i < value.Length; i++)
+            {
+                char c = value[i];
+                if (c == ',' || c == '+' || c == '"' || c == '\\' || c == '<' || c == '>' || c == ';' || c == '=' || c == '/' ||
+                    (c == '#' && i == 0) || (c == ' ' && (i == 0 || i == value.Length - 1)))
+                {
+                    sb.Append('\\');
+                }
+                sb.Append(c);
+            }
+            return sb.ToString();
+        }
+
         private void MoveADUnit(DirectoryEntry obj, ADUnit parentADUnit, string name)
         {
-            obj.MoveTo(parentADUnit.DirectoryEntry, "OU=" + name);
+            obj.MoveTo(parentADUnit.DirectoryEntry, "OU=" + EscapeRdnValue(name));
         }
 
         private DirectoryEntry AddNewUnitToAD(StaffUnit staffUnit, ADUnit parentADUnit)
         {
-            return parentADUnit.DirectoryEntry.Children.Add("OU=" + staffUnit.Name, ADConstants.OrganizationUnit);
+            return parentADUnit.DirectoryEntry.Children.Add("OU=" + EscapeRdnValue(staffUnit.Name), ADConstants.OrganizationUnit);
         }
 
         private void MoveADUser(DirectoryEntry entry, ADUnit parentADUnit, string name)
         {
-            entry.MoveTo(parentADUnit.DirectoryEntry, "CN=" + name);
+            entry.MoveTo(parentADUnit.DirectoryEntry, "CN=" + EscapeRdnValue(name));
         }
 
         private DirectoryEntry AddNewUserToAD(StaffEmployee staffEmployee, DirectoryEntry parentEntry)
         {
-            DirectoryEntry childEntry = parentEntry.Children.Add("CN=" + GetUserFullName(staffEmployee), ADConstants.User);
+            DirectoryEntry childEntry = parentEntry.Children.Add("CN=" + EscapeRdnValue(GetUserFullName(staffEmployee)), ADConstants.User);
             var adUser = new ADUser(childEntry);
             adUser.SAMAccountName = StaffADSearcher.GetAccountNameWithoutDomain(staffEmployee.AccountName);
             return childEntry;
