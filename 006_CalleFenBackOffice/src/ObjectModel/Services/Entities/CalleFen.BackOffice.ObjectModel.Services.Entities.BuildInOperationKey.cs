@@ -77,7 +77,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities
 		{
 			// Nothing here checks for null, so a key built with a null kind or state throws when
 			// hashed.
-			return this.CardKind.GetHashCode() + this.CardState.GetHashCode() + this.builtInOperation.GetHashCode() * 31;
+			return this.CardKind.GetHashCode() + this.CardState.GetHashCode() + this.builtInOperation.Id.GetHashCode() * 31;
 		}
 
 		#endregion
