@@ -154,9 +154,8 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting
 					{
 						// Always saved as PNG, whatever the source format.
 						value.Save(ms, ImageFormat.Png);
-						// GetBuffer returns the stream's internal array, which can be longer than
-						// the written data.
-						this.ImageBytes = ms.GetBuffer();
+						// ToArray returns a copy holding exactly the written data.
+						this.ImageBytes = ms.ToArray();
 					}
 				else
 					this.ImageBytes = null;
