@@ -229,10 +229,10 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting
 				}
 			}
 
-			// The attribute filter keeps only group properties; Serialize is invoked by name
+			// Only properties carrying the group attribute are handled; Serialize is invoked by name
 			// through reflection, so each group property's type must have a public parameterless
 			// Serialize.
-			foreach (PropertyDescriptor descriptor in this.GetProperties(new Attribute[] { new ExtensionSettingGroupAttribute() }))
+			foreach (PropertyDescriptor descriptor in this.GetProperties())
 			{
 				if (descriptor.Attributes[typeof(ExtensionSettingGroupAttribute)] != null)
 				{
@@ -336,7 +336,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting
 				}
 			}
 
-			foreach (PropertyDescriptor descriptor in this.GetProperties(new Attribute[] { new ExtensionSettingGroupAttribute() }))
+			foreach (PropertyDescriptor descriptor in this.GetProperties())
 			{
 				if (descriptor.Attributes[typeof(ExtensionSettingGroupAttribute)] != null)
 				{
