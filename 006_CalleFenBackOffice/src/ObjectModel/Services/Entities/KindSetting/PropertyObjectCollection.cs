@@ -64,14 +64,15 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting
 
 		public virtual void Deserialize()
 		{
-			// The flag is set before Clear and Add run. Both of them call EnsureInitialized, which
+			// The flag is set before Add runs. It calls EnsureInitialized, which
 			// would otherwise call Deserialize again and recurse without end.
 			lock (this)
 			{
 				this.initialized = true;
-				// Clear also moves the items already loaded into deletedItems. A later Serialize
-				// would then remove their groups, even though each group is loaded again below.
-				this.Clear();
+				// The inner lists are emptied directly, so no group is recorded for removal. Each
+				// group is loaded again below.
+				this.items.Clear();
+				this.deletedItems.Clear();
 
 				foreach (KindsCardExtendedSettingGroup group in this.groups)
 				{
@@ -94,6 +95,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting
 				Name = Guid.NewGuid().ToString("B")
 			};
 
+			this.EnsureInitialized();
 			this.groups.Add(group);
 			T result = (T)Activator.CreateInstance(typeof(T), BindingFlags.CreateInstance | BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new object[1] { group }, System.Globalization.CultureInfo.CurrentCulture);
 			this.Add(result);
