@@ -16,9 +16,9 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting
 		/// </summary>
 		internal TaskGroupReferenceAllowedCardTypeSetting(KindsCardExtendedSettingGroup group, ObjectContext context) : base(group, context)
 		{
-			// Kinds are read from the nested "KindSettings" group, which must exist, although the
-			// property is stored as "CardKinds".
-			this.kinds = new ContextualPropertyObjectCollection<TaskGroupReferenceAllowedCardKindSetting>(group.Groups.GetGroup("KindSettings").Groups, Context);
+			// Kinds are read from the nested "CardKinds" group, which must exist, matching the
+			// group the property is stored as.
+			this.kinds = new ContextualPropertyObjectCollection<TaskGroupReferenceAllowedCardKindSetting>(group.Groups.GetGroup("CardKinds").Groups, Context);
 		}
 
 		/// <summary>
