@@ -576,15 +576,16 @@ namespace CalleFen.BackOffice.ObjectModel.Services
             // Удаляем изменения состояний и ролей.
             if (setting.Operation != null)
             {
-                // The settings are looked up through the kind being edited, not through the
-                // creator kind that received the branches in AddCreationSettings.
-                StatesCardKindStateSetting stateKindSetting = StateService.GetOrCreatePreferredCardKindSetting(cardKind);
+                // The settings are looked up through the creator kind that received the branches
+                // in AddCreationSettings, or through the kind being edited when there is none.
+                KindsCardKind stateKind = setting.CreatorKind ?? cardKind;
+                StatesCardKindStateSetting stateKindSetting = StateService.GetOrCreatePreferredCardKindSetting(stateKind);
                 if (stateKindSetting != null)
                 {
                     stateKindSetting.Operations.Remove(setting.Operation);
                     // Matches are copied into a list first, because removing items from the
                     // collection while it is being enumerated would break the enumeration.
-                    foreach (StatesStateMachineBranch branch in new List<StatesStateMachineBranch>(StateService.GetStateMachineBranches(cardKind).Where(item => item.Operation == setting.Operation)))
+                    foreach (StatesStateMachineBranch branch in new List<StatesStateMachineBranch>(StateService.GetStateMachineBranches(stateKind).Where(item => item.Operation == setting.Operation)))
                     {
                         stateKindSetting.StateMachineBranches.Remove(branch);
                     }
