@@ -759,7 +759,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
         public void AddLayoutToDesignTree(LayoutsDesignTree parentTree, LayoutsLayout layout)
         {
             parentTree.NodeLayouts.Add(new LayoutsNodeLayout { Layout = layout, Priority = parentTree.NodeLayouts.Count });
-            List<LayoutsNodeLayout> allNodes = parentTree.NodeLayouts.ToList();
+            List<LayoutsNodeLayout> allNodes = parentTree.NodeLayouts.OrderBy(item => item.Priority).ToList();
             for (int i = 0; i < allNodes.OrderBy(item => item.Priority).Count(); i++)
             {
                 allNodes[i].Priority = i;
@@ -804,7 +804,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
             {
                 designTree.NodeLayouts.Remove(nodeLayout);
 
-                List<LayoutsNodeLayout> allNodes = designTree.NodeLayouts.ToList();
+                List<LayoutsNodeLayout> allNodes = designTree.NodeLayouts.OrderBy(item => item.Priority).ToList();
                 for (int i = 0; i < allNodes.OrderBy(item => item.Priority).Count(); i++)
                 {
                     allNodes[i].Priority = i;
