@@ -26,8 +26,8 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		public bool LockObjectBase<T>(T obj)
 			where T : ObjectBase
 		{
-			// Returns false without locking when the object needs no lock (no state, or remote).
-			return this.NeedLock(obj) && this.Context.LockObject(obj, false);
+			// Returns true without locking when the object needs no lock (no state, or remote).
+			return !this.NeedLock(obj) || this.Context.LockObject(obj, false);
 		}
 
 		/// <summary>
