@@ -972,13 +972,13 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		{
 			bool result = true;
 			// Logging reads the session's "Logging" property; any strategy other than the two
-			// handled cases leaves result true, so every item is logged. Under LogAll only
-			// SystemEvent items pass, and every item built in this class is a UserEvent.
+			// handled cases leaves result true, so every item is logged. Under LogAll every
+			// item passes as well.
 			switch ((LogStrategyEnum)Session.Properties["Logging"].Value)
 			{
 				case LogStrategyEnum.LogAll:
 					{
-						result = logMessageCacheItem.EventType == EventType.SystemEvent;
+						result = true;
 						break;
 					}
 				case LogStrategyEnum.LogWhereTypeEnable:
