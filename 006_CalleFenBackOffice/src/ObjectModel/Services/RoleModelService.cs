@@ -829,13 +829,15 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 					}
 					StringBuilder descr = new StringBuilder();
 					// When the section is not found, the section and field prefix is omitted.
-					// GetDisplayString would throw on a null field if the section exists but the
-					// alias did not match.
+					// When the section exists but the alias did not match, only the section is shown.
 					if (section != null)
 					{
 						descr.Append(GetDisplayString(section));
-						descr.Append(".");
-						descr.Append(GetDisplayString(field));
+						if (field != null)
+						{
+							descr.Append(".");
+							descr.Append(GetDisplayString(field));
+						}
 					}
 					if (!string.IsNullOrEmpty(refSectionName))
 					{
