@@ -652,6 +652,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 
 			// The old record points to its replacement so that lookups starting from the
 			// transferred record can reach the active employee.
+			StaffEmployee oldActiveEmployee = employee.ActiveEmployee;
 			employee.ActiveEmployee = newEmployee;
 
 			// переносим SID учетной записи
@@ -710,9 +711,8 @@ namespace CalleFen.BackOffice.ObjectModel.Services
             newEmployee.NotSearchable = oldNotSearchable;
 			newEmployee.Gender = employee.Gender;
 			// The new record inherits whatever the old one pointed to before this method changed
-			// it. The old record's ActiveEmployee was just set to newEmployee, so this line reads
-			// that new value.
-			newEmployee.ActiveEmployee = employee.ActiveEmployee;
+			// it. The old record's ActiveEmployee was captured before it was set to newEmployee.
+			newEmployee.ActiveEmployee = oldActiveEmployee;
 			newEmployee.ADsNotSynchronize = employee.ADsNotSynchronize;
 			newEmployee.Importance = employee.Importance;
 			// The SID captured before it was cleared on the old record, so the SID now lives only
