@@ -433,10 +433,10 @@ namespace CalleFen.BackOffice.ObjectModel.Services
                             referenceListLockInfo.Owner));
                     }
                     // Lock only when nobody holds the list. If this session already holds it, the
-                    // flag is still true, so the list is unlocked below even though this method
-                    // did not take the lock.
+                    // flag is false, so the list is unlocked below only when this method took the
+                    // lock.
                     bool needUnlockReferenceList = referenceListLockInfo.Status == ObjectLockStatus.NotLocked
-                        ? Context.LockObject(parentTask.MainInfo.ReferenceList, false) : true;
+                        ? Context.LockObject(parentTask.MainInfo.ReferenceList, false) : false;
                     foreach (ReferenceListReference reference in options.References)
                     {
                         ReferenceListService.CreateReferenceFromReference(parentTask.MainInfo.ReferenceList, reference);
@@ -461,7 +461,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
                             referenceListLockInfo.Owner));
                     }
                     bool needUnlockReferenceList = referenceListLockInfo.Status == ObjectLockStatus.NotLocked
-                        ? Context.LockObject(parentTask.MainInfo.ReferenceList, false) : true;
+                        ? Context.LockObject(parentTask.MainInfo.ReferenceList, false) : false;
                     foreach (ReferenceListReference reference in options.References)
                     {
                         // References whose card data cannot be read are skipped silently; the rest
