@@ -166,8 +166,11 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				throw Error.InvalidOperation("oldAccountName");
 
 			Session.ProfileManager.ChangeProfile(oldAccountName, newAccountName);
-			userProfileIdCache.Remove(NormalizeCacheKey(oldAccountName));
-			userProfileIdCache.Remove(NormalizeCacheKey(newAccountName));
+			lock (userProfileIdCache)
+			{
+				userProfileIdCache.Remove(NormalizeCacheKey(oldAccountName));
+				userProfileIdCache.Remove(NormalizeCacheKey(newAccountName));
+			}
 		}
 
 		/// <summary>
@@ -180,7 +183,14 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				throw Error.InvalidOperation("accountName");
 
 			Session.ProfileManager.DeleteProfile(accountName);
-			userProfileIdCache.Remove(NormalizeCacheKey(accountName));
+			lock (userProfileIdCache)
+			{
+				userProfileIdCache.Remove(NormalizeCacheKey(accountName));
+			}
+			lock (userCertificateCache)
+			{
+				userCertificateCache.Remove(NormalizeCacheKey(accountName));
+			}
         }
 		#endregion
 
