@@ -61,12 +61,12 @@ namespace CalleFen.BackOffice.ObjectModel
 				{
 					return null;
 				}
-			  using (MemoryStream ms = new MemoryStream(pictureData, 0, pictureData.Length))
+			  MemoryStream ms = new MemoryStream(pictureData, 0, pictureData.Length);
 				{
 					// Writing to a stream built over the same array overwrites those bytes with
 					// themselves.
 					ms.Write(pictureData, 0, pictureData.Length);
-					// The stream is disposed before the image is returned.
+					// The stream stays open, as the image keeps reading from it for its lifetime.
 					return Image.FromStream(ms, true);
 				}
     }
@@ -76,8 +76,11 @@ namespace CalleFen.BackOffice.ObjectModel
 			using (MemoryStream ms = new MemoryStream())
 			{
 				// Saves in the image's own raw format, so the bytes keep the format of the source
-				// image.
-				image.Save(ms, image.RawFormat);
+				// image; an in-memory bitmap has no encoder and is saved as PNG.
+				var format = image.RawFormat.Guid == System.Drawing.Imaging.ImageFormat.MemoryBmp.Guid
+					? System.Drawing.Imaging.ImageFormat.Png
+					: image.RawFormat;
+				image.Save(ms, format);
 				return ms.ToArray();
 			}
 		}
@@ -101,7 +104,7 @@ namespace CalleFen.BackOffice.ObjectModel
 					return;
 				// The Picture setter rebuilds the lazy image, so the next get decodes from the new
 				// bytes and returns a different object from the one assigned.
-				Picture = GetImageData(value);
+				Picture = value == null ? null : GetImageData(value);
 			}
 		}
 
