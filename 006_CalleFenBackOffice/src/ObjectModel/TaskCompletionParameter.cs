@@ -289,14 +289,18 @@ namespace CalleFen.BackOffice.ObjectModel
                     string fileName = Guid.NewGuid().ToString();
                     using (var iconFileData = GetStreamWithIcon())
                     {
-                        taskCompletionOption.IconFileId = WriteIconStream(iconFileData, fileName);
+                        Guid writtenFileId = WriteIconStream(iconFileData, fileName);
 
-                        // Adopts the written file so later reads use it; if writing failed this
-                        // becomes Guid.Empty.
-                        fileId = taskCompletionOption.IconFileId;
-                        // Caches the written bytes, so later getter calls do not download the file
-                        // just written.
-                        fileData = iconFileData.ToArray();
+                        // Adopts the written file so later reads use it; if writing failed the
+                        // existing file id is kept.
+                        if (writtenFileId != Guid.Empty)
+                        {
+                            fileId = writtenFileId;
+                            // Caches the written bytes, so later getter calls do not download the file
+                            // just written.
+                            fileData = iconFileData.ToArray();
+                        }
+                        taskCompletionOption.IconFileId = fileId;
                     }
                 }
             }
