@@ -162,8 +162,8 @@ namespace CalleFen.Platform.Security.Configuration
 
 		private void CompileInheritTypes(ICollection<InheritType> inheritTypes)
 		{
-			inheritTypesCount = inheritTypes.Count;
-			pInheritTypes = Marshal.AllocCoTaskMem(inheritTypesCount * Marshal.SizeOf(typeof(NativeMethods.SI_INHERIT_TYPE)));
+			inheritTypesCount = 0;
+			pInheritTypes = Marshal.AllocCoTaskMem(inheritTypes.Count * Marshal.SizeOf(typeof(NativeMethods.SI_INHERIT_TYPE)));
 			IntPtr pInheritTypeCurrent = pInheritTypes;
 
 			foreach (InheritType inheritType in inheritTypes)
@@ -176,14 +176,15 @@ namespace CalleFen.Platform.Security.Configuration
 				Marshal.StructureToPtr(inheritType.Id, nativeInheritType.pGuid, false);
 
 				Marshal.StructureToPtr(nativeInheritType, pInheritTypeCurrent, false);
+				inheritTypesCount++;
 				pInheritTypeCurrent = NativeMethods.IntPtrAdd(pInheritTypeCurrent, Marshal.SizeOf(typeof(NativeMethods.SI_INHERIT_TYPE)));
 			}
 		}
 
 		private void CompileAccessRights(ICollection<AccessRight> accessRights)
 		{
-			accessRightsCount = accessRights.Count;
-			pAccessRights = Marshal.AllocCoTaskMem(accessRightsCount * Marshal.SizeOf(typeof(NativeMethods.SI_ACCESS)));
+			accessRightsCount = 0;
+			pAccessRights = Marshal.AllocCoTaskMem(accessRights.Count * Marshal.SizeOf(typeof(NativeMethods.SI_ACCESS)));
 			IntPtr pAccessRightCurrent = pAccessRights;
 
 			foreach (AccessRight accessRight in accessRights)
@@ -197,6 +198,7 @@ namespace CalleFen.Platform.Security.Configuration
 				Marshal.StructureToPtr(accessRight.Id, nativeAccessRight.pGuid, false);
 
 				Marshal.StructureToPtr(nativeAccessRight, pAccessRightCurrent, false);
+				accessRightsCount++;
 				pAccessRightCurrent = NativeMethods.IntPtrAdd(pAccessRightCurrent, Marshal.SizeOf(typeof(NativeMethods.SI_ACCESS)));
 			}
 		}
