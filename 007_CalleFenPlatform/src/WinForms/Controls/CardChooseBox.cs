@@ -36,8 +36,8 @@ namespace CalleFen.Platform.WinForms.Controls
 		/// </summary>
 		public CardChooseBox()
 		{
-			// Search keeps only cards whose type Id equals CardsTypeId, so by default only cards
-			// whose type Id equals this value are listed.
+			// Search keeps only cards whose type Id equals CardsTypeId unless it is this value,
+			// so by default cards of every type are listed.
 			CardsTypeId = _allCardsTypeId;
 		}
 
@@ -101,7 +101,7 @@ namespace CalleFen.Platform.WinForms.Controls
 			string cardQuery = GetCardQuery(text);
 			// The query covers every card type. Narrowing to CardsTypeId happens after the results
 			// return, and CardsFilter is not applied here.
-			var mainFoundCards = GetSession().CardManager.FindCards(cardQuery).Where(card => card.Type.Id == CardsTypeId);
+			var mainFoundCards = GetSession().CardManager.FindCards(cardQuery).Where(card => CardsTypeId == _allCardsTypeId || card.Type.Id == CardsTypeId);
 			var mainResult = new ChooseBoxSearchResultCollection(text);
 			foreach (var card in mainFoundCards)
 			{
