@@ -395,9 +395,9 @@ namespace CalleFen.Platform.WinForms.Controls
 			{
 				valueResolved = true;
 
-				// For value types, emptying the text resets the selected identifier and raises
-				// ValueChanged; for reference types the previous identifier stays in place.
-				if (typeof(T).IsValueType)
+				// Emptying the text resets the selected identifier and raises ValueChanged; for
+				// reference types this happens only when an identifier was set.
+				if (typeof(T).IsValueType || !Equals(selectedId, default(T)))
 				{
 					selectedId = default(T);
 					OnValueChanged(this, EventArgs.Empty);
