@@ -37,11 +37,13 @@ namespace CalleFen.Platform.WinForms.Controls
 			List<object> args = new List<object>();
 			for (int i = 0; i < fields.Length; ++i)
 			{
-				// A field with no matching property is dropped, so later arguments shift down one
-				// place and the numbering no longer lines up.
+				// A field with no matching property yields empty text, so later arguments keep
+				// their places and the numbering still lines up.
 				PropertyDescriptor descriptor = propDescriptors[fields[i]];
 				if (descriptor != null)
 					args.Add(descriptor.GetValue(item));
+				else
+					args.Add(String.Empty);
 			}
 			return String.Format(CultureInfo.InvariantCulture, format, args.ToArray());
 		}
