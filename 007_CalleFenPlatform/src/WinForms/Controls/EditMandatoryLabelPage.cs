@@ -57,7 +57,7 @@ namespace CalleFen.Platform.WinForms.Controls
 			// Once an error text has replaced the controls, nothing is applied.
 			if (SecureObject != null && !errorState)
 			{
-				MandatoryAccessLevel accessLevel = (MandatoryAccessLevel)(trkAccessLevel.Value * AccessLevelStep);
+				MandatoryAccessLevel accessLevel = (MandatoryAccessLevel)trkAccessLevel.Value;
 				MandatoryAccessRights accessRights = 0;
 				if (chkNoReadUp.Checked)
 					accessRights |= MandatoryAccessRights.NoReadUp;
