@@ -62,7 +62,10 @@ namespace CalleFen.Platform.WinForms.Controls
 		/// Initializes a new instance of the <see cref="FolderChooseBox"/> class.
 		/// </summary>
 		public FolderChooseBox()
-		{}
+		{
+			AllowedFolderTypes = SystemCards.FolderTypes.Folder | SystemCards.FolderTypes.VirtualFolder |
+				SystemCards.FolderTypes.DocumentProfilesFolder | SystemCards.FolderTypes.FavoritesFolder | SystemCards.FolderTypes.RecentDocumentsFolder;
+		}
 
 
 
@@ -169,7 +172,9 @@ namespace CalleFen.Platform.WinForms.Controls
 			ChooseBoxSearchResultCollection searchResultCollection = new ChooseBoxSearchResultCollection(searchValue);
 
 			ConditionOperation conditionOperation = ChooseBoxQuickSearchHelper.GetConditionOperation(GetSession());
-			// RefSection is dereferenced without a null check, so this path needs an active card.
+			// With no active card there is no section to search, so an empty result is returned.
+			if (RefSection == null)
+				return searchResultCollection;
 			string searchQuery = ChooseBoxQuickSearchHelper.GetSectionQuery(searchValue, RefSection.Type, conditionOperation, HideNotAvailable);
 			SectionQuery sectionQuery = GetSession().CreateSectionQuery(searchQuery);
 
@@ -211,7 +216,7 @@ namespace CalleFen.Platform.WinForms.Controls
 
 		protected override string GetTextValue(Guid selectedId)
 		{
-			if (selectedId != Guid.Empty)
+			if (selectedId != Guid.Empty && RefSection != null)
 			{
 				// The folder is looked up by a depth-first walk under the root folders row. A
 				// folder outside that tree shows the invalid-folder message and an empty text.
