@@ -87,7 +87,9 @@ namespace CalleFen.Platform.WinForms.Controls
 			fileName = ParseIconLocation(fileName, out iconIndex);
 			// Environment variables are expanded first because registry icon locations often
 			// contain them, such as %SystemRoot%.
-			fileName = Path.GetFullPath(Environment.ExpandEnvironmentVariables(fileName));
+			fileName = Environment.ExpandEnvironmentVariables(fileName);
+			if (Path.GetFileName(fileName) != fileName)
+				fileName = Path.GetFullPath(fileName);
 
 			IntPtr hModule = NativeMethods.LoadLibraryEx(fileName, IntPtr.Zero, LoadLibraryAsDataFile);
 			if (hModule == IntPtr.Zero)
