@@ -70,7 +70,7 @@ namespace CalleFen.Platform.WinForms.Controls
 
 		public override int GetHashCode()
 		{
-			return ToString().GetHashCode();
+			return StringComparer.OrdinalIgnoreCase.GetHashCode(ToString());
 		}
 
 		public override bool Equals(object obj)
