@@ -194,7 +194,7 @@ namespace CalleFen.Platform.WinForms.Controls
             Rectangle bounds = new Rectangle(0, 0, button.Width, button.Height);
             renderer.DrawBackground(e.Graphics, bounds);
 
-            DrawArrow(new ToolStripArrowRenderEventArgs(e.Graphics, button, button.Bounds, SystemColors.ControlText, ArrowDirection.Down));
+            DrawArrow(new ToolStripArrowRenderEventArgs(e.Graphics, button, bounds, SystemColors.ControlText, ArrowDirection.Down));
         }
 
         /// <summary>
@@ -255,8 +255,13 @@ namespace CalleFen.Platform.WinForms.Controls
             else
             {
                 // Any item that is not a split button is treated as a drop-down button; other item
-                // types leave this variable null.
+                // types leave this variable null and are drawn by the base renderer.
                 ToolStripDropDownButton dropDownButton = e.Item as ToolStripDropDownButton;
+                if (dropDownButton == null)
+                {
+                    base.OnRenderArrow(e);
+                    return;
+                }
 
                 if (dropDownButton.Pressed)
                 {
@@ -275,9 +280,8 @@ namespace CalleFen.Platform.WinForms.Controls
                     }
                 }
 
-                // These bounds are in the owner's coordinates, while the split-button branch draws
-                // in the given arrow rectangle.
-                renderer.DrawBackground(e.Graphics, dropDownButton.Bounds);
+                // The whole button is its drop-down part; the graphics are in item coordinates.
+                renderer.DrawBackground(e.Graphics, new Rectangle(0, 0, dropDownButton.Width, dropDownButton.Height));
             }
         }
 
