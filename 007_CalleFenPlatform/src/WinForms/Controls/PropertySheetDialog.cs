@@ -90,6 +90,10 @@ namespace CalleFen.Platform.WinForms.Controls
 
 			// This is a native array of page handles, one pointer each, passed as phPages.
 			IntPtr propPagesPtr = Marshal.AllocCoTaskMem(IntPtr.Size * propPages.Count);
+			for (int i = 0; i < propPages.Count; i++)
+			{
+				Marshal.WriteIntPtr(propPagesPtr, i * IntPtr.Size, IntPtr.Zero);
+			}
 
 			try
 			{
@@ -97,8 +101,8 @@ namespace CalleFen.Platform.WinForms.Controls
 				for (int i = 0; i < propPages.Count; i++)
 				{
 					// If CreatePageHandle throws midway, entries for later pages were never
-					// written. The cleanup below may then read unset memory, because
-					// AllocCoTaskMem does not zero it.
+					// written. They stay zero from the loop above, so the cleanup below
+					// skips them.
 					Marshal.WriteIntPtr(
 						propPagesPtr,
 						i * IntPtr.Size,
