@@ -136,7 +136,8 @@ namespace CalleFen.Platform.WinForms.Controls
 		}
 
 		/// <summary>
-		/// Handles are created once and cached, so calling this again returns the same page handle.
+		/// Handles are created once and cached, so calling this again returns the same page handle
+		/// until the sheet releases it.
 		/// </summary>
 		protected internal virtual IntPtr CreatePageHandle()
 		{
@@ -319,6 +320,7 @@ namespace CalleFen.Platform.WinForms.Controls
 					}
 					break;
 				case NativeMethods.PSPCB_RELEASE:
+					hPropPage = IntPtr.Zero;
 					OnClosed(EventArgs.Empty);
 					break;
 			}
