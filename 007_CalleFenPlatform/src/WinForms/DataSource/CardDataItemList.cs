@@ -119,11 +119,10 @@ namespace CalleFen.Platform.WinForms.DataSource
 
 		protected override int FindCore(PropertyDescriptor prop, object key)
 		{
-			// Linear search returning the first match. A null property value throws here, because
-			// Equals is called on it.
+			// Linear search returning the first match. A null property value matches only a null key.
 			for (int i = 0; i < this.Count; i++)
 			{
-				if (prop.GetValue(this[i]).Equals(key))
+				if (object.Equals(prop.GetValue(this[i]), key))
 					return i;
 			}
 			return -1;
@@ -156,14 +155,14 @@ namespace CalleFen.Platform.WinForms.DataSource
 			// Cleared through Items so the ClearItems override does not block it.
 			this.Items.Clear();
 
-			// Add goes through the list and raises a change event for each restored row.
 			foreach (DataItem row in originalList)
-				this.Add(row);
+				this.Items.Add(row);
 
 			// Emptying the snapshot lets the next sort capture a fresh one.
 			originalList.Clear();
 			sortPropDescr = null;
 			sorted = false;
+			OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
 		}
 
 		#endregion
@@ -198,6 +197,9 @@ namespace CalleFen.Platform.WinForms.DataSource
 
 			// Items is used directly because ClearItems is overridden to do nothing.
 			Items.Clear();
+			originalList.Clear();
+			sortPropDescr = null;
+			sorted = false;
 			foreach (CardData cardData in items)
 			{
 				Items.Add(DataItem.FromCardData(cardData));
