@@ -44,9 +44,9 @@ namespace CalleFen.Platform.WinForms.DataSource
 			{
 				if (comparable2 != null)
 				{
-					// Compared in reverse order, so the result has the opposite sign to x against
+					// Compared in reverse order and negated, so the result matches x against
 					// y.
-					result = comparable2.CompareTo(valx);
+					result = -Math.Sign(comparable2.CompareTo(valx));
 				}
 				else
 				{
