@@ -52,6 +52,11 @@ namespace CalleFen.Platform.WinForms.DataSource.Design
         private void bgdWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             this.SyncControls(false);
+
+            if (e.Error != null)
+            {
+                MessageBox.Show(this, e.Error.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
 
         private void SyncControls(bool dataLoading)
