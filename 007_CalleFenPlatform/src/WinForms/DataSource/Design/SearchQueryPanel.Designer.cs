@@ -51,7 +51,7 @@ namespace CalleFen.Platform.WinForms.DataSource.Design
             get
             {
                 DataItemTreeNode node = this.treeView.SelectedNode as DataItemTreeNode;
-                return (!node.IsCustom) ? node.ItemId : Guid.Empty;
+                return (node != null && !node.IsCustom) ? node.ItemId : Guid.Empty;
             }
         }
         #endregion
