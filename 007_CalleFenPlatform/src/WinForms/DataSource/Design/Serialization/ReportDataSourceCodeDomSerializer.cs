@@ -76,8 +76,8 @@ namespace CalleFen.Platform.WinForms.DataSource.Design.Serialization
         private static CodeExpression GetValueExpression(Type valueType, object value)
         {
             // IsAssignableFrom is also true for object, ValueType and interfaces Guid implements,
-            // so such parameters take this branch. A null value becomes Guid.Empty.
-            if (valueType.IsAssignableFrom(typeof(Guid)))
+            // so such parameters take this branch when the value is a Guid or null. A null value becomes Guid.Empty.
+            if (valueType.IsAssignableFrom(typeof(Guid)) && (value == null || value is Guid))
             {
                 string strGuidValue = ConvertHelper.GuidToString(value == null ? Guid.Empty : (Guid)value);
                 return new CodeObjectCreateExpression(typeof(Guid), new CodePrimitiveExpression(strGuidValue));
@@ -85,7 +85,7 @@ namespace CalleFen.Platform.WinForms.DataSource.Design.Serialization
 
             // The seven-part constructor drops DateTimeKind and any ticks below a millisecond. A
             // null value yields a null expression.
-            if (valueType.IsAssignableFrom(typeof(DateTime)))
+            if (valueType.IsAssignableFrom(typeof(DateTime)) && (value == null || value is DateTime))
             {
                 if (value == null)
                     return null;
