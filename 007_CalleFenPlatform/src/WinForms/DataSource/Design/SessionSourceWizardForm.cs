@@ -28,6 +28,8 @@ namespace CalleFen.Platform.WinForms.DataSource.Design
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
+            // The fields show the source's connection string, which OK writes back.
+            SyncControls(true);
         }
 
         /// <summary>
@@ -109,6 +111,7 @@ namespace CalleFen.Platform.WinForms.DataSource.Design
         {
             // The card-session choice is stored only on OK.
             sessionSource.UseCardSession = chkCardSession.Checked;
+            SyncControls(false);
 
             DialogResult = DialogResult.OK;
             Close();
