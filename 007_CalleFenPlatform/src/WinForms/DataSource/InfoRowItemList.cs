@@ -149,7 +149,7 @@ namespace CalleFen.Platform.WinForms.DataSource
         {
             for (int i = 0; i < Count; i++)
             {
-                if (prop.GetValue(this[i]).Equals(key))
+                if (object.Equals(prop.GetValue(this[i]), key))
                     return i;
             }
             return -1;
@@ -179,10 +179,11 @@ namespace CalleFen.Platform.WinForms.DataSource
                 return;
             Items.Clear();
             foreach (DataItem item in originalList)
-                Add(item);
+                Items.Add(item);
             originalList.Clear();
             sortPropDescr = null;
             sorted = false;
+            OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
         }
 
         string ITypedList.GetListName(PropertyDescriptor[] listAccessors)
@@ -225,13 +226,17 @@ namespace CalleFen.Platform.WinForms.DataSource
         }
 
         /// <summary>
-        /// Appends rows without clearing, so calling it twice leaves both batches in the list.
+        /// Replaces the current rows with the given batch.
         /// </summary>
         public void Rebind(InfoRowCollection items)
         {
             if (items == null)
                 throw Error.ArgumentNull("items");
 
+            Items.Clear();
+            originalList.Clear();
+            sortPropDescr = null;
+            sorted = false;
             foreach (InfoRow infoRow in items)
                 Items.Add(DataItem.FromInfoRow(infoRow));
             ResetBindings();
