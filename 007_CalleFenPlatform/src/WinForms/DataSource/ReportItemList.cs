@@ -76,14 +76,13 @@ namespace CalleFen.Platform.WinForms.DataSource
         }
 
         /// <summary>
-        /// Linear search by value; a null property value throws here, because Equals is called on
-        /// it.
+        /// Linear search by value; a null property value matches only a null key.
         /// </summary>
         protected override int FindCore(PropertyDescriptor prop, object key)
         {
             for (int i = 0; i < this.Count; i++)
             {
-                if (prop.GetValue(this[i]).Equals(key))
+                if (object.Equals(prop.GetValue(this[i]), key))
                 {
                     return i;
                 }
@@ -160,6 +159,12 @@ namespace CalleFen.Platform.WinForms.DataSource
             if (items == null)
                 throw Error.ArgumentNull("items");
             
+            // Items is used directly because ClearItems is overridden to do nothing.
+            this.Items.Clear();
+            this.originalList.Clear();
+            this.sortPropDescr = null;
+            this.sorted = false;
+
             // добавляем новые элементы
             foreach (InfoRow infoRow in items)
                 this.Items.Add(DataItem.FromInfoRow(infoRow));
