@@ -93,6 +93,8 @@ namespace CalleFen.Platform.WinForms.DataSource
         {
             DataItem newItem = DataItem.FromRowData(dataSource.ParentRelation != null ? items.Section.CreateRow(dataSource.ParentTreeRowId, dataSource.ParentRowId, Guid.NewGuid()) : items.AddNew());
             InsertItem(Items.Count, newItem);
+            if (sorted)
+                originalList.Add(newItem);
             return newItem;
         }
 
@@ -110,7 +112,20 @@ namespace CalleFen.Platform.WinForms.DataSource
                 items.Section.DeleteRow(rowId);
             }
             else
-                items.Remove(index);
+            {
+                // The visible order may differ from the collection order after a sort, so the
+                // collection position is looked up from the row itself.
+                RowData rowData = (RowData)Items[index].InnerObj;
+                int position = 0;
+                foreach (RowData r in items)
+                {
+                    if ((object)r == rowData)
+                        break;
+                    position++;
+                }
+                items.Remove(position);
+            }
+            originalList.Remove(Items[index]);
             base.RemoveItem(index);
         }
 
@@ -137,7 +152,7 @@ namespace CalleFen.Platform.WinForms.DataSource
         {
             for (int i = 0; i < Count; i++)
             {
-                if (prop.GetValue(this[i]).Equals(key))
+                if (object.Equals(prop.GetValue(this[i]), key))
                     return i;
             }
             return -1;
@@ -160,13 +175,13 @@ namespace CalleFen.Platform.WinForms.DataSource
         {
             if (!sorted)
                 return;
-            // Re-adding through Add raises list change events for each restored item.
             Items.Clear();
             foreach (DataItem item in originalList)
-                Add(item);
+                Items.Add(item);
             originalList.Clear();
             sortPropDescr = null;
             sorted = false;
+            OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
         }
 
         string ITypedList.GetListName(PropertyDescriptor[] listAccessors)
@@ -199,6 +214,9 @@ namespace CalleFen.Platform.WinForms.DataSource
                 throw Error.ArgumentNull("items");
 
             this.items = items;
+            originalList.Clear();
+            sortPropDescr = null;
+            sorted = false;
             Items.Clear();
             foreach (RowData rowData in items)
                 Items.Add(DataItem.FromRowData(rowData));
@@ -212,6 +230,9 @@ namespace CalleFen.Platform.WinForms.DataSource
         public void Reset()
         {
             items = null;
+            originalList.Clear();
+            sortPropDescr = null;
+            sorted = false;
             Items.Clear();
             ResetBindings();
         }
