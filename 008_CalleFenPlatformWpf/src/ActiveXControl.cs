@@ -307,11 +307,19 @@ namespace CalleFen.Platform.Wpf {
             IntPtr hwnd;
             impl.GetWindow(out hwnd);
             IntPtr desktop = NativeMethods.GetWindowDC(hwnd);  
-            double scaleX = NativeMethods.GetDeviceCaps(desktop, (int)deviceCap);
+            double scaleX;
+            try {
+                scaleX = NativeMethods.GetDeviceCaps(desktop, (int)deviceCap);
+            } finally {
+                ReleaseDC(hwnd, desktop);
+            }
             // There are 1440 twips in an inch, so at 96 pixels per inch this gives 15 twips per
             // pixel.
             return 1440 / scaleX;
         }
+
+        [DllImport("user32.dll")]
+        private static extern int ReleaseDC(IntPtr hWnd, IntPtr hDC);
 
         /// <summary>
         /// Holds the OLE state for one control. The site references, the hosted window and the bit
