@@ -765,6 +765,7 @@ namespace CalleFen.Platform.Wpf
 			{
 				activeCards = new Stack<CardControl>();
 			}
+			RemoveActiveCard(this);
 			activeCards.Push(this);
 
 			EventHandler<CardActivatingEventArgs> eh = (EventHandler<CardActivatingEventArgs>)this.Events[ControlEvents.CardActivatingEvent];
@@ -794,10 +795,7 @@ namespace CalleFen.Platform.Wpf
 
 		protected virtual void OnCardClosed(EventArgs e)
 		{
-			if (activeCards != null && activeCards.Count > 0 && activeCards.Peek() == this)
-			{
-				activeCards.Pop();
-			}
+			RemoveActiveCard(this);
 
 			EventHandler eh = (EventHandler)this.Events[ControlEvents.CardClosedEvent];
 			if (eh != null)
@@ -841,6 +839,18 @@ namespace CalleFen.Platform.Wpf
 			this.cardData = null;
 			
 			this.session = null;
+		}
+
+		private static void RemoveActiveCard(CardControl card)
+		{
+			if (activeCards == null || !activeCards.Contains(card))
+			{
+				return;
+			}
+			List<CardControl> cards = new List<CardControl>(activeCards);
+			cards.RemoveAll(delegate(CardControl c) { return object.ReferenceEquals(c, card); });
+			cards.Reverse();
+			activeCards = new Stack<CardControl>(cards);
 		}
 
 		private ActivateMode NativeActivateFlags2ActivateMode(int activateFlags)
