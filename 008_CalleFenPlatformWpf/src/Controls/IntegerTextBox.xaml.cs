@@ -15,7 +15,7 @@ namespace CalleFen.Platform.Wpf.Controls
 			int? maxValue = (int?)e.NewValue;
 			IntegerTextBox textBox = sender as IntegerTextBox;
 
-			// A null maximum removes the limit and changes nothing else. Otherwise a minimum above
+			// A null maximum removes the limit. Otherwise a minimum above
 			// it is pulled down to match, and then Value is lowered.
 			if (textBox != null && maxValue != null && maxValue.HasValue)
 			{
@@ -25,6 +25,9 @@ namespace CalleFen.Platform.Wpf.Controls
 				if (maxValue < textBox.Value)
 					textBox.Value = maxValue.Value;
 			}
+
+			if (textBox != null)
+				textBox.btnIncDec.UpEnabled = maxValue == null || textBox.Value < maxValue.Value;
 		}
 
 		public int? MaxValue
@@ -51,6 +54,9 @@ namespace CalleFen.Platform.Wpf.Controls
 				if (minValue > textBox.Value)
 					textBox.Value = minValue.Value;
 			}
+
+			if (textBox != null)
+				textBox.btnIncDec.DownEnabled = minValue == null || textBox.Value > minValue.Value;
 		}
 
 		public int? MinValue
@@ -136,13 +142,14 @@ namespace CalleFen.Platform.Wpf.Controls
 		private void txtValue_PreviewKeyDown(object sender, KeyEventArgs e)
 		{
 			// Allowed keys are digits, keypad digits, minus only at the start, End through Right,
-			// Backspace and Delete. Space and Return are always blocked here; Return is handled on
+			// Backspace, Delete and Tab. Space and Return are always blocked here; Return is handled on
 			// key up.
 			e.Handled = (e.Key < Key.D0 || e.Key > Key.D9) &&
 				(e.Key < Key.NumPad0 || e.Key > Key.NumPad9) &&
 				!(e.Key == Key.OemMinus && this.txtValue.CaretIndex == 0) &&
 				!(e.Key >= Key.End && e.Key <= Key.Right) &&
 				e.Key != Key.Back &&
+				e.Key != Key.Tab &&
 				e.Key != Key.Delete ||
 				e.Key == Key.Space ||
 				e.Key == Key.Return;
