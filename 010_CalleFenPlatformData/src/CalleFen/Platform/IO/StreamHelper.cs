@@ -84,8 +84,10 @@ namespace CalleFen.Platform.IO
 			{
 				byte[] all = new byte[length];
 				// With a known length the array is filled in one pass; if the stream ends early
-				// the tail stays zero.
-				FillBuffer(stream, all);
+				// the array is cut to the bytes actually read.
+				int read = FillBuffer(stream, all);
+				if (read < all.Length)
+					Array.Resize(ref all, read);
 				return all;
 			}
 		}
