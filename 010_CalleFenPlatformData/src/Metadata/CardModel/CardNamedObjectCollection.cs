@@ -61,8 +61,13 @@ namespace CalleFen.Platform.Data.Metadata.CardModel
         /// <exception cref="System.ArgumentException">Throws if <paramref name="item"/> assigned to another parent.</exception>
         protected override void InsertItem(int index, T item)
         {
-            // Base insert first, so the parent check runs before indexing. A duplicate Id then
-            // throws from Add after the item is already in the list and owned.
+            // A duplicate Id is rejected before anything changes. Base insert comes next, so the
+            // parent check runs before indexing.
+            if (this.keyedItems.ContainsKey(item.Id))
+            {
+                throw new ArgumentException("An item with the same Id already exists in the collection.", "item");
+            }
+
             base.InsertItem(index, item);
             this.keyedItems.Add(item.Id, item);
         }
@@ -81,6 +86,12 @@ namespace CalleFen.Platform.Data.Metadata.CardModel
         {
             // The old item is read before replacement so its Id can be dropped from the index.
             T oldItem = this.Items[index];
+            T existing;
+            if (this.keyedItems.TryGetValue(item.Id, out existing) && !ReferenceEquals(existing, oldItem))
+            {
+                throw new ArgumentException("An item with the same Id already exists in the collection.", "item");
+            }
+
             base.SetItem(index, item);
             this.keyedItems.Remove(oldItem.Id);
             // Indexer assignment rather than Add, so replacing an item with one of the same Id
