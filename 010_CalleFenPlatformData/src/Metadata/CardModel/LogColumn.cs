@@ -26,6 +26,9 @@ namespace CalleFen.Platform.Data.Metadata.CardModel {
 			LogColumn clone = (LogColumn)this.MemberwiseClone();
 			clone.UserData = null;
 			clone.Parent = null;
+			if (this.DisplayName != null) {
+				clone.DisplayName = this.DisplayName.Clone();
+			}
 			return clone;
 		}
 
