@@ -91,7 +91,15 @@ namespace CalleFen.Platform.Data.Metadata.DatabaseModel
             // the name index changes. A name already present, ignoring case, makes Dictionary.Add
             // throw.
             base.InsertItem(index, item);
-            this.keyedItems.Add(item.Name, item);
+            try
+            {
+                this.keyedItems.Add(item.Name, item);
+            }
+            catch
+            {
+                base.RemoveItem(index);
+                throw;
+            }
         }
 
         /// <summary>
@@ -104,6 +112,9 @@ namespace CalleFen.Platform.Data.Metadata.DatabaseModel
             // The old item is captured before it is replaced, because its name is needed to drop
             // its index entry.
             T oldItem = Items[index];
+            T existing;
+            if (this.keyedItems.TryGetValue(item.Name, out existing) && !ReferenceEquals(existing, oldItem))
+                throw new ArgumentException("An item with the same name already exists in the collection.", "item");
             base.SetItem(index, item);
             // The old name is removed before the new one is written, so a replacement with the
             // same name, or one differing only in case, keeps exactly one entry.
