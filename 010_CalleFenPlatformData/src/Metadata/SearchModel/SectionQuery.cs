@@ -114,6 +114,16 @@ namespace CalleFen.Platform.Data.Metadata.SearchModel
                 if(this.conditionGroup != null)
                     this.conditionGroup.Accept(visitor);
 
+				for (int i = 0; i < this.joinSections.Count; i++)
+				{
+					this.joinSections[i].Accept(visitor);
+				}
+
+				for (int i = 0; i < this.queryParameters.Count; i++)
+				{
+					this.queryParameters[i].Accept(visitor);
+				}
+
 				visitor.Visit(this);
 			}
 		}
