@@ -80,12 +80,13 @@ namespace CalleFen.Platform.Data.Metadata.ViewModel
 
         protected override void SetItem(int index, T item)
         {
-            // Replacing an item detaches nothing here, so the displaced item keeps its Parent and
-            // cannot be reinserted anywhere until that Parent is cleared.
+            // Replacing an item detaches the displaced item, so it can be reinserted elsewhere.
             if (item.Parent != null)
                 throw MetdataError.ItemAlreadyHaveParent("item", item);
 
+            T oldItem = this.Items[index];
             base.SetItem(index, item);
+            oldItem.Parent = null;
             item.Parent = this.Parent;
         }
 
