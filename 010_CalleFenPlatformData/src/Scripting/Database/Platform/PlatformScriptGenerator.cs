@@ -1173,7 +1173,7 @@ BEGIN
 			writer.Write(@" WITH(NOLOCK)
     WHERE RowID = @NumberID
 
-    IF @@ROWCOUNT IS NULL
+    IF @@ROWCOUNT = 0
         RETURN 0x681 --InvalidNumberOrNumberInUse
 END
 
@@ -1207,7 +1207,7 @@ BEGIN
             ParentRowID = @ZoneID
         AND Number = @Number
 
-    IF @@ROWCOUNT IS NULL
+    IF @@ROWCOUNT = 0
         RETURN 0x681 --InvalidNumberOrNumberInUse
 END
 
@@ -2585,7 +2585,7 @@ BEGIN
 			writer.Write(GetFullName("platform.folderscard_folders"));
 			writer.Write(@" tFld WITH(NOLOCK)
         JOIN Folders tData ON tFld.ParentTreeRowID = tData.ID
-        WHERE tData.Deleted = 0
+        WHERE tData.Deleted = 0 AND @Recursive = 1
     )
     INSERT @Folders
     (
@@ -2600,6 +2600,9 @@ BEGIN
        ,Deleted
        ,Level
     FROM Folders
+");
+			}
+			writer.Write(@"
 
     -- Get folders to delete
     SELECT
@@ -2628,9 +2631,7 @@ BEGIN
     WHERE
             (tSh.CardID IS NOT NULL AND tSh.Deleted = 1)
          OR (tSh.[HardCardID] IS NOT NULL AND tInst.Deleted = 1 AND tDate.ChangeDateTime < @MaxDate)
-");
-			}
-			writer.Write(@"
+
 END
 ");
 
