@@ -82,7 +82,7 @@ namespace CalleFen.Platform.Data.Scripting.Database.User
 			writer.Write(GetSectionMainTableName(section));
 			writer.Write(" t0 WITH(");
 			writer.Write(GetSectionReadLock(section));
-			writer.Write(")\r\n    WHERE (t0.RowID = @RowID)\r\n\r\n    -- proceed with references\r\n    DECLARE @GroupID uniqueidentifier\r\n    SET @GroupID = NEWID()\r\n\r\n");
+			writer.Write(")\r\n    WHERE (t0.RowID = @RowID)\r\n\r\n    -- proceed with references\r\n    DECLARE @GroupID uniqueidentifier\r\n    SET @GroupID = NEWID()\r\n    DECLARE @FileID uniqueidentifier\r\n\r\n");
 			foreach (SectionField field in section.Fields)
 			{
 				this.field = field;
@@ -90,9 +90,14 @@ namespace CalleFen.Platform.Data.Scripting.Database.User
 				{
 					if (IsFieldTypeEquals(field, "FileId"))
 					{
-						writer.Write("\r\n    IF (@OldInstanceID IS NOT NULL) BEGIN\r\n        -- copy referenced file\r\n        SET @CreatedInstanceID = NEWID()\r\n        EXEC ");
+						writer.Write("\r\n    -- find referenced file\r\n    SET @FileID = NULL\r\n    SELECT @FileID = [");
+						writer.Write(field.Name);
+						writer.Write("]\r\n    FROM ");
+						writer.Write(GetSectionMainTableName(section));
+						writer.Write(" WITH(NOLOCK)\r\n    WHERE (RowID = @RowID)\r\n");
+						writer.Write("\r\n    IF (@FileID IS NOT NULL) BEGIN\r\n        -- copy referenced file\r\n        SET @CreatedInstanceID = NEWID()\r\n        EXEC ");
 						writer.Write(GetFullName("system.file_copy"));
-						writer.Write(" @OldInstanceID, @CreatedInstanceID\r\n\r\n        -- set file reference to a copy\r\n        UPDATE ");
+						writer.Write(" @FileID, @CreatedInstanceID\r\n\r\n        -- set file reference to a copy\r\n        UPDATE ");
 						writer.Write(GetSectionMainTableName(section));
 						writer.Write(" WITH(ROWLOCK)\r\n        SET [");
 						writer.Write(field.Name);
@@ -117,17 +122,16 @@ namespace CalleFen.Platform.Data.Scripting.Database.User
 				}
 			}
 			writer.Write("\r\n\r\n\r\n");
-			foreach (SectionField field in section.Fields)
+			if (SectionHasCardRefs(section))
 			{
-				this.field = field;
-				writer.Write("\r\n");
-				if (SectionHasCardRefs(section))
+				writer.Write("\r\n    -- check to see if any reference cards exists\r\n    IF EXISTS (\r\n        SELECT InstanceID\r\n        FROM ");
+				writer.Write(GetFullName("system.card_group"));
+				writer.Write(" WITH(NOLOCK)\r\n        WHERE (GroupID = @GroupID)\r\n    ) BEGIN\r\n        -- copy referenced cards\r\n        EXEC ");
+				writer.Write(GetFullName("system.card_copy_group"));
+				writer.Write(" @UserID, @GroupID\r\n\r\n        -- set card references to a copy\r\n");
+				foreach (SectionField field in section.Fields)
 				{
-					writer.Write("\r\n    -- check to see if any reference cards exists\r\n    IF EXISTS (\r\n        SELECT InstanceID\r\n        FROM ");
-					writer.Write(GetFullName("system.card_group"));
-					writer.Write(" WITH(NOLOCK)\r\n        WHERE (GroupID = @GroupID)\r\n    ) BEGIN\r\n        -- copy referenced cards\r\n        EXEC ");
-					writer.Write(GetFullName("system.card_copy_group"));
-					writer.Write(" @UserID, @GroupID\r\n\r\n        -- set card references to a copy\r\n");
+					this.field = field;
 					if (IsFieldCopyBehaviorEquals(field, "CreateNew") && IsFieldTypeEquals(field, "RefCardId"))
 					{
 						writer.Write("\r\n        UPDATE tData WITH(ROWLOCK)\r\n        SET [");
@@ -140,10 +144,15 @@ namespace CalleFen.Platform.Data.Scripting.Database.User
 						writer.Write(field.Name);
 						writer.Write("])\r\n        WHERE (tData.RowID = @NewRowID)\r\n");
 					}
-					writer.Write("\r\n\r\n        -- clear instance identifiers\r\n        DELETE ");
-					writer.Write(GetFullName("system.card_group"));
-					writer.Write(" WITH(ROWLOCK)\r\n        WHERE GroupID = @GroupID\r\n    END\r\n");
 				}
+				writer.Write("\r\n\r\n        -- clear instance identifiers\r\n        DELETE ");
+				writer.Write(GetFullName("system.card_group"));
+				writer.Write(" WITH(ROWLOCK)\r\n        WHERE GroupID = @GroupID\r\n    END\r\n");
+			}
+			foreach (SectionField field in section.Fields)
+			{
+				this.field = field;
+				writer.Write("\r\n");
 				writer.Write("\r\n\r\n");
 				if (IsFieldTypeEquals(field, "RefCardId") && !IsFieldLinkTypeEquals(field, "None"))
 				{
