@@ -134,7 +134,7 @@ namespace CalleFen.Platform.Data.Scripting.Database.User
 							writer.Write("\r\n            -- delete linked rows\r\n            DELETE tLinked WITH(ROWLOCK)\r\n            FROM ");
 							writer.Write(GetSectionMainTableName(GetFieldLinkedSection(this.field)));
 							writer.Write(" tLinked\r\n            JOIN ");
-							writer.Write(GetSectionMainTableName(section));
+							writer.Write(GetSectionUserTableName(section));
 							writer.Write(" tMain ON tLinked.RowID = tMain.[");
 							writer.Write(this.field.Name);
 							writer.Write("]\r\n            WHERE (tMain.RowID = @RowID)\r\n              AND (tMain.UserID = @UserID)\r\n              AND ((tMain.[");
