@@ -741,7 +741,7 @@ namespace CalleFen.Platform.Data.Scripting.Database.User
             writer.Write("\',\r\n    @Name =\'");
             
             #line 206 "Scripts\UserScriptGenerator.stencil"
-                writer.Write(GetTransformationDisplayName(transformation));
+                writer.Write(EncodeSingleQuotes(GetTransformationDisplayName(transformation) ?? string.Empty));
             
             #line default
             #line hidden
