@@ -327,7 +327,7 @@ namespace CalleFen.Platform.Data.Scripting.Database.User
 					// The position comes from the section's field order, so reordering Fields
 					// shifts the bitmask bytes that callers must send.
 					int pos = SectionGetColumnPos( section, constraint.Fields[ i ] );
-					b.AppendFormat( "((SUBSTRING(@BitMask, {0}, 1) & {1}) = {1} AND (@{2} IS NULL)) OR ((SUBSTRING(@BitMask, {0}, 1) & {1}) = 0 AND ([{2}] IS NULL))", GetBytePos( pos ), GetBitMaskFlag( pos ), constraint.Fields[ i ] );
+					b.AppendFormat( "(((SUBSTRING(@BitMask, {0}, 1) & {1}) = {1} AND (@{2} IS NULL)) OR ((SUBSTRING(@BitMask, {0}, 1) & {1}) = 0 AND ([{2}] IS NULL)))", GetBytePos( pos ), GetBitMaskFlag( pos ), constraint.Fields[ i ] );
 				}
 				b.Append( " THEN NEWID() ELSE NULL END" );
 			}
