@@ -934,6 +934,25 @@ if (IsFieldFlagSet(field, "UserDependent")) {
             writer.Write(
 @" tMain
         WHERE (tMain.InstanceID = @InstanceID)
+");
+if (SectionHasUserDependentFields(section)) {
+            writer.Write(
+@"
+        -- delete archive rows (user dependent)
+        DELETE tUserDep WITH(ROWLOCK)
+        FROM ");
+            writer.Write((GetSectionUserArchiveTableName(section)));
+            writer.Write(
+@" tUserDep
+        JOIN ");
+            writer.Write((GetSectionMainTableName(section)));
+            writer.Write(
+@" tMain WITH(NOLOCK) ON tUserDep.RowID = tMain.RowID
+        WHERE (tMain.InstanceID = @InstanceID)
+");
+}
+            writer.Write(
+@"
     END
 ");
 }
