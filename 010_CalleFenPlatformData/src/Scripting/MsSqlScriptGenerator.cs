@@ -515,11 +515,11 @@ namespace CalleFen.Platform.Data.Scripting
 			if (cardId == Guid.Empty)
 				return true;
 
-			// Objects that are not tied to a card fail here when a card filter is active. The cast
-			// of a null entry gives a null card, and reading Id then throws.
+			// Objects that are not tied to a card are skipped when a card filter is active. The
+			// cast of a null entry gives a null card.
 			object userData = proc.UserData[typeof(Card)];
 			Card card = (Card) userData;
-			return card.Id == cardId;
+			return card != null && card.Id == cardId;
 		}
 
 		private bool MustGenerate(DbFunction func)
@@ -529,7 +529,7 @@ namespace CalleFen.Platform.Data.Scripting
 
 			object userData = func.UserData[typeof(Card)];
 			Card card = (Card) userData;
-			return card.Id == cardId;
+			return card != null && card.Id == cardId;
 		}
 
 		private bool MustGenerate(DbView view)
@@ -539,7 +539,7 @@ namespace CalleFen.Platform.Data.Scripting
 
 			object userData = view.UserData[typeof(Card)];
 			Card card = (Card) userData;
-			return card.Id == cardId;
+			return card != null && card.Id == cardId;
 		}
 
 		private bool MustGenerate(DbTable table)
