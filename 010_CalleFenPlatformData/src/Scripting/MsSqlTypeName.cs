@@ -133,14 +133,18 @@ namespace CalleFen.Platform.Data.Scripting
 					return new MsSqlTypeName(MsSqlDataType.NVarChar, GetVarSize(size, 4000, options.Version));
 
 				case Metadata.DatabaseModel.DbDataType.FixedString:
-					// Fixed strings go through the Length setter, so a size below -1 becomes -1
-					// and is printed as nchar(max).
+					// Fixed strings with a positive size go through the Length setter; without a
+					// size they fall back to the variable type, since nchar(max) does not exist.
+					if (size <= 0)
+						return new MsSqlTypeName(MsSqlDataType.NVarChar, GetVarSize(size, 4000, options.Version));
 					return new MsSqlTypeName(MsSqlDataType.NChar) { Length = size };
 
 				case Metadata.DatabaseModel.DbDataType.AnsiString:
 					return new MsSqlTypeName(MsSqlDataType.VarChar, GetVarSize(size, 8000, options.Version));
 
 				case Metadata.DatabaseModel.DbDataType.FixedAnsiString:
+					if (size <= 0)
+						return new MsSqlTypeName(MsSqlDataType.VarChar, GetVarSize(size, 8000, options.Version));
 					return new MsSqlTypeName(MsSqlDataType.Char) { Length = size };
 
 				case Metadata.DatabaseModel.DbDataType.Text:
