@@ -523,16 +523,50 @@ namespace CalleFen.Platform.Data.Scripting
 		/// <returns>Parenthesized expression.</returns>
 		private static string Parenthesize(string expr)
 		{
-			// The check is only on a leading "(", so "(a) OR (b)" is left as written, which is
-			// still valid SQL.
+			// Only an expression whose leading "(" closes at its very end is left as written, so
+			// "(a) OR (b)" is wrapped as a whole.
 			expr = expr.Trim();
 
-			if (!expr.StartsWith("("))
+			if (!IsWrapped(expr))
 			{
 				return '(' + expr + ')';
 			}
 
 			return expr;
+		}
+
+		/// <summary>
+		/// Determines whether the whole expression is enclosed in one pair of parentheses.
+		/// </summary>
+		/// <param name="expr">A trimmed expression.</param>
+		/// <returns><c>true</c> if the leading parenthesis closes at the end.</returns>
+		private static bool IsWrapped(string expr)
+		{
+			if (!expr.StartsWith("(") || !expr.EndsWith(")"))
+			{
+				return false;
+			}
+
+			int depth = 0;
+
+			for (int i = 0; i < expr.Length; i++)
+			{
+				if (expr[i] == '(')
+				{
+					depth++;
+				}
+				else if (expr[i] == ')')
+				{
+					depth--;
+				}
+
+				if (depth <= 0 && i < expr.Length - 1)
+				{
+					return false;
+				}
+			}
+
+			return depth == 0;
 		}
 
 		#endregion
