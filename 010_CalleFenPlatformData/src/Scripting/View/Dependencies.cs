@@ -368,10 +368,11 @@ namespace CalleFen.Platform.Data.Scripting.View {
 		public List<KeySetDataColumnInfo> KeySetDataColumnInfos => this.keySetDataColumnInfos;
 
 		/// <summary>
-		/// ShortcutFields is not cleared here, so its entries survive a Clear.
+		/// ShortcutFields is cleared here too, so no entries survive a Clear.
 		/// </summary>
 		public void Clear() {
 			this.aggregateTables.Clear();
+			this.shortcutFields.Clear();
 			this.concatenationFunctionInfos.Clear();
 			this.expanderInfos.Clear();
 			this.keySetTableInfos.Clear();
