@@ -108,7 +108,7 @@ namespace CalleFen.Platform.Data.Scripting.View
 
         private string GetSortingScriptForRowNumber()
         {
-            return GetSortingScript(true);
+            return sortings.Count > 0 ? GetSortingScript(true) : "ORDER BY (SELECT NULL)";
         }
 
         private string GetSortingScript(bool forRowNumber)
@@ -339,7 +339,7 @@ namespace CalleFen.Platform.Data.Scripting.View
             {
                 writer.Write("\r\n\r\nDELETE tKeyset\r\nFROM ");
                 writer.Write(keysetTable);
-                writer.Write(" tKeyset\r\nJOIN #KeysetHelperTable tHelper ON tHelper.[Order] = tKeyset.[Order]\r\n\r\nDECLARE @ReorderTable TABLE\r\n(\r\n [NewOrder] int IDENTITY,\r\n [OldOrder] int\r\n)\r\n\r\nINSERT @ReorderTable (OldOrder)\r\nSELECT [Order]\r\nFROM ");
+                writer.Write(" tKeyset\r\nJOIN #KeysetHelperTable tHelper ON tHelper.[Order] = tKeyset.[Order]\r\nWHERE tKeyset.CursorID = @CursorID\r\n\r\nDECLARE @ReorderTable TABLE\r\n(\r\n [NewOrder] int IDENTITY,\r\n [OldOrder] int\r\n)\r\n\r\nINSERT @ReorderTable (OldOrder)\r\nSELECT [Order]\r\nFROM ");
                 writer.Write(keysetTable);
                 writer.Write(" tKeyset\r\nWHERE tKeyset.CursorID = @CursorID\r\n\r\nUPDATE tKeyset\r\nSET [Order] = tReorder.[NewOrder]\r\nFROM ");
                 writer.Write(keysetTable);
