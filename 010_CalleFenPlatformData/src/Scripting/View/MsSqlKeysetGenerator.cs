@@ -1623,7 +1623,7 @@ namespace CalleFen.Platform.Data.Scripting.View
 			{
 				writer.Write("\r\n\r\nDELETE tKeyset WITH(ROWLOCK)\r\nFROM ");
 				writer.Write(GetKeySetTableName());
-				writer.Write(" tKeyset\r\nJOIN #KeysetHelperTable tHelper ON tHelper.SDID = tKeyset.[_SDID]\r\n\r\nDECLARE @ReorderTable TABLE\r\n(\r\n [NewOrder] int IDENTITY,\r\n [OldOrder] int\r\n)\r\n\r\nINSERT @ReorderTable (OldOrder)\r\nSELECT [Order]\r\nFROM ");
+				writer.Write(" tKeyset\r\nJOIN #KeysetHelperTable tHelper ON tHelper.[Order] = tKeyset.[Order]\r\nWHERE tKeyset.CursorID = @CursorID\r\n\r\nDECLARE @ReorderTable TABLE\r\n(\r\n [NewOrder] int IDENTITY,\r\n [OldOrder] int\r\n)\r\n\r\nINSERT @ReorderTable (OldOrder)\r\nSELECT [Order]\r\nFROM ");
 				writer.Write(GetKeySetTableName());
 				writer.Write(" tKeyset WITH(NOLOCK)\r\nWHERE tKeyset.CursorID = @CursorID\r\n\r\nUPDATE tKeyset WITH(ROWLOCK)\r\nSET [Order] = tReorder.[NewOrder]\r\nFROM ");
 				writer.Write(GetKeySetTableName());
