@@ -376,9 +376,9 @@ namespace CalleFen.Platform.Data.Scripting.View
                 // Before SQL 2005 every column counts toward the index budget; from 2005 on only
                 // columns used in a sort do. Columns not in the budget get variable size 0.
                 var indexColumns = options.Version < MsSqlVersions.SQL2005
-                    ? columns.ToDictionary((column) => column.Name)
+                    ? columns.GroupBy((column) => column.Name).ToDictionary((group) => group.Key, (group) => group.First())
                     : columns.Where((column) => sortColumns.Contains(column.Name))
-                    .ToDictionary((column) => column.Name);
+                    .GroupBy((column) => column.Name).ToDictionary((group) => group.Key, (group) => group.First());
 
                 var maxIndexSize = options.Version < MsSqlVersions.SQL2005 ? 7000 : 8000;
                 var indexSize = indexColumns.Sum((item) => IsVarSize(item.Value.Type) ? 0 : GetSize(item.Value.Type));
@@ -869,7 +869,7 @@ namespace CalleFen.Platform.Data.Scripting.View
 					"{9}\r\n\r\n-- Expand tree\r\nWHILE @@ROWCOUNT > 0\r\nBEGIN\r\n   SET {11} = {11} + 1\r\n" +
 					"   INSERT {8} (\r\n      _ID\r\n     ,_GroupID\r\n     ,_Level\r\n     ,[{3}]\r\n     ,[{4}]\r\n   )\r\n" +
 					"   SELECT\r\n      {10}.[{1}]\r\n     ,Tree._GroupID\r\n     ,{11}\r\n     ,{10}.[{3}]\r\n     ,{10}.[{4}]\r\n" +
-					"   FROM {5} {10} WITH(NOLOCK)\r\n   JOIN {8} Tree\r\n     ON Tree.[{6}] = {0}.[{7}]\r\n" +
+					"   FROM {5} {10} WITH(NOLOCK)\r\n   JOIN {8} Tree\r\n     ON Tree.[{6}] = {10}.[{7}]\r\n" +
 					"   WHERE Tree._Level = ({11} - 1)\r\nEND\r\n\r\n",
 					args);
 
