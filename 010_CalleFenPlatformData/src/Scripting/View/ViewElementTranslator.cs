@@ -572,13 +572,15 @@ namespace CalleFen.Platform.Data.Scripting.View
 					)
 				{
 					bool found = false;
-					// The shift is allowed only when some view parameter has a context word
-					// containing Today. Otherwise the parameter is rejected with an error.
+					var itemParam = viewParameters.GetParamByName(item.Value);
+					// The shift applies to the compared parameter only, when its context word
+					// contains Today. A parameter that is not found is rejected with an error.
 					foreach (ViewParameterBase param in viewParameters.Parameters)
 					{
-						if (param.HasContextWord() && param.ContextWord.Contains(TodayWord))
+						if (param == itemParam)
 						{
-							resultExpr = new DateAddExpression(DatePart.Second, new LiteralExpression(24 * 60 * 60 - 1), expr);
+							if (param.HasContextWord() && param.ContextWord.Contains(TodayWord))
+								resultExpr = new DateAddExpression(DatePart.Second, new LiteralExpression(24 * 60 * 60 - 1), expr);
 							found = true;
 							break;
 						}
@@ -813,6 +815,7 @@ namespace CalleFen.Platform.Data.Scripting.View
 					{
 						expr = GetAggregateScript(computationGroup, computationGroup.Operation);
 					}
+					first = true;
 				}
 				else
 				{
@@ -866,6 +869,8 @@ namespace CalleFen.Platform.Data.Scripting.View
 				// Items in the resulting array may be null.
 				foreach (CaseItem caseItem in NormalizeCaseItems(part.CaseItems))
 				{
+					if (caseItem == null)
+						continue;
 					if (caseItem.Else)
 					{
 						elseItem = caseItem;
@@ -1200,11 +1205,12 @@ namespace CalleFen.Platform.Data.Scripting.View
 			// Runs a nested condition group through this visitor on its own stack frame. The
 			// Visit(DataConditionGroup) handler only adds to exprBuilder when the stack is empty,
 			// so the pushed list keeps the result here and it is returned instead of being added
-			// as a WHERE condition. An empty group leaves the list empty, and indexing it then
-			// throws.
+			// as a WHERE condition. An empty group leaves the list empty, and it then yields an
+			// always true condition.
 			conditions.Push(new List<Expression>());
 			conditionGroup.Accept(this);
-			return conditions.Pop()[0];
+			List<Expression> result = conditions.Pop();
+			return result.Count > 0 ? result[0] : ExpressionBuilder.Equal(new LiteralExpression(1), 1);
 		}
 
 		/// <summary>
