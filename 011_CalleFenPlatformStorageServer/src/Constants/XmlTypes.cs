@@ -7,7 +7,7 @@ namespace CalleFen.Platform.StorageServer.Constants
 	/// </summary>
 	internal static class XmlTypes
 	{
-		public const string Bool		= "Boolean";
+		public const string Bool		= "boolean";
 		public const string Int			= "int";
 		public const string String		= "string";
 		public const string DateTime	= "dateTime";
