@@ -253,9 +253,11 @@ namespace CalleFen.Platform.StorageServer.Database
         /// </summary>
         public void RollbackTransaction()
         {
-            // No rollback events are raised here; the rollback handlers are never invoked by this
-            // class.
+            // Before-handlers run while the transaction is still open; after-handlers run once it
+            // is cleared.
             if (m_trans == null) throw new InvalidOperationException("Transaction not started");
+
+            OnBeforeTransactionRollback(EventArgs.Empty);
 
             try
             {
@@ -269,6 +271,8 @@ namespace CalleFen.Platform.StorageServer.Database
             }
 
             m_trans = null;
+
+            OnAfterTransactionRollback(EventArgs.Empty);
         }
 
         /// <summary>
