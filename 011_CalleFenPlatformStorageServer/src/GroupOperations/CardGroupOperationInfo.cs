@@ -80,10 +80,12 @@ namespace CalleFen.Platform.StorageServer.GroupOperations
 				{
 					// Only rows with a nonzero Err come back, so cards that succeeded are never
 					// reported.
-					DataReader it = command.ExecuteReader(CommandBehavior.SingleResult);
-					while (it.Read())
+					using (DataReader it = command.ExecuteReader(CommandBehavior.SingleResult))
 					{
-						this.AddFailedItem(it.GetGuid("InstanceID"), it.GetInt32("Err"), false);
+						while (it.Read())
+						{
+							this.AddFailedItem(it.GetGuid("InstanceID"), it.GetInt32("Err"), false);
+						}
 					}
 				}
 			}
