@@ -168,13 +168,13 @@ namespace CalleFen.Platform.StorageServer.GroupOperations
 			ErrorInfo data = new ErrorInfo();
 			data.Item = new ErrorInfoItem[m_failedItems.Values.Count];
 			int count = 0;
-			// Values here can be null if an item failed without details, and reading fsi.ID would
-			// then throw.
-			foreach (T fsi in m_failedItems.Values)
+			// Values here can be null if an item failed without details, so the ID is taken from
+			// the key.
+			foreach (KeyValuePair<Guid, T> kvp in m_failedItems)
 			{
 				ErrorInfoItem item = new ErrorInfoItem();
-				item.ID = fsi.ID.ToString("B").ToUpper();
-				item.Code = fsi.Error;
+				item.ID = kvp.Key.ToString("B").ToUpper();
+				item.Code = (kvp.Value != null) ? kvp.Value.Error : -1;
 				data.Item[count++] = item;
 			}
 
