@@ -138,7 +138,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 					// children added by AppendChildCards are not checked for it.
 					if (childCard.IsSource && childCard.ArchiveState != ArchiveStateEnum.NotArchived && !SessionRequest.Current.Session.User.IsArchiveOperator)
 						groupOperation.AddFailedItem(childCard, (int)ErrorCodeEnum.CardIsArchived);
-					else if (childCard.State != CardStateEnum.Deleted || !SessionRequest.Current.Session.User.IsAdmin)
+					else if (childCard.State == CardStateEnum.Deleted && !SessionRequest.Current.Session.User.IsAdmin)
 						groupOperation.AddFailedItem(childCard.SourceCardID, (int)ErrorCodeEnum.CardsReadDenied, true);
 				}
 
@@ -345,8 +345,9 @@ namespace CalleFen.Platform.StorageServer.Methods
 				// Rows with Err = 0 are the cards that copied; failed items are left out of both
 				// the returned list and the log.
 				using (DatabaseCommand getInstanceIDs = SessionRequest.Current.Connection.PrepareCommand(String.Format(CultureInfo.InvariantCulture,
-				  "SELECT [InstanceID], [NewInstanceID] FROM {0} WITH(NOLOCK) WHERE [Err] = 0", "[dbo].[dvsys_card_group]"), CommandType.Text))
+				  "SELECT [InstanceID], [NewInstanceID] FROM {0} WITH(NOLOCK) WHERE [Err] = 0 AND [GroupID] = @GroupID", "[dbo].[dvsys_card_group]"), CommandType.Text))
 				{
+					getInstanceIDs.SetParameter("GroupID", groupOperation.GroupID);
 					using (SessionRequest.Current.StartCounter(SessionRequest.Counters.CardSqlProcessing))
 					{
 						DataReader dataReader = getInstanceIDs.ExecuteReader(CommandBehavior.SingleResult);
