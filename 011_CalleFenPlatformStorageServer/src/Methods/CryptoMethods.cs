@@ -71,10 +71,12 @@ namespace CalleFen.Platform.StorageServer.Methods
 
                     using (SessionRequest.Current.StartCounter(SessionRequest.Counters.CryptoSqlProcessing))
                     {
-                        var r = command.ExecuteReader(CommandBehavior.SingleRow);
-                        // Only the first column of the single row is read; SingleRow lets the
-                        // provider stop after it.
-                        result = r.Read() ? r.GetBytes(0) : new byte[0];
+                        using (var r = command.ExecuteReader(CommandBehavior.SingleRow))
+                        {
+                            // Only the first column of the single row is read; SingleRow lets the
+                            // provider stop after it.
+                            result = r.Read() ? r.GetBytes(0) : new byte[0];
+                        }
                     }
                     // Checked after the reader is consumed, so errors raised by the procedure
                     // surface even when a row was returned.
@@ -99,10 +101,12 @@ namespace CalleFen.Platform.StorageServer.Methods
 
                     using (SessionRequest.Current.StartCounter(SessionRequest.Counters.CryptoSqlProcessing))
                     {
-                        var r = command.ExecuteReader(CommandBehavior.SingleRow);
-                        if (!r.Read()) throw ExceptionHelper.CreateException(ErrorCodeEnum.InvalidCryptoObject);
+                        using (var r = command.ExecuteReader(CommandBehavior.SingleRow))
+                        {
+                            if (!r.Read()) throw ExceptionHelper.CreateException(ErrorCodeEnum.InvalidCryptoObject);
 
-                        return r.GetBytes(0);
+                            return r.GetBytes(0);
+                        }
                     }
                 }
             }
