@@ -181,8 +181,9 @@ namespace CalleFen.Platform.StorageServer.Methods
                         break;
                 }
 
-                // The new file is not archive-checked or access-checked here, only its offline
-                // state.
+                // The new file is checked for read access and its offline state, but is not
+                // archive-checked here.
+                SecurityMethods.AccessCheckFile(newFileID, AccessRights.READ, true);
                 fileInfo = GetInfo(newFileID);
 
                 switch (fileInfo.OfflineState)
@@ -306,17 +307,16 @@ namespace CalleFen.Platform.StorageServer.Methods
                         cmd.ExecuteNonQuery();
                 }
 
-                // The file's security descriptor is always recreated with no propagation. It is
-                // based on the owner card's descriptor when one was given, otherwise null is
-                // passed.
+                // The file's security descriptor is recreated with no propagation only when an
+                // owner card was given, based on the owner card's descriptor. Otherwise it is kept.
                 RawSecurityDescriptor sd = null;
                 if (ownerCardID != Guid.Empty)
                 {
                     var cardSecureObj = new SecureObject(SecureObjectEnum.Card, ownerCardID, Guid.Empty);
                     sd = SecurityMethods.GetObjectSecurityDescriptor(cardSecureObj).RawSecurityDescriptor;
+                    var fileSecureObj = new SecureObject(SecureObjectEnum.File, fileID, Guid.Empty);
+                    SecurityMethods.CreateObjectSecurityDescriptor(fileSecureObj, sd, AccessControlPropagation.None);
                 }
-                var fileSecureObj = new SecureObject(SecureObjectEnum.File, fileID, Guid.Empty);
-                SecurityMethods.CreateObjectSecurityDescriptor(fileSecureObj, sd, AccessControlPropagation.None);
             }
 		}
 
