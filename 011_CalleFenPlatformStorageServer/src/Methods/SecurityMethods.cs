@@ -104,9 +104,19 @@ namespace CalleFen.Platform.StorageServer.Methods
 					HashSet<Guid> identifiers = new HashSet<Guid>();
 					foreach( var secureObject in secureObjects )
 					{
-						// Unlike AccessCheckObject, no default descriptor is used here; a null
-						// result (an original card) would fail on desc.ID.
+						// As in AccessCheckObject, a null descriptor (an original card) is checked
+						// against the default descriptor the current user would get for the class.
 						var desc = GetObjectSecurityDescriptor( secureObject );
+						if( desc == null )
+						{
+							SessionRequest request = SessionRequest.Current;
+							Guid defaultSecurityClass = GetSecurityClass( secureObject );
+							result = AccessCheckDescriptor( defaultSecurityClass, request.SecurityManager.CreateDefaultSecurityDescriptor( defaultSecurityClass, request.Session.UserSid ),
+								Guid.Empty, accessMask, new AccessCheckContext( secureObject, Guid.Empty ), out indepAccessMask );
+							if( !result.Value )
+								break;
+							continue;
+						}
 						// Доступ по каждому дескриптору проверяется только один раз:
 						// результат для первого объекта распространяется на остальные объекты с тем же дескриптором.
 						if( !identifiers.Contains( desc.ID ) )
