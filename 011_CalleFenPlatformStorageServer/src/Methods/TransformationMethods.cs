@@ -195,13 +195,15 @@ namespace CalleFen.Platform.StorageServer.Methods
 
 					using (SessionRequest.Current.StartCounter(SessionRequest.Counters.TransformationSqlProcessing))
 					{
-						DataReader dataReader = commmand.ExecuteReader(CommandBehavior.SingleResult);
-						// No row for the ID or alias is reported as InvalidObject, never as null.
-						if (!dataReader.Read())
-							throw ExceptionHelper.CreateException(ErrorCodeEnum.InvalidObject);
+						using (DataReader dataReader = commmand.ExecuteReader(CommandBehavior.SingleResult))
+						{
+							// No row for the ID or alias is reported as InvalidObject, never as null.
+							if (!dataReader.Read())
+								throw ExceptionHelper.CreateException(ErrorCodeEnum.InvalidObject);
 
-						// Only the first column of the first row is returned as the template data.
-						return dataReader.GetString(0);
+							// Only the first column of the first row is returned as the template data.
+							return dataReader.GetString(0);
+						}
 					}
 				}
 			}
