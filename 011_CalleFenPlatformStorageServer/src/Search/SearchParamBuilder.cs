@@ -168,10 +168,10 @@ namespace CalleFen.Platform.StorageServer.Search
             if (fieldType == FieldType.Date || (fieldType == FieldType.DateTime && 
                 (condition.Operation == ConditionOperation.Equals || condition.Operation == ConditionOperation.NotEquals)))
             {
-                // Casting to real and then to int drops the time fraction, so the field is
+                // Casting to float and then to int drops the time fraction, so the field is
                 // compared as a whole day, matching the truncated value that TranslateValue
                 // produces.
-                field = String.Format("CAST(CAST(CAST({0} AS real) AS int) AS datetime)", field);
+                field = String.Format("CAST(CAST(CAST({0} AS float) AS int) AS datetime)", field);
             }
 
             return field;
