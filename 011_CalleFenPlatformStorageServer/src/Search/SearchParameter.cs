@@ -183,7 +183,7 @@ namespace CalleFen.Platform.StorageServer.Search
 				{
 					// For times only the fractional day part is kept, e.g. 45000.75 becomes 0.75
 					// (18:00); the sign is dropped.
-					_data = Math.Abs(((double) _data) - ((int) _data));
+					_data = Math.Abs(((double) _data) - Math.Truncate((double) _data));
 				}
 				else
 					if (_data is DateTime)
