@@ -130,6 +130,24 @@ namespace CalleFen.Platform.StorageServer.Security
 				get;
 				set;
 			}
+
+			/// <summary>
+			/// Секции, переданные потомкам после проверки прав.
+			/// </summary>
+			public AccessControlSections ModificationSections
+			{
+				get;
+				set;
+			}
+
+			/// <summary>
+			/// Флаги распространения, переданные потомкам после проверки прав.
+			/// </summary>
+			public AccessControlPropagation PropagationFlags
+			{
+				get;
+				set;
+			}
 		}
 
 		#endregion
@@ -632,6 +650,8 @@ namespace CalleFen.Platform.StorageServer.Security
 					modification.NewDescriptor = newDescriptor;
 					modification.AffectedObjects.Add(secureObject.ObjectId);
 					modification.Action |= SecurityModificationAction.UpdateDescriptor;
+					modification.ModificationSections = modificationSections;
+					modification.PropagationFlags = propagationFlags;
 
 					return new HierarchyLevelUpdate(secureObject, newDescriptor, modificationSections, propagationFlags);
 				}
@@ -640,9 +660,9 @@ namespace CalleFen.Platform.StorageServer.Security
 			{
 				modification.AffectedObjects.Add(secureObject.ObjectId);
 
-				// Reuses the group's descriptor, with the parent level's sections and flags, not a
-				// filtered set.
-				return new HierarchyLevelUpdate(secureObject, modification.NewDescriptor, currentLevel.ModificationSections, currentLevel.PropagationFlags);
+				// Reuses the group's descriptor, with the sections and flags filtered for the
+				// first object of the group.
+				return new HierarchyLevelUpdate(secureObject, modification.NewDescriptor, modification.ModificationSections, modification.PropagationFlags);
 			}
 
 			return null;
@@ -719,7 +739,7 @@ namespace CalleFen.Platform.StorageServer.Security
 			StringBuilder statement = new StringBuilder();
 			statement.AppendLine("BEGIN");
 			statement.AppendLine("SET NOCOUNT ON");
-			statement.AppendLine("IF (OBJECT_ID('#sec_objects') IS NOT NULL)");
+			statement.AppendLine("IF (OBJECT_ID('tempdb..#sec_objects') IS NOT NULL)");
 			statement.AppendLine("DROP TABLE #sec_objects");
 			statement.AppendLine("CREATE TABLE #sec_objects (RowID uniqueidentifier, SDID uniqueidentifier)");
 			statement.AppendLine("END");
