@@ -157,6 +157,7 @@ namespace CalleFen.Platform.StorageServer.Security
 					command.SetParameter("RowID", secureObject.ObjectId);
 					StoreChildren(children, command.ExecuteReader(CommandBehavior.SingleResult), SecureObjectEnum.InstanceCard, Guid.Empty);
 				}
+				command.CheckError();
 			}
 
 			// Дочерние строки секций
