@@ -314,11 +314,12 @@ namespace CalleFen.Platform.StorageServer.View
 		{
 			foreach (ViewRowInfo rowInfo in unknownRows)
 			{
-				// Resolving undecided rows also stops at the limit, so rows after that point are
-				// counted neither as allowed nor as denied.
+				// Once the limit is reached, the remaining undecided rows are not checked and are
+				// treated as denied, so they are excluded from the keyset order.
 				if (allowedRows == viewKeysetRowLimit && viewKeysetRowLimit > 0)
 				{
-					break;
+					failedRows.Add(rowInfo.Order);
+					continue;
 				}
 				if (rowInfo.AccessCheck(false) == AccessCheckResult.Denied)
 				{
