@@ -53,6 +53,7 @@ namespace CalleFen.Platform.Cards
 			// The icon is written to the stream and then decoded from it. This call throws if the
 			// icon is null, for example when a type has no icon.
 			icon.Save(bitmap.StreamSource);
+			bitmap.StreamSource.Position = 0;
 			bitmap.EndInit();
 			return new ImageDrawing(bitmap, new Rect(size));
 		}
