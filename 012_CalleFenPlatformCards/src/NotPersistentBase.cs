@@ -98,15 +98,15 @@ namespace CalleFen.Platform.Cards
 		internal sealed class TopicGroupNameComparer : IComparer
 		{
 			/// <summary>
-			/// Orders topic groups by name. Both arguments must be TopicGroupName instances; any
-			/// other value causes a NullReferenceException here.
+			/// Orders topic groups by name. Values that are not TopicGroupName instances are
+			/// compared by their string form.
 			/// </summary>
 			public int Compare(object x, object y)
 			{
 				var nameX = x as TopicGroupName;
 				var nameY = y as TopicGroupName;
 
-				return string.Compare(nameX.Topic, nameY.Topic);
+				return string.Compare(nameX != null ? nameX.Topic : Convert.ToString(x), nameY != null ? nameY.Topic : Convert.ToString(y));
 			}
 		}
 
@@ -154,9 +154,11 @@ namespace CalleFen.Platform.Cards
 		/// </summary>
 		public virtual string GetGroupName(object item)
 		{
-			// The property must hold a DateTime, because a null or another type makes this cast
-			// throw.
-			return ((DateTime)base.GetPropertyValue(item)).ToShortDateString();
+			// A null value goes to a group with an empty name; any other value must be a DateTime.
+			object propertyValue = base.GetPropertyValue(item);
+			if (propertyValue == null)
+				return string.Empty;
+			return ((DateTime)propertyValue).ToShortDateString();
 		}
 	}
 
