@@ -55,7 +55,12 @@ namespace CalleFen.Platform.Cards
 			// independent of the user's regional settings.
 			var oldCI = Thread.CurrentThread.CurrentCulture;
 			Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
-			var excelApp = new Excel.ApplicationClass();
+			Excel.ApplicationClass excelApp = null;
+			Excel.Workbook workbook = null;
+			Excel.Worksheet worksheet = null;
+			try
+			{
+			excelApp = new Excel.ApplicationClass();
 			if (excelApp != null)
 			{
 				// Alerts are turned off while cells are inserted and written, so Excel does not
@@ -64,12 +69,12 @@ namespace CalleFen.Platform.Cards
 				excelApp.DisplayAlerts = false;
 				// Workbooks.Add takes a template path. When fileName is empty, Excel starts an
 				// ordinary blank workbook.
-				var workbook = excelApp.Workbooks.Add(fileName);
+				workbook = excelApp.Workbooks.Add(fileName);
 				if (workbook != null)
 				{
 					// Excel sheet indexes are 1-based, so Sheets[1] is the first sheet. A sheet is
 					// added only when the workbook has none.
-					var worksheet = (workbook.Sheets.Count > 0 ? workbook.Sheets[1] : workbook.Sheets.Add(Type.Missing, Type.Missing, 1, Type.Missing)) as Excel.Worksheet;
+					worksheet = (workbook.Sheets.Count > 0 ? workbook.Sheets[1] : workbook.Sheets.Add(Type.Missing, Type.Missing, 1, Type.Missing)) as Excel.Worksheet;
 					if (worksheet != null)
 					{
 						// viewSettings stays null when no saved view is current. The export code
@@ -154,7 +159,35 @@ namespace CalleFen.Platform.Cards
 				Marshal.ReleaseComObject(excelApp);
 				excelApp = null;
 			}
-			Thread.CurrentThread.CurrentCulture = oldCI;
+			}
+			catch
+			{
+				if ((excelApp != null) && !excelApp.Visible)
+				{
+					if (workbook != null)
+					{
+						workbook.Close(false, Type.Missing, Type.Missing);
+					}
+					excelApp.Quit();
+				}
+				throw;
+			}
+			finally
+			{
+				if (worksheet != null)
+				{
+					Marshal.ReleaseComObject(worksheet);
+				}
+				if (workbook != null)
+				{
+					Marshal.ReleaseComObject(workbook);
+				}
+				if (excelApp != null)
+				{
+					Marshal.ReleaseComObject(excelApp);
+				}
+				Thread.CurrentThread.CurrentCulture = oldCI;
+			}
 		}
 
 		/// <summary>
@@ -1327,7 +1360,7 @@ namespace CalleFen.Platform.Cards
 				if (viewInfoRows != null)
 				{
 					ViewState viewState;
-					if (viewStates.TryGetValue(new ViewStateKey(folderId, viewId), out viewState) && viewState.ViewData == null)
+					if (!viewStates.TryGetValue(new ViewStateKey(folderId, viewId), out viewState) || viewState.ViewData == null)
 					{
 						ReleaseViewData(viewInfoRows.SourceCollection);
 					}

@@ -21,6 +21,12 @@ namespace Microsoft.Office.Interop.Excel
 		public bool UserControl { get; set; }
 
 		public bool DisplayAlerts { get; set; }
+
+		/// <summary>Ends the Excel process (an export that failed before handing it to the user).</summary>
+		public void Quit()
+		{
+			throw new NotSupportedException();
+		}
 	}
 
 	public interface Workbooks
@@ -32,6 +38,9 @@ namespace Microsoft.Office.Interop.Excel
 	public interface Workbook
 	{
 		Sheets Sheets { get; }
+
+		/// <summary>Closes the workbook; saveChanges false discards its changes.</summary>
+		void Close(object saveChanges, object filename, object routeWorkbook);
 	}
 
 	public interface Sheets
