@@ -388,6 +388,7 @@ namespace CalleFen.Platform.Cards
 			bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
 			bitmapImage.StreamSource = new System.IO.MemoryStream();
 			icon.Save(bitmapImage.StreamSource);
+			bitmapImage.StreamSource.Position = 0;
 			bitmapImage.EndInit();
 
 			return new ImageDrawing(bitmapImage, new Rect(size));
