@@ -52,7 +52,20 @@ namespace CalleFen.Platform.StorageServer.Metadata
 
 			// Visiting registers the library and everything under it; a duplicate ID anywhere
 			// throws after the file has already been read.
-			lObj.Accept(this);
+			int libraryCount = libraries.Count;
+			int cardCount = cards.Count;
+			Dictionary<Guid, CardNamedObject> savedObjects = new Dictionary<Guid, CardNamedObject>(namedObjects);
+			try
+			{
+				lObj.Accept(this);
+			}
+			catch
+			{
+				libraries.RemoveRange(libraryCount, libraries.Count - libraryCount);
+				cards.RemoveRange(cardCount, cards.Count - cardCount);
+				namedObjects = savedObjects;
+				throw;
+			}
 
 			return lObj;
 		}
