@@ -169,7 +169,7 @@ namespace CalleFen.Platform.StorageServer.Search
 				// For times, only the fractional day is kept, e.g. 41400.75 gives 0.75; the Int32
 				// cast throws for values beyond its range.
 				if (_data is double)
-					_data = Math.Abs((double) _data - (Int32) _data);
+					_data = Math.Abs((double) _data - checked((Int32) (double) _data));
 				else if (_data is DateTime)
 				{
 					DateTime dt = (DateTime) _data;
