@@ -141,7 +141,10 @@ namespace CalleFen.Platform.ObjectModel.Persistence
                         {
                             foreach (XmlNode child in childNode.ChildNodes)
                             {
-                                childObjects.Add(new XmlElementStore((XmlElement)child, childSection));
+                                if (child.NodeType == XmlNodeType.Element)
+                                {
+                                    childObjects.Add(new XmlElementStore((XmlElement)child, childSection));
+                                }
                             }
                         }
                         else if (childNode.Attributes.Count > 0)
@@ -261,7 +264,7 @@ namespace CalleFen.Platform.ObjectModel.Persistence
                         {
                             foreach (XmlNode child in childNode.ChildNodes)
                             {
-                                XmlAttribute attr = child.Attributes["RowID"];
+                                XmlAttribute attr = child.NodeType == XmlNodeType.Element ? child.Attributes["RowID"] : null;
 
                                 // Rows without a RowID or with an empty one are skipped before
                                 // parsing, and a RowID that is not a valid Guid makes the Guid
@@ -373,7 +376,10 @@ namespace CalleFen.Platform.ObjectModel.Persistence
                         {
                             foreach (XmlNode childNode in node.ChildNodes)
                             {
-                                children.Add(new XmlElementStore((XmlElement)childNode, section));
+                                if (childNode.NodeType == XmlNodeType.Element)
+                                {
+                                    children.Add(new XmlElementStore((XmlElement)childNode, section));
+                                }
                             }
                         }
                         else
