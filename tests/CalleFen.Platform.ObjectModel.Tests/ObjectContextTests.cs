@@ -88,6 +88,18 @@ namespace CalleFen.Platform.ObjectModel.Tests
 		}
 
 		[Fact]
+		public void ARowInsertedAtAnIndexIsSaved()
+		{
+			var order = context.GetObject<Order>(Meta.OrderType);
+			order.Lines.Insert(1, new OrderLine { Name = "Washer", Count = 3 });
+
+			context.SaveObject(order);
+
+			Assert.Equal(new[] { "Bolt:5", "Washer:3", "Nut:7" }, order.Lines.Select(l => l.Name + ":" + l.Count));
+			Assert.Equal(new[] { "Bolt:5", "Nut:7", "Washer:3" }, Reopen().Lines.Select(l => l.Name + ":" + l.Count));
+		}
+
+		[Fact]
 		public void RollbackTakesAnAddedRowOutAndNothingOfItIsSaved()
 		{
 			var order = context.GetObject<Order>(Meta.OrderType);
