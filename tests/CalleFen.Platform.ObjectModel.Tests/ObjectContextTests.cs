@@ -100,6 +100,24 @@ namespace CalleFen.Platform.ObjectModel.Tests
 		}
 
 		[Fact]
+		public void AFailedWriteIsReportedAndTheChangeStaysPending()
+		{
+			var order = context.GetObject<Order>(Meta.OrderType);
+			order.Lines[0].Count = 50;
+			// The store's folder is gone while the card is saved.
+			Directory.Move(dir, dir + "-away");
+			try
+			{
+				Assert.ThrowsAny<IOException>(() => context.SaveObject(order));
+			}
+			finally
+			{
+				Directory.Move(dir + "-away", dir);
+			}
+			Assert.True(context.GetService<IObjectStateService>().IsObjectChanged(order.Lines[0]));
+		}
+
+		[Fact]
 		public void RollbackTakesAnAddedRowOutAndNothingOfItIsSaved()
 		{
 			var order = context.GetObject<Order>(Meta.OrderType);
