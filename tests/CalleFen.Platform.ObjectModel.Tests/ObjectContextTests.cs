@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using CalleFen.Platform.ObjectModel;
 using Xunit;
 
@@ -178,6 +180,29 @@ namespace CalleFen.Platform.ObjectModel.Tests
 			kg = context.GetObject<Unit>(Meta.UnitKg);
 			Assert.Equal("kilo", kg.Name);
 			Assert.Equal("Kilogram", kg.GetValue(Unit.LabelProperty));
+		}
+
+		[Fact]
+		public void ADecimalIsStoredAlikeInEveryCulture()
+		{
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo("ru-RU");
+			try
+			{
+				var kg = context.GetObject<Unit>(Meta.UnitKg);
+				Assert.Equal(1000m, kg.Factor);
+
+				kg.Factor = 2.5m;
+				context.SaveObject(kg);
+				context.Dispose();
+				context = Meta.Open(dir);
+
+				Assert.Equal(2.5m, context.GetObject<Unit>(Meta.UnitKg).Factor);
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]

@@ -42,9 +42,11 @@ namespace CalleFen.Platform.ObjectModel.Tests
 	{
 		public static readonly ObjectProperty NameProperty = ObjectProperty.Register("Name", typeof(string), typeof(Unit));
 		public static readonly ObjectProperty LabelProperty = ObjectProperty.Register("Label", typeof(string), typeof(Unit), ObjectPropertyOptions.VirtualProperty);
+		public static readonly ObjectProperty FactorProperty = ObjectProperty.Register("Factor", typeof(decimal), typeof(Unit));
 		public Unit() { }
 		public Unit(ObjectInitializationData data) : base(data) { }
 		public string Name => (string)GetValue(NameProperty);
+		public decimal Factor { get => (decimal)GetValue(FactorProperty); set => SetValue(FactorProperty, value); }
 	}
 
 	public class OrderMapper : CardMapper<Order>
@@ -93,6 +95,7 @@ namespace CalleFen.Platform.ObjectModel.Tests
 			var map = new ObjectMap { ObjectTypeId = Meta.ItemsSection, ParentObjectId = Meta.UnitsType };
 			map.Field(Unit.NameProperty, "Name");
 			map.Field(Unit.LabelProperty, "Label");
+			map.Field(Unit.FactorProperty, "Factor");
 			return map;
 		}
 	}
@@ -124,7 +127,7 @@ namespace CalleFen.Platform.ObjectModel.Tests
 			library.Cards.Add(Card(OrderType, "Order", Section(LinesSection, "Lines", "Order lines",
 				Field(NameField, "Name", FieldType.String, "Name"), Field(CountField, "Count", FieldType.Int, "Quantity"))));
 			library.Cards.Add(Card(UnitsType, "Units", Section(ItemsSection, "Items", "Units",
-				Field(UnitName, "Name", FieldType.String, "Name"), Field(Guid.NewGuid(), "Label", FieldType.String, "Label"))));
+				Field(UnitName, "Name", FieldType.String, "Name"), Field(Guid.NewGuid(), "Label", FieldType.String, "Label"), Field(Guid.NewGuid(), "Factor", FieldType.Decimal, "Factor"))));
 
 			using (var writer = XmlWriter.Create(Path.Combine(dir, "Library.xml")))
 				library.Save(writer);
@@ -138,7 +141,7 @@ namespace CalleFen.Platform.ObjectModel.Tests
 				"</Lines></Order></CardData>");
 			File.WriteAllText(Path.Combine(dir, UnitsType + ".xml"),
 				$"<?xml version=\"1.0\" encoding=\"utf-8\"?><CardData><Units CardTypeID=\"{UnitsType}\"><Items>" +
-				$"<ItemsRow RowID=\"{UnitKg}\" Name=\"kg\" Label=\"Kilogram\" /><ItemsRow RowID=\"{UnitM}\" Name=\"m\" />" +
+				$"<ItemsRow RowID=\"{UnitKg}\" Name=\"kg\" Label=\"Kilogram\" Factor=\"1000\" /><ItemsRow RowID=\"{UnitM}\" Name=\"m\" Factor=\"1\" />" +
 				"</Items></Units></CardData>");
 		}
 
