@@ -1,5 +1,8 @@
 using System;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using CalleFen.BackOffice.ObjectModel;
@@ -45,6 +48,30 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			Assert.Equal(3, settings.GetSetting("Copies"));
 			Assert.Equal(KindsCardExtendedSettingDataType.Int, settings.Single(s => s.Name == "Copies").DataType);
 			Assert.Null(settings.GetSetting("Missing"));
+		}
+
+		[Fact]
+		public void StaffPictureStoresADrawnAvatarAndClearsIt()
+		{
+			var picture = new StaffPicture();
+			using (var bitmap = new Bitmap(8, 8))
+			{
+				using (var graphics = Graphics.FromImage(bitmap))
+					graphics.Clear(Color.Red);
+				picture.Image = bitmap;
+			}
+			Assert.NotEmpty(picture.Picture);
+
+			using (var copy = new MemoryStream())
+			{
+				picture.Image.Save(copy, ImageFormat.Png);
+				Assert.True(copy.Length > 0);
+			}
+			Assert.Equal(Color.Red.ToArgb(), ((Bitmap)picture.Image).GetPixel(4, 4).ToArgb());
+
+			picture.Image = null;
+			Assert.Null(picture.Picture);
+			Assert.Null(picture.Image);
 		}
 	}
 }
