@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Globalization;
@@ -6,6 +7,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using CalleFen.BackOffice.ObjectModel;
+using CalleFen.Platform.ObjectModel;
 using Xunit;
 
 namespace CalleFen.BackOffice.ObjectModel.Tests
@@ -72,6 +74,29 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			picture.Image = null;
 			Assert.Null(picture.Picture);
 			Assert.Null(picture.Image);
+		}
+
+		[Fact]
+		public void RoleConditionOnAnEmptyValueNeedsNoValue()
+		{
+			// The role holds its group as the mapper loads it: in its collection of groups, and as its group.
+			var role = new RoleModelRole { Name = "Reviewer", ConditionGroups = new ObjectCollection<RoleModelRoleConditionGroup>() };
+			role.AddConditionGroup(new RoleModelRoleConditionGroup
+			{
+				Conditions = new ObjectCollection<RoleModelRoleCondition>(),
+				ConditionGroups = new ObjectCollection<RoleModelRoleConditionGroup>()
+			});
+			role.ConditionGroup = role.ConditionGroups.Single();
+			role.ConditionGroup.Conditions.Add(new RoleModelRoleCondition { Parameter = RoleModelRoleConditionParameter.Field, Operation = RoleModelRoleConditionOperation.ValueIsNull });
+			role.ConditionGroup.Conditions.Add(new RoleModelRoleCondition { Parameter = RoleModelRoleConditionParameter.Field, Operation = RoleModelRoleConditionOperation.ValueIsNotNull });
+
+			List<string> reasons;
+			Assert.True(role.Validate(false, out reasons));
+			Assert.Empty(reasons);
+
+			role.ConditionGroup.Conditions.Add(new RoleModelRoleCondition { Parameter = RoleModelRoleConditionParameter.Field, Operation = RoleModelRoleConditionOperation.Equals });
+			Assert.False(role.Validate(false, out reasons));
+			Assert.Contains("Reviewer", Assert.Single(reasons));
 		}
 	}
 }
