@@ -98,5 +98,36 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			Assert.False(role.Validate(false, out reasons));
 			Assert.Contains("Reviewer", Assert.Single(reasons));
 		}
+
+		[Fact]
+		public void GroupingConditionsOfAnotherGroupMovesNone()
+		{
+			var group = new RoleModelRoleConditionGroup
+			{
+				Conditions = new ObjectCollection<RoleModelRoleCondition>(),
+				ConditionGroups = new ObjectCollection<RoleModelRoleConditionGroup>()
+			};
+			var nested = new RoleModelRoleConditionGroup
+			{
+				Conditions = new ObjectCollection<RoleModelRoleCondition>(),
+				ConditionGroups = new ObjectCollection<RoleModelRoleConditionGroup>()
+			};
+			group.ConditionGroups.Add(nested);
+			var first = new RoleModelRoleCondition { Parameter = RoleModelRoleConditionParameter.I, Operation = RoleModelRoleConditionOperation.IsManager };
+			var second = new RoleModelRoleCondition { Parameter = RoleModelRoleConditionParameter.Manager, Operation = RoleModelRoleConditionOperation.IsManager };
+			var inNested = new RoleModelRoleCondition { Parameter = RoleModelRoleConditionParameter.Deputy, Operation = RoleModelRoleConditionOperation.IsManager };
+			group.Conditions.Add(first);
+			group.Conditions.Add(second);
+			nested.Conditions.Add(inNested);
+
+			Assert.ThrowsAny<Exception>(() => group.Extract(new object[] { first, inNested }));
+			Assert.Equal(new[] { first, second }, group.Conditions.ToArray());
+			Assert.Same(nested, group.ConditionGroups.Single());
+
+			var extracted = group.Extract(new object[] { first, second });
+			Assert.Empty(group.Conditions);
+			Assert.Equal(new[] { RoleModelRoleConditionParameter.I, RoleModelRoleConditionParameter.Manager }, extracted.Conditions.Select(c => c.Parameter).ToArray());
+			Assert.Equal(new[] { nested, extracted }, group.ConditionGroups.ToArray());
+		}
 	}
 }
