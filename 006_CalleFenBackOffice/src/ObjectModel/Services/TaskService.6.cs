@@ -542,13 +542,13 @@ namespace CalleFen.BackOffice.ObjectModel.Services
         {
             foreach (var field in parentTask.Preset.ChildCopyFields)
             {
-                // The section path is pipe-separated GUIDs pushed onto a stack, so the last GUID
-                // in the path is popped first; e.g. "A|B" gives B on top.
+                // The section path is pipe-separated GUIDs pushed onto a stack from the last, so
+                // the first GUID in the path is on top, as in CardFieldSetting; e.g. "A|B" gives A on top.
                 var sections = new Stack<Guid>();
                 if (!string.IsNullOrEmpty(field.SectionPath))
                 {
                     var items = field.SectionPath.Split('|');
-                    foreach (var item in items)
+                    foreach (var item in items.Reverse())
                     {
                         // A segment that is not a valid GUID throws and stops copying of the
                         // remaining fields.
