@@ -51,7 +51,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities.ActiveDirectory
 				{
 					// Renaming changes the distinguished name of the entry, so any stored path to
 					// the old name stops pointing at this user.
-					DirectoryEntry.Rename("CN=" + value);
+					DirectoryEntry.Rename("CN=" + StaffUnitADSaver.EscapeRdnValue(value));
 				}
 			}
 		}
