@@ -50,7 +50,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities.ActiveDirectory
                 // new name.
                 if (!String.IsNullOrEmpty(value))
                 {
-                    this.DirectoryEntry.Rename("OU=" + value);
+                    this.DirectoryEntry.Rename("OU=" + StaffUnitADSaver.EscapeRdnValue(value));
                 }
             }
         }
