@@ -131,7 +131,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities.ActiveDirectory
 			while (units.Count > 0)
 			{
 				var firstUnit = units.Pop();
-				newPath = "OU=" + firstUnit.Name + "," + newPath;
+				newPath = "OU=" + StaffUnitADSaver.EscapeRdnValue(firstUnit.Name) + "," + newPath;
 			}
 
 			if (ind > 0)
