@@ -104,7 +104,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				// если нет, захватываем
 				unlockRequired = taskListLockStatus == ObjectLockStatus.NotLocked
 								 ? Context.LockObject(taskList, false)
-								 : true;
+								 : false;
 			}
 
 			// The casts to object force a reference comparison, which bypasses any overloaded ==.
@@ -170,7 +170,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				// если нет, захватываем
 				unlockRequired = taskListLockStatus == ObjectLockStatus.NotLocked
 								 ? Context.LockObject(taskList, false)
-								 : true;
+								 : false;
 			}
 
 			// This is a reference match, as in RemoveTask, so only the same TaskGroup instance is
@@ -396,8 +396,8 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 		}
 
 		/// <summary>
-		/// Shares its lock and save handling with CreateTaskInt. A status other than NotLocked sets
-		/// unlockRequired to true.
+		/// Shares its lock and save handling with CreateTaskInt. A status other than NotLocked leaves
+		/// unlockRequired false.
 		/// </summary>
 		TaskListTaskGroup CreateTaskGroupInt(TaskList taskList, TaskGroup taskGroup, bool lockAndSave)
 		{
@@ -420,7 +420,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 					// если нет, захватываем
 					unlockRequired = taskListLockStatus == ObjectLockStatus.NotLocked
 									 ? Context.LockObject(taskList, false)
-									 : true;
+									 : false;
 				}
 			}
 
