@@ -607,8 +607,8 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 
 				foreach (var propertySyncronizer in propertySyncronizers.Values)
 				{
-					// With ||, once one synchronizer reports a change, the others are not called.
-					fileChanged = fileChanged || propertySyncronizer.Save(document, propertyCollection, propertySettings);
+					// Every synchronizer is called; the file changed if any of them changed it.
+					fileChanged = propertySyncronizer.Save(document, propertyCollection, propertySettings) || fileChanged;
 				}
 
 				if (fileChanged)
