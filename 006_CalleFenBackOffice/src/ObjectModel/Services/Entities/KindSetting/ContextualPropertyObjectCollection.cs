@@ -55,6 +55,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting
 		{
 			// The name is a new Guid in "B" format, so sibling groups never share a name.
 			var group = new KindsCardExtendedSettingGroup { Name = Guid.NewGuid().ToString("B") };
+			this.EnsureInitialized();
 			// The group is added before the item is built so the item is bound to a group already
 			// in the collection.
 			this.Groups.Add(group);
