@@ -154,6 +154,20 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		}
 	
 		[Fact]
+		public void CardLogIsWrittenForEveryOperationWhenTheStrategyIsToLogAll()
+		{
+			Document document = context.GetObject<Document>(Contract);
+			ILogService log = context.GetService<ILogService>();
+			server.Session.Properties.Set("Logging", 2);
+
+			log.AddLogMessage(document, Document.SynchronizationToFileOperation, "properties written to Terms.docx", true);
+
+			string written = Assert.Single(server.Calls("dvsys_log_application_write_message"));
+			Assert.Contains("@OperationID=" + Document.SynchronizationToFileOperation.Id, written);
+			Assert.Contains("@Data=properties written to Terms.docx", written);
+		}
+
+		[Fact]
 		public void VersionedFileIsCheckedOutAndInWithACommentOnItsNewVersion()
 		{
 			IVersionedFileCardService files = context.GetService<IVersionedFileCardService>();
