@@ -92,6 +92,24 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		}
 
 		[Fact]
+		public void SettingsAddedToTheDocumentSettingsOfAKindAreWrittenOnceEach()
+		{
+			KindsCardExtendedSettingGroup extension = new KindsCardExtendedSettingGroup();
+			DocumentSetting settings = Context.GetService<Services.ISettingsService>().CreateKindPropertyObject<DocumentSetting>(extension.Groups);
+			DocumentPropertySetting title = settings.Properties.AddNew();
+			title.PropertyName = "Title";
+			title.FieldAlias = CardDocument.MainInfo.Name;
+			DocumentExportTransformSetting transform = settings.Export.Transformations.AddNew();
+			transform.OutputFileName = "Card.html";
+
+			Assert.Same(title, settings.Properties.Single());
+			Assert.Same(transform, settings.Export.Transformations.Single());
+			settings.Serialize();
+			KindsCardExtendedSettingGroup property = extension.Groups.FindGroup("DocumentKindSettings").Groups.FindGroup("Properties").Groups.Single();
+			Assert.Equal(new object[] { "Title", CardDocument.MainInfo.Name }, new[] { "PropertyName", "FieldAlias" }.Select(name => property.Settings.GetSetting(name)));
+		}
+
+		[Fact]
 		public void StateMachineOfAKindHasItsStatesWithLocalizedNames()
 		{
 			StatesDictionary states = Context.GetObject<StatesDictionary>(RefStates.ID);
