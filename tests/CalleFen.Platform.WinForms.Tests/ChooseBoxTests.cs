@@ -51,5 +51,24 @@ namespace CalleFen.Platform.WinForms.Tests
 				card.Close();
 			}
 		}
+
+		[Fact]
+		public void CardChooseBoxWithItsDefaultCardTypeListsWhatItsQuickSearchFinds()
+		{
+			using (ServerSession server = new ServerSession("WinFormsDB"))
+			{
+				NoteCard card = (NoteCard)Program.ShowNote(server.Session, Program.DefaultNoteId).CardUI;
+				CardChooseBox box = card.Document;
+				TextBox text = box.Controls.Cast<Control>().SelectMany(panel => panel.Controls.OfType<TextBox>()).Single();
+
+				// A box that keeps the card type it starts with (all card types) lists the cards found.
+				box.CardsTypeId = new CardChooseBox().CardsTypeId;
+				text.Text = "Inv";
+				SearchResultsForm list = Application.OpenForms.OfType<SearchResultsForm>().Single(form => form.Visible);
+				Assert.Equal(new[] { "Invoice 7" }, list.Controls.OfType<ListBox>().Single().Items.Cast<object>().Select(item => item.ToString()));
+
+				card.Close();
+			}
+		}
 	}
 }
