@@ -60,5 +60,27 @@ namespace CalleFen.Platform.WinForms.Tests
 				Assert.Equal(new object[] { "Payment due in April", "Bolts for March" }, Values(viewRows, "Subject"));
 			}
 		}
+
+		[Fact]
+		public void DeletingARowOfASortedRowListDeletesThatRowFromTheCard()
+		{
+			using (ServerSession server = new ServerSession("WinFormsDB"))
+			{
+				SessionSource session = new SessionSource { Session = server.Session };
+				RowDataSource rows = new RowDataSource { SessionSource = session, CardTypeId = CardTests.CategoryType, SectionTypeId = ItemsSection, FromDictionary = true };
+				Sort(rows, "Name", ListSortDirection.Descending);
+				IBindingList list = (IBindingList)rows.GetList();
+
+				// The first row shown after the sort is Software; it goes from the list and from the card
+				// (edited in an update, which keeps the deletion until it is saved).
+				rows.CardData.BeginUpdate();
+				list.RemoveAt(0);
+				Assert.Equal(new object[] { "Hardware" }, Values(rows, "Name"));
+				Assert.Equal(new[] { "Hardware" }, rows.CustomSource.Select(row => row.GetString("Name")));
+				list.RemoveSort();
+				Assert.Equal(new object[] { "Hardware" }, Values(rows, "Name"));
+				rows.CardData.CancelUpdate();
+			}
+		}
 	}
 }
