@@ -119,9 +119,10 @@ namespace CalleFen.Platform.Data.Metadata.CardModel
                 throw MetdataError.ItemAlreadyHaveParent("item", item);
             }
 
+            T oldItem = this.Items[index];
             base.SetItem(index, item);
-            // The replaced item keeps its parent here and is never detached, so it cannot be added
-            // elsewhere without first clearing its parent.
+            // The replaced item is detached, so it can be added elsewhere.
+            oldItem.Parent = null;
             item.Parent = this.Parent;
         }
 
