@@ -109,11 +109,14 @@ namespace CalleFen.Platform.Data.Metadata.SearchModel
 		/// <exception cref="InvalidOperationException">Объект <paramref name="item"/> уже принадлежит иной коллекции.</exception>
 		protected override void SetItem(int index, T item)
 		{
-			// The item being replaced keeps its Parent; only the new item is checked and bound.
+			// Only the new item is checked; the item being replaced is detached, so it can be
+			// added elsewhere.
 			if(item.Parent != null)
 				throw MetdataError.ItemAlreadyHaveParent("item", (object) item);
 
+			T oldItem = this.Items[index];
 			base.SetItem(index, item);
+			oldItem.Parent = null;
 			item.Parent = this.Parent;
 		}
 
