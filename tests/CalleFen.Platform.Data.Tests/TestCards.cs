@@ -58,9 +58,9 @@ namespace CalleFen.Platform.Data.Tests
         public readonly Dictionary<string, byte[]> Files = new Dictionary<string, byte[]>();
         public readonly CardLibrary Library = new CardLibrary();
 
-        public TestCards()
+        public TestCards(string cardXml = CardXml)
         {
-            Files["Task.xml"] = Encoding.UTF8.GetBytes(CardXml);
+            Files["Task.xml"] = Encoding.UTF8.GetBytes(cardXml);
             Files["Folder.xml"] = Encoding.UTF8.GetBytes(FolderXml);
             using (var reader = XmlReader.Create(new StringReader(LibraryXml)))
                 Library.Load(reader, Resolve);
