@@ -85,5 +85,38 @@ namespace CalleFen.Platform.Data.Tests
             Assert.Contains("ORDER BY Subject ASC", Generate(new MsSqlDigestGenerator(cards, options, false)));
             Assert.Contains("_keyset_use_archive]", Generate(new MsSqlDigestGenerator(cards, options, true)));
         }
+
+        [Fact]
+        public void DigestOfAViewWithoutSortingsNumbersItsRows()
+        {
+            var view = new View();
+            view.Load(XmlReader.Create(new StringReader(ViewXml.Replace("<Sorting><DataSort SortColumn='Subject' Ascending='true' Order='0' /></Sorting>", ""))));
+            var text = new StringWriter();
+            new MsSqlDigestGenerator(new TestCards(), new MsSqlOptions(MsSqlVersions.SQL2008), true)
+                .GenerateScript(text, view, new Guid("55555555-0000-0000-0000-000000000001"));
+
+            // ROW_NUMBER needs an ORDER BY in its OVER clause even when the view sorts by nothing
+            Assert.Contains("ROW_NUMBER() OVER (ORDER BY (SELECT NULL)) AS _Order", text.ToString());
+            Assert.DoesNotContain("OVER ()", text.ToString());
+        }
+
+        [Fact]
+        public void OnlyATodayDateParameterCoversItsWholeDay()
+        {
+            string condition = "<Condition Operation='LESSEQUAL'><ConditionItems><ConditionItem SectionAlias='Main' Type='datetime'>DueDate</ConditionItem>" +
+                "<ConditionItem IsParam='true' Type='datetime'>{0}</ConditionItem></ConditionItems></Condition>";
+            var view = new View();
+            view.Load(XmlReader.Create(new StringReader(ViewXml
+                .Replace("</Conditions>", string.Format(condition, "Until") + string.Format(condition, "Today") + "</Conditions>")
+                .Replace("</Params>", "<Param Alias='Until' Name='Until' Type='datetime' Value='2020-01-31T00:00:00' />" +
+                    "<Param Alias='Today' Name='Today' Type='datetime' ContextWord='Today' Flags='1' /></Params>"))));
+            var text = new StringWriter();
+            new MsSqlViewGenerator(new TestCards(), new MsSqlOptions(MsSqlVersions.SQL2008))
+                .GenerateScript(text, view, new Guid("55555555-0000-0000-0000-000000000001"));
+
+            // a plain date is compared as given; the Today context word gets the rest of its day
+            Assert.Contains("<= CAST(@Until AS datetime))", text.ToString());
+            Assert.Contains("<= DATEADD(ss, 86399, CAST(@Today AS datetime))", text.ToString());
+        }
     }
 }
