@@ -8,6 +8,7 @@ using System.Xml;
 using System.Xml.Xsl;
 using CalleFen.Platform.StorageServer;
 using CalleFen.Platform.StorageServer.Database;
+using CalleFen.Platform.StorageServer.GroupOperations;
 using CalleFen.Platform.StorageServer.Helpers;
 using CalleFen.Platform.StorageServer.Methods;
 using CalleFen.Platform.StorageServer.Search;
@@ -109,6 +110,21 @@ namespace CalleFen.Platform.StorageServer.Tests
 				Assert.Single(fixture.Calls("dvsp_row_check_delete_" + Items.ToString("B").ToUpper()));
 				string delete = Assert.Single(fixture.Calls("dvsp_row_delete_" + Items.ToString("B").ToUpper()));
 				Assert.Contains("@RowID=" + ItemRow, delete);
+			}
+		}
+
+		[Fact]
+		public void GroupDeleteDeletesALiveCardTheUserMayDelete()
+		{
+			using (fixture.StartSession(fixture.OpenDatabase(), UserRoles.User))
+			using (CardGroupOperationInfo group = new CardGroupOperationInfo(CardGroupOperationInfo.GetItemsInfo(new[] { Card })))
+			{
+				CardMethods.DeleteCards(group, false, true);
+
+				Assert.Empty(group.FailedItems);
+				string delete = Assert.Single(fixture.Calls("dvsys_card_delete_group"));
+				Assert.Contains("@GroupID=" + group.GroupID, delete);
+				Assert.Contains("@Permanent=0", delete);
 			}
 		}
 
