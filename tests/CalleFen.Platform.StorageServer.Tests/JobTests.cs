@@ -154,6 +154,19 @@ namespace CalleFen.Platform.StorageServer.Tests
 		}
 
 		[Fact]
+		public void RenamingAFileKeepsItsSecurityDescriptor()
+		{
+			using (fixture.StartSession(fixture.OpenDatabase(), UserRoles.User))
+			{
+				FileMethods.SetInfo(ReportFile, new CalleFen.Platform.Xml.Schemas.FileInfo { Name = "Annual report.docx" });
+
+				Assert.Contains("@FileID=" + ReportFile + ", @Name=Annual report.docx, @Ext=.docx", Assert.Single(fixture.Calls("dvsys_file_set_info")));
+				// Without an owner card the file's descriptor stays as it is: none is written.
+				Assert.DoesNotContain(fixture.Log(), l => l.Contains(" RPC dvsys_sec_set_"));
+			}
+		}
+
+		[Fact]
 		public void FolderUnreadCountHoldsTheCardsTheUserMayRead()
 		{
 			using (fixture.StartSession(fixture.OpenDatabase(), UserRoles.User))
