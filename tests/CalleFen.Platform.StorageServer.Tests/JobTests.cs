@@ -232,6 +232,26 @@ namespace CalleFen.Platform.StorageServer.Tests
 		}
 
 		[Fact]
+		public void SearchOnATimeFieldComparesTheTimeOfDay()
+		{
+			using (fixture.StartSession(fixture.OpenDatabase(), UserRoles.User))
+			{
+				string query =
+					"<Search Limit=\"10\"><AttributiveSearch>" +
+					"<CardTypeQuery CardTypeID=\"" + DocumentType.ToString("B") + "\"><SectionQuery SectionTypeID=\"" + MainInfo.ToString("B") + "\">" +
+					"<ConditionGroup Operation=\"AND\">" +
+					"<Condition Op=\"GREATERTHAN\"><Field FieldType=\"Time\">Due</Field><Value>45000.75</Value></Condition>" +
+					"</ConditionGroup></SectionQuery></CardTypeQuery></AttributiveSearch></Search>";
+
+				Assert.Equal("<Root/>", new SearchCardsRequest(query).ExecuteCards());
+				string search = Assert.Single(fixture.Log(), l => l.Contains("INSERT [dbo].[#dvsys_search] WITH(TABLOCK)"));
+				Assert.Contains("WHERE ((tSec0.[Due] > @p0)", search);
+				// Only the time of day (18:00) is compared.
+				Assert.EndsWith("@p0=0.75", search);
+			}
+		}
+
+		[Fact]
 		public void ViewIsCreatedFromTheGeneratorsScriptAndReadBack()
 		{
 			using (fixture.StartSession(fixture.OpenDatabase(), UserRoles.User))
