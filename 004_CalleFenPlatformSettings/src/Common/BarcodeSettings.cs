@@ -11,11 +11,11 @@ namespace CalleFen.Platform.Settings.Common
         #region Поля
         #region Приватные поля
         /// <summary>
-        /// This class has no constructor defaults, so barcodeFormat and barcodeOrder start at the
-        /// enum's zero value whatever DefaultValue says.
+        /// barcodeOrder is initialised to the member named in DefaultValue, since the enum's zero
+        /// member is not that member; barcodeFormat's zero member is its default.
         /// </summary>
         private BarcodeFormat barcodeFormat;
-        private BarcodeOrder barcodeOrder;
+        private BarcodeOrder barcodeOrder = BarcodeOrder.Department;
         private PropertyObjectCollection<BarcodePrintSettings> barcodePrint;
         private string serverName;
         #endregion
