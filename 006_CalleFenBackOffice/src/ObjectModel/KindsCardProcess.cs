@@ -130,10 +130,8 @@ namespace CalleFen.BackOffice.ObjectModel
 						// The image is always encoded as PNG. If no PNG encoder is installed,
 						// GetImageEncoderInfo returns null and Save fails.
 						value.Save(stream, this.GetImageEncoderInfo("image/png"), myEncoderParameters);
-						// GetBuffer returns the stream's whole internal array, which can be longer
-						// than the written PNG. The stored bytes may therefore carry trailing
-						// zeros.
-						SetValue(ImageProperty, stream.GetBuffer());
+						// ToArray returns a copy holding exactly the written PNG.
+						SetValue(ImageProperty, stream.ToArray());
 					}
 				}
 				else
