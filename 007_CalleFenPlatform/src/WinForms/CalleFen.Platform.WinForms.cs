@@ -777,16 +777,16 @@ namespace CalleFen.Platform.WinForms {
         /// Событие, вызываемое после закрытия карточки
         /// </summary>
         protected virtual void OnCardClosed(EventArgs e) {
-            // The stack is searched from the top for this card. Cards found above it are set aside
-            // and pushed back in their original order, so only this card is removed even when it
-            // is not on top. If this card is not found, every card is restored and the stack is
-            // unchanged.
+            // The whole stack is searched for this card. The other cards are set aside and pushed
+            // back in their original order, so every entry of this card is removed (a card activated
+            // again stands on the stack more than once) even when it is not on top. If this card is
+            // not found, every card is restored and the stack is unchanged.
             if (activeCards != null && activeCards.Count > 0) {
                 Stack<CardControl> tempStack = new Stack<CardControl>();
                 while (activeCards.Count > 0) {
                     CardControl card = activeCards.Pop();
                     if (card == this)
-                        break;
+                        continue;
                     tempStack.Push(card);
                 }
                 while (tempStack.Count > 0)
