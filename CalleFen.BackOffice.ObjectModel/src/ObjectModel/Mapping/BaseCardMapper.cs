@@ -119,14 +119,10 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
                 // disappears (value to null) does not count.
                 bool compare = (!temp.HasValue && systemSectionId.HasValue) || (temp.HasValue && systemSectionId.HasValue && temp.Value != systemSectionId.Value);
                 // The mapping is rebuilt when it does not exist, when it was built for a different
-                // card type, or when the System section changed; the check repeats under the lock.
+                // card type, or when the System section changed.
                 if ((mapping == null || mapping.ObjectTypeId != currentId) || compare)
                 {
-                    lock (this)
-                    {
-                        if (mapping == null || mapping.ObjectTypeId != currentId || compare)
-                            mapping = CreateMapping(currentId);
-                    }
+                    mapping = CreateMapping(currentId);
                 }
             }
         }
