@@ -113,17 +113,9 @@ namespace CalleFen.Platform.WinForms.DataSource
             }
             else
             {
-                // The visible order may differ from the collection order after a sort, so the
-                // collection position is looked up from the row itself.
-                RowData rowData = (RowData)Items[index].InnerObj;
-                int position = 0;
-                foreach (RowData r in items)
-                {
-                    if ((object)r == rowData)
-                        break;
-                    position++;
-                }
-                items.Remove(position);
+                // The visible order may differ from the collection order after a sort, so the row is
+                // deleted by its own id.
+                items.Remove(((RowData)Items[index].InnerObj).Id);
             }
             originalList.Remove(Items[index]);
             base.RemoveItem(index);
