@@ -93,12 +93,11 @@ namespace CalleFen.Platform.Data
 
 		internal void LoadSchema(EventData schema)
 		{
-			// When the schema has no data, the name is not loaded either and the instance keeps
-			// its current state.
+			// The name is loaded even when the schema has no data.
+			Name = schema.Name;
+
 			if (schema.Data != null)
 			{
-				Name = schema.Name;
-
 				// Entries already present are kept; loaded ones with the same name overwrite them.
 				foreach (EventDataElement element in schema.Data)
 				{

@@ -39,6 +39,14 @@ namespace CalleFen.Platform.Data.Tests
         }
 
         [Fact]
+        public void LogEventDataWithoutEntriesKeepsItsName()
+        {
+            var reloaded = new LogEventData();
+            reloaded.Load(XmlReader.Create(new StringReader(TestCards.ToXml(new LogEventData { Name = "Login" }.Save))));
+            Assert.Equal("Login", reloaded.Name);
+        }
+
+        [Fact]
         public void XsdGeneratorDescribesTheCardDocument()
         {
             XmlDocument xsd = new XsdGenerator().Generate(new TestCards().Card);
