@@ -36,7 +36,7 @@ namespace CalleFen.Platform.Data.Metadata
 
 		public static Exception InvalidFunctionResultType(string paramName, Type type)
 		{
-			return new ArgumentException(String.Format(Resources.Error_InvalidFunctionResultType, type.Name), paramName);
+			return new ArgumentException(String.Format(Resources.Error_InvalidFunctionResultType, paramName, type.Name), paramName);
 		}
 
 		public static Exception InvalidTableStorageType(string paramName, Type type)
