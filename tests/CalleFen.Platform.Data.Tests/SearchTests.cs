@@ -68,6 +68,12 @@ namespace CalleFen.Platform.Data.Tests
             var sectionQuery = new SectionQuery();
             sectionQuery.Load(XmlReader.Create(new StringReader(SectionQueryXml)));
             Assert.Equal(Serialize(query.SaveSchema()), Serialize(sectionQuery.SaveSchema()));
+
+            // a parameter's flags are saved with it
+            sectionQuery.QueryParameters[0].Flags = SearchParameterFlags.ContextWord;
+            var reloaded = new SectionQuery();
+            reloaded.Load(XmlReader.Create(new StringReader(Serialize(sectionQuery.SaveSchema()))));
+            Assert.Equal(SearchParameterFlags.ContextWord, reloaded.QueryParameters[0].Flags);
         }
     }
 }

@@ -52,15 +52,15 @@ namespace CalleFen.Platform.Data.Metadata.SearchModel
 
         internal SearchParam SaveSchema()
         {
-            // FlagsSpecified is never set here, so Flags may be left out of the saved XML and read
-            // back as unchanged on the next load.
+            // FlagsSpecified follows the flags, so non-zero flags are written and None is left out.
             var res = new SearchParam
                        {
                            Alias = this.Name,
                            Name = this.DisplayName,
                            Value = this.Value,
                            Type = SchemaHelper.ConvertDataType(this.Type),
-                           Flags = (int) this.Flags
+                           Flags = (int) this.Flags,
+                           FlagsSpecified = this.Flags != SearchParameterFlags.None
                        };
 
             return res;
