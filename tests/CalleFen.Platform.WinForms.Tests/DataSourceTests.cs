@@ -62,6 +62,15 @@ namespace CalleFen.Platform.WinForms.Tests
 		}
 
 		[Fact]
+		public void ConnectionStringReadsBackValuesWithSemicolonsAndQuotes()
+		{
+			ConnectionString written = new ConnectionString { UserName = "ann", Password = "a;b\"c", BaseName = "\"Main\"" };
+			ConnectionString read = new ConnectionString(written.ToString());
+			Assert.Contains("UserName=ann;", written.ToString());
+			Assert.Equal(new object[] { "ann", "a;b\"c", "\"Main\"", 64 }, new object[] { read.UserName, read.Password, read.BaseName, read.FileBlockSize });
+		}
+
+		[Fact]
 		public void DeletingARowOfASortedRowListDeletesThatRowFromTheCard()
 		{
 			using (ServerSession server = new ServerSession("WinFormsDB"))

@@ -501,15 +501,35 @@ namespace CalleFen.Platform.WinForms.DataSource
 				if (valueSeparatorPos < 0)
 					throw new ArgumentException(Resources.Error_InvalidConnectionString);
 
-				// Searched from the '=' onwards, so a value can never contain ';': "Password=a;b"
-				// gives "a", then "b" has no '=' and throws.
-				int tokenSeparatorPos = connString.IndexOf(Const.TokenSeparator, valueSeparatorPos);
+				// A value written in double quotes right after the '=' ("" stands for one quote) runs
+				// to its closing quote, which must end the token; it may hold ';'.
+				int closingQuotePos = -1;
+				if (valueSeparatorPos + 1 < connString.Length && connString[valueSeparatorPos + 1] == '"')
+				{
+					for (int i = valueSeparatorPos + 2; i < connString.Length && closingQuotePos < 0; i++)
+					{
+						if (connString[i] != '"')
+							continue;
+						if (i + 1 < connString.Length && connString[i + 1] == '"')
+							i++;
+						else if (i + 1 == connString.Length || connString[i + 1] == Const.TokenSeparator)
+							closingQuotePos = i;
+						else
+							break;
+					}
+				}
+
+				// Any other value is searched from the '=' onwards, so it can never contain ';':
+				// "Password=a;b" gives "a", then "b" has no '=' and throws.
+				int tokenSeparatorPos = connString.IndexOf(Const.TokenSeparator, closingQuotePos < 0 ? valueSeparatorPos : closingQuotePos);
 				if (tokenSeparatorPos < 0)
 					tokenSeparatorPos = connString.Length;
 
-				// Names and values are trimmed; an empty name is accepted.
+				// Names and unquoted values are trimmed; an empty name is accepted.
 				string name = connString.Substring(pos, valueSeparatorPos - pos).Trim();
-				string value = connString.Substring(valueSeparatorPos + 1, tokenSeparatorPos - valueSeparatorPos - 1).Trim();
+				string value = closingQuotePos < 0
+					? connString.Substring(valueSeparatorPos + 1, tokenSeparatorPos - valueSeparatorPos - 1).Trim()
+					: connString.Substring(valueSeparatorPos + 2, closingQuotePos - valueSeparatorPos - 2).Replace("\"\"", "\"");
 				// A repeated key keeps its last value.
 				result[name] = value;
 
@@ -538,9 +558,12 @@ namespace CalleFen.Platform.WinForms.DataSource
 				{
 					result.Append(propName);
 					result.Append('=');
-					// Values are written as is; a value containing ';' would split into another
-					// token when parsed again.
-					result.Append(propValue);
+					// A value containing ';' or starting with '"' is written in double quotes, with
+					// its quotes doubled, so that parsing reads it back whole; others as is.
+					if (propValue.IndexOf(Const.TokenSeparator) >= 0 || propValue[0] == '"')
+						result.Append('"').Append(propValue.Replace("\"", "\"\"")).Append('"');
+					else
+						result.Append(propValue);
 					result.Append(';');
 				}
 			}
