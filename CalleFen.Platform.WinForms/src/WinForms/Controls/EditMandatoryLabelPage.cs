@@ -31,7 +31,17 @@ namespace CalleFen.Platform.WinForms.Controls
 			{
 				try
 				{
-					if (GetMandatoryAce() != null)
+					GenericAce ace = GetMandatoryAce();
+					MandatoryAccessLevel accessLevel;
+					MandatoryAccessRights accessRights;
+					if (ace != null && SecurityManager.IsMandatoryLabelAce(ace, out accessLevel, out accessRights))
+					{
+						trkAccessLevel.Value = (int)accessLevel;
+						chkNoReadUp.Checked = (accessRights & MandatoryAccessRights.NoReadUp) != 0;
+						chkNoWriteUp.Checked = (accessRights & MandatoryAccessRights.NoWriteUp) != 0;
+						chkNoExecuteUp.Checked = (accessRights & MandatoryAccessRights.NoExecuteUp) != 0;
+					}
+					else if (ace != null)
 						ShowErrorInfo(Resources.Error_EditMandatoryLabelPage_IvalidAce);
 					else
 						ShowErrorInfo(Resources.Error_EditMandatoryLabelPage_NoAce);
@@ -123,6 +133,13 @@ namespace CalleFen.Platform.WinForms.Controls
 
 		private void SetMandatoryAce(GenericAce mandatoryAce)
 		{
+			// Only the label section is written: a system ACL that holds the label entry alone.
+			RawAcl sacl = new RawAcl(GenericAcl.AclRevision, 1);
+			sacl.InsertAce(0, mandatoryAce);
+			RawSecurityDescriptor secDesc = new RawSecurityDescriptor(ControlFlags.SystemAclPresent, null, null, sacl, null);
+			byte[] descBytes = new byte[secDesc.BinaryLength];
+			secDesc.GetBinaryForm(descBytes, 0);
+			SecureObject.SetAccessControl(descBytes, MandatoryLabelSection, AccessControlPropagation.None);
 		}
 
 		private void OnCheckedChanged(object sender, EventArgs e)
