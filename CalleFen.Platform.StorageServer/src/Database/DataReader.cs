@@ -837,9 +837,9 @@ namespace CalleFen.Platform.StorageServer.Database
 				case VariantDataType.boolean:
 					return "boolean";
 				case VariantDataType.@byte:
-					return "i1";
-				case VariantDataType.@sbyte:
 					return "ui1";
+				case VariantDataType.@sbyte:
+					return "i1";
 				case VariantDataType.int16:
 					return "i2";
 				case VariantDataType.uint16:
