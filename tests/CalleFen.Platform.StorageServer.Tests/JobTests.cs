@@ -292,6 +292,10 @@ namespace CalleFen.Platform.StorageServer.Tests
 				Assert.Contains("@ResourceID=" + Card, write);
 				Assert.Contains("signed", write);
 				Assert.Contains("ResourceName=\"Approved\"", message);
+
+				// A row event is logged for a section that enables logging.
+				Guid row = RowMethods.AddRow(Items, Guid.Empty, Card, Guid.Empty, Guid.Empty);
+				Assert.Contains("@ResourceID=" + row, Assert.Single(fixture.Calls("dvsys_log_write_message")));
 			}
 		}
 

@@ -663,7 +663,7 @@ namespace CalleFen.Platform.StorageServer.Methods
 				// GetSection must find the section for typeID. This path is only reached when
 				// typeID is not Guid.Empty.
 				CardSection section = sessionRequest.Base.CardDefs.GetSection(typeID);
-				return (section.SectionFlags & SectionFlags.LogOptional) == 0;
+				return (section.SectionFlags & SectionFlags.LogOptional) != 0;
 			}
 
 			return isLogged;
