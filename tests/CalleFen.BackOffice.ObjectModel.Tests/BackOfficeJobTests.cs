@@ -146,6 +146,30 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		}
 
 		[Fact]
+		public void FieldConditionKeepsItsFractionInACommaCulture()
+		{
+			RoleModelRole role = Context.GetObject<RoleModel>(RefRoleModel.ID).CardKindRoleSettings.Single().Roles.Single();
+			role.ConditionGroup.Conditions.Add(new RoleModelRoleCondition
+			{
+				Parameter = RoleModelRoleConditionParameter.Field,
+				Operation = RoleModelRoleConditionOperation.Equals,
+				ExtendedParameter = new RoleModelCardField { SectionId = RefRoleModel.Conditions.ID, FieldAlias = "ValueNumber" },
+				Value = 12.5f
+			});
+			CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+			try
+			{
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+				Context.AcceptChanges();
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+			}
+			Assert.Contains("@ValueNumber=12.5", Assert.Single(server.Server.Calls("dvsp_row_set_data_" + Braced(RefRoleModel.Conditions.ID))));
+		}
+
+		[Fact]
 		public void NumerationRuleConditionHoldsForAnAuthorInTheDepartment()
 		{
 			NumerationRules rules = Context.GetObject<NumerationRules>(RefNumerationRules.ID);

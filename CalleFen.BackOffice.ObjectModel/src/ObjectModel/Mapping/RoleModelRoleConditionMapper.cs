@@ -513,9 +513,10 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 					}
 					else
 					{
-						// Values are round-tripped through ToString and parsed under the invariant
-						// culture, so a string like "12.5" is accepted for Float, while "12,5"
-						// throws.
+						// Values are round-tripped through text and parsed under the invariant
+						// culture (Float and Date values are written in it too), so a string like
+						// "12.5" is accepted for Float, while in "12,5" the comma is a group
+						// separator.
 						store.SetBoolean("ValueBoolean", Boolean.Parse((value.ToString())));
 					}
 					break;
@@ -555,7 +556,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 					}
 					else
 					{
-						store.SetSingle("ValueNumber", Single.Parse(value.ToString(), System.Globalization.CultureInfo.InvariantCulture));
+						store.SetSingle("ValueNumber", Single.Parse(Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture), System.Globalization.CultureInfo.InvariantCulture));
 					}
 					break;
 				case FieldType.Unistring:
