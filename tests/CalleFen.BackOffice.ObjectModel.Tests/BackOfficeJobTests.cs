@@ -110,6 +110,27 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		}
 
 		[Fact]
+		public void NestedKindsAreReadFromTheGroupTheirCollectionIsStoredAs()
+		{
+			TaskChildKindSetting child = Assert.Single(new TaskChildKindSettings(NestedKinds("KindSettings", "Kind"), Context).Kinds);
+			Assert.Equal(new[] { Head, Sales }, new[] { child.KindId, Assert.Single(child.Kinds).KindId });
+			TaskGroupChildKindSetting groupChild = Assert.Single(new TaskGroupChildKindSettings(NestedKinds("KindSettings", "Kind"), Context).Kinds);
+			Assert.Equal(new[] { Head, Sales }, new[] { groupChild.KindId, Assert.Single(groupChild.Kinds).KindId });
+			TaskGroupReferenceAllowedCardKindSetting allowed = Assert.Single(new TaskGroupReferenceAllowedCardTypeSetting(NestedKinds("CardKinds", "CardKind"), Context).Kinds);
+			Assert.Equal(new[] { Head, Sales }, new[] { allowed.KindId, Assert.Single(allowed.Kinds).KindId });
+		}
+
+		/// <summary>A group holding, under <paramref name="name"/>, the kind Head, which holds the kind Sales under its own group of that name.</summary>
+		private static KindsCardExtendedSettingGroup NestedKinds(string name, string setting)
+		{
+			var root = new KindsCardExtendedSettingGroup();
+			KindsCardExtendedSettingGroup head = root.Groups.GetGroup(name).Groups.GetGroup("Head");
+			head.Settings.SetSetting(setting, Head);
+			head.Groups.GetGroup(name).Groups.GetGroup("Sales").Settings.SetSetting(setting, Sales);
+			return root;
+		}
+
+		[Fact]
 		public void StateMachineOfAKindHasItsStatesWithLocalizedNames()
 		{
 			StatesDictionary states = Context.GetObject<StatesDictionary>(RefStates.ID);

@@ -18,9 +18,9 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting
 		internal TaskChildKindSetting(KindsCardExtendedSettingGroup group, ObjectContext context)
 			: base(group, context)
 		{
-			// Child kinds are stored directly in this group's subgroups, so entries can nest
+			// Child kinds are stored in this group's "KindSettings" subgroup, so entries can nest
 			// without limit.
-			cardKinds = new ContextualPropertyObjectCollection<TaskChildKindSetting>(group.Groups, Context);
+			cardKinds = new ContextualPropertyObjectCollection<TaskChildKindSetting>(group.Groups.GetGroup("KindSettings").Groups, Context);
 		}
 
 		/// <summary>

@@ -18,9 +18,9 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting
 
 		internal TaskGroupChildKindSetting(KindsCardExtendedSettingGroup group, ObjectContext context) : base(group, context)
 		{
-			// Nested kind settings are read from all child groups of this group, so the structure
-			// can nest to any depth.
-			this.cardKinds = new ContextualPropertyObjectCollection<TaskGroupChildKindSetting>(group.Groups, Context);
+			// Nested kind settings are read from the "KindSettings" subgroup of this group, so the
+			// structure can nest to any depth.
+			this.cardKinds = new ContextualPropertyObjectCollection<TaskGroupChildKindSetting>(group.Groups.GetGroup("KindSettings").Groups, Context);
 		}
 
 		/// <summary>

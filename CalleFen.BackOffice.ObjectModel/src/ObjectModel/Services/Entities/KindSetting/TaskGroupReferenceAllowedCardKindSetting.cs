@@ -17,9 +17,9 @@ namespace CalleFen.BackOffice.ObjectModel.Services.Entities.KindSetting
 
 		internal TaskGroupReferenceAllowedCardKindSetting(KindsCardExtendedSettingGroup group, ObjectContext context) : base(group, context)
 		{
-			// Nested kinds are read from all child groups of this group, so settings can nest to
-			// any depth.
-			this.cardKinds = new ContextualPropertyObjectCollection<TaskGroupReferenceAllowedCardKindSetting>(group.Groups, Context);
+			// Nested kinds are read from the "CardKinds" subgroup of this group, so settings can
+			// nest to any depth.
+			this.cardKinds = new ContextualPropertyObjectCollection<TaskGroupReferenceAllowedCardKindSetting>(group.Groups.GetGroup("CardKinds").Groups, Context);
 		}
 
 		/// <summary>
