@@ -53,6 +53,12 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		}
 
 		[Fact]
+		public void DefaultAttachmentRestrictionsHaveNoTypeRestrictions()
+		{
+			Assert.Empty(FileAttachmentRestrictionsSetting.DefaultSettings.TypeRestrictions);
+		}
+
+		[Fact]
 		public void StaffPictureStoresADrawnAvatarAndClearsIt()
 		{
 			var picture = new StaffPicture();

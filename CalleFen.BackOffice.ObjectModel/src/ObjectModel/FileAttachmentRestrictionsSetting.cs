@@ -69,9 +69,8 @@ namespace CalleFen.BackOffice.ObjectModel
 		}
 
 		/// <summary>
-		/// Builds the default instance. Fields are filled in advance and the helper is a stub, so
-		/// the getters return the cached values. TypeRestrictions has no helper here and must not
-		/// be read on this instance.
+		/// Builds the default instance. Fields are filled in advance and the helpers are stubs, so
+		/// the getters return the cached values and TypeRestrictions is empty.
 		/// </summary>
 		private FileAttachmentRestrictionsSetting()
 		{
@@ -81,6 +80,7 @@ namespace CalleFen.BackOffice.ObjectModel
 			allFilesMaxSize = 0;
 
 			rowReaderHelper = new SettingsRowReaderHelperStub();
+			typeRestrictionsRowReaderHelper = rowReaderHelper;
 		}
 	}
 
