@@ -59,6 +59,16 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		}
 
 		[Fact]
+		public void ClonedScriptHasItsOwnAssemblies()
+		{
+			var script = new ScriptingScript();
+			script.Assemblies.Add(new ScriptingAssembly { Path = "Common.dll" });
+			ScriptingScript clone = script.Clone();
+			clone.Assemblies.Single().Path = "Other.dll";
+			Assert.Equal("Common.dll", script.Assemblies.Single().Path);
+		}
+
+		[Fact]
 		public void StaffPictureStoresADrawnAvatarAndClearsIt()
 		{
 			var picture = new StaffPicture();

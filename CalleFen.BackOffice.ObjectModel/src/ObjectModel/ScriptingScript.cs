@@ -87,11 +87,10 @@ namespace CalleFen.BackOffice.ObjectModel
       if (this.Code != null)
         clone.Code = this.Code.Clone();
 
-      // Assembly entries are shared and not cloned, so the clone's collection holds the same
-      // ScriptingAssembly objects as the source.
+      // Each assembly entry is cloned, so the clone's entries are its own.
       foreach (ScriptingAssembly assembly in this.Assemblies)
       {
-        clone.Assemblies.Add(assembly);
+        clone.Assemblies.Add(assembly.Clone());
       }
       return clone;
     }
