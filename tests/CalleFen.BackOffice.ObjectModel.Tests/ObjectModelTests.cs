@@ -50,6 +50,10 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			Assert.Equal(3, settings.GetSetting("Copies"));
 			Assert.Equal(KindsCardExtendedSettingDataType.Int, settings.Single(s => s.Name == "Copies").DataType);
 			Assert.Null(settings.GetSetting("Missing"));
+
+			settings.SetSetting("Day", DayOfWeek.Tuesday);
+			Assert.Equal(2, settings.GetSetting("Day"));
+			Assert.Equal(KindsCardExtendedSettingDataType.Int, settings.Single(s => s.Name == "Day").DataType);
 		}
 
 		[Fact]

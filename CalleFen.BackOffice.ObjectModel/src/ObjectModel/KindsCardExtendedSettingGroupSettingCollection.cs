@@ -97,10 +97,9 @@ namespace CalleFen.BackOffice.ObjectModel
             // Passing null never clears an existing value; the previous value stays.
             if (value != null)
             {
-                // GetType() never returns typeof(Enum) itself, so enum values fall through to the
-                // final branch and are stored boxed as they are.
-                if (value.GetType() == typeof(Enum))
-                    setting.Value = (int)value;
+                // Enum values are stored as their int value.
+                if (value is Enum)
+                    setting.Value = Convert.ToInt32(value);
                 else if (value.GetType() == typeof(Guid))
                     setting.Value = ((Guid)value).ToString("B");
                 else
@@ -119,8 +118,8 @@ namespace CalleFen.BackOffice.ObjectModel
         {
             KindsCardExtendedSettingDataType result;
 
-            // Exact type matches only: long, double, decimal, DateTime and enum types all map to
-            // KindsCardExtendedSettingDataType.Unknown.
+            // Exact type matches only, besides enum types, which map to Int: long, double, decimal
+            // and DateTime all map to KindsCardExtendedSettingDataType.Unknown.
             if (type == typeof(int))
                 result = KindsCardExtendedSettingDataType.Int;
             else if (type == typeof(bool))
@@ -129,7 +128,7 @@ namespace CalleFen.BackOffice.ObjectModel
                 result = KindsCardExtendedSettingDataType.Real;
             else if (type == typeof(string))
                 result = KindsCardExtendedSettingDataType.Text;
-            else if (type == typeof(Enum))
+            else if (type.IsEnum)
                 result = KindsCardExtendedSettingDataType.Int;
             else if (type == typeof(Guid))
                 result = KindsCardExtendedSettingDataType.Catalog;
