@@ -104,6 +104,24 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			Assert.Equal(day + "000043", barcode);
 			Assert.Contains(server.Calls("dvsys_num_get_first_free"), c => c.Contains("@Zone=D" + day));
 		}
+
+		[Fact]
+		public void NumbersXsltPrefixIsTransformedButItsScriptIsNotRun()
+		{
+			Document document = context.GetObject<Document>(Contract);
+			INumerationRulesService numeration = context.GetService<INumerationRulesService>();
+			NumerationRulesRule rule = context.GetObject<NumerationRules>(RefNumerationRules.ID).Rules.Single();
+			NumerationRulesRuleItem item = rule.Items.Single();
+			const string Stylesheet = "<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform' xmlns:msxsl='urn:schemas-microsoft-com:xslt' xmlns:u='urn:u'>{0}<xsl:template match='/'>{1}</xsl:template></xsl:stylesheet>";
+			item.PrefixType = NumerationRulesRuleItemLexeme.Xslt;
+
+			item.Prefix = string.Format(Stylesheet, "", "<xsl:text>X-</xsl:text>");
+			Assert.Equal("X-0043", numeration.CreateNumber(server.Session.CardManager.GetCardData(Contract), document, rule).Number);
+
+			item.Prefix = string.Format(Stylesheet, "<msxsl:script language='C#' implements-prefix='u'>public string P() { return \"S-\"; }</msxsl:script>", "<xsl:value-of select='u:P()'/>");
+			Assert.ThrowsAny<Exception>(() => numeration.CreateNumber(server.Session.CardManager.GetCardData(Contract), document, rule));
+			Assert.DoesNotContain(document.Numbers, n => n.Number.StartsWith("S-"));
+		}
 	
 		[Fact]
 		public void FileOverTheDepartmentsSizeLimitIsRefused()

@@ -524,9 +524,9 @@ namespace CalleFen.BackOffice.ObjectModel.Services
             var xsltDoc = new XmlDocument();
             xsltDoc.LoadXml(xsltText);
             var xslt = new XslCompiledTransform();
-            // The XsltSettings allow embedded script and disable document(). No resolver is
+            // The XsltSettings disable embedded script and document(). No resolver is
             // passed, so imports and includes cannot be resolved.
-            xslt.Load(xsltDoc, new XsltSettings(false, true), null);
+            xslt.Load(xsltDoc, new XsltSettings(false, false), null);
 
             var strb = new System.Text.StringBuilder();
             var writerSettings = new XmlWriterSettings
