@@ -78,7 +78,7 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			Ocsp.Dispose();
 		}
 
-		private static X509Certificate2 CreateCertificate(string subject, string ocspAddress)
+		internal static X509Certificate2 CreateCertificate(string subject, string ocspAddress)
 		{
 			var generator = GeneratorUtilities.GetKeyPairGenerator("RSA");
 			generator.Init(new KeyGenerationParameters(new SecureRandom(), 2048));

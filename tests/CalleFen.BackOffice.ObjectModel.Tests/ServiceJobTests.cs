@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Security.Cryptography.Pkcs;
 using System.Text;
 using System.Xml.Linq;
 using CalleFen.BackOffice.CardLib.CardDefs;
@@ -123,6 +124,35 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			Assert.DoesNotContain(document.Numbers, n => n.Number.StartsWith("S-"));
 		}
 	
+		[Fact]
+		public void SignerOfAFileTheDocumentLacksIsLeftOut()
+		{
+			IDocumentService documents = context.GetService<IDocumentService>();
+			Document document = context.GetObject<Document>(Contract);
+			string terms = Path.Combine(folder, "Terms.txt");
+			string annex = Path.Combine(folder, "Annex.txt.p7s");
+			File.WriteAllText(terms, "Delivery within 20 days.\n");
+			File.WriteAllText(annex, "");
+			HoldFile(new byte[0], true, "Terms.txt");
+			documents.AddMainFile(document, terms);
+			var certificate = SignatureFixture.CreateCertificate("CN=Clerk T.", "http://127.0.0.1/");
+			Func<SignedCms> annexSigned = () =>
+			{
+				var signedCms = new SignedCms(new ContentInfo(Encoding.UTF8.GetBytes("Annex")), true);
+				var signer = new CmsSigner(certificate);
+				signer.SignedAttributes.Add(new Pkcs9DocumentName2("Annex.txt"));
+				signedCms.ComputeSignature(signer);
+				return signedCms;
+			};
+			SignedCms byName = annexSigned(), detached = annexSigned();
+
+			var adding = System.Threading.Tasks.Task.Run(() => new object[] { documents.AddSignatures(document, byName, false).Count(), documents.AttachMainFile(document, annex, detached) });
+			Assert.True(adding.Wait(TimeSpan.FromSeconds(30)));
+			Assert.Equal(new object[] { 0, null }, adding.Result);
+			Assert.Empty(byName.SignerInfos);
+			Assert.Empty(detached.SignerInfos);
+		}
+
 		[Fact]
 		public void FileOverTheDepartmentsSizeLimitIsRefused()
 		{

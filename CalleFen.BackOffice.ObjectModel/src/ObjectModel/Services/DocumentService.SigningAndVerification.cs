@@ -82,10 +82,8 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				while (signedCms.SignerInfos.Count > 0)
 				{
 					// SignerInfos is read from the end, so the signer added earliest is processed
-					// first. Each pass must shrink the collection: a named signer is removed
-					// inside AddMainFileSignaturePart, an unnamed one in the else branch below. A
-					// signer whose name matches no file is removed in neither place, so the loop
-					// never ends.
+					// first. Each pass must shrink the collection: a signer named after a file is
+					// removed inside AddMainFileSignaturePart, any other one here, without a part.
 					var signerInfo = signedCms.SignerInfos[signedCms.SignerInfos.Count - 1]; // Самая первая добавленная подпись
 					Pkcs9DocumentName2 documentNamePkcs = SignatureHelper.GetSignerAttribute<Pkcs9DocumentName2>(signerInfo.SignedAttributes);
 
@@ -103,6 +101,8 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 							var expireDate = expireDateTimeStack.Count <= 0 ? null : expireDateTimeStack.Pop();
 							AddMainFileSignaturePart(document, mainFile, signedCms, signerInfo, expireDate, verifySignatures ? BaseCardSignaturePartStatus.Valid : BaseCardSignaturePartStatus.Unknown, addedSignatures);
 						}
+						else
+							signedCms.RemoveSignature(signerInfo);
 					}
 					else
 						signedCms.RemoveSignature(signerInfo);

@@ -897,8 +897,8 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 				}
 
 				// Each pass reads the last signer in the collection and the loop runs until
-				// SignerInfos is empty, so AddMainFileSignaturePart is expected to remove that
-				// signer; if it leaves the collection unchanged, this loop never ends.
+				// SignerInfos is empty, so AddMainFileSignaturePart removes that signer, and a
+				// signer with no file is removed here without a part.
 				do
 				{
 					SignerInfo signerInfo = signedCms.SignerInfos[signedCms.SignerInfos.Count - 1];
@@ -925,6 +925,8 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 					{
 						AddMainFileSignaturePart(document, mainFile, signedCms, signerInfo, expireDate, verifySignatures ? BaseCardSignaturePartStatus.Valid : BaseCardSignaturePartStatus.Unknown, result2);
 					}
+					else
+						signedCms.RemoveSignature(signerInfo);
 
 				} while (signedCms.SignerInfos.Count > 0);
 			}
