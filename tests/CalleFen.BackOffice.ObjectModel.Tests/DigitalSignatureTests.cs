@@ -187,6 +187,31 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		}
 
 		[Fact]
+		public void ContentIsVerifiedWholeAfterTheExpiryCheckFailsToDecode()
+		{
+			var content = new CountingStream(Content);
+
+			SignatureHelper.CheckSignature(fixture.Context, Encoding.UTF8.GetBytes("not a CMS message"), content, fixture.Certificate, true, false);
+
+			// Read once by the expiry check and once, from its start again, by the verification.
+			Assert.Equal(2 * Content.Length, content.Counted);
+		}
+
+		private sealed class CountingStream : MemoryStream
+		{
+			public CountingStream(byte[] buffer) : base(buffer) { }
+
+			public long Counted { get; private set; }
+
+			public override int Read(byte[] buffer, int offset, int count)
+			{
+				int read = base.Read(buffer, offset, count);
+				Counted += read;
+				return read;
+			}
+		}
+
+		[Fact]
 		public void DistinguishedNameSplitsIntoKeysAndValues()
 		{
 			var parts = DNParser.ParseDistinguishedName("cn=Иванов Иван, O=\"ООО \"\"Ромашка\"\", Москва\", OU=Отдел\\, кадры;C=RU,").ToList();

@@ -239,10 +239,10 @@ namespace CalleFen.BackOffice.Helpers
 				try
 				{
 					var signedCms = new SignedCms(new ContentInfo(reader.ReadBytes((int) reader.BaseStream.Length)), data.Detached);
-					signedCms.Decode(data.Signature);
-					SignerInfo signerInfo = SignerInfoWithDateTime.GetLastSignerInfo(signedCms);
 					try
 					{
+						signedCms.Decode(data.Signature);
+						SignerInfo signerInfo = SignerInfoWithDateTime.GetLastSignerInfo(signedCms);
 						if (data.Certificate != null)
 						{
 							// Passing false makes certificate validation run as well, which is how
@@ -264,7 +264,7 @@ namespace CalleFen.BackOffice.Helpers
 					finally
 					{
 						// The reader is not disposed, so the stream stays open. This rewind is
-						// only reached once Decode has succeeded.
+						// reached once the content has been read, even when Decode fails.
 						data.Content.Position = 0;
 					}
 				}
