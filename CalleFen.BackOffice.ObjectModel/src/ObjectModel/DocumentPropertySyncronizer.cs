@@ -173,10 +173,10 @@ namespace CalleFen.BackOffice.ObjectModel
                         else
                           cardId = this.context.GetObjectRef(document).Id;
 
-                        // When the linked card type is the document's own type, the referenced
-                        // card is loaded. Otherwise the card whose id is the linked card type id
-                        // is loaded.
-                        CardData data = document.CardType.Id == sectionField.LinkedCardTypeId
+                        // A card link, or a row link within the document's own type, loads the
+                        // card found above. A row link into another type loads the card whose id
+                        // is the linked card type id (its dictionary).
+                        CardData data = sectionField.FieldType == FieldType.RefCardId || document.CardType.Id == sectionField.LinkedCardTypeId
                           ? Session.CardManager.GetCardData(cardId)
                           : Session.CardManager.GetCardData(sectionField.LinkedCardTypeId);
 
