@@ -384,7 +384,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 
                 var value = baseRow[field.Name];
 
-                if (field.FieldType == FieldType.RefCardId)
+                if (field.FieldType == FieldType.RefId)
                 {
                     // Empty string means there is no link. Common_ValueUnavailable means a link
                     // exists but could not be resolved.
@@ -406,7 +406,7 @@ namespace CalleFen.BackOffice.ObjectModel.Services
                     catch { }
                     return Resources.Common_ValueUnavailable;
                 }
-                if (field.FieldType == FieldType.RefId)
+                if (field.FieldType == FieldType.RefCardId)
                 {
                     var guid = GetGuid(value);
                     if (guid == System.Guid.Empty)
