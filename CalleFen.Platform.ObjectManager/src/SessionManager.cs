@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Common;
 using System.Globalization;
 using System.IO;
 using System.Xml.Serialization;
@@ -43,16 +44,11 @@ namespace CalleFen.Platform.ObjectManager
 			if (application == null)
 				throw new ArgumentNullException("application");
 
+			// A value in double quotes, as ConnectionString writes one holding ';', is read back whole.
+			DbConnectionStringBuilder builder = new DbConnectionStringBuilder { ConnectionString = connectionString };
 			Dictionary<string, string> values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
-			foreach (string token in connectionString.Split(';'))
-			{
-				if (token.Trim().Length == 0)
-					continue;
-				int separator = token.IndexOf('=');
-				if (separator <= 0)
-					throw new ArgumentException("Invalid connection string token: " + token, "connectionString");
-				values[token.Substring(0, separator).Trim()] = token.Substring(separator + 1).Trim();
-			}
+			foreach (string key in builder.Keys)
+				values[key] = (string)builder[key];
 
 			connection = values;
 			server = application.CreateStorageServer();

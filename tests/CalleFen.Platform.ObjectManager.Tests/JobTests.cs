@@ -47,6 +47,10 @@ namespace CalleFen.Platform.ObjectManager.Tests
 
 			Assert.Equal(2048, error.ErrorCode); // InvalidLicense
 			Assert.Equal(logged, server.Log().Length);
+
+			// A password holding ';', in the quotes that the WinForms ConnectionString writes, is read whole.
+			manager.Connect("BaseName=ClientDB;Password=\"a;b\"", host);
+			Assert.Equal(2048, Assert.Throws<StorageServerException>(() => manager.CreateSession()).ErrorCode);
 		}
 
 		[Fact]
