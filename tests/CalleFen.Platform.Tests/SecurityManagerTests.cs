@@ -112,6 +112,9 @@ namespace CalleFen.Platform.Tests
 				Assert.Equal(0, granted);
 				Assert.True(manager.AccessCheck(context, descriptor, Document, Guid.Empty, 0x1, null, out granted));
 				Assert.Equal(0x1, granted);
+				// implicit rights are not asked of the DACL: Write comes with them, Read from the Editors
+				Assert.True(manager.AccessCheck(context, descriptor, Document, Guid.Empty, 0x3, null, 0x2, out granted));
+				Assert.Equal(0x3, granted);
 
 				// an object ACE grants only to a check for its object type
 				RawSecurityDescriptor typed = Descriptor(User, new ObjectAce(AceFlags.None, AceQualifier.AccessAllowed, 0x2, Editors,

@@ -981,7 +981,7 @@ namespace CalleFen.Platform.Security.AccessControl
 			{
 				// the container used to pass array of security identifiers as optional argument
 				AccessCheckCallbackData callbackData = new AccessCheckCallbackData(securityContext, accessCheckContext);
-				grantedAccessMask = AccessCheckDiscretionary(securityContext, securityDesc, objectType, grantedAccessMask, callbackData);
+				grantedAccessMask = (grantedAccessMask & implicitAccessRights) | AccessCheckDiscretionary(securityContext, securityDesc, objectType, grantedAccessMask & ~implicitAccessRights, callbackData);
 			}
 
 			// Access is granted only when every mapped desired bit survives both checks. Example:
