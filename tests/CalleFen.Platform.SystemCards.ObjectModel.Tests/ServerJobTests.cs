@@ -245,6 +245,16 @@ namespace CalleFen.Platform.SystemCards.ObjectModel.Tests
 		}
 
 		[Fact]
+		public void ServerFileAddedByIdIsFoundByItsName()
+		{
+			IComponentsService service = context.GetService<IComponentsService>();
+			HoldFile(new byte[0], false);
+			ComponentsFile added = service.AddFile(service.AddGroup("Tools", Guid.Empty, null), Id(0xF1), "1.0");
+
+			Assert.Same(added, service.FindFile("File"));
+		}
+
+		[Fact]
 		public void SatelliteLibraryIsDeployedInTheFolderOfItsCulture()
 		{
 			byte[] satellite = MakeLibrary("Plugin.resources", "ru");

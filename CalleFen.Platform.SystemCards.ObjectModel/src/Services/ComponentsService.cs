@@ -74,6 +74,7 @@ namespace CalleFen.Platform.SystemCards.ObjectModel.Services
 			var file = new ComponentsFile
 			{
 				FileId = fileId,
+				FileName = fileData.Name,
 				CreateDate = fileData.CreateDate,
 				ChangeDate = fileData.ChangeDate,
 				Version = version
