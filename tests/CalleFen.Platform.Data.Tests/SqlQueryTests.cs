@@ -49,6 +49,12 @@ namespace CalleFen.Platform.Data.Tests
             var delete = new DeleteExpression(new DeleteClause(t), new FromClause(new FromClauseItem[] {
                 new FromExpressionClause(new VariableExpression("[dbo].[tasks]").Alias("t")) }), new WhereClause(t.Property("ID").Equal(ExpressionBuilder.Parameter("ID"))));
             Assert.Equal("\nDELETE t\nFROM [dbo].[tasks] AS [t]\nWHERE (t.[ID] = @ID)", Print(delete));
+
+            var deviation = new SelectExpression(new SelectClause(DistinctType.None, null, new[] {
+                new AggregateExpression(AggregateExpressionKind.StdDev, false, t.Property("Hours")).Alias("Dev"),
+                new AggregateExpression(AggregateExpressionKind.StdDevP, false, t.Property("Hours")).Alias("DevP") }),
+                null, null, null, null, null);
+            Assert.Equal("\nSELECT STDEV(t.[Hours]) AS [Dev], STDEVP(t.[Hours]) AS [DevP]", Print(deviation));
         }
     }
 }

@@ -935,9 +935,9 @@ namespace CalleFen.Platform.Data.Scripting
 				case AggregateExpressionKind.Average:
 					return "AVG";
 				case AggregateExpressionKind.StdDev:
-					return "STDDEV";
+					return "STDEV";
 				case AggregateExpressionKind.StdDevP:
-					return "STDDEVP";
+					return "STDEVP";
 				case AggregateExpressionKind.Var:
 					return "VAR";
 				case AggregateExpressionKind.VarP:
