@@ -65,6 +65,11 @@ namespace CalleFen.Platform.Data.Tests
             Assert.Contains("Op=\"EQUALS\"", saved);
             Assert.Contains("Operation=\"ANDNOT\"", saved);
 
+            // a limit of 100 comes back as 100 under another MaxLimit
+            var limited = new SearchQuery { MaxLimit = 500 };
+            limited.Load(XmlReader.Create(new StringReader(Serialize(new SearchQuery { MaxLimit = 500, Limit = 100 }.SaveSchema()))));
+            Assert.Equal(100, limited.Limit);
+
             var sectionQuery = new SectionQuery();
             sectionQuery.Load(XmlReader.Create(new StringReader(SectionQueryXml)));
             Assert.Equal(Serialize(query.SaveSchema()), Serialize(sectionQuery.SaveSchema()));

@@ -308,9 +308,9 @@ namespace CalleFen.Platform.Data.Metadata.SearchModel
 				searchQuery.Scope = this.Scope.SaveSchema();
 			}
 
-			// Limit is written only when it differs from 100, the constant rather than MaxLimit. A
-			// saved 100 therefore comes back as MaxLimit on load.
-			if (this.Limit != 100)
+			// Limit is written only when it differs from MaxLimit, which a missing limit falls back
+			// to on load.
+			if (this.Limit != this.MaxLimit)
 			{
 				searchQuery.LimitSpecified = true;
 				searchQuery.Limit = this.Limit;
