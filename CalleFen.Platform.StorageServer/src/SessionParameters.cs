@@ -114,9 +114,17 @@ namespace CalleFen.Platform.StorageServer
 				SetSettingsInternal(settings, true);
 
 				// The employee lookup runs after the session row is committed. A locked employee
-				// therefore throws only after the row already exists.
+				// therefore throws only after the row already exists, so the row is closed again.
 				CreateSession();
-				LoadEmployeeId();
+				try
+				{
+					LoadEmployeeId();
+				}
+				catch
+				{
+					CloseSession();
+					throw;
+				}
 			}
 
 			StorageServerTrace.Runtime.TraceEvent(TraceEventType.Verbose, 0,
