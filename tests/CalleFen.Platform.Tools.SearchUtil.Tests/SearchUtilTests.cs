@@ -1,12 +1,15 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using CalleFen.Platform.Data.Metadata.SearchModel;
 using CalleFen.Platform.StorageServer;
 using CalleFen.Platform.StorageServer.Database;
+using CalleFen.Platform.StorageServer.Helpers;
 using CalleFen.Platform.StorageServer.Search;
 using CalleFen.Stubs.SqlServer;
 using Xunit;
@@ -147,6 +150,22 @@ namespace CalleFen.Platform.Tools.SearchUtil.Tests
 			Assert.Contains("JOIN tTree ON tRow.[ParentTreeRowID] = tTree.[RowID]", full);
 			Assert.Contains("SELECT DISTINCT TOP 5 tSec.[RowID]", full);
 			Assert.Contains("(tSec.[RowID] IN(SELECT [RowID] FROM @Table0))", full);
+		}
+
+		[Fact]
+		public void DateVariantKeepsItsFormatInACultureOfAnotherTimeSeparator()
+		{
+			CultureInfo culture = (CultureInfo)CultureInfo.InvariantCulture.Clone(), saved = Thread.CurrentThread.CurrentCulture;
+			culture.DateTimeFormat.TimeSeparator = ".";
+			Thread.CurrentThread.CurrentCulture = culture;
+			try
+			{
+				Assert.Equal("2013-05-07T14:03:09.120", ConvertHelper.SerializeVariant(new DateTime(2013, 5, 7, 14, 3, 9, 120)));
+			}
+			finally
+			{
+				Thread.CurrentThread.CurrentCulture = saved;
+			}
 		}
 
 		/// <summary>The builder as Main makes it after connecting.</summary>

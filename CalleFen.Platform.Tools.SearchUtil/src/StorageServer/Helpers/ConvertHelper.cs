@@ -76,8 +76,8 @@ namespace CalleFen.Platform.StorageServer.Helpers
 
 				case VariantDataType.datetime:
 					// Milliseconds are kept and no zone suffix is written, e.g.
-					// 2013-05-07T14:03:09.120; the format's separators follow the current culture.
-					return String.Format("{0:yyyy-MM-ddTHH:mm:ss.fff}", Convert.ToDateTime(variantValue));
+					// 2013-05-07T14:03:09.120, with these separators whatever the user's locale.
+					return String.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-ddTHH:mm:ss.fff}", Convert.ToDateTime(variantValue));
 				case VariantDataType.guid:
 					// Upper-case hyphenated form, e.g. 0A1B2C3D-0000-0000-0000-000000000000; a
 					// boxed value of any other type throws InvalidCastException here.
