@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Xml;
 using System.Xml.Xsl;
 using CalleFen.Platform.StorageServer;
@@ -296,6 +298,26 @@ namespace CalleFen.Platform.StorageServer.Tests
 				// A row event is logged for a section that enables logging.
 				Guid row = RowMethods.AddRow(Items, Guid.Empty, Card, Guid.Empty, Guid.Empty);
 				Assert.Contains("@ResourceID=" + row, Assert.Single(fixture.Calls("dvsys_log_write_message")));
+			}
+		}
+
+		[Fact]
+		public void DatesKeepTheirFormatInACultureOfAnotherTimeSeparator()
+		{
+			CultureInfo culture = (CultureInfo)CultureInfo.InvariantCulture.Clone(), saved = Thread.CurrentThread.CurrentCulture;
+			culture.DateTimeFormat.TimeSeparator = ".";
+			using (fixture.StartSession(fixture.OpenDatabase(), UserRoles.PowerUser))
+			{
+				Thread.CurrentThread.CurrentCulture = culture;
+				try
+				{
+					Assert.Contains("Date=\"2026-03-01T10:15:00.000\"", LogMethods.GetLogMessage(7));
+					Assert.Equal("2013-05-07T14:03:09.120", ConvertHelper.SerializeVariant(new DateTime(2013, 5, 7, 14, 3, 9, 120)));
+				}
+				finally
+				{
+					Thread.CurrentThread.CurrentCulture = saved;
+				}
 			}
 		}
 

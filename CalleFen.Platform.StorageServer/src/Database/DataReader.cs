@@ -898,19 +898,19 @@ namespace CalleFen.Platform.StorageServer.Database
 		}
 
 		/// <summary>
-		/// Formatting uses the current culture; the fixed patterns keep the layout the same across
-		/// cultures.
+		/// Formatting uses the invariant culture, so the fixed patterns keep the layout the same
+		/// whatever the server locale is.
 		/// </summary>
 		private string SerializeDateTime(System.DateTime dateTime, string columnName)
 		{
 			switch (GetFieldType(columnName, FieldType.DateTime))
 			{
 				case FieldType.Date:
-					return string.Format("{0:yyyy-MM-dd}", dateTime);
+					return string.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-dd}", dateTime);
 				case FieldType.Time:
-					return string.Format("{0:HH:mm:ss.fff}", dateTime);
+					return string.Format(CultureInfo.InvariantCulture, "{0:HH:mm:ss.fff}", dateTime);
 				default:
-					return string.Format("{0:yyyy-MM-ddTHH:mm:ss.fff}", dateTime);
+					return string.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-ddTHH:mm:ss.fff}", dateTime);
 			}
 		}
 	}

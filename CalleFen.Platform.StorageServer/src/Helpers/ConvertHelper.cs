@@ -101,8 +101,8 @@ namespace CalleFen.Platform.StorageServer.Helpers
 					return (Convert.ToBoolean(variantValue) ? "1" : "0");
 				case VariantDataType.datetime:
 					// Milliseconds are kept and no time zone is written, e.g.
-					// 2020-01-02T03:04:05.678.
-					return String.Format("{0:yyyy-MM-ddTHH:mm:ss.fff}", Convert.ToDateTime(variantValue));
+					// 2020-01-02T03:04:05.678, with these separators whatever the server locale is.
+					return String.Format(CultureInfo.InvariantCulture, "{0:yyyy-MM-ddTHH:mm:ss.fff}", Convert.ToDateTime(variantValue));
 				case VariantDataType.guid:
 					// Guids use the hyphenated "D" form in upper case, so stored values compare as
 					// equal text.
