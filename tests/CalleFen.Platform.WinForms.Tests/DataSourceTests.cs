@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
+using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.Tests;
 using CalleFen.Platform.WinForms.DataSource;
 using Xunit;
@@ -68,6 +69,17 @@ namespace CalleFen.Platform.WinForms.Tests
 			ConnectionString read = new ConnectionString(written.ToString());
 			Assert.Contains("UserName=ann;", written.ToString());
 			Assert.Equal(new object[] { "ann", "a;b\"c", "\"Main\"", 64 }, new object[] { read.UserName, read.Password, read.BaseName, read.FileBlockSize });
+		}
+
+		[Fact]
+		public void FailedConnectionOfASessionSourceReachesTheDataSourceAsTheServerGaveIt()
+		{
+			ConnectionString connection = new ConnectionString { ConnectAddress = "127.0.0.1", BaseName = "WinFormsDB" };
+			Exception expected = Record.Exception(() => { SessionManager manager = SessionManager.CreateInstance(); manager.Connect(connection.ToString()); manager.CreateSession(); });
+			RowDataSource rows = new RowDataSource { SessionSource = new SessionSource { ConnectionString = connection }, CardTypeId = CardTests.CategoryType, SectionTypeId = ItemsSection, FromDictionary = true };
+			Exception actual = Record.Exception(() => rows.CardData);
+			Assert.Equal(expected.GetType(), actual.GetType());
+			Assert.Equal(expected.Message, actual.Message);
 		}
 
 		[Fact]

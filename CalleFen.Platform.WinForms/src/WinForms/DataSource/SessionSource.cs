@@ -65,8 +65,9 @@ namespace CalleFen.Platform.WinForms.DataSource
         {
             get
             {
-                // Connects with the connection string the first time it is needed; the empty catch
-                // means a failed connection returns null.
+                // Connects with the connection string the first time it is needed. A failed connection
+                // returns null in the designer, whose verbs and wizards test for it; at run time its
+                // error reaches the caller.
                 if (DesignMode || !UseCardSession)
                 {
                     if (session == null && connectionString != null)
@@ -79,7 +80,10 @@ namespace CalleFen.Platform.WinForms.DataSource
                             ownsSession = true;
                         }
                         catch
-                        { }
+                        {
+                            if (!DesignMode)
+                                throw;
+                        }
                     }
                 }
                 else if (session == null)
