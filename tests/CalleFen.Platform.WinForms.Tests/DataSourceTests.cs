@@ -1,8 +1,10 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
+using System.Windows.Forms;
 using CalleFen.Platform.ObjectManager;
 using CalleFen.Platform.ObjectManager.Tests;
+using CalleFen.Platform.WinForms.Controls;
 using CalleFen.Platform.WinForms.DataSource;
 using Xunit;
 
@@ -80,6 +82,23 @@ namespace CalleFen.Platform.WinForms.Tests
 			Exception actual = Record.Exception(() => rows.CardData);
 			Assert.Equal(expected.GetType(), actual.GetType());
 			Assert.Equal(expected.Message, actual.Message);
+		}
+
+		[Fact]
+		public void TreeGivenAnInitializedBindingSourceInCodeShowsItsRows()
+		{
+			using (ServerSession server = new ServerSession("WinFormsDB"))
+			using (Form form = new Form())
+			{
+				RowDataSource rows = new RowDataSource { SessionSource = new SessionSource { Session = server.Session }, CardTypeId = CardTests.CategoryType, SectionTypeId = ItemsSection, FromDictionary = true };
+				BoundTreeView tree = new BoundTreeView { RootNodeText = "Categories", FormatString = "{Name}" };
+				form.Controls.Add(tree);
+				form.Show();
+				tree.BindingSource = new BindingSource { DataSource = rows };
+				TreeNode root = tree.Nodes.Cast<TreeNode>().Single();
+				root.Expand();
+				Assert.Equal(new[] { "Hardware", "Software" }, root.Nodes.Cast<TreeNode>().Select(node => node.Text));
+			}
 		}
 
 		[Fact]

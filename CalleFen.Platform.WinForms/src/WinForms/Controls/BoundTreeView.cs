@@ -490,11 +490,15 @@ namespace CalleFen.Platform.WinForms.Controls
 					}
 
 					bindingSource = value;
+					listSource = null;
 
 					if (bindingSource != null)
 					{
 						((ISupportInitializeNotification)bindingSource).Initialized += bindingSource_Initialized;
 						bindingSource.DataSourceChanged += bindingSource_DataSourceChanged;
+						// A source that has already finished initializing raises no Initialized, so the tree is built now.
+						if (((ISupportInitializeNotification)bindingSource).IsInitialized)
+							bindingSource_Initialized(bindingSource, EventArgs.Empty);
 					}
 				}
 			}
@@ -802,7 +806,7 @@ namespace CalleFen.Platform.WinForms.Controls
 						// Cached because selecting a node replaces BindingSource.DataSource with
 						// the list that holds that node's item, and an EmptyList is not an
 						// IListSource. Rereading here would lose the original source. Only
-						// DataSourceChanged clears the cache.
+						// DataSourceChanged and a new BindingSource clear the cache.
 						listSource = BindingSource.DataSource as IListSource;
 					}
 					if (listSource != null)
