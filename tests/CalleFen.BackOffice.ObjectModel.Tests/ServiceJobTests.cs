@@ -107,6 +107,23 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		}
 
 		[Fact]
+		public void MonthlyZoneOfSeveralMonthsCountsTheYearsSinceItsStart()
+		{
+			Document document = context.GetObject<Document>(Contract);
+			INumerationRulesService numeration = context.GetService<INumerationRulesService>();
+			NumerationRulesRule rule = context.GetObject<NumerationRules>(RefNumerationRules.ID).Rules.Single();
+			NumerationRulesNumerator numerator = context.GetObject<NumerationRulesNumerator>(rule.Items.Single().NumeratorRef);
+			numerator.ZoneType = NumerationRulesNumeratorZoneType.Monthly;
+			numerator.ZoneInterval = 3;
+			numerator.ZoneDate = new DateTime(2025, 1, 1);
+
+			numeration.CreateNumber(server.Session.CardManager.GetCardData(Contract), document, rule);
+
+			// Registered on 2 March 2026 (the card's creation date): the quarter that begins in January 2026.
+			Assert.Contains("@Zone=M202601", Assert.Single(server.Calls("dvsys_num_get_first_free")));
+		}
+
+		[Fact]
 		public void NumbersXsltPrefixIsTransformedButItsScriptIsNotRun()
 		{
 			Document document = context.GetObject<Document>(Contract);

@@ -612,10 +612,9 @@ namespace CalleFen.BackOffice.ObjectModel.Services
                     {
                         if (interval > 1)
                         {
-                            // Only months are subtracted, not years. The period offset is
-                            // therefore computed within a year, and the result is added to
-                            // startDate, whose year is then used.
-                            zoneTrickyDate = startDate.AddMonths(((zoneTrickyDate.Month - startDate.Month) / interval) * interval);
+                            // This is the same snapping as in the daily case, counted in
+                            // months (years times 12 plus months) from ZoneDate.
+                            zoneTrickyDate = startDate.AddMonths((((zoneTrickyDate.Year - startDate.Year) * 12 + zoneTrickyDate.Month - startDate.Month) / interval) * interval);
                         }
 
                         var zoneNumber = zoneTrickyDate.Year * 100 + zoneTrickyDate.Month;
