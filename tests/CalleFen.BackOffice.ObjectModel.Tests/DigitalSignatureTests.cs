@@ -4,8 +4,10 @@ using System.Linq;
 using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Threading;
 using System.Xml.Linq;
 using CalleFen.BackOffice.DigitalSignature;
+using CalleFen.BackOffice.DigitalSignature.CadesXLongType1Signature;
 using CalleFen.BackOffice.DigitalSignature.ComplexSignature;
 using CalleFen.BackOffice.Helpers;
 using CalleFen.BackOffice.ObjectModel.Services;
@@ -175,6 +177,23 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 			Assert.True(Signatures.Verify(RawData(archived, Content)).IsSignatureValid);
 			Assert.False(Signatures.Verify(RawData(archived, ChangedContent)).IsSignatureValid);
 			Assert.Equal(SignatureType.Cades_A, Signatures.GetSignatureInfo(RawData(archived, Content)).Type);
+		}
+
+		[Fact]
+		public void XLongType1InfoReportsTheTimeStampItWasSignedWith()
+		{
+			byte[] signature = Sign(DigitalSignatureKind.CadesXLongType1Signature);
+			ITspService tsp = fixture.Context.GetService<ITspService>();
+			DateTime stamped = tsp.GetTimestampDateTime(SignatureHelper.GetTimestampRawData(Signer(signature)));
+			// The TSA's times are whole seconds: a time stamp asked for from now on would carry a later one.
+			Thread.Sleep(1000);
+
+			SignatureInfo info = new CadesXLongType1InfoProvider().GetInfo(new SignatureParseResult
+			{
+				Certificate = fixture.Certificate, Content = new MemoryStream(Content), SignerInfo = Signer(signature), TspService = tsp
+			});
+
+			Assert.Equal(stamped, Assert.Single(info.Timestamps).CreationDate);
 		}
 
 		[Fact]

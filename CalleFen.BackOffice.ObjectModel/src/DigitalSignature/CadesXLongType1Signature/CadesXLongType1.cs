@@ -9,6 +9,7 @@ using CalleFen.BackOffice.ObjectModel;
 using System.Collections.Generic;
 using System.IO;
 using CalleFen.BackOffice.ObjectModel.Services;
+using CalleFen.BackOffice.Helpers;
 
 namespace CalleFen.BackOffice.DigitalSignature.CadesXLongType1Signature
 {
@@ -45,18 +46,18 @@ namespace CalleFen.BackOffice.DigitalSignature.CadesXLongType1Signature
 		}
 
 		/// <summary>
-		/// Starts from the timestamped details, then adds the signature timestamp from the service
-		/// when it works and content exists. Its expiry replaces the one already set.
+		/// Starts from the timestamped details, then adds the signature's stored timestamp, read
+		/// through the service when it works. Its expiry replaces the one already set.
 		/// </summary>
 		protected override void FillInfo(SignatureParseResult signatureParseResult, SignatureInfoBuilder infoBuilder)
 		{
 			base.FillInfo(signatureParseResult, infoBuilder);
 
 			var tspService = signatureParseResult.TspService;
+			var timestamp = SignatureHelper.GetTimestampRawData(signatureParseResult.SignerInfo);
 
-			if (tspService != null && tspService.IsInWorkingState(out _) && signatureParseResult.Content != null)
+			if (tspService != null && tspService.IsInWorkingState(out _) && timestamp != null)
 			{
-				var timestamp = tspService.GetSignatureTimestamp(signatureParseResult.Content);
 				var timestampInfo = tspService.GetTimestampInfo(timestamp);
 
 				infoBuilder.ExpireDate = timestampInfo.ExpireDate;
