@@ -197,6 +197,18 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		}
 
 		[Fact]
+		public void SignatureSetNotImportedKeepsItsType()
+		{
+			Guid type = Guid.NewGuid();
+			var signature = new BaseCardSignature { SignatureType = type };
+
+			signature.Imported = false;
+
+			Assert.Equal(type, signature.SignatureType);
+			Assert.False(signature.Imported);
+		}
+
+		[Fact]
 		public void HashSignatureVerifiesItsContent()
 		{
 			byte[] signature = fixture.Context.GetService<IBaseCardService>().ComputeSignature(new MemoryStream(Content), null, DigitalSignatureKind.HashSignature, false);

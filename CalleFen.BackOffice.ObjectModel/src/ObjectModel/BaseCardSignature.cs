@@ -184,9 +184,9 @@ namespace CalleFen.BackOffice.ObjectModel
         {
             // Imported is derived only from SignatureType and is not a separate stored flag.
             get { return SignatureType == ImportedSignatureType; }
-            // The value is ignored. Setting false still marks the signature as imported, and the
-            // previous SignatureType is overwritten.
-            set { SignatureType = ImportedSignatureType; }
+            // Setting true marks the signature as imported, overwriting the previous SignatureType;
+            // setting false leaves SignatureType as it is.
+            set { if (value) SignatureType = ImportedSignatureType; }
         }
 
         #region Label
