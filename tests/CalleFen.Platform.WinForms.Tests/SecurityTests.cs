@@ -129,5 +129,36 @@ namespace CalleFen.Platform.WinForms.Tests
 				Assert.Equal(AccessControlSections.Access, folder.WrittenSections);
 			}
 		}
+
+		[Fact]
+		public void EffectivePermissionCountsTheOneMaskItWrites()
+		{
+			var folder = new Folder { Descriptor = Descriptor(0x3) };
+			var everyone = new SecurityIdentifier("S-1-1-0");
+			var sid = new byte[everyone.BinaryLength];
+			everyone.GetBinaryForm(sid, 0);
+			IntPtr pSid = Marshal.AllocHGlobal(sid.Length);
+			using (SecurityManager manager = CreateManager())
+			using (var dialog = new EditSecurityDialog { SecurityManager = manager, SecureObject = folder })
+			{
+				try
+				{
+					Marshal.Copy(sid, 0, pSid, sid.Length);
+					IntPtr types, granted;
+					int typesCount, grantedCount;
+					((NativeMethods.IEffectivePermission)dialog).GetEffectivePermission(IntPtr.Zero, pSid, null, IntPtr.Zero,
+						out types, out typesCount, out granted, out grantedCount);
+					// Read and Write are both granted, in the one mask written for the one object type
+					Assert.Equal(0x3, Marshal.ReadInt32(granted));
+					Marshal.FreeHGlobal(granted);
+					Assert.Equal(1, typesCount);
+					Assert.Equal(1, grantedCount);
+				}
+				finally
+				{
+					Marshal.FreeHGlobal(pSid);
+				}
+			}
+		}
 	}
 }

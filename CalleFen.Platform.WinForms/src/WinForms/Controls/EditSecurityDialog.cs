@@ -609,7 +609,7 @@ namespace CalleFen.Platform.WinForms.Controls
 			// Room for a single access mask word, the only value written below. The editor frees
 			// this block.
 			pGrantedAccessList = Marshal.AllocHGlobal(IntPtr.Size);
-			grantedAccessListLength = 0;
+			grantedAccessListLength = 1;
 
 			using (SecurityContext securityContext = GetSecurityContext(new SecurityIdentifier(pUserSid)))
 			{
@@ -627,7 +627,6 @@ namespace CalleFen.Platform.WinForms.Controls
 					{
 						// The ACL grants the Individual access right to the requesting user. 
 						grantedAccess |= accessRights;
-						grantedAccessListLength++;
 					}
 					pAccessListCurrent = NativeMethods.IntPtrAdd(pAccessListCurrent, Marshal.SizeOf(typeof(NativeMethods.SI_ACCESS)));
 				} // end for
