@@ -254,9 +254,8 @@ namespace CalleFen.Platform.ObjectModel
 
 					if (ObjectAdded != null)
 					{
-						// The event carries the root instance passed in, not the child, and fires
-						// once per newly added object.
-						var args = new ObjectEventArgs(objectInstance);
+						// The event fires once per newly added object and carries that object.
+						var args = new ObjectEventArgs(childInstance);
 						ObjectAdded(this, args);
 					}
 				}

@@ -227,6 +227,22 @@ namespace CalleFen.Platform.ObjectModel.Tests
 		}
 
 		[Fact]
+		public void AddedEventNamesEachAddedObject()
+		{
+			var order = new Order();
+			var line = new OrderLine();
+			order.Lines.Add(line);
+			var added = new List<ObjectBase>();
+			context.GetService<IObjectStateService>().ObjectAdded += (s, e) => added.Add(e.Object);
+
+			context.AddObject(order);
+
+			Assert.Equal(2, added.Count);
+			Assert.Contains(order, added);
+			Assert.Contains(line, added);
+		}
+
+		[Fact]
 		public void RunsAcceptingAndAcceptedActions()
 		{
 			var line = context.GetObject<Order>(Meta.OrderType).Lines[0];
