@@ -57,6 +57,17 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		}
 
 		[Fact]
+		public void MappingRebuiltForAnotherCardTypeHoldsOnlyTheSectionsOfThatType()
+		{
+			// As the mapper does when a card of another type than its mapping's is loaded.
+			var mapper = new Mapping.DocumentMapper(Context);
+			mapper.RebuildMapping(RefStaff.ID);
+			var mapping = mapper.RebuildMapping(CardDocument.ID);
+			Assert.Contains(mapping.Collections, c => c.SectionId == CardDocument.ReceiversStaff.ID);
+			Assert.DoesNotContain(mapping.Collections, c => c.SectionId == RefStaff.Units.ID);
+		}
+
+		[Fact]
 		public void StaffUnitHasItsEmployeesAndItsParent()
 		{
 			Staff staff = Context.GetObject<Staff>(RefStaff.ID);

@@ -306,6 +306,9 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
         {
             if (objectTypeId != Guid.Empty)
             {
+                // The list is emptied first, so a shared list holds only the sections of this card
+                // type and not those of a type loaded before.
+                CustomSections(objectTypeId).Clear();
                 Card card = ObjectContext.GetService<IMetadataProvider>().GetCard(objectTypeId);
                 if (card != null)
                 {
