@@ -202,6 +202,15 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		}
 
 		[Fact]
+		public void CustomConditionKeepsItsValue()
+		{
+			RoleModelRole role = Context.GetObject<RoleModel>(RefRoleModel.ID).CardKindRoleSettings.Single().Roles.Single();
+			role.ConditionGroup.Conditions.Add(new RoleModelRoleCondition { Parameter = RoleModelRoleConditionParameter.Custom, Operation = RoleModelRoleConditionOperation.Equals, Value = "Gold" });
+			Context.AcceptChanges();
+			Assert.Contains("@ValueCustom=Gold", Assert.Single(server.Server.Calls("dvsp_row_set_data_" + Braced(RefRoleModel.Conditions.ID))));
+		}
+
+		[Fact]
 		public void NumerationRuleConditionHoldsForAnAuthorInTheDepartment()
 		{
 			NumerationRules rules = Context.GetObject<NumerationRules>(RefNumerationRules.ID);

@@ -357,8 +357,8 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 		}
 		
 		/// <summary>
-		/// IsManager writes no value columns. Everyone and Custom write nothing, and a parameter
-		/// with no case is skipped without error.
+		/// IsManager writes no value columns. Everyone writes nothing, Custom writes ValueCustom,
+		/// and a parameter with no case is skipped without error.
 		/// </summary>
 		private void SaveConditionValue(PropertyStore store, RoleModelRoleCondition condition)
 		{
@@ -393,6 +393,7 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 					SetFieldValue(store, condition);
 					break;
 				case RoleModelRoleConditionParameter.Custom:
+					SetCustomValue(store, condition);
 					break;
 			}
 		}
