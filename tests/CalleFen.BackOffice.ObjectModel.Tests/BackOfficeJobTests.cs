@@ -205,9 +205,10 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		public void CustomConditionKeepsItsValue()
 		{
 			RoleModelRole role = Context.GetObject<RoleModel>(RefRoleModel.ID).CardKindRoleSettings.Single().Roles.Single();
-			role.ConditionGroup.Conditions.Add(new RoleModelRoleCondition { Parameter = RoleModelRoleConditionParameter.Custom, Operation = RoleModelRoleConditionOperation.Equals, Value = "Gold" });
+			Assert.Equal("Gold", role.ConditionGroup.Conditions.Single(c => c.Parameter == RoleModelRoleConditionParameter.Custom).Value);
+			role.ConditionGroup.Conditions.Add(new RoleModelRoleCondition { Parameter = RoleModelRoleConditionParameter.Custom, Operation = RoleModelRoleConditionOperation.Equals, Value = "Silver" });
 			Context.AcceptChanges();
-			Assert.Contains("@ValueCustom=Gold", Assert.Single(server.Server.Calls("dvsp_row_set_data_" + Braced(RefRoleModel.Conditions.ID))));
+			Assert.Contains("@ValueCustom=Silver", Assert.Single(server.Server.Calls("dvsp_row_set_data_" + Braced(RefRoleModel.Conditions.ID))));
 		}
 
 		[Fact]

@@ -155,7 +155,8 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 		
 		/// <summary>
 		/// The relations to the current user (I to DeputyForSign) and the staff parameters read the
-		/// staff value columns; Everyone and Custom carry no value. Any other parameter throws.
+		/// staff value columns; Everyone carries no value and Custom reads ValueCustom. Any other
+		/// parameter throws.
 		/// </summary>
 		private void LoadConditionValue(PropertyStore store, RoleModelRoleCondition condition)
 		{
@@ -186,8 +187,10 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 					v = GetTimeValue(store);
 					break;
 				case RoleModelRoleConditionParameter.Everyone:
-				case RoleModelRoleConditionParameter.Custom:
 					v = null;
+					break;
+				case RoleModelRoleConditionParameter.Custom:
+					v = GetCustomValue(store);
 					break;
 				case RoleModelRoleConditionParameter.Field:
 					v = GetFieldValue(store, condition);
