@@ -70,6 +70,11 @@ namespace CalleFen.Platform.Data.Tests
             limited.Load(XmlReader.Create(new StringReader(Serialize(new SearchQuery { MaxLimit = 500, Limit = 100 }.SaveSchema()))));
             Assert.Equal(100, limited.Limit);
 
+            // a limit of 0 does not lift the MaxLimit cap
+            var zero = new SearchQuery { MaxLimit = 500 };
+            zero.Load(XmlReader.Create(new StringReader("<Search Limit='0' />")));
+            Assert.Equal(500, zero.Limit);
+
             var sectionQuery = new SectionQuery();
             sectionQuery.Load(XmlReader.Create(new StringReader(SectionQueryXml)));
             Assert.Equal(Serialize(query.SaveSchema()), Serialize(sectionQuery.SaveSchema()));

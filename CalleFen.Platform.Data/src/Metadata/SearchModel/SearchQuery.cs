@@ -232,9 +232,10 @@ namespace CalleFen.Platform.Data.Metadata.SearchModel
 
 			// MaxLimit must be set before loading, because a missing limit falls back to it and a
 			// larger one is clamped to it. For example, with MaxLimit 100, Limit 500 becomes 100
-			// and a missing limit becomes 100. A limit of 0 or a negative limit passes unchanged.
+			// and a missing limit becomes 100. A limit of 0 or a negative limit, which would mean no
+			// limit, becomes MaxLimit too.
 			this.Limit = (searchQuery.LimitSpecified) ? searchQuery.Limit : this.MaxLimit;
-			if (this.Limit > this.MaxLimit)
+			if (this.Limit > this.MaxLimit || this.Limit <= 0)
 				this.Limit = this.MaxLimit;
 
 			if (searchQuery.ArchivedSpecified)
