@@ -50,6 +50,11 @@ namespace CalleFen.Platform.Data.Tests
                 new FromExpressionClause(new VariableExpression("[dbo].[tasks]").Alias("t")) }), new WhereClause(t.Property("ID").Equal(ExpressionBuilder.Parameter("ID"))));
             Assert.Equal("\nDELETE t\nFROM [dbo].[tasks] AS [t]\nWHERE (t.[ID] = @ID)", Print(delete));
 
+            var update = new UpdateExpression(new UpdateClause(t, new[] {
+                new UpdateClauseItem("[Name]", new LiteralExpression("Done")), new UpdateClauseItem("[Hours]", new LiteralExpression(0)) }),
+                null, new WhereClause(t.Property("ID").Equal(ExpressionBuilder.Parameter("ID"))));
+            Assert.Equal("\nUPDATE t\nSET [Name] = 'Done', [Hours] = 0\nWHERE (t.[ID] = @ID)", Print(update));
+
             var deviation = new SelectExpression(new SelectClause(DistinctType.None, null, new[] {
                 new AggregateExpression(AggregateExpressionKind.StdDev, false, t.Property("Hours")).Alias("Dev"),
                 new AggregateExpression(AggregateExpressionKind.StdDevP, false, t.Property("Hours")).Alias("DevP") }),

@@ -100,17 +100,23 @@ namespace CalleFen.Platform.Data.Scripting
 			this.selectExpressionDepth--;
 		}
 
+		/// <summary>
+		/// Writes the target and one SET with the items separated by commas, and returns false so
+		/// the children are not visited a second time by the default walk.
+		/// </summary>
 		public override bool PreVisit(UpdateClause node)
 		{
 			writer.WriteLine();
 			writer.Write("UPDATE ");
-			return true;
+			this.WriteNode(node.Target);
+			writer.WriteLine();
+			writer.Write("SET ");
+			this.WriteNodeList(node.Items);
+			return false;
 		}
 
 		public override bool PreVisit(UpdateClauseItem node)
 		{
-			writer.WriteLine();
-			writer.Write("SET ");
 			writer.Write(node.Name);
 			writer.Write(" = ");
 			return true;
