@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Globalization;
 using CalleFen.Platform.Data.Scripting;
 using CalleFen.Platform.Data.Scripting.SqlQuery;
 using Xunit;
@@ -60,6 +61,24 @@ namespace CalleFen.Platform.Data.Tests
                 new AggregateExpression(AggregateExpressionKind.StdDevP, false, t.Property("Hours")).Alias("DevP") }),
                 null, null, null, null, null);
             Assert.Equal("\nSELECT STDEV(t.[Hours]) AS [Dev], STDEVP(t.[Hours]) AS [DevP]", Print(deviation));
+        }
+
+        [Fact]
+        public void LiteralsPrintTheSameInACultureWithADecimalComma()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var select = new SelectExpression(new SelectClause(DistinctType.None, null, new[] {
+                    new LiteralExpression(12.5).Alias("Rate"), new LiteralExpression(new DateTime(2026, 12, 1, 9, 30, 0)).Alias("Since") }),
+                    null, null, null, null, null);
+                Assert.Equal("\nSELECT 12.5 AS [Rate], '2026-12-01T09:30:00.000' AS [Since]", Print(select));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using CalleFen.Platform.Data.Scripting.SqlQuery;
 
@@ -473,7 +474,8 @@ namespace CalleFen.Platform.Data.Scripting
 			}
 
 			// Strings, chars, Guids and DateTimes are quoted, with an N prefix for Unicode. Only
-			// strings double their embedded quotes, so O'Brien becomes 'O''Brien'.
+			// strings double their embedded quotes, so O'Brien becomes 'O''Brien'. Dates and numbers
+			// are written the same in every culture, dates in ISO 8601.
 			if (node.Value is string || node.Value is char || node.Value is Guid || node.Value is DateTime)
 			{
 				if (node.IsUnicode)
@@ -486,6 +488,10 @@ namespace CalleFen.Platform.Data.Scripting
 				{
 					var value = ((string)node.Value).Replace("'", "''");
 					writer.Write(value);
+				}
+				else if (node.Value is DateTime)
+				{
+					writer.Write(((DateTime)node.Value).ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture));
 				}
 				else
 				{
@@ -500,7 +506,7 @@ namespace CalleFen.Platform.Data.Scripting
 			}
 			else
 			{
-				writer.Write(node.Value);
+				writer.Write(Convert.ToString(node.Value, CultureInfo.InvariantCulture));
 			}
 			return false;
 		}
