@@ -55,9 +55,9 @@ namespace CalleFen.Platform.Cards
 				{
 					if (x is int)
 					{
-						// Formatted numbers are compared as strings, so the order is textual: "10"
-						// sorts before "9" unless the format pads them.
-						return string.Compare((ConvertHelper.ToInt32(x) ?? 0).ToString(displayFormat), (ConvertHelper.ToInt32(y) ?? 0).ToString(displayFormat));
+						// Numbers are compared by value: a format changes how they look, and its
+						// rounding never reverses their order.
+						return (ConvertHelper.ToInt32(x) ?? 0).CompareTo(ConvertHelper.ToInt32(y) ?? 0);
 					}
 					else if (x is double)
 					{
@@ -68,11 +68,11 @@ namespace CalleFen.Platform.Cards
 							displayFormat = "c";
 						}
 						
-						return string.Compare((ConvertHelper.ToDouble(x) ?? 0).ToString(displayFormat), (ConvertHelper.ToDouble(y) ?? 0).ToString(displayFormat));
+						return (ConvertHelper.ToDouble(x) ?? 0).CompareTo(ConvertHelper.ToDouble(y) ?? 0);
 					}
 					else if (x is decimal)
 					{
-						return string.Compare((ConvertHelper.ToDecimal(x) ?? 0).ToString(displayFormat), (ConvertHelper.ToDecimal(y) ?? 0).ToString(displayFormat));
+						return (ConvertHelper.ToDecimal(x) ?? 0).CompareTo(ConvertHelper.ToDecimal(y) ?? 0);
 					}
 					else if (x is DateTime)
 					{
