@@ -61,6 +61,9 @@ namespace CalleFen.Platform.WinForms.Tests
 				Assert.Equal(new object[] { "Bolts for March", "Payment due in April" }, Values(viewRows, "Subject"));
 				Sort(viewRows, "Subject", ListSortDirection.Descending);
 				Assert.Equal(new object[] { "Payment due in April", "Bolts for March" }, Values(viewRows, "Subject"));
+
+				InfoRowDataSource digestRows = new InfoRowDataSource { SessionSource = session, ViewSourceType = ViewSourceType.CardType, ItemId = NoteType };
+				Assert.Equal(new object[] { "Delivery note", "Invoice 7" }, Values(digestRows, "_Description"));
 			}
 		}
 

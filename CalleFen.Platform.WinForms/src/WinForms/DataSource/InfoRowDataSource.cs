@@ -253,10 +253,9 @@ namespace CalleFen.Platform.WinForms.DataSource
 					{
 						if (String.IsNullOrEmpty(this.ViewQuery))
 						{
-							// This branch runs only when ViewId is empty, so it looks up the empty
-							// id in the saved views card.
-							ObjectManager.ViewModel.View view = ((ViewCard)session.CardManager.GetCard(savedViewsCardId)).Views[ViewId].Export();
-							this.customSource = session.CardManager.GetViewData(viewSource, view.GetXml());
+							// With neither ViewId nor ViewQuery the server gives the source's simple view
+							// (the digest columns).
+							this.customSource = session.CardManager.GetViewData(viewSource, (string)null);
 						}
 						else
 						{
@@ -328,7 +327,7 @@ namespace CalleFen.Platform.WinForms.DataSource
 		#region Константы
 
 		/// <summary>
-		/// The card that holds the saved views, read when neither ViewId nor ViewQuery is set.
+		/// The card that holds the saved views, read for a ViewId.
 		/// </summary>
 		internal static readonly Guid savedViewsCardId = new Guid("17F8F0B3-7E93-45E9-B250-EED4E93F3FA3");
 
