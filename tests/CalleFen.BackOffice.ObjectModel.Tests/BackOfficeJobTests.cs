@@ -212,6 +212,15 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		}
 
 		[Fact]
+		public void FieldConditionOnAFieldTheSectionNoLongerHasLoadsWithoutAValue()
+		{
+			RoleModelRoleCondition condition = Context.GetObject<RoleModelRoleCondition>(new Guid("{B0FF1CE0-0544-4000-8000-000000000004}"));
+			var field = (RoleModelCardField)condition.ExtendedParameter;
+			Assert.Equal(new object[] { RefRoleModel.Conditions.ID, "Removed" }, new object[] { field.SectionId, field.FieldAlias });
+			Assert.Null(condition.Value);
+		}
+
+		[Fact]
 		public void NumerationRuleConditionHoldsForAnAuthorInTheDepartment()
 		{
 			NumerationRules rules = Context.GetObject<NumerationRules>(RefNumerationRules.ID);

@@ -312,8 +312,8 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 		}
 		
 		/// <summary>
-		/// Relies on ExtendedParameter being set already, and Single throws unless exactly one
-		/// field of the section matches the alias. A field type outside the listed ones gives null.
+		/// Relies on ExtendedParameter being set already. A section or field missing from the
+		/// metadata, or a field type outside the listed ones, gives null.
 		/// </summary>
 		private object GetFieldValue(PropertyStore store, RoleModelRoleCondition condition)
 		{
@@ -322,7 +322,9 @@ namespace CalleFen.BackOffice.ObjectModel.Mapping
 				throw ObjectModelError.ServiceNotAvailable("IMetadataService");
 			var cardField = (RoleModelCardField)condition.ExtendedParameter;
 			var section = metadataProvider.GetSection(cardField.SectionId);
-			var sectionField = section.Fields.Single(item => String.Compare(item.Name, cardField.FieldAlias, false, CultureInfo.InvariantCulture) == 0);
+			var sectionField = section != null ? section.Fields.FirstOrDefault(item => String.Compare(item.Name, cardField.FieldAlias, false, CultureInfo.InvariantCulture) == 0) : null;
+			if (sectionField == null)
+				return null;
 			var fieldType = sectionField.FieldType;
 			switch (fieldType)
 			{
