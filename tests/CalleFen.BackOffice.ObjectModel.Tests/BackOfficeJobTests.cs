@@ -221,6 +221,15 @@ namespace CalleFen.BackOffice.ObjectModel.Tests
 		}
 
 		[Fact]
+		public void ProcessWhoseOperationTheCardsStateDoesNotAllowCannotStart()
+		{
+			// The contract is approved, and Approve starts only from Draft.
+			StatesOperation approve = Context.GetObject<StatesDictionary>(RefStates.ID).CardKindStateSettings.Single().StateMachineBranches.Single().Operation;
+			StartBusinessProcessErrorInfo info = Context.GetService<Services.IBaseCardService>().CanStartBusinessProcess(Context.GetObject<Document>(Contract), new KindsCardProcess { Operation = approve });
+			Assert.Equal(BusinessProcessErrorType.OperationNotAllowed, info.ErrorType);
+		}
+
+		[Fact]
 		public void NumerationRuleConditionHoldsForAnAuthorInTheDepartment()
 		{
 			NumerationRules rules = Context.GetObject<NumerationRules>(RefNumerationRules.ID);

@@ -823,8 +823,6 @@ namespace CalleFen.BackOffice.ObjectModel.Services
 
             BusinessProcessErrorType errorType = BusinessProcessErrorType.None;
 
-            // Not having the right to run the operation leaves the error type as None; only a
-            // missing operation, the limit and the template are reported.
             if (processSettings.Operation == null)
             {
                 errorType = BusinessProcessErrorType.OperationNotSet;
@@ -839,6 +837,10 @@ namespace CalleFen.BackOffice.ObjectModel.Services
                 {
                     errorType = BusinessProcessErrorType.TemplateNotExists;
                 }
+            }
+            else
+            {
+                errorType = BusinessProcessErrorType.OperationNotAllowed;
             }
 
             return new StartBusinessProcessErrorInfo(baseCard.CardType, processSettings, errorType);
