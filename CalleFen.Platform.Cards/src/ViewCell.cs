@@ -61,13 +61,6 @@ namespace CalleFen.Platform.Cards
 					}
 					else if (x is double)
 					{
-						// "currency" is not a .NET numeric format string, so it is mapped to the
-						// standard "c" specifier.
-						if (displayFormat.ToLowerInvariant() == "currency")
-						{
-							displayFormat = "c";
-						}
-						
 						return (ConvertHelper.ToDouble(x) ?? 0).CompareTo(ConvertHelper.ToDouble(y) ?? 0);
 					}
 					else if (x is decimal)
